@@ -1,0 +1,127 @@
+using System.Drawing;
+using ns1;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// Shape with a fill colour that can be written to and read from a DataWriter/DataReader.
+	/// </summary>
+	public class ColoredShape : Shape
+	{
+		private Color color;
+
+		public Color Color
+		{
+			get
+			{
+				return this.color;
+			}
+			set
+			{
+				this.color = value;
+			}
+		}
+
+		/// <summary>
+		/// Area grown by the margin on every side: the position moves back by the margin and the
+		/// size grows by twice it, e.g. margin 4 turns size 100 into 108.
+		/// </summary>
+		public Bounds OuterArea
+		{
+			get
+			{
+				return new Bounds(Point2.smethod_1(this.Position, DiagramSettings.gstruct26_3), Point2.smethod_0(this.Size, Point2.smethod_5(DiagramSettings.gstruct26_3, 2f)));
+			}
+		}
+
+		/// <summary>
+		/// Area shrunk by the margin on every side; mirrors OuterArea, so a size under twice the
+		/// margin gives a negative extent.
+		/// </summary>
+		public Bounds InnerArea
+		{
+			get
+			{
+				return new Bounds(Point2.smethod_0(this.Position, DiagramSettings.gstruct26_3), Point2.smethod_1(this.Size, Point2.smethod_5(DiagramSettings.gstruct26_3, 2f)));
+			}
+		}
+
+		public ColoredShape()
+		{
+			this.Size = DiagramSettings.gstruct26_0;
+			// Texts start empty rather than null, so writing a new shape has strings to store.
+			base.Label = "";
+			base.Title = "";
+		}
+
+		/// <summary>
+		/// Sections must stay in the same order as ReadFrom, since the reader reads them in
+		/// sequence.
+		/// </summary>
+		public void WriteTo(DataWriter writer)
+		{
+			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3001))
+			{
+				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3002))
+				{
+					writer.method_9(base.Position);
+				}
+				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3003))
+				{
+					writer.method_9(base.Size);
+				}
+				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3004))
+				{
+					writer.method_8(base.Label);
+					writer.method_8(base.Title);
+				}
+				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3005))
+				{
+					writer.method_12(this.Color);
+				}
+				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3006))
+				{
+					// Visibility is stored inverted, as a hidden flag.
+					bool hidden = !base.IsVisible;
+					writer.method_3(hidden);
+				}
+			}
+		}
+
+		public void ReadFrom(DataReader reader)
+		{
+			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3001))
+			{
+				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3002))
+				{
+					base.Position = reader.method_9();
+				}
+				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3003))
+				{
+					base.Size = reader.method_9();
+				}
+				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3004))
+				{
+					base.Label = reader.method_8();
+					base.Title = reader.method_8();
+				}
+				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3005))
+				{
+					this.Color = reader.method_12();
+				}
+				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3006))
+				{
+					// Undoes the inversion made when writing.
+					base.IsVisible = !reader.method_3();
+				}
+			}
+		}
+
+		public override void CopyFrom(Shape other)
+		{
+			base.CopyFrom(other);
+			// Throws InvalidCastException if other is not a ColoredShape.
+			this.Color = ((ColoredShape)other).Color;
+		}
+	}
+}

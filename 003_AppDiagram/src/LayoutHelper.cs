@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MoreLinq;
+
+namespace App.Diagram
+{
+    /// <summary>
+    /// Static layout checks and moves for a set of nodes, each choosing its axis from the nodes'
+    /// current positions via GetOrientation.
+    /// </summary>
+    public class LayoutHelper
+    {
+        public enum Orientation
+        {
+            Horizontal,
+            Vertical
+        }
+
+        /// <summary>
+        /// True when all nodes share one coordinate across the main axis, e.g. a horizontal row
+        /// with every Y equal; an empty list throws from Max.
+        /// </summary>
+        public static bool IsDegenerate(List<WorldState> nodes)
+        {
+            bool result;
+            if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
+            {
+                float spread = nodes.Max(node => node.GStruct26_0.Single_1) - nodes.Min(node => node.GStruct26_0.Single_1);
+                result = (spread == 0f);
+            }
+            else
+            {
+                float spread2 = nodes.Max(node => node.GStruct26_0.Single_0) - nodes.Min((WorldState node) => node.GStruct26_0.Single_0);
+                result = (spread2 == 0f);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Compares each gap between neighbouring bounds with the next one, in position order along
+        /// the main axis; gaps within 0.01 count as equal.
+        /// </summary>
+        public static bool IsEvenlySpaced(List<WorldState> nodes)
+        {
+            List<WorldState> sorted = new List<WorldState>(nodes);
+            float tolerance = 0.01f;
+            if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
+            {
+                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_0 > right.GStruct26_0.Single_0) ? 1 : ((left.GStruct26_0.Single_0 < right.GStruct26_0.Single_0) ? -1 : 0));
+                // Fewer than three nodes give no pair of gaps to compare, so the loop is skipped
+                // and the result is true.
+                for (int i = 0; i < sorted.Count - 2; i++)
+                {
+                    // Gap is the next node's near edge minus this node's far edge, so node sizes
+                    // do not affect the spacing.
+                    float gap = sorted[i + 1].GStruct23_0.Single_0 - sorted[i].GStruct23_0.Single_1;
+                    float nextGap = sorted[i + 2].GStruct23_0.Single_0 - sorted[i + 1].GStruct23_0.Single_1;
+                    if (!(Math.Abs(gap - nextGap) <= tolerance))
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
+            for (int j = 0; j < sorted.Count - 2; j++)
+            {
+                float gap2 = sorted[j + 1].GStruct23_0.Single_2 - sorted[j].GStruct23_0.Single_3;
+                float nextGap2 = sorted[j + 2].GStruct23_0.Single_2 - sorted[j + 1].GStruct23_0.Single_3;
+                if (!(Math.Abs(gap2 - nextGap2) <= tolerance))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Moves every node onto the smallest coordinate across the main axis, keeping its position
+        /// along the axis.
+        /// </summary>
+        public static void AlignToMin(List<WorldState> nodes)
+        {
+            if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
+            {
+                float minY = nodes.Min(node => node.GStruct26_0.Single_1);
+                using (List<WorldState>.Enumerator enumerator = nodes.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        WorldState node = enumerator.Current;
+                        node.GStruct26_0 = new ns1.Point2(node.GStruct26_0.Single_0, minY);
+                    }
+                    return;
+                }
+            }
+            float minX = nodes.Min((WorldState node) => node.GStruct26_0.Single_0);
+            using (List<WorldState>.Enumerator enumerator2 = nodes.GetEnumerator())
+            {
+                while (enumerator2.MoveNext())
+                {
+                    WorldState node2 = enumerator2.Current;
+                    node2.GStruct26_0 = new ns1.Point2(minX, node2.GStruct26_0.Single_1);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the outer edges of the selection and sets equal gaps between nodes, e.g. bounds
+        /// spanning 0..100 with sizes 20, 20, 20 give a spacing of (100 - 60) / 2 = 20.
+        /// </summary>
+        public static void DistributeEvenly(List<WorldState> nodes)
+        {
+            List<WorldState> sorted = new List<WorldState>(nodes);
+            if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
+            {
+                // Sorting a copy keeps the caller's list order unchanged while nodes are placed
+                // left to right.
+                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_0 > right.GStruct26_0.Single_0) ? 1 : ((left.GStruct26_0.Single_0 < right.GStruct26_0.Single_0) ? -1 : 0));
+                float start = nodes.Min((WorldState node) => node.GStruct23_0.Single_0);
+                float extent = nodes.Max((WorldState node) => node.GStruct23_0.Single_1) - start;
+                float totalSize = nodes.Sum((WorldState node) => node.GStruct23_0.Single_6);
+                // A single node makes this divide by zero; float division then yields infinity or
+                // NaN rather than throwing.
+                float spacing = (extent - totalSize) / (float)(nodes.Count - 1);
+                float position = start;
+                for (int i = 0; i < sorted.Count; i++)
+                {
+                    WorldState current = sorted[i];
+                    // Position is written before the bounds are read, so the step uses the size
+                    // from the node's current bounds.
+                    current.GStruct26_0 = new ns1.Point2(position, current.GStruct26_0.Single_1);
+                    float previous = position;
+                    ns1.Bounds bounds = current.GStruct23_0;
+                    position = previous + (bounds.Single_6 + spacing);
+                }
+                return;
+            }
+            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
+            float startY = nodes.Min((WorldState node) => node.GStruct23_0.Single_2);
+            float extentY = nodes.Max((WorldState node) => node.GStruct23_0.Single_3) - startY;
+            float totalSizeY = nodes.Sum((WorldState node) => node.GStruct23_0.Single_7);
+            float spacingY = (extentY - totalSizeY) / (float)(nodes.Count - 1);
+            float positionY = startY;
+            for (int j = 0; j < sorted.Count; j++)
+            {
+                WorldState current2 = sorted[j];
+                current2.GStruct26_0 = new ns1.Point2(current2.GStruct26_0.Single_0, positionY);
+                float previousY = positionY;
+                ns1.Bounds bounds2 = current2.GStruct23_0;
+                positionY = previousY + (bounds2.Single_7 + spacingY);
+            }
+        }
+
+        /// <summary>
+        /// Ties, including a single node or identical positions, fall to Horizontal because of the
+        /// &gt;= comparison.
+        /// </summary>
+        public static LayoutHelper.Orientation GetOrientation(List<WorldState> nodes)
+        {
+            float spreadX = nodes.Max(node => node.GStruct26_0.Single_0) - nodes.Min(node => node.GStruct26_0.Single_0);
+            float spreadY = nodes.Max(node => node.GStruct26_0.Single_1) - nodes.Min(node => node.GStruct26_0.Single_1);
+            LayoutHelper.Orientation result;
+            if (spreadX >= spreadY)
+            {
+                result = LayoutHelper.Orientation.Horizontal;
+            }
+            else
+            {
+                result = LayoutHelper.Orientation.Vertical;
+            }
+            return result;
+        }
+    }
+}

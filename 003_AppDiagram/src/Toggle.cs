@@ -1,0 +1,11 @@
+namespace App.Diagram
+{
+	/// <summary>
+	/// Off is declared first, so it is the value zero and the default.
+	/// </summary>
+	public enum Toggle
+	{
+		Off,
+		On
+	}
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ns1;
+using ns3;
+using ns5;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// Moves a group together with the items captured at press time inside its bounds.
+	/// </summary>
+	internal sealed class GroupResizeTool : ToolBase
+	{
+		private GroupItem group;
+
+		private Vector2 startPosition;
+
+		private List<DiagramItemBase> items;
+
+		public override bool HandleMouse(IDiagramItem hitItem, IDiagramItem selectedItem, Vector2 position, MouseEventArgs e, Keys modifiers, ClickMode clickMode)
+		{
+			if (clickMode != ClickMode.Normal)
+			{
+				return false;
+			}
+			if (e.Button != MouseButtons.Left)
+			{
+				return false;
+			}
+			if (selectedItem is GroupItem)
+			{
+				this.group = (GroupItem)selectedItem;
+				this.startPosition = this.group.GStruct26_0;
+				if (!this.group.GStruct23_1.method_5(position))
+				{
+					return false;
+				}
+				// The item list is fixed at press; items entering or leaving the bounds during the
+				// drag are not added or removed.
+				this.items = new List<DiagramItemBase>(this.Controller.GClass206_1.method_21(this.group.GStruct23_0));
+				return true;
+			}
+			return false;
+		}
+
+		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
+		{
+			GroupResizeTool.AddOffset shift = new GroupResizeTool.AddOffset();
+			shift.offset = delta;
+			this.items.ForEach(new Action<DiagramItemBase>(shift.Apply));
+		}
+
+		public override void Begin(IDiagramItem target)
+		{
+			// Only a real move is recorded: the live offset is undone first, then the controller
+			// applies the same offset as one undoable change.
+			if (Vector2.smethod_9(this.group.GStruct26_0, this.startPosition))
+			{
+				Vector2 current = this.group.GStruct26_0;
+				this.RevertOffset();
+				Vector2 offset = Vector2.smethod_1(current, this.startPosition);
+				this.Controller.vmethod_69(this.group, offset);
+			}
+		}
+
+		public override bool IsActive
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		public override bool CanUndo
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		private void RevertOffset()
+		{
+			GroupResizeTool.SubtractOffset shift = new GroupResizeTool.SubtractOffset();
+			shift.offset = Vector2.smethod_1(this.group.GStruct26_0, this.startPosition);
+			this.items.ForEach(new Action<DiagramItemBase>(shift.Apply));
+		}
+
+		private sealed class AddOffset
+		{
+			public Vector2 offset;
+
+			internal void Apply(DiagramItemBase item)
+			{
+				item.GStruct26_0 = Vector2.smethod_0(item.GStruct26_0, this.offset);
+			}
+		}
+
+		private sealed class SubtractOffset
+		{
+			public Vector2 offset;
+
+			internal void Apply(DiagramItemBase item)
+			{
+				item.GStruct26_0 = Vector2.smethod_1(item.GStruct26_0, this.offset);
+			}
+		}
+	}
+}

@@ -1,0 +1,332 @@
+using System;
+using System.Linq;
+using System.Drawing;
+using System.Drawing.Text;
+using ns1;
+using ns3;
+using ns5;
+
+namespace App.Diagram
+{
+    /// <summary>
+    /// Draws one group box: body fill, gradient header, corner mark, border, title and description,
+    /// then an optional glow. Canvas and Bounds are replaced on every Draw call, so one instance
+    /// can be reused across frames.
+    /// </summary>
+    public sealed class ItemRenderer
+    {
+        private GroupItem group;
+        private RenderSettings settings;
+        private Viewport view;
+        private RectF bounds;
+        private RectF titleBounds;
+        private Graphics canvas;
+
+        public ItemRenderer(GroupItem group, Viewport viewport, RenderSettings settings)
+        {
+            Group = group;
+            View = viewport;
+            Settings = settings;
+        }
+
+        /// <summary>
+        /// The glow is drawn after the content, so it sits on top of the border instead of being
+        /// hidden by it.
+        /// </summary>
+        public void Draw(Graphics graphics, RectF bounds, bool highlighted, float intensity)
+        {
+            Canvas = graphics;
+            Bounds = bounds;
+            DrawContent();
+            if (highlighted)
+            {
+                DrawHighlight(intensity);
+            }
+        }
+
+        private GroupItem Group
+        {
+            get
+            {
+                return group;
+            }
+            set
+            {
+                group = value;
+            }
+        }
+
+        private RenderSettings Settings
+        {
+            get
+            {
+                return settings;
+            }
+            set
+            {
+                settings = value;
+            }
+        }
+
+        private Viewport View
+        {
+            get
+            {
+                return view;
+            }
+            set
+            {
+                view = value;
+            }
+        }
+
+        private RectF Bounds
+        {
+            get
+            {
+                return bounds;
+            }
+            set
+            {
+                bounds = value;
+            }
+        }
+
+        private RectF TitleBounds
+        {
+            get
+            {
+                return titleBounds;
+            }
+            set
+            {
+                titleBounds = value;
+            }
+        }
+
+        private Graphics Canvas
+        {
+            get
+            {
+                return canvas;
+            }
+            set
+            {
+                canvas = value;
+            }
+        }
+
+        private void DrawContent()
+        {
+            // Labels are drawn after the body so the fill and header never cover the text.
+            DrawBody();
+            DrawLabels();
+        }
+
+        private void DrawBody()
+        {
+            // The border is stroked after the header and corner mark, so its outline stays visible
+            // over both.
+            using (new GraphicsStateScope(Canvas))
+            {
+                System.Drawing.Color fillColor = GetFillColor();
+                System.Drawing.Brush brush = new SolidBrush(fillColor);
+
+                // The same radius is used for the fill and the border so that their rounded
+                // corners line up.
+                int radius = (int)Scale(Settings.ScrollBarRadius);
+
+                DrawHelper.smethod_15(Canvas, brush, Bounds.method_1(), radius);
+
+                DrawHeader();
+                DrawCornerMark();
+
+                System.Drawing.Pen pen = CreateBorderPen();
+                DrawHelper.smethod_7(Canvas, pen, Bounds.method_1(), radius);
+            }
+        }
+
+        private void DrawHighlight(float intensity)
+        {
+            // Draws a fading outline. The number of rings is intensity times the glow width, and
+            // the width is clamped to at least ContextMenuPadding so the glow stays visible when
+            // zoomed out. An intensity of zero or less draws no rings at all.
+            int radius = (int)Scale(Settings.ScrollBarRadius);
+            RectF rect = Bounds;
+            rect.GStruct26_1 = Vector2.smethod_0(rect.GStruct26_1, new Vector2(1f, 1f));
+            Color color = Settings.EmptyStateColor;
+            float width = Scale(Settings.ContextMenuWidth);
+            width = Math.Max(width, (float)Settings.ContextMenuPadding);
+            int steps = (int)(intensity * width);
+            for (int i = 0; i < steps; i++)
+            {
+                // Alpha fades linearly from full toward (1 - intensity) of ContextMenuMaxWidth.
+                // For example, with intensity 0.5 and 10 steps, ring 5 gets fade 0.75.
+                float fade = 1f - intensity * (float)i / (float)steps;
+                Color stepColor = Color.FromArgb((int)(fade * (float)Settings.ContextMenuMaxWidth), (int)color.R, (int)color.G, (int)color.B);
+                Pen pen = new Pen(stepColor);
+                DrawHelper.smethod_5(Canvas, pen, rect.method_0(), radius);
+                // Each ring is offset by 2 from the previous one, so consecutive rings do not
+                // overdraw the same pixels.
+                rect = rect.method_2(new Vector2(2f, 2f));
+            }
+        }
+
+        private void DrawLabels()
+        {
+            DrawTitle();
+            DrawDescription();
+        }
+
+        private void DrawTitle()
+        {
+            StringFormat format = new StringFormat();
+            format.Alignment = StringAlignment.Near;
+            format.LineAlignment = StringAlignment.Near;
+            format.Trimming = StringTrimming.EllipsisCharacter;
+            Color color = Color.FromArgb((int)Settings.ScrollAlpha, Settings.ScrollBarColor);
+
+            Brush brush = new SolidBrush(color);
+            // ScaleFont never scales below 1x, so the title stays readable when zoomed out.
+            float fontSize = ScaleFont(Settings.EmptyStateIconSize);
+            Font font = new Font(Settings.EmptyStateTitle, fontSize, Settings.TitleFontStyle, GraphicsUnit.Pixel);
+            // TitleBounds is stored for later use; it sits directly above Bounds rather than
+            // inside it.
+            TitleBounds = GetTitleRect();
+            Canvas.DrawString(Group.String_0, font, brush, TitleBounds.method_0(), format);
+        }
+
+        private void DrawDescription()
+        {
+            StringFormat format = new StringFormat();
+            format.Alignment = StringAlignment.Near;
+            format.LineAlignment = StringAlignment.Near;
+            Color color = Color.FromArgb((int)Settings.ScrollThumbAlpha, Settings.ScrollThumbColor);
+
+            Brush brush = new SolidBrush(color);
+            float fontSize = Scale(Settings.EmptyStateSpacing);
+            Font font = new Font(Settings.EmptyStateMessage, fontSize, Settings.LabelFontStyle, GraphicsUnit.Pixel);
+            RectF rect = GetDescriptionRect();
+            Canvas.DrawString(Group.String_1, font, brush, rect.method_0(), format);
+        }
+
+        private void DrawHeader()
+        {
+            // The header is inset from the top-left by the margin, and its width loses that margin
+            // on both sides. For example, with width 200, margin 4 and scale 1, the header is 192
+            // wide.
+            Vector2 origin = Vector2.smethod_0(Bounds.GStruct26_0, ScaleVector(ModelConstants.gstruct26_2));
+
+            Vector2 size = new Vector2(Bounds.Single_6 - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+
+            Color startColor = Color.FromArgb(Settings.SelectionAlpha, Settings.SelectionFillColor);
+            Color endColor = Color.FromArgb(Settings.TextPadding, Settings.SelectionOutlineColor);
+
+            // The gradient rectangle is one pixel taller than the filled shape, to avoid a seam on
+            // its last row.
+            System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new RectangleF(origin.Single_0, origin.Single_1, size.Single_0, size.Single_1 + 1f), startColor, endColor, Settings.SelectionAngle);
+            int radius = (int)Scale(Settings.SelectionPadding);
+
+            DrawHelper.smethod_15(Canvas, brush, new RectangleF(origin.Single_0, origin.Single_1, size.Single_0, size.Single_1), radius);
+        }
+
+        private void DrawCornerMark()
+        {
+            // The corner mark is two parallel diagonal strokes measured back from GStruct26_4. The
+            // inner stroke uses 1/1.4 of the outer offsets.
+            Color baseColor = (Group.Boolean_0 ? Settings.ContextMenuTextColor : Settings.ContextMenuColor);
+
+            Color color = Color.FromArgb(Settings.ContextMenuAlpha, baseColor);
+            float width = Scale(Settings.ContextMenuBorderWidth);
+
+            Pen pen = new Pen(color, width);
+            Vector2 outerStart = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0, 0f)));
+            Vector2 outerEnd = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1)));
+            Vector2 innerStart = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0 / 1.4f, 0f)));
+            Vector2 innerEnd = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1 / 1.4f)));
+            Canvas.DrawLine(pen, outerStart.method_3(), outerEnd.method_3());
+            Canvas.DrawLine(pen, innerStart.method_3(), innerEnd.method_3());
+        }
+
+        private Pen CreateBorderPen()
+        {
+            Pen result;
+            // Boolean_0 takes priority over Boolean_1. Each of the three branches clamps its pen
+            // width to at least float_2, so the border never disappears at low zoom.
+            if (Group.Boolean_0)
+            {
+                float scaled = Scale(Settings.MaxScale);
+                float width = Math.Max(scaled, ModelConstants.float_2);
+                result = new Pen(Settings.CursorColor, width);
+            }
+            else if (!Group.Boolean_1)
+            {
+                float scaled = Scale(Settings.ScaleStep);
+                float width = Math.Max(scaled, ModelConstants.float_2);
+                result = new Pen(Settings.CursorFillColor, width);
+            }
+            else
+            {
+                float scaled = Scale(Settings.MinScale);
+                float width = Math.Max(scaled, ModelConstants.float_2);
+                Color color = Color.FromArgb((int)Settings.CursorAlpha, Settings.CursorOutlineColor);
+                result = new Pen(color, width);
+            }
+            return result;
+        }
+
+        private Color GetFillColor()
+        {
+            // Boolean_0 chooses between two alphas, but when Boolean_1 is false ScrollBarMinLength
+            // replaces that choice.
+            int alpha = (Group.Boolean_0 ? Settings.ScrollBarWidth : Settings.CursorSize);
+            alpha = (Group.Boolean_1 ? alpha : Settings.ScrollBarMinLength);
+            Color result = Color.FromArgb(alpha, Group.Color_0);
+            return result;
+        }
+
+        private float Scale(float value)
+        {
+            return value * View.gstruct26_0.Single_0;
+        }
+
+        private float ScaleFont(float value)
+        {
+            // The negated comparison also returns the unscaled value when the scale is NaN.
+            if (!(View.gstruct26_0.Single_0 >= 1f))
+            {
+                return value;
+            }
+            return View.gstruct26_0.Single_0 * value;
+        }
+
+        private Vector2 ScaleVector(Vector2 value)
+        {
+            return Vector2.smethod_5(value, View.gstruct26_0.Single_0);
+        }
+
+        private RectF GetTitleRect()
+        {
+            float factor = ScaleFont(1f);
+            Vector2 size = new Vector2(Bounds.Single_6, ModelConstants.float_0 * factor);
+
+            Vector2 location = new Vector2(Bounds.Single_4, Bounds.Single_5 - size.Single_1);
+
+            RectF result = new RectF(location, size);
+            return result;
+        }
+
+        private RectF GetDescriptionRect()
+        {
+            Vector2 headerOrigin = Vector2.smethod_0(Bounds.GStruct26_0, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 headerSize = new Vector2(Bounds.Single_6 - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+            Vector2 margin = ScaleVector(ModelConstants.gstruct26_2);
+            // The description starts half a margin below the header. Its height is the box height
+            // minus the header and two margins.
+            Vector2 location = new Vector2(headerOrigin.Single_0, headerOrigin.Single_1 + headerSize.Single_1 + margin.Single_1 / 2f);
+            Vector2 size = new Vector2(headerSize.Single_0, Bounds.Single_7 - (headerSize.Single_1 + margin.Single_1 * 2f));
+            RectF result = new RectF(location, size);
+            return result;
+        }
+    }
+}

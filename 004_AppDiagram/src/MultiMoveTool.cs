@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using ns1;
+using ns3;
+using ns5;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// Moves every item of a collection selection by the same delta.
+	/// </summary>
+	internal sealed class MultiMoveTool : ToolBase
+	{
+		private List<DiagramItemBase> items;
+
+		private Vector2 startPosition;
+
+		public override bool HandleMouse(IDiagramItem hitItem, IDiagramItem selectedItem, Vector2 position, MouseEventArgs e, Keys modifiers, ClickMode clickMode)
+		{
+			MultiMoveTool.ItemMatcher matcher = new MultiMoveTool.ItemMatcher();
+			matcher.target = hitItem;
+			if (clickMode != ClickMode.Normal)
+			{
+				return false;
+			}
+			if (e.Button != MouseButtons.Left)
+			{
+				return false;
+			}
+			ItemCollection collection = selectedItem as ItemCollection;
+			// A press outside the current collection does not start a group move.
+			if (collection != null && !collection.ReadOnlyCollection_0.Any(new Func<DiagramItemBase, bool>(matcher.Matches)))
+			{
+				return false;
+			}
+			IDiagramItem resolved = this.Controller.method_1(selectedItem);
+			if (resolved is ItemCollection)
+			{
+				this.items = new List<DiagramItemBase>(((ItemCollection)resolved).ReadOnlyCollection_0);
+				// The first item stands for the whole set: its displacement is taken as the
+				// displacement of all.
+				this.startPosition = this.items[0].GStruct26_0;
+				return true;
+			}
+			return false;
+		}
+
+		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
+		{
+			foreach (DiagramItemBase item in this.items)
+			{
+				DiagramItemBase moved = item;
+				moved.GStruct26_0 = Vector2.smethod_0(moved.GStruct26_0, delta);
+			}
+		}
+
+		public override void Begin(IDiagramItem target)
+		{
+			if (Vector2.smethod_9(this.items[0].GStruct26_0, this.startPosition))
+			{
+				// Shifts every item back by the total before the controller reapplies it, so the
+				// move happens only through the undoable change.
+				MultiMoveTool.AddDelta shift = new MultiMoveTool.AddDelta();
+				shift.delta = Vector2.smethod_1(this.items[0].GStruct26_0, this.startPosition);
+				this.items.ForEach(new Action<DiagramItemBase>(shift.Shift));
+				this.Controller.vmethod_71(this.items, shift.delta);
+			}
+		}
+
+		public override bool IsActive
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		public override bool CanUndo
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		private sealed class ItemMatcher
+		{
+			public IDiagramItem target;
+
+			internal bool Matches(DiagramItemBase item)
+			{
+				return item.Equals(this.target);
+			}
+		}
+
+		private sealed class AddDelta
+		{
+			public Vector2 delta;
+
+			internal void Shift(DiagramItemBase item)
+			{
+				item.GStruct26_0 = Vector2.smethod_1(item.GStruct26_0, this.delta);
+			}
+		}
+	}
+}

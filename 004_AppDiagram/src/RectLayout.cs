@@ -1,0 +1,54 @@
+using ns1;
+using ns3;
+
+namespace App.Diagram
+{
+    internal static class RectLayout
+    {
+        /// <summary>
+        /// The toggle's Y offset is measured up from the bottom edge (Single_5 + Single_7), while
+        /// its X offset is measured from the left.
+        /// </summary>
+        public static RectF ComputeStartRect(RectF bounds, RenderSettings settings, float scale)
+        {
+            float x = bounds.Single_4 + (settings.ToggleLocation.X * scale);
+            float y = bounds.Single_5 + bounds.Single_7 - (settings.ToggleLocation.Y * scale);
+            float width = settings.ToggleSize.Width * scale;
+            float height = settings.ToggleSize.Height * scale;
+            RectF version2Rect = new RectF(x, y, width, height);
+            return version2Rect;
+        }
+
+        public static RectF ComputeAxisRect(RectF bounds, IScale scaleSource, Viewport viewport)
+        {
+            Vector2 size = scaleSource.GStruct23_3.GStruct26_1;
+
+            // The top edge sits four item heights above bounds.Single_3. That distance is scaled
+            // by both the item and the view, but the size itself is scaled only by the view.
+            float top = bounds.Single_3 - ScaleLength(size.Single_1 * 4f, scaleSource, viewport);
+
+            Vector2 origin = new Vector2(bounds.Single_1, top);
+            size = Vector2.smethod_5(size, viewport.gstruct26_0.Single_0);
+            RectF result = new RectF(origin, size);
+            return result;
+        }
+
+        /// <summary>
+        /// This mirrors ComputeStartRect, using the switch location and size.
+        /// </summary>
+        public static RectF ComputeEndRect(RectF bounds, RenderSettings settings, float scale)
+        {
+            float x = bounds.Single_4 + (settings.SwitchLocation.X * scale);
+            float y = bounds.Single_5 + bounds.Single_7 - (settings.SwitchLocation.Y * scale);
+            float width = settings.SwitchSize.Width * scale;
+            float height = settings.SwitchSize.Height * scale;
+            RectF version2Rect = new RectF(x, y, width, height);
+            return version2Rect;
+        }
+
+        private static float ScaleLength(float length, IScale scaleSource, Viewport viewport)
+        {
+            return length * scaleSource.Single_2 * viewport.gstruct26_0.Single_0;
+        }
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Windows.Forms;
+using ns1;
+using ns3;
+using ns5;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// Resizes a group by dragging its border: a press inside one rectangle but outside another
+	/// selects which edges move.
+	/// </summary>
+	internal sealed class ResizeTool : ToolBase
+	{
+		private GroupItem group;
+
+		private Vector2 startPosition;
+
+		private Vector2 startSize;
+
+		private bool lockHorizontal;
+
+		private bool lockVertical;
+
+		private ResizeTool.ResizeEdges edges;
+
+		public override bool HandleMouse(IDiagramItem hitItem, IDiagramItem selectedItem, Vector2 position, MouseEventArgs e, Keys modifiers, ClickMode clickMode)
+		{
+			if (clickMode != ClickMode.Normal)
+			{
+				return false;
+			}
+			if (e.Button == MouseButtons.Left && selectedItem is GroupItem)
+			{
+				GroupItem candidate = (GroupItem)selectedItem;
+				// Presses inside the inner rectangle are left to other tools; only the band
+				// between the two rectangles starts a resize.
+				if (!candidate.GStruct23_3.method_5(position))
+				{
+					if (candidate.GStruct23_2.method_5(position))
+					{
+						this.group = candidate;
+						this.startPosition = this.group.GStruct26_0;
+						this.startSize = this.group.GStruct26_1;
+						this.DetectEdges(position);
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
+		{
+			Vector2 oldPosition = this.group.GStruct26_0;
+			Vector2 oldSize = this.group.GStruct26_1;
+			// A locked axis stays frozen until the cursor passes back beyond the limit, so the
+			// edge does not jump when it resumes.
+			if (!this.lockHorizontal)
+			{
+				if ((this.edges & ResizeTool.ResizeEdges.Left) == ResizeTool.ResizeEdges.Left)
+				{
+					// Moving the left edge shifts the position by delta and shrinks the size by
+					// the same amount, keeping the right edge fixed; e.g. x 100, width 50, delta
+					// 10 gives x 110, width 40.
+					this.group.GStruct26_0 = Vector2.smethod_0(this.group.GStruct26_0, new Vector2(delta.Single_0, 0f));
+					this.group.GStruct26_1 = Vector2.smethod_1(this.group.GStruct26_1, new Vector2(delta.Single_0, 0f));
+				}
+				if ((this.edges & ResizeTool.ResizeEdges.Right) == ResizeTool.ResizeEdges.Right)
+				{
+					this.group.GStruct26_1 = Vector2.smethod_0(this.group.GStruct26_1, new Vector2(delta.Single_0, 0f));
+				}
+			}
+			else
+			{
+				this.lockHorizontal = !this.PassedHorizontalLimit(position);
+			}
+			if (!this.lockVertical)
+			{
+				if ((this.edges & ResizeTool.ResizeEdges.Top) == ResizeTool.ResizeEdges.Top)
+				{
+					this.group.GStruct26_0 = Vector2.smethod_0(this.group.GStruct26_0, new Vector2(0f, delta.Single_1));
+					this.group.GStruct26_1 = Vector2.smethod_1(this.group.GStruct26_1, new Vector2(0f, delta.Single_1));
+				}
+				if ((this.edges & ResizeTool.ResizeEdges.Bottom) == ResizeTool.ResizeEdges.Bottom)
+				{
+					this.group.GStruct26_1 = Vector2.smethod_0(this.group.GStruct26_1, new Vector2(0f, delta.Single_1));
+				}
+			}
+			else
+			{
+				this.lockVertical = !this.PassedVerticalLimit(position);
+			}
+			// Below the minimum width the horizontal change from this step is undone and the axis
+			// locked.
+			if (this.group.GStruct26_1.Single_0 < ModelConstants.gstruct26_0.Single_0)
+			{
+				this.group.GStruct26_0 = new Vector2(oldPosition.Single_0, this.group.GStruct26_0.Single_1);
+				this.group.GStruct26_1 = new Vector2(oldSize.Single_0, this.group.GStruct26_1.Single_1);
+				this.lockHorizontal = true;
+			}
+			if (this.group.GStruct26_1.Single_1 < ModelConstants.gstruct26_0.Single_1)
+			{
+				this.group.GStruct26_0 = new Vector2(this.group.GStruct26_0.Single_0, oldPosition.Single_1);
+				this.group.GStruct26_1 = new Vector2(this.group.GStruct26_1.Single_0, oldSize.Single_1);
+				this.lockVertical = true;
+			}
+		}
+
+		/// <summary>
+		/// Puts the start position back before the controller records the change from start to new
+		/// values.
+		/// </summary>
+		public override void Begin(IDiagramItem target)
+		{
+			if (Vector2.smethod_9(this.group.GStruct26_1, this.startSize))
+			{
+				Vector2 newPosition = this.group.GStruct26_0;
+				this.group.GStruct26_0 = this.startPosition;
+				this.Controller.vmethod_70(this.group, this.startPosition, newPosition, this.startSize, this.group.GStruct26_1);
+			}
+		}
+
+		public override bool IsActive
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		public override bool CanUndo
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		private void DetectEdges(Vector2 position)
+		{
+			this.edges = ResizeTool.ResizeEdges.None;
+			// A corner press sets two flags, e.g. above and left of the inner rectangle gives Top
+			// | Left.
+			if (position.Single_1 < this.group.GStruct23_3.Single_2)
+			{
+				this.edges |= ResizeTool.ResizeEdges.Top;
+			}
+			if (position.Single_1 > this.group.GStruct23_3.Single_3)
+			{
+				this.edges |= ResizeTool.ResizeEdges.Bottom;
+			}
+			if (position.Single_0 < this.group.GStruct23_3.Single_0)
+			{
+				this.edges |= ResizeTool.ResizeEdges.Left;
+			}
+			if (position.Single_0 > this.group.GStruct23_3.Single_1)
+			{
+				this.edges |= ResizeTool.ResizeEdges.Right;
+			}
+		}
+
+		/// <summary>
+		/// Right takes precedence over Left when both flags are set.
+		/// </summary>
+		private bool PassedHorizontalLimit(Vector2 position)
+		{
+			if ((this.edges & ResizeTool.ResizeEdges.Right) != ResizeTool.ResizeEdges.None)
+			{
+				return position.Single_0 > this.group.GStruct23_0.Single_1;
+			}
+			if ((this.edges & ResizeTool.ResizeEdges.Left) != ResizeTool.ResizeEdges.None)
+			{
+				return position.Single_0 < this.group.GStruct23_0.Single_0;
+			}
+			return false;
+		}
+
+		private bool PassedVerticalLimit(Vector2 position)
+		{
+			if ((this.edges & ResizeTool.ResizeEdges.Top) != ResizeTool.ResizeEdges.None)
+			{
+				return position.Single_1 < this.group.GStruct23_0.Single_2;
+			}
+			if ((this.edges & ResizeTool.ResizeEdges.Bottom) != ResizeTool.ResizeEdges.None)
+			{
+				return position.Single_1 > this.group.GStruct23_0.Single_3;
+			}
+			return false;
+		}
+
+		[Flags]
+		public enum ResizeEdges
+		{
+			None = 0,
+			Top = 1,
+			Right = 2,
+			Left = 4,
+			Bottom = 8
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using GridNative;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+    public abstract class BaseNode : ColorMapNode
+    {
+        public BaseNode(NodeBase nodeBase, NodeCallback callback) : 
+            base(nodeBase, callback) {
+        }
+
+        public BaseNode(NodeBase nodeBase, NodeCallback callback, ConnectorId firstConnectorId, ConnectorId secondConnectorId, ConnectorId thirdConnectorId) :
+            base(nodeBase, callback, firstConnectorId, secondConnectorId, thirdConnectorId) {
+        }
+
+
+        public override TaskKind ResolveUpdateResult() {
+            if (UseColorMap && Boolean_13) {
+                var gridHandle = GStruct0_0;
+                var colorMap = GridOperations.GetGridColorMap(gridHandle);
+                // Without Boolean_0 on the color map, the base decision applies.
+                if (!colorMap.Boolean_0) {
+                    return base.ResolveUpdateResult();
+                }
+                // A GEnum91_0 result gives const_0. Any other result gives const_1, which the two
+                // overrides below treat as pass-through.
+                if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, GClass198_0.GStruct16_0) == GEnum91.GEnum91_0) {
+                    return TaskKind.const_0;
+                }
+                return TaskKind.const_1;
+            }
+            return base.ResolveUpdateResult();
+        }
+
+        public override GridSubpart ApplyUpdateResult(TaskKind taskKind, GridSubpart subpart) {
+            // Under const_1, the subpart is returned unchanged and the base update is skipped.
+            if (taskKind == TaskKind.const_1) {
+                return subpart;
+            }
+            return base.ApplyUpdateResult(taskKind, subpart);
+        }
+
+        public override GridSubpart GetConnectorSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId) {
+            // Under const_1, only the primary terrain input receives the incoming subpart. Every
+            // other connector gets a new empty subpart.
+            if (taskKind == TaskKind.const_1) {
+                if (connectorId == ConnectorId.PrimaryInputTerrain) {
+                    return subpart;
+                }
+                return GridOperations.CreateEmptySubpart();
+            }
+            return base.GetConnectorSubpart(ref taskKind, subpart, connectorId);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Both equals Minimum | Maximum numerically (1 | 2 = 3).
+	/// </summary>
+	internal enum BoundsKind
+	{
+		Unbounded,
+		Minimum,
+		Maximum,
+		Both
+	}
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using Core;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Field order on disk is key, size, access time, file count, then one path, time and length
+	/// per file; Read and Write must stay in that order.
+	/// </summary>
+	internal sealed class CacheEntry : IBatchInfo
+	{
+		public CacheEntry(string filePath)
+		{
+			FilePath = filePath;
+		}
+
+		/// <summary>
+		/// A new entry counts as just used.
+		/// </summary>
+		public CacheEntry(string filePath, string key, int width, int height)
+		{
+			FilePath = filePath;
+			Key = key;
+			Width = width;
+			Height = height;
+			LastUpdated = DateTime.Now;
+		}
+
+		public void AddFile(CachedFile file)
+		{
+			this.files.Add(file);
+		}
+
+		public void Read(DataReader reader)
+		{
+			// Reading appends to the existing file list, so each instance should be read at most
+			// once.
+			int num = 0;
+			using (new SerializationScope(reader, this.idKey))
+			{
+				Key = reader.method_8();
+			}
+			using (new SerializationScope(reader, this.sizeKey))
+			{
+				Width = reader.method_4();
+				Height = reader.method_4();
+			}
+			using (new SerializationScope(reader, this.accessTimeKey))
+			{
+				LastUpdated = reader.method_11();
+			}
+			using (new SerializationScope(reader, this.countKey))
+			{
+				num = reader.method_4();
+			}
+			using (new SerializationScope(reader, this.fileInfoKey))
+			{
+				// The count scope is read before the file records because it bounds this loop.
+				for (int i = 0; i < num; i++)
+				{
+					string filePath = reader.method_8();
+					DateTime timestamp = reader.method_11();
+					long length = reader.method_6();
+					this.files.Add(new CachedFile(filePath, timestamp, length));
+				}
+			}
+		}
+
+		public void Write(DataWriter writer)
+		{
+			int count = this.files.Count;
+			using (new SerializationScope(writer, this.idKey))
+			{
+				writer.method_8(Key);
+			}
+			using (new SerializationScope(writer, this.sizeKey))
+			{
+				writer.method_4(Width);
+				writer.method_4(Height);
+			}
+			using (new SerializationScope(writer, this.accessTimeKey))
+			{
+				writer.method_11(LastUpdated);
+			}
+			using (new SerializationScope(writer, this.countKey))
+			{
+				writer.method_4(count);
+			}
+			using (new SerializationScope(writer, this.fileInfoKey))
+			{
+				for (int i = 0; i < count; i++)
+				{
+					CachedFile file = this.files[i];
+					writer.method_8(file.FilePath);
+					writer.method_11(file.Timestamp);
+					writer.method_6(file.Length);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Eviction and delayed saves both compare against this local-time value.
+		/// </summary>
+		public void Touch()
+		{
+			LastUpdated = DateTime.Now;
+		}
+
+		public string FilePath { get; private set; }
+
+		public string Key { get; private set; }
+
+		public int Width { get; private set; }
+
+		public int Height { get; private set; }
+
+		public DateTime LastUpdated { get; private set; }
+
+		public IEnumerable<CachedFile> Files
+		{
+			get
+			{
+				return this.files;
+			}
+		}
+
+		private readonly int idKey = KeyRegistry.smethod_0("Id");
+
+		private readonly int countKey = KeyRegistry.smethod_0("Count");
+
+		private readonly int sizeKey = KeyRegistry.smethod_0("Size");
+
+		private readonly int accessTimeKey = KeyRegistry.smethod_0("Access time");
+
+		private readonly int fileInfoKey = KeyRegistry.smethod_0("FileInfo");
+
+		private List<CachedFile> files = new List<CachedFile>();
+	}
+}

@@ -1,0 +1,11 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Hit is 0 and the default.
+	/// </summary>
+	public enum CacheResult
+	{
+		Hit,
+		Miss
+	}
+}

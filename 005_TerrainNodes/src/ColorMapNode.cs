@@ -1,0 +1,411 @@
+using NodeAssembly.Data.Nodes;
+using TerrainNodes;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Keeps a color map beside the output terrain grid; every override falls back to the base
+    /// behaviour when UseColorMap is false.
+    /// </summary>
+    public abstract class ColorMapNode : OrderedGridInputNode
+    {
+        // constructors
+        public ColorMapNode(NodeBase node, NodeCallback callback) : base(node, callback)
+        {
+            // UseColorMap starts from Boolean_13 but can be changed later through its setter.
+            this.UseColorMap = this.Boolean_13;
+        }
+
+        public ColorMapNode(NodeBase node, NodeCallback callback, NodeAssembly.Data.Nodes.ConnectorId firstConnector, NodeAssembly.Data.Nodes.ConnectorId secondConnector, NodeAssembly.Data.Nodes.ConnectorId thirdConnector) : base(node, callback, firstConnector, secondConnector, thirdConnector)
+        {
+            this.UseColorMap = this.Boolean_13;
+        }
+
+        public override void ApplyColorMapAvailability()
+        {
+            base.ApplyColorMapAvailability();
+            if (!this.UseColorMap)
+            {
+                return;
+            }
+            GridNative.GridHandle grid = this.GStruct0_4;
+            if (!grid.Boolean_0)
+            {
+                return;
+            }
+            GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
+            if (!colorMap.Boolean_0)
+            {
+                return;
+            }
+            // A grid whose primary input has no color map loses its own; if the input has one but
+            // it differs, it stays attached but is marked as neither available nor pending.
+            if (!this.HasColorMapValue(this.PrimaryInputConnector))
+            {
+                GridNative.GridOperations.SetGridColorMap(grid, default(GridNative.GridHandle));
+                return;
+            }
+            if (!GridNative.GridHandle.smethod_0(colorMap, this.GetColorMapFor(this.PrimaryInputConnector)))
+            {
+                GridNative.GridOperations.SetColorMapIsAvailable(colorMap, false);
+                GridNative.GridOperations.SetColorMapWillBeAvailable(colorMap, false);
+            }
+        }
+
+        public override void UpdateOutputColorMap()
+        {
+            if (this.UseColorMap && this.GClass198_0.method_0(this.PrimaryOutputConnector) && this.AllowsColorMapping())
+            {
+                // The previous color map is leased before the base update so its reference count
+                // keeps it alive while sizes are compared, and is released when the lease is
+                // disposed.
+                GridNative.GridHandle output = this.GStruct0_0;
+                GridNative.GridHandle previousColorMap;
+                if (!output.Boolean_0)
+                {
+                    previousColorMap = default(GridNative.GridHandle);
+                }
+                else
+                {
+                    previousColorMap = GridNative.GridOperations.GetGridColorMap(output);
+                }
+                using (ColorMapNode.ColorMapLease lease = new ColorMapNode.ColorMapLease(previousColorMap))
+                {
+                    base.UpdateOutputColorMap();
+                    GridNative.GridHandle inputColorMap = GridNative.GridOperations.GetGridColorMap(this.imethod_33(this.PrimaryInputConnector));
+                    if (inputColorMap.Boolean_0)
+                    {
+                        GridNative.GridHandle target = this.GStruct0_0;
+                        int width = GridNative.GridOperations.GetGridWidth(inputColorMap);
+                        int height = GridNative.GridOperations.GetGridHeight(inputColorMap);
+                        bool sameSize;
+                        if (lease.HasGrid)
+                        {
+                            sameSize = (GridNative.GridOperations.GetGridWidth(lease.Grid) == width && GridNative.GridOperations.GetGridHeight(lease.Grid) == height);
+                        }
+                        else
+                        {
+                            sameSize = false;
+                        }
+                        bool sameMap = GridNative.GridHandle.smethod_1(inputColorMap, lease.Grid);
+                        // The existing map is reused only if it matches the input's size and
+                        // smethod_1 holds; otherwise a new map of the input's size is made, e.g. a
+                        // 512x256 input gives a 512x256 map.
+                        if (sameSize && sameMap)
+                        {
+                            GridNative.GridOperations.SetGridColorMap(target, lease.Grid);
+                        }
+                        else
+                        {
+                            GridNative.GridHandle newColorMap = GridNative.GridOperations.CreateColorMap(width, height);
+                            GridNative.GridOperations.SetGridColorMap(target, newColorMap);
+                        }
+                    }
+                    // Returns here so the base update is not run a second time.
+                    return;
+                }
+            }
+            base.UpdateOutputColorMap();
+        }
+
+        public override TaskKind GetUpdateKind()
+        {
+            if (this.UseColorMap && Boolean_13)
+            {
+                GridNative.GridHandle grid = this.GStruct0_0;
+                GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
+                if (!colorMap.Boolean_0)
+                {
+                    return base.GetUpdateKind();
+                }
+                // A nonzero result from ComputeGridToUpdate selects the color-map task kind
+                // const_1; zero selects const_0.
+                if (GridNative.GridOperations.ComputeGridToUpdate(grid, colorMap, this.GClass198_0.GStruct16_0) != 0)
+                {
+                    return TaskKind.const_1;
+                }
+                return TaskKind.const_0;
+            }
+            return base.GetUpdateKind();
+
+        }
+
+        public override GridNative.GridSubpart CreateColorMapSubpart(TaskKind kind, GridNative.GridSubpart subpart)
+        {
+            if (kind == default(TaskKind) || !this.UseColorMap)
+            {
+                return base.CreateColorMapSubpart(kind, subpart);
+            }
+            GridNative.GridSubpart result;
+            if (this.AllowsColorMapping())
+            {
+                GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
+                // Uses & instead of && so both input sets are always evaluated, even when the
+                // first check fails.
+                if (this.InputConnectorIds.All(connectorId => this.method_50(TaskKind.const_1, TaskKind.const_0, connectorId, accurateSubpart)) & this.ColorInputConnectorIds.All(connectorId => this.method_50(TaskKind.const_1, TaskKind.const_1, connectorId, accurateSubpart)))
+                {
+                    result = accurateSubpart;
+                }
+                else
+                {
+                    // The rejected accurate subpart is deleted so only the original stays alive.
+                    GridNative.GridOperations.DeleteSubpart(accurateSubpart);
+                    result = subpart;
+                }
+            }
+            else
+            {
+                result = subpart;
+            }
+            return result;
+        }
+
+        public override GridNative.GridSubpart ResolveInputSubpart(ref TaskKind kind, GridNative.GridSubpart subpart, NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            if (UseColorMap && kind != default(TaskKind))
+            {
+                bool isInput = this.InputConnectorIds.Contains(connectorId);
+                bool isColorInput = this.ColorInputConnectorIds.Contains(connectorId);
+                if (isInput)
+                {
+
+                    TaskKind inputKind = TaskKind.const_0;
+                    TaskKind outputKind = TaskKind.const_1;
+                    // A plain input contributes data only if its subpart is non-empty and will not
+                    // otherwise be up to date; that case switches kind to const_0 for the caller.
+                    GridNative.GridSubpart inputSubpart = this.CreateGridSubpart(outputKind, inputKind, connectorId, subpart);
+                    if (!GridNative.GridOperations.IsSubpartEmpty(inputSubpart) && !GridNative.GridOperations.WillSubpartBeUpToDate(this.method_48(inputKind, connectorId), inputSubpart))
+                    {
+                        kind = TaskKind.const_0;
+                        return inputSubpart;
+                    }
+                    else
+                    {
+                        // The temporary subpart is deleted unless smethod_1 reports it refers to
+                        // the caller's subpart, which must not be freed here.
+                        if (!GridNative.HandleValidity.smethod_1(inputSubpart, subpart))
+                        {
+                            GridNative.GridOperations.DeleteSubpart(inputSubpart);
+                        }
+                    }
+                }
+                if (isColorInput)
+                {
+                    return this.CreateGridSubpart(TaskKind.const_1, TaskKind.const_1, connectorId, subpart);
+                }
+                // Connectors in neither set get an empty subpart, so no work is requested from
+                // them.
+                return GridNative.GridOperations.CreateEmptySubpart();
+            }
+            return base.ResolveInputSubpart(ref kind, subpart, connectorId);
+        }
+
+        public override bool AreInputsUpToDate(TaskKind kind, GridNative.GridSubpart subpart)
+        {
+            if (kind == default(TaskKind))
+            {
+                return base.AreInputsUpToDate(kind, subpart);
+            }
+            // Both sets are checked with & so every connector is queried.
+            return Enumerable.All(this.InputConnectorIds, (ConnectorId connectorId) => this.method_49(TaskKind.const_1, TaskKind.const_0, connectorId, subpart)) & Enumerable.All(this.ColorInputConnectorIds, (ConnectorId connectorId) => this.method_49(TaskKind.const_1, TaskKind.const_1, connectorId, subpart));
+        }
+
+        public override IEnumerable<Graph.ConnectorLink> GetOutputSubparts(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            if (this.UseColorMap)
+            {
+                GridNative.GridHandle grid = this.GStruct0_0;
+                if (grid.Boolean_0)
+                {
+                    GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
+                    if (colorMap.Boolean_0)
+                    {
+                        float gridRate = GridNative.GridOperations.GetGridFutureCompletionRate(grid);
+                        float colorMapRate = GridNative.GridOperations.GetGridFutureCompletionRate(colorMap);
+                        // The node is marked Changed only when both the grid and its color map
+                        // will be fully complete, with the rates exactly 1.
+                        if (gridRate == 1f && colorMapRate == 1f)
+                        {
+                            this.GClass198_0.GEnum125_0 = NodeState.Changed;
+                        }
+                        return this.GClass198_0.method_3(this.PrimaryOutputConnector);
+                    }
+                }
+            }
+            return base.GetOutputSubparts(connectorId);
+        }
+
+        public override IEnumerable<Graph.ConnectorLink> GetInputSubparts(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            if (this.UseColorMap)
+            {
+                // Drops a Changed node back to Pending while its color map is still incomplete.
+                if (this.GClass198_0.GEnum125_0 == NodeState.Changed)
+                {
+                    GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(this.GStruct0_0);
+                    if (colorMap.Boolean_0 && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) < 1f)
+                    {
+                        this.GClass198_0.GEnum125_0 = NodeState.Pending;
+                    }
+                }
+                return this.GClass198_0.method_3(this.PrimaryOutputConnector);
+            }
+            return base.GetInputSubparts(connectorId);
+        }
+
+        // virtual properties and methods
+        public bool UseColorMap { get; set; }
+
+        public virtual bool SupportsColorMap => false;
+
+        protected virtual bool AllowsColorMapping() => false;
+
+        protected override void OnInputAdded(ITask task)
+        {
+            base.OnInputAdded(task);
+            if (UseColorMap)
+            {
+                RefreshCompletionState();
+            }
+        }
+
+        protected override void OnInputRemoved(ITask task)
+        {
+            base.OnInputRemoved(task);
+            if (this.UseColorMap)
+            {
+                RefreshCompletionState();
+                // Removing a task with Int32_0 equal to 1 publishes a connector command carrying
+                // the const_1 grid as both its old and new grid.
+                if (task.Int32_0 == 1)
+                {
+                    GridNative.GridHandle grid = this.method_47(TaskKind.const_1);
+                    Core.ServiceLocator.smethod_1<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.GClass198_0, grid, grid));
+                }
+            }
+        }
+
+        protected override IEnumerable<Graph.ConnectorDefinition> GetKindInputs(TaskKind kind)
+        {
+            if (kind == TaskKind.const_1)
+            {
+                // Color-map tasks use only the inputs listed in ColorInputConnectorIds.
+                return base.GetKindInputs(kind).Where(IsColorInput);
+            }
+            return base.GetKindInputs(kind);
+        }
+        // helper properties and methods
+
+        protected void RefreshCompletionState()
+        {
+            if (this.GClass198_0.GEnum125_0 == NodeState.Changed)
+            {
+                GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(this.GStruct0_4);
+                if (colorMap.Boolean_0 && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) != 1f)
+                {
+                    this.GClass198_0.GEnum125_0 = NodeState.Pending;
+                }
+            }
+        }
+
+        protected bool HasColorMapValue(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            object value = this.GClass198_0.GetValue(connectorId);
+            // Null, invalid and color-map-less grids all count as having no color map value.
+            if (value == null)
+            {
+                return false;
+            }
+            GridNative.GridHandle grid = (GridNative.GridHandle)value;
+            if (!grid.Boolean_0)
+            {
+                return false;
+            }
+            return GridNative.GridOperations.GetGridColorMap(grid).Boolean_0;
+        }
+
+        protected GridNative.GridHandle GetColorMapFor(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GridNative.GridOperations.GetGridColorMap(this.imethod_33(connectorId));
+
+        protected Core.GridTransform CreateSizeConversion(GridNative.GridHandle source, GridNative.GridHandle target)
+        {
+            int gridWidth = GridNative.GridOperations.GetGridWidth(target);
+            int gridHeight = GridNative.GridOperations.GetGridHeight(target);
+            int gridWidth2 = GridNative.GridOperations.GetGridWidth(source);
+            int gridHeight2 = GridNative.GridOperations.GetGridHeight(source);
+            // Source dimensions are passed before target dimensions.
+            return this.BuildGridTransform(gridWidth2, gridHeight2, gridWidth, gridHeight);
+        }
+
+        protected virtual NodeAssembly.Data.Nodes.ConnectorId PrimaryInputConnector => NodeAssembly.Data.Nodes.ConnectorId.PrimaryInputTerrain;
+
+        protected virtual NodeAssembly.Data.Nodes.ConnectorId PrimaryOutputConnector => NodeAssembly.Data.Nodes.ConnectorId.PrimaryOutputTerrain;
+
+        protected virtual IEnumerable<NodeAssembly.Data.Nodes.ConnectorId> InputConnectorIds => Enumerable.Empty<NodeAssembly.Data.Nodes.ConnectorId>();
+
+        protected virtual IEnumerable<NodeAssembly.Data.Nodes.ConnectorId> ColorInputConnectorIds
+        {
+            get
+            {
+                // By default only the primary input supplies color.
+                yield return this.PrimaryInputConnector;
+            }
+        }
+
+        // private helper properties and methods
+
+        private bool IsColorInput(Graph.ConnectorDefinition connector) => this.ColorInputConnectorIds.Contains(ConnectorExtensions.GetConnectorId(connector));
+
+        /// <summary>
+        /// Holds a reference to an RGB grid for the lifetime of a using block; an invalid handle is
+        /// neither counted nor released.
+        /// </summary>
+        protected sealed class ColorMapLease : IDisposable
+        {
+            public ColorMapLease(GridNative.GridHandle grid)
+            {
+                this.Grid = grid;
+                if (grid.Boolean_0)
+                {
+                    GridNative.GridOperations.IncreaseRgbGridRefCount(grid);
+                }
+            }
+
+            /// <summary>
+            /// Releases the reference taken in the constructor; calling this twice would release it
+            /// twice.
+            /// </summary>
+            public void Dispose()
+            {
+                if (this.Grid.Boolean_0)
+                {
+                    GridNative.GridOperations.ReleaseRgbGrid(this.Grid);
+                }
+            }
+
+            public bool HasGrid
+            {
+                get
+                {
+                    return this.Grid.Boolean_0;
+                }
+            }
+
+            public GridNative.GridHandle Grid
+            {
+                get
+                {
+                    return this.grid;
+                }
+                private set
+                {
+                    this.grid = value;
+                }
+            }
+
+            private GridNative.GridHandle grid;
+        }
+    }
+}

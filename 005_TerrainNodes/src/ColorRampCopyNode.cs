@@ -1,0 +1,40 @@
+using System.Diagnostics.CodeAnalysis;
+using NodeAssembly.Data.Nodes;
+using GridNative;
+using TerrainNodes;
+
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Copies the terrain input to the output and attaches the ramp from the colour-ramp input.
+    /// </summary>
+    public sealed class ColorRampCopyNode : SubpartNode
+    {
+        public ColorRampCopyNode(NodeBase node, NodeCallback callback)
+            : base(node, callback)
+        {
+        }
+
+        public override ITask CreateColorRampTask(TaskKind kind, GridSubpart subpart)
+        {
+            GridHandle @as = OutputGrid;
+            ColorRampResult colorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+            // The ramp is set on the output handle before the copy task that writes into that same
+            // handle is created.
+            GridOperations.SetGridColorRamp(@as, colorRamp);
+            GridHandle source = GetPrimaryTerrain(ConnectorId.PrimaryInputTerrain);
+            GridTask task = GridTaskRunner.CreateCopyGridTask(@as, source, subpart);
+            return WrapTask(kind, task);
+        }
+
+        public override TileInfo GridInfo
+        {
+            get
+            {
+                TileInfo info = base.GridInfo;
+                info.ColorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+                return info;
+            }
+        }
+    }
+}

@@ -1,0 +1,239 @@
+using System.Collections.Generic;
+using System.Linq;
+using GridNative;
+using TerrainNodes;
+using Graph;
+using Core;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Node that edits a color ramp through undoable commands and publishes the built ramp on the
+	/// primary color ramp output.
+	/// </summary>
+	public sealed class ColorRampNode : JobBase
+	{
+		public enum ApplyMode
+		{
+			Immediate,
+			Deferred
+		}
+
+		public const float MinLimit = -20000f;
+
+		public const float MaxLimit = 30000f;
+
+		public const float UnitStep = 1f;
+
+		private ActivatedNode<ColorRamp> node;
+
+		public ColorRampNode(ActivatedNode<ColorRamp> activatedNode, NodeCallback callback)
+			: base(activatedNode, callback)
+		{
+			Node = activatedNode;
+		}
+
+		public override GInterface6 GetColorRampOutput()
+		{
+			IEnumerable<ConnectorLink> enumerable = Node.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+			if (enumerable != null)
+			{
+				return enumerable.First().GClass197_0;
+			}
+			return base.GetColorRampOutput();
+		}
+
+		public override void Refresh()
+		{
+			base.Refresh();
+			UpdateRampOutput();
+		}
+
+		public override ITask CreateEditor()
+		{
+			return new ExportStatusCommand(Node);
+		}
+
+		public override ITask CreateEditorView()
+		{
+			return new ExportStatusCommand(Node);
+		}
+
+		public void AddColorStop(float height, ColorRampEntry color, ApplyMode mode = ApplyMode.Immediate)
+		{
+			IDescribedCommand command = new AddColorCommand(Node, color, height);
+			if (mode == ApplyMode.Immediate)
+			{
+				method_18(command);
+			}
+			else
+			{
+				method_20(command).imethod_0();
+			}
+		}
+
+		public void AddHeightStop(float height, ApplyMode mode = ApplyMode.Immediate)
+		{
+			IDescribedCommand command = new RemoveColorCommand(Node, height);
+			if (mode == ApplyMode.Immediate)
+			{
+				method_18(command);
+			}
+			else
+			{
+				method_20(command).imethod_0();
+			}
+		}
+
+		public void AddColorStopAtHeight(float height, ColorRampEntry color, ApplyMode mode = ApplyMode.Immediate)
+		{
+			IDescribedCommand command = new ChangeColorCommand(Node, height, color);
+			if (mode == ApplyMode.Immediate)
+			{
+				method_18(command);
+			}
+			else
+			{
+				method_20(command).imethod_0();
+			}
+		}
+
+		public void ReplaceColorStops(float[] heights, ColorRampEntry[] colors, bool removeRedundant)
+		{
+			// Drops interior stops whose color matches both neighbours; the first and last stops
+			// are always kept. Walking backwards keeps the indices of unvisited stops valid after
+			// a RemoveAt.
+			if (removeRedundant)
+			{
+				List<float> list = new List<float>(heights);
+				List<ColorRampEntry> list2 = new List<ColorRampEntry>(colors);
+				int i;
+				for (i = list.Count - 2; i >= 1; i--)
+				{
+					if (ColorRampEntry.smethod_1(list2[i], list2[i - 1]) && ColorRampEntry.smethod_1(list2[i], list2[i + 1]))
+					{
+						list.RemoveAt(i);
+						list2.RemoveAt(i);
+					}
+				}
+				heights = list.ToArray();
+				colors = list2.ToArray();
+			}
+			// Copied before the stops are cleared so the command holds the prior state for undo.
+			ColorRamp previous = new ColorRamp(Ramp);
+			Ramp.Stops.Clear();
+			int j;
+			// Expects heights and colors to have the same length; a shorter colors array throws.
+			for (j = 0; j < heights.Length; j++)
+			{
+				Ramp.Stops.Add(heights[j], colors[j]);
+			}
+			ChangeColorRampCommand command = new ChangeColorRampCommand(Node, previous, Ramp, true);
+			method_18(command);
+		}
+
+		public void SetRange(float height, float value)
+		{
+			method_18(new ChangeColorValueCommand(Node, height, value));
+		}
+
+		public void SetMaxHeight(float height)
+		{
+			method_18(new ChangeMinHeightCommand(Node, height));
+		}
+
+		public void SetBaseHeight(float height)
+		{
+			method_18(new ChangeMaxHeightCommand(Node, height));
+		}
+
+		public void SetFalloffMode(RampInterpolation interpolation)
+		{
+			method_18(new ChangeColorRampTypeCommand(Node, interpolation));
+		}
+
+		public void ApplySettings(ColorRamp ramp)
+		{
+			ChangeColorRampCommand command = new ChangeColorRampCommand(Node, Ramp, ramp, true);
+			method_18(command);
+		}
+
+		public float GetClampedMinHeight(ColorRamp ramp)
+		{
+			float num = GetMinHeight(ramp);
+			// The minimum is kept at least one unit below the maximum, e.g. min 500 and max 400
+			// gives 399.
+			float num2 = GetMaxHeight(ramp) - 1f;
+			if (!(num > num2))
+			{
+				return num;
+			}
+			return num2;
+		}
+
+		public float GetMaxHeight(ColorRamp ramp)
+		{
+			// Connector value or ramp value, limited to MinLimit..MaxLimit.
+			return method_7(ConnectorId.MaxHeight, ramp.MaxValue, -20000f, 30000f);
+		}
+
+		public float GetMinHeight(ColorRamp ramp)
+		{
+			return method_7(ConnectorId.MinHeight, ramp.MinValue, -20000f, 30000f);
+		}
+
+		public RampInterpolation GetFalloffMode(ColorRamp ramp)
+		{
+			// When either height connector is linked, const_0 is forced regardless of the ramp's
+			// own setting.
+			if (!(Node.method_2<ConnectorId>(ConnectorId.MinHeight) ? true : Node.method_2<ConnectorId>(ConnectorId.MaxHeight)))
+			{
+				return ramp.GEnum119_0;
+			}
+			return RampInterpolation.const_0;
+		}
+
+		public ActivatedNode<ColorRamp> Node
+		{
+			get
+			{
+				return node;
+			}
+			private set
+			{
+				node = value;
+			}
+		}
+
+		public ColorRamp Ramp => Node.Instance;
+
+		public ColorRampResult RampOutput
+		{
+			get
+			{
+				return (ColorRampResult)GClass198_0.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+			}
+			set
+			{
+				// The previous native ramp is deleted before being replaced so it is not left
+				// allocated.
+				ColorRampResult current = (ColorRampResult)GClass198_0.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+				if (HandleValidity.smethod_0(current))
+				{
+					GridOperations.DeleteTerrainColorRamp(current);
+				}
+				GClass198_0.SetValue(ConnectorId.PrimaryOutputColorRamp, value);
+			}
+		}
+
+		private void UpdateRampOutput()
+		{
+			RampInterpolation interpolation = GetFalloffMode(Node.Instance);
+			// Heights are only used for const_0; other modes get zero for both.
+			float minHeight = ((interpolation == RampInterpolation.const_0) ? GetClampedMinHeight(Node.Instance) : 0f);
+			float maxHeight = ((interpolation == RampInterpolation.const_0) ? GetMaxHeight(Node.Instance) : 0f);
+			RampOutput = ColorRampFactory.CreateRamp(Ramp, interpolation, minHeight, maxHeight);
+		}
+	}
+}

@@ -1,0 +1,88 @@
+namespace TerrainNodes {
+    using System.Runtime.InteropServices;
+
+    using NodeAssembly.Data.Nodes;
+    using GridNative;
+    using Core;
+
+    /// <summary>
+    /// Composes two input grids using per-input coefficients from the base and tiling flags from
+    /// the settings.
+    /// </summary>
+    public class ComposeGridNode : CoefficientNode {
+        public ComposeGridNode(
+            ActivatedNode<TransformSettings> settings,
+            NodeCallback callback,
+            ConnectorId firstConnectorId,
+            ConnectorId secondConnectorId,
+            ConnectorId outputConnectorId)
+            : base(settings, callback, firstConnectorId, secondConnectorId, outputConnectorId) {}
+
+        public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart) {
+            var structInSurface = this.GStruct0_4;
+            var structInSurface2 = this.imethod_33(this.FirstConnector);
+            var structInSurface3 = this.imethod_33(this.SecondConnector);
+            var structInSurface4 = this.method_26(this.ConnectorId_0);
+            // Reads the settings instance without using it before any branch is taken.
+            _ = this.gclass199_0.Instance;
+
+            if (taskKind == TaskKind.ColorMap) {
+                return this.CreateComposeColorMapTask(subpart);
+            }
+
+            // Only the second input gets a transform; the first is passed untransformed and read
+            // in the output's own frame.
+            var secondTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.SecondConnector).method_10();
+            var outputTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.ConnectorId_0).method_10();
+            // Coefficients weight the two inputs; TileX and TileY select wrapping of the second
+            // input in each direction.
+            var task = GridTaskRunner.CreateComposeGridUsingMaskTask(structInSurface, structInSurface2,
+                structInSurface3, structInSurface4, subpart, secondTransform, outputTransform, this.FirstCoefficient,
+                this.SecondCoefficient, this.gclass199_0.Instance.TileX, this.gclass199_0.Instance.TileY);
+
+            return this.method_42(taskKind, task);
+        }
+
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> DependencyConnectors {
+            get {
+                return new ConnectorId[] {
+                    this.ConnectorId_0
+                };
+            }
+        }
+
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> InputConnectors {
+            get {
+                return new ConnectorId[] {
+                    this.FirstConnector,
+                    this.SecondConnector
+                };
+            }
+        }
+
+        /// <summary>
+        /// Color-map variant; the second input's transform comes from BuildGridColorMap, which
+        /// subclasses override.
+        /// </summary>
+        protected ITask CreateComposeColorMapTask(GridSubpart subpart) {
+            var structInSurface = this.imethod_33(this.FirstConnector);
+            var structInSurface2 = this.imethod_33(this.SecondConnector);
+            var structInSurface3 = this.imethod_33(this.ConnectorId_0);
+            var structInSurface4 = this.GStruct0_4;
+            var structInSurface5 = GridOperations.GetGridColorMap(structInSurface);
+            var structInSurface6 = GridOperations.GetGridColorMap(structInSurface2);
+            var structInSurface7 = GridOperations.GetGridColorMap(structInSurface4);
+            var colorMapTransform = this.BuildGridColorMap();
+            var outputTransform = this.method_66(structInSurface7, structInSurface3);
+            // Unlike AlphaBlendMaskNode2, the blend strength comes from settings rather than a
+            // fixed 1.
+            var blendCoefficient = this.gclass199_0.Instance.ColorMapBlendCoefficient;
+
+            var task = GridTaskRunner.CreateColorMapAlphaBlendUsingMaskTask(structInSurface7,
+                structInSurface5, structInSurface6, structInSurface3, subpart, colorMapTransform, outputTransform, blendCoefficient,
+                this.gclass199_0.Instance.TileX, this.gclass199_0.Instance.TileY);
+
+            return this.method_42(TaskKind.ColorMap, task);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Graph;
+
+namespace TerrainNodes
+{
+	public static class ConnectorSequences
+	{
+		/// <summary>
+		/// True when both nodes list the same sequence of left and right connectors, compared by
+		/// direction and index after sorting; bottom connectors are ignored.
+		/// </summary>
+		public static bool AreEquivalent(NodeModel first, NodeModel second)
+		{
+			IEnumerable<Tuple<int, int>> source = ConnectorSequences.GetKindIndexPairs(first);
+			IEnumerable<Tuple<int, int>> other = ConnectorSequences.GetKindIndexPairs(second);
+			return source.SequenceEqual(other);
+		}
+
+		private static IEnumerable<Tuple<int, int>> GetKindIndexPairs(NodeModel model)
+		{
+			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.List_0, (ConnectorDefinition connector) => connector.GEnum18_0 == ConnectorDirection.const_0 || connector.GEnum18_0 == ConnectorDirection.const_2));
+			list.Sort(GClass215.smethod_0());
+			return System.Linq.Enumerable.Select(list, (ConnectorDefinition connector) => new Tuple<int, int>((int)connector.GEnum18_0, connector.Int32_1));
+		}
+	}
+}

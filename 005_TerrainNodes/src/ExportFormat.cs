@@ -1,0 +1,13 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// One member per kind of exported data.
+	/// </summary>
+	public enum ExportFormat
+	{
+		Heightmap,
+		Mask,
+		ColorMap,
+		NormalMap
+	}
+}

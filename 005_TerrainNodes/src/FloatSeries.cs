@@ -1,0 +1,197 @@
+namespace TerrainNodes
+{
+    using Core;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    public sealed class FloatSeries : IBatchInfo, ICopyable, ICompatibilityCheck
+    {
+        /// <summary>
+        /// Replaces Values with a new zero-filled array and drops any earlier contents.
+        /// </summary>
+        public void Allocate(int count)
+        {
+            Values = new float[count];
+        }
+
+        public void Deserialize(DataReader reader)
+        {
+            int count;
+            using (SerializationScope.smethod_1(reader, ParameterKey.const_17))
+            {
+                count = reader.method_4();
+            }
+            Allocate(count);
+            using (SerializationScope.smethod_1(reader, ParameterKey.const_18))
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    Values[i] = reader.method_7();
+                }
+            }
+        }
+
+        public void Serialize(DataWriter writer)
+        {
+            using (SerializationScope.smethod_0(writer, ParameterKey.const_17))
+            {
+                // Values must already be allocated; a series that was never allocated or read has
+                // null Values.
+                writer.method_4(Values.Length);
+            }
+            using (SerializationScope.smethod_0(writer, ParameterKey.const_18))
+            {
+                foreach (float num in Values)
+                {
+                    writer.method_7(num);
+                }
+            }
+        }
+
+        public void CopyFrom(ICopyable source)
+        {
+            FloatSeries curveDataBool = (FloatSeries)source;
+            // Reuses the existing array when the lengths already match, so no new array is
+            // allocated.
+            if (Values == null || Values.Length != curveDataBool.Values.Length)
+            {
+                Allocate(curveDataBool.Values.Length);
+            }
+            // Throws InvalidCastException when the source is not a FloatSeries.
+            curveDataBool.Values.CopyTo(Values, 0);
+        }
+
+        public bool IsCompatibleWith(ICompatibilityCheck other)
+        {
+            return this.MatchesValues(other);
+        }
+
+        public bool MatchesValues(object obj)
+        {
+            FloatSeries nodeCurveData = obj as FloatSeries;
+            if (nodeCurveData == null)
+            {
+                return false;
+            }
+            // Compares element by element in order, so arrays that differ in length are never
+            // equal.
+            return Values.SequenceEqual<float>(nodeCurveData.Values);
+        }
+
+        public float[] Values
+        {
+            get
+            {
+                return values;
+            }
+            private set
+            {
+                values = value;
+            }
+        }
+
+        private float[] values;
+
+
+    }
+
+    /// <summary>
+    /// Wraps one curve, either a FloatSeries or a PathCurve, so either kind can be copied and saved
+    /// through a single holder.
+    /// </summary>
+    public sealed class CurveHolder : ICopyable
+    {
+
+        public CurveHolder(ICompatibilityCheck curve)
+        {
+            Curve = curve;
+        }
+
+        public void CopyFrom(ICopyable source)
+        {
+            ICompatibilityCheck sourceCurve = null;
+            if (source is CurveHolder)
+            {
+                sourceCurve = (source as CurveHolder).Curve;
+            }
+            else
+            {
+                sourceCurve = (source as ICompatibilityCheck);
+            }
+            // When the held curve is missing or of another type, a fresh one of the source's type
+            // is made; anything that is not a FloatSeries becomes a PathCurve.
+            if (Curve == null || Curve.GetType() != sourceCurve.GetType())
+            {
+                if (sourceCurve is FloatSeries)
+                {
+                    Curve = new FloatSeries();
+                }
+                else
+                {
+                    Curve = new PathCurve();
+                }
+            }
+            ((ICopyable)Curve).CopyFrom((ICopyable)sourceCurve);
+        }
+
+        public void ReadCurve(DataReader reader)
+        {
+            Curve = null;
+            // When the type key is absent the curve is read as a FloatSeries.
+            CurveHolder.CurveKind type = CurveHolder.CurveKind.Series;
+            if (reader.method_1(ParameterKey.const_19, ReadFlags.const_1))
+            {
+                type = (CurveHolder.CurveKind)reader.method_4();
+                reader.method_21(ParameterKey.const_19);
+            }
+            switch (type)
+            {
+                case CurveKind.Path:
+                    Curve = new PathCurve();
+                    break;
+                case CurveKind.Series:
+                    Curve = new FloatSeries();
+                    break;
+            }
+            ((IBatchInfo)Curve).Deserialize(reader);
+        }
+
+        public void WriteCurve(DataWriter writer)
+        {
+            using (SerializationScope.smethod_0(writer, ParameterKey.const_19))
+            {
+                // Anything that is not a FloatSeries is written as Path, to match the rule used in
+                // CopyFrom.
+                CurveHolder.CurveKind id = (Curve is FloatSeries) ? CurveKind.Series : CurveKind.Path;
+                writer.method_4((int)id);
+            }
+            ((IBatchInfo)Curve).Serialize(writer);
+        }
+
+        public ICompatibilityCheck Curve
+        {
+            get
+            {
+                return curve;
+            }
+            set
+            {
+                curve = value;
+            }
+        }
+
+        private ICompatibilityCheck curve;
+
+
+        /// <summary>
+        /// These values are written as integers, so reordering them would change how saved curves
+        /// load.
+        /// </summary>
+        private enum CurveKind
+        {
+            Series,
+            Path
+        }
+    }
+}

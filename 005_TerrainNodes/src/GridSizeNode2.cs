@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core;
+using Graph;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Node whose grid width, grid height and cell size connectors edit the settings of its grid input.
+    /// </summary>
+    public sealed class GridSizeNode2 : MultiInputNode
+    {
+
+        /// <summary>
+        /// Only these three connectors are sent to the grid input; every other connector uses the
+        /// base handling.
+        /// </summary>
+        private readonly HashSet<ConnectorId> _GridParameterId = new HashSet<ConnectorId> { ConnectorId.GridWidth, ConnectorId.GridHeight, ConnectorId.GridCellSize };
+        private IGridCell GridCell { get { return (IGridCell)this.GridNode.GInterface61_0; } }
+        /// <summary>
+        /// Throws if no input holds an IGridCell, so the node needs a grid input from its creation
+        /// on.
+        /// </summary>
+        private NodeBase GridNode { get { return AllInputs.First(x => x.GInterface61_0 is IGridCell); } }
+        public GridSizeNode2(NodeBase node, NodeCallback callback) : base(node, callback)
+        {
+
+            // Runs in the constructor, so a missing grid input fails when the node is created.
+            this.GridCell.GClass197_0 = base.GClass198_0;
+            if (GridCell.IsVisible)
+            {
+                this.Boolean_0 = false;
+            }
+        }
+
+        /// <summary>
+        /// Grid parameters are handled by this node; other connectors are passed to the base class.
+        /// </summary>
+        /// <param name="node"></param>
+        /// <param name="editor">The editor of the connector.</param>
+        public override void SetSingleInput(NodeBase node, INodeEditor editor)
+        {
+            if (_GridParameterId.Contains(editor.Connector))
+            {
+                this.imethod_17(editor);
+            }
+            else
+            {
+                base.SetSingleInput(node, editor);
+            }
+        }
+        /// <summary>
+        /// Returns a command that edits the grid input when a grid width, grid height or cell size value is changed.
+        /// Otherwise, the base class method is invoked.
+        /// </summary>
+        /// <param name="target">The entity you will be editing.</param>
+        /// <param name="useCopy">Passed on to the created command.</param>
+        public override IDescribedCommand CreateRunner(IGraphNode target, bool useCopy = true)
+        {
+            if (target is FloatRangeSetting _connectorOfValue && _GridParameterId.Contains(_connectorOfValue.Connector))
+            {
+                NodeBase _global = this.GridNode;
+                // It ensures compatibility with the type of global node and method.
+                IGridCell _entity = (IGridCell)Activator.CreateInstance(_global.GInterface61_0.GetType());
+                ((ICopyable)_entity).imethod_2((ICopyable)_global.GInterface61_0);
+                // Row and Column cut the float down to an int, so 12.9 becomes 12.
+                float _val = (float)_connectorOfValue.Value;
+                switch (_connectorOfValue.Connector)
+                {
+                    case ConnectorId.GridHeight:
+                        _entity.Row = (int)_val;
+                        break;
+                    case ConnectorId.GridWidth:
+                        _entity.Column = (int)_val;
+                        break;
+                    case ConnectorId.GridCellSize:
+                        _entity.Weight = _val;
+                        break;
+                }
+                // The edit goes to the grid input, not to this node, so undo restores the grid's
+                // settings.
+                return new GridOverrideValue(_global, _global.GInterface61_0, _entity, useCopy);
+            }
+            return base.CreateRunner(target, useCopy);
+        }
+
+        public override void RefreshGrid()
+        {
+            base.RefreshGrid();
+            RefreshNodeValue();
+        }
+
+        public override IEnumerable<NodeBase> GetInputsFor(GraphNode node)
+        {
+            if (base.GClass198_0.IEnumerable_18.Any(_data => _data.GClass197_0 == node))
+            {
+                NodeBase[] _ports = base.GetInputsFor(node).ToArray();
+                // When the base finds no inputs for a node that is wired here, the grid input is
+                // returned instead.
+                if (_ports.Length != 0)
+                {
+                    return _ports;
+                }
+                else
+                {
+                    return new NodeBase[] { GridNode };
+                }
+            }
+            else
+            {
+                return base.GetInputsFor(node);
+            }
+
+        }
+
+
+    }
+}

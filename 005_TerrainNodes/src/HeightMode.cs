@@ -1,0 +1,11 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Absolute is 0 and the default.
+	/// </summary>
+	public enum HeightMode
+	{
+		Absolute,
+		Relative
+	}
+}

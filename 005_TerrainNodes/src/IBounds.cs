@@ -1,0 +1,67 @@
+using System;
+using GraphAssembly;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Grid extent in cells and cell size, with a column/row offset and min/max coordinates;
+	/// Changed tells listeners that these values may have moved.
+	/// </summary>
+	public interface IBounds : Core.ICacheStore
+	{
+		int Width
+		{
+			get;
+		}
+
+		int Height
+		{
+			get;
+		}
+
+		float CellWidth
+		{
+			get;
+		}
+
+		float CellHeight
+		{
+			get;
+		}
+
+		int ColumnOffset
+		{
+			get;
+		}
+
+		int RowOffset
+		{
+			get;
+		}
+
+		float MinX
+		{
+			get;
+		}
+
+		float MinY
+		{
+			get;
+		}
+
+		float MaxX
+		{
+			get;
+		}
+
+		float MaxY
+		{
+			get;
+		}
+
+		/// <summary>
+		/// Raised without arguments, so handlers must re-read whichever properties they need.
+		/// </summary>
+		event Action Changed;
+	}
+}

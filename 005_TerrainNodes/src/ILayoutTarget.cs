@@ -1,0 +1,10 @@
+using Core;
+
+namespace TerrainNodes {
+	/// <summary>
+	/// A layout target holds one colour ramp entry. Setting the entry replaces the whole entry.
+	/// </summary>
+	public interface ILayoutTarget : IBatchInfo, ICopyable, IGraphNode {
+		ColorRampEntry ColorRampEntry { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Linear is 0 and the default.
+	/// </summary>
+	public enum KeyframeInterpolation
+	{
+		Linear,
+		Smooth
+	}
+}

@@ -1,0 +1,11 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Same members as SaveMode, but a separate type.
+	/// </summary>
+	public enum LoadMode
+	{
+		Immediate,
+		Deferred
+	}
+}

@@ -1,0 +1,12 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// None is 0 and the default.
+	/// </summary>
+	public enum LoadMode2
+	{
+		None,
+		Partial,
+		Full
+	}
+}

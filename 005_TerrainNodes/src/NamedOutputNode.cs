@@ -1,0 +1,16 @@
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Auto name the node to avoid duplicate or empty names.
+    /// </summary>
+    /// <seealso cref="EnumParameterController" />
+    internal sealed class NamedOutputNode : EnumParameterController
+    {
+        public NamedOutputNode(NodeBase node, NodeCallback callback) : base(node, callback)
+        {
+            // The title is set after the name is cleaned, so it shows the final unique name.
+            new NodeNameSanitizer(node).EnsureValidName();
+            ((INodeEditor)(IPreviewable)node.GInterface61_0).Title = node.String_0;
+        }
+    }
+}

@@ -1,0 +1,583 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MoreLinq;
+using System.Globalization;
+
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Base for graph nodes; holds one value per output connector keyed by connector id and owns
+    /// the native grids and colour ramps in it while KeepGridsAlive is true.
+    /// </summary>
+    public abstract class NodeBase : Graph.GraphNode
+    {
+        private NodeState state;
+        private GridNative.GridRequest request;
+        private bool isFlagged;
+        private bool keepGridsAlive = true;
+        private Action<NodeBase, Core.DataReader> stateSaving;
+        private Action<NodeBase, Core.DataWriter> stateLoading;
+        private Dictionary<int, object> values = new Dictionary<int, object>();
+        private bool isHighlighted;
+        private bool isSelected;
+        private bool isPaused;
+        private bool batchActive;
+        private bool disposePending;
+
+        public abstract IGraphNode NodeData { get; }
+
+        public NodeBase(Graph.NodeModel model)
+            : base(model)
+        {
+            this.Initialize();
+        }
+
+        public NodeBase(Graph.ComponentEntryModel entry)
+            : base(entry, new Graph.GraphContainer())
+        {
+            this.Initialize();
+        }
+
+
+        /// <summary>
+        /// Dispose during a batch is deferred until EndBatch, so native values are not freed while
+        /// the batch may still read them.
+        /// </summary>
+        public override void Dispose()
+        {
+            if (this.batchActive)
+            {
+                this.disposePending = true;
+                return;
+            }
+            base.Dispose();
+            if (this.NodeData is IDisposable disposable)
+            {
+                disposable.Dispose();
+            }
+            // With KeepGridsAlive false the native values are only dropped from the map, not
+            // released here.
+            if (this.KeepGridsAlive)
+            {
+                this.values.Values.ForEach(this.ReleaseValue);
+            }
+            this.values.Clear();
+        }
+
+        /// <summary>
+        /// Writes a scope for batch info and one for base state, then runs StateSaving handlers
+        /// inside the outer scope; LoadState must keep the same scope keys and order.
+        /// </summary>
+        public override void SaveState(Core.DataReader reader)
+        {
+            using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_1))
+            {
+                using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_2))
+                {
+                    ((Core.IBatchInfo)this.NodeData).imethod_0(reader);
+                }
+                using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_3))
+                {
+                    base.SaveState(reader);
+                }
+                Action<NodeBase, Core.DataReader> action = this.stateSaving;
+                if (action == null)
+                {
+                    return;
+                }
+                action(this, reader);
+            }
+        }
+
+
+        public override void LoadState(Core.DataWriter writer)
+        {
+            using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_1))
+            {
+                using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_2))
+                {
+                    ((Core.IBatchInfo)this.NodeData).imethod_1(writer);
+                }
+                using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_3))
+                {
+                    base.LoadState(writer);
+                }
+                Action<NodeBase, Core.DataWriter> action = this.stateLoading;
+                if (action == null)
+                {
+                    return;
+                }
+                action(this, writer);
+            }
+        }
+
+        /// <summary>
+        /// Output keys read this node's own map; input keys read the linked source node's output
+        /// value, or null when unlinked.
+        /// </summary>
+        public object GetValue<T>(T key) where T : IConvertible
+        {
+            if (base.method_1<T>(key).GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                int index = key.ToInt32(CultureInfo.CurrentCulture);
+                this.values.TryGetValue(index, out var value);
+                return value;
+            }
+            Graph.ConnectorLink link = base.method_4<T>(key);
+            if (Graph.ConnectorLink.smethod_3(link, null))
+            {
+                // Recurses into the source node using the id of the linked output connector.
+                return ConnectorExtensions2.ToNode(link).GetValue<int>(link.GClass65_0.Int32_0);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Grid values give null instead of a conversion exception; other values go through
+        /// Convert.ChangeType, so a non-convertible value throws.
+        /// </summary>
+        public float? GetFloatValue<T>(T key) where T : IConvertible
+        {
+            object value = this.GetValue<T>(key);
+            if (value is GridNative.GridHandle)
+            {
+                return null;
+            }
+            Type type = typeof(float);
+            type = (Nullable.GetUnderlyingType(type) ?? type);
+            if (value != null && !DBNull.Value.Equals(value))
+            {
+                return (float?)System.Convert.ChangeType(value, type);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Overwrites without releasing any previous value at this key, so the caller keeps
+        /// ownership of a replaced handle.
+        /// </summary>
+        public void SetValue<T>(T key, object value) where T : IConvertible
+        {
+            int index = key.ToInt32(CultureInfo.CurrentCulture);
+            this.values[index] = value;
+            if (value is GridNative.GridHandle grid)
+            {
+                // Only a valid grid gets the node's current display state.
+                if (grid.Boolean_0)
+                {
+                    Enum70 state = this.GetGridState();
+                    GridNative.GridOperations.SetGridState(grid, (int)state);
+                }
+            }
+        }
+
+        public bool IsGridValue<T>(T key) where T : IConvertible
+        {
+            return this.GetValue<T>(key) is GridNative.GridHandle;
+        }
+
+        public override void BeginBatch()
+        {
+            base.BeginBatch();
+            this.batchActive = true;
+        }
+
+        /// <summary>
+        /// Flag is cleared before the deferred Dispose so that Dispose does not defer again.
+        /// </summary>
+        public override void EndBatch()
+        {
+            base.EndBatch();
+            this.batchActive = false;
+            if (this.disposePending)
+            {
+                this.disposePending = false;
+                this.Dispose();
+            }
+        }
+
+        public override void vmethod_1(Graph.ConnectorDefinition connector)
+        {
+            base.vmethod_1(connector);
+            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                this.InitializeConnectorValue(connector);
+            }
+        }
+
+        /// <summary>
+        /// Removing an output connector releases and drops its stored value before the base removes
+        /// the connector.
+        /// </summary>
+        public override void vmethod_2<T>(T key)
+        {
+            if (base.method_1<T>(key).GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                int index = key.ToInt32(CultureInfo.CurrentCulture);
+                if (this.values.TryGetValue(index, out var value))
+                {
+                    if (this.KeepGridsAlive)
+                    {
+                        this.ReleaseValue(value);
+                    }
+                    this.values.Remove(index);
+                }
+            }
+            base.vmethod_2<T>(key);
+        }
+
+        public override void vmethod_3()
+        {
+            base.vmethod_3();
+            if (this.KeepGridsAlive)
+            {
+                this.values.Values.ForEach(this.ReleaseValue);
+            }
+            this.values.Clear();
+        }
+
+        /// <summary>
+        /// The old value is freed before the base call and a fresh default is created after it, so
+        /// the slot never keeps a stale handle.
+        /// </summary>
+        public override void vmethod_4(Graph.ConnectorDefinition connector, int index)
+        {
+            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output && this.values.TryGetValue(connector.Int32_0, out var value))
+            {
+                if (this.KeepGridsAlive)
+                {
+                    this.ReleaseValue(value);
+                }
+                this.values.Remove(connector.Int32_0);
+            }
+            base.vmethod_4(connector, index);
+            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                this.InitializeConnectorValue(connector);
+            }
+        }
+
+        /// <summary>
+        /// Values are read before vmethod_2 releases them; the two are then stored back under the
+        /// swapped ids, so only the other key changes.
+        /// </summary>
+        public virtual void SwapNodeValues(Graph.ConnectorDefinition first, Graph.ConnectorDefinition second)
+        {
+            int firstId = first.Int32_0;
+            int secondId = second.Int32_0;
+            bool hasFirst = false;
+            bool hasSecond = false;
+            object firstValue = null;
+            object secondValue = null;
+            // Only the first connector's direction is checked; both are treated as outputs or both
+            // as inputs.
+            if (first.GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                hasFirst = this.values.TryGetValue(firstId, out firstValue);
+                hasSecond = this.values.TryGetValue(secondId, out secondValue);
+            }
+            this.vmethod_2(firstId);
+            this.vmethod_2(secondId);
+            first.Int32_0 = secondId;
+            second.Int32_0 = firstId;
+            // Values still held at the old ids are dropped even when KeepGridsAlive is false.
+            this.values.Remove(firstId);
+            this.values.Remove(secondId);
+            if (first.GEnum18_0 == Graph.ConnectorDirection.Output)
+            {
+                if (hasSecond)
+                {
+                    this.values[firstId] = secondValue;
+                }
+                if (hasFirst)
+                {
+                    this.values[secondId] = firstValue;
+                }
+            }
+            // Base is used so the override does not put default values over the swapped ones.
+            base.vmethod_1(first);
+            base.vmethod_1(second);
+        }
+
+        public NodeState State
+        {
+            get
+            {
+                return this.state;
+            }
+            set
+            {
+                this.state = value;
+            }
+        }
+
+        /// <summary>
+        /// Running means State is Changed; no other value counts.
+        /// </summary>
+        public bool IsRunning
+        {
+            get
+            {
+                return this.State == NodeState.Changed;
+            }
+        }
+
+        /// <summary>
+        /// Each flag setter pushes the combined state to every live grid at once.
+        /// </summary>
+        public bool IsPaused
+        {
+            get
+            {
+                return this.isPaused;
+            }
+            set
+            {
+                this.isPaused = value;
+                this.UpdateGridStates();
+            }
+        }
+
+        public bool IsHighlighted
+        {
+            get
+            {
+                return this.isHighlighted;
+            }
+            set
+            {
+                this.isHighlighted = value;
+                this.UpdateGridStates();
+            }
+        }
+
+        public bool IsSelected
+        {
+            get
+            {
+                return this.isSelected;
+            }
+            set
+            {
+                this.isSelected = value;
+                this.UpdateGridStates();
+            }
+        }
+
+        public override bool HasState
+        {
+            get
+            {
+                return this.State != NodeState.const_0;
+            }
+        }
+
+        public override bool IsLocked
+        {
+            get
+            {
+                return base.IsLocked;
+            }
+            set
+            {
+                base.IsLocked = value;
+                this.UpdateGridStates();
+            }
+        }
+
+        public GridNative.GridRequest Request
+        {
+            get
+            {
+                return this.request;
+            }
+            set
+            {
+                this.request = value;
+            }
+        }
+
+        public bool IsFlagged
+        {
+            get
+            {
+                return this.isFlagged;
+            }
+            set
+            {
+                this.isFlagged = value;
+            }
+        }
+
+
+        public bool KeepGridsAlive
+        {
+            get
+            {
+                return this.keepGridsAlive;
+            }
+            set
+            {
+                this.keepGridsAlive = value;
+            }
+        }
+
+        /// <summary>
+        /// Lock-free add: retry CompareExchange until no other thread has replaced the delegate in
+        /// between.
+        /// </summary>
+        public event Action<NodeBase, Core.DataReader> StateSaving
+        {
+            add
+            {
+                Action<NodeBase, Core.DataReader> action = this.stateSaving;
+                Action<NodeBase, Core.DataReader> action2;
+                do
+                {
+                    action2 = action;
+                    Action<NodeBase, Core.DataReader> value2 = (Action<NodeBase, Core.DataReader>)Delegate.Combine(action2, value);
+                    action = System.Threading.Interlocked.CompareExchange<Action<NodeBase, Core.DataReader>>(ref this.stateSaving, value2, action2);
+                }
+                while (action != action2);
+            }
+            remove
+            {
+                Action<NodeBase, Core.DataReader> action = this.stateSaving;
+                Action<NodeBase, Core.DataReader> action2;
+                do
+                {
+                    action2 = action;
+                    Action<NodeBase, Core.DataReader> value2 = (Action<NodeBase, Core.DataReader>)Delegate.Remove(action2, value);
+                    action = System.Threading.Interlocked.CompareExchange<Action<NodeBase, Core.DataReader>>(ref this.stateSaving, value2, action2);
+                }
+                while (action != action2);
+            }
+        }
+
+        public event Action<NodeBase, Core.DataWriter> StateLoading
+        {
+            add
+            {
+                Action<NodeBase, Core.DataWriter> action = this.stateLoading;
+                Action<NodeBase, Core.DataWriter> action2;
+                do
+                {
+                    action2 = action;
+                    Action<NodeBase, Core.DataWriter> value2 = (Action<NodeBase, Core.DataWriter>)Delegate.Combine(action2, value);
+                    action = System.Threading.Interlocked.CompareExchange<Action<NodeBase, Core.DataWriter>>(ref this.stateLoading, value2, action2);
+                }
+                while (action != action2);
+            }
+            remove
+            {
+                Action<NodeBase, Core.DataWriter> action = this.stateLoading;
+                Action<NodeBase, Core.DataWriter> action2;
+                do
+                {
+                    action2 = action;
+                    Action<NodeBase, Core.DataWriter> value2 = (Action<NodeBase, Core.DataWriter>)Delegate.Remove(action2, value);
+                    action = System.Threading.Interlocked.CompareExchange<Action<NodeBase, Core.DataWriter>>(ref this.stateLoading, value2, action2);
+                }
+                while (action != action2);
+            }
+        }
+
+        /// <summary>
+        /// Seeds a default value for each output connector existing at construction.
+        /// </summary>
+        private void Initialize()
+        {
+            this.State = NodeState.const_0;
+            foreach (Graph.ConnectorDefinition connector in this.IEnumerable_0)
+            {
+                if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+                {
+                    this.InitializeConnectorValue(connector);
+                }
+            }
+        }
+
+
+
+        /// <summary>
+        /// Flow connectors start with the empty grid handle; const_2 kinds start with a new colour
+        /// ramp; other kinds get no entry, so GetValue returns null for them.
+        /// </summary>
+        private void InitializeConnectorValue(Graph.ConnectorDefinition connector)
+        {
+            ConnectorKind kind = ConnectorExtensions.GetConnectorKind(connector);
+            if (ConnectorExtensions.IsFlowKind(connector))
+            {
+                this.values[connector.Int32_0] = GridNative.GridHandle.GStruct0_0;
+                return;
+            }
+            if (kind == ConnectorKind.const_2)
+            {
+                this.values[connector.Int32_0] = new GridNative.ColorRampResult();
+            }
+        }
+
+        private void UpdateGridStates()
+        {
+            Enum70 state = this.GetGridState();
+            // Only flow connectors with a valid grid are updated; GetGrid casts, so a non-grid
+            // value on a flow connector throws.
+            foreach (GridNative.GridHandle item in from grid in from connector in this.IEnumerable_6
+                where ConnectorExtensions.IsFlowKind(connector)
+                    select this.GetGrid(connector)
+                where grid.Boolean_0
+                    select grid)
+            {
+                GridNative.GridOperations.SetGridState(item, (int)state);
+            }
+        }
+
+        /// <summary>
+        /// Priority order: locked, selected, highlighted, paused, then default; only the first true
+        /// flag shows.
+        /// </summary>
+        private Enum70 GetGridState()
+        {
+            if (this.IsLocked) return Enum70.const_1;
+            if (this.IsSelected) return Enum70.const_4;
+            if (this.IsHighlighted) return Enum70.const_3;
+            if (this.IsPaused) return Enum70.const_2;
+            return Enum70.const_0;
+        }
+
+        /// <summary>
+        /// RGB grids and plain grids use separate release calls; invalid handles and ramps are
+        /// skipped.
+        /// </summary>
+        private void ReleaseValue(object value)
+        {
+            if (value is GridNative.GridHandle grid)
+            {
+                if (grid.Boolean_0)
+                {
+                    if (GridNative.GridKinds.smethod_10(grid))
+                    {
+                        GridNative.GridOperations.ReleaseRgbGrid(grid);
+                        return;
+                    }
+                    GridNative.GridOperations.DeleteGrid(grid);
+                    return;
+                }
+            }
+            else if (value is GridNative.ColorRampResult)
+            {
+                GridNative.ColorRampResult colorRamp = (GridNative.ColorRampResult)value;
+                if (GridNative.HandleValidity.smethod_0(colorRamp))
+                {
+                    GridNative.GridOperations.DeleteTerrainColorRamp(colorRamp);
+                }
+            }
+        }
+
+        private GridNative.GridHandle GetGrid(Graph.ConnectorDefinition connector)
+        {
+            return (GridNative.GridHandle)this.GetValue<int>(connector.Int32_0);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Events a node's log records.
+	/// </summary>
+	public enum NodeLogEvent
+	{
+		Created,
+		Deleted,
+		Computed,
+		Failed
+	}
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using Graph;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Ids recorded here are translated before every lookup, so callers can keep using the ids they
+	/// knew before registration.
+	/// </summary>
+	public sealed class ObjectIdRemapper : NodeFactory
+	{
+		private Dictionary<int, int> IdMap { get; set; } = new Dictionary<int, int>();
+
+		public void RecordMapping(NodeDescriptor descriptor, int id)
+		{
+			base.vmethod_1(descriptor);
+			// A later mapping for the same id replaces the earlier one.
+			this.IdMap[id] = descriptor.GClass187_0.Int32_0;
+		}
+
+		public override bool HasItem(int id)
+		{
+			return base.HasItem(this.MapId(id));
+		}
+
+		public override GraphNode GetItem(int id)
+		{
+			return base.GetItem(this.MapId(id));
+		}
+
+		public override GraphNode FindByReference(GraphNode node)
+		{
+			NodeDescriptor descriptor = this.list_0.Find((NodeDescriptor candidate) => candidate.GClass187_0.Int32_0 == this.MapId(node.GClass187_0.Int32_0));
+			if (descriptor == null)
+			{
+				return null;
+			}
+			return descriptor.GDelegate13_0(node);
+		}
+
+		public int FindKeyByValue(int value)
+		{
+			// Throws if no recorded id maps to this value; with several, the first in dictionary
+			// order wins.
+			return (from pair in this.IdMap
+					where pair.Value == value
+					select pair).First<KeyValuePair<int, int>>().Key;
+		}
+
+		private static bool IsTemporary(NodeModel model)
+		{
+			return model.Int32_0 >= 1000000 && model.Int32_0 <= 1999999;
+		}
+
+		/// <summary>
+		/// Ids with no recorded mapping pass through unchanged.
+		/// </summary>
+		private int MapId(int id)
+		{
+			int result;
+			if (this.IdMap.TryGetValue(id, out result))
+			{
+				return result;
+			}
+			return id;
+		}
+	}
+}

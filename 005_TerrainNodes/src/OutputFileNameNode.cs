@@ -1,0 +1,51 @@
+using TerrainNodes;
+using Graph;
+using Core;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+	public sealed class OutputFileNameNode : JobBase
+	{
+		private readonly ActivatedNode<FileSettings> node;
+
+		public OutputFileNameNode(ActivatedNode<FileSettings> activatedNode, NodeCallback callback)
+			: base(activatedNode, callback)
+		{
+			node = activatedNode;
+		}
+
+		public override void RefreshFileName()
+		{
+			// A missing or non-string value counts as empty, so the first name set is compared
+			// against "".
+			string text = node.GetValue<ConnectorId>(ConnectorId.PrimaryOutputFileName) as string ?? "";
+			string text2 = node.Instance.FileName;
+			node.SetValue(ConnectorId.PrimaryOutputFileName, text2);
+			// An empty name leaves the node in const_0; any other name marks it changed.
+			node.GEnum125_0 = (HasFileName(text2) ? NodeState.Changed : NodeState.const_0);
+			// The change message is only published when the name actually differs.
+			if (text2 != text)
+			{
+				MessageBus.imethod_0(new FileNameChangedCommand(OutputNameKind.const_0, node, ConnectorId.PrimaryOutputFileName, text, text2));
+			}
+		}
+
+		public bool HasFileName(string fileName)
+		{
+			return fileName != "";
+		}
+
+		public override ITask CreateEditor()
+		{
+			return null;
+		}
+
+		public override ITask CreateEditorView()
+		{
+			return null;
+		}
+
+		private IMessageBus MessageBus => ServiceLocator.smethod_1<IMessageBus>();
+	}
+}

@@ -1,0 +1,10 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Single member, so the default is the only value.
+	/// </summary>
+	public enum OutputNameKind
+	{
+		Default
+	}
+}

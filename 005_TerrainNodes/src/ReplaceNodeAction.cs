@@ -1,0 +1,70 @@
+using Core;
+using Graph;
+
+namespace TerrainNodes
+{
+    internal sealed class ReplaceNodeAction : IAction
+    {
+        private readonly BaseNode oldValue;
+
+        private readonly BaseNode newValue;
+
+        private readonly BaseNode oldKey;
+
+        private readonly BaseNode newKey;
+
+        private readonly NodeBase node;
+
+        public ReplaceNodeAction(BaseNode oldValue, BaseNode newValue, BaseNode oldKey, BaseNode newKey, NodeBase node)
+        {
+            this.oldValue = oldValue;
+            this.newValue = newValue;
+            this.oldKey = oldKey;
+            this.newKey = newKey;
+            this.node = node;
+        }
+
+        /// <summary>
+        /// Removes the old key before adding the new one; Add would throw if newKey were already
+        /// present.
+        /// </summary>
+        public void Apply()
+        {
+            Mapper.ReferenceMap.Remove(oldKey);
+            Mapper.ReferenceMap.Add(newKey, newValue);
+        }
+
+        /// <summary>
+        /// Undo mirrors Apply, restoring the old key with its old value.
+        /// </summary>
+        public void Undo()
+        {
+            Mapper.ReferenceMap.Remove(newKey);
+            Mapper.ReferenceMap.Add(oldKey, oldValue);
+        }
+
+        public void Redo()
+        {
+            Apply();
+        }
+
+        public string Description
+        {
+            get
+            {
+                return "Action_ReplaceGraphObjectInsideComponentNode (internal action)";
+            }
+        }
+
+        /// <summary>
+        /// Assumes the node's owner is a ReferenceMapper; the cast throws otherwise.
+        /// </summary>
+        private ReferenceMapper Mapper
+        {
+            get
+            {
+                return (ReferenceMapper)node.Owner;
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using GridNative;
+using Core;
+using System;
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Undo action that puts back a replaced mask grid. When the action owns its grid, the grid is
+	/// freed on dispose unless it was restored.
+	/// </summary>
+	internal sealed class RestoreMaskAction : IDisposable, IDescribedCommand, IAction
+	{
+		private readonly ActivatedNode<MaskReference> node;
+		private readonly GridHandle mask;
+		private readonly bool ownsMask;
+		private bool restored;
+		public RestoreMaskAction(ActivatedNode<MaskReference> node, GridHandle mask, bool ownsMask = false)
+		{
+			this.node = node;
+			this.mask = mask;
+			this.ownsMask = ownsMask;
+		}
+		public void Dispose()
+		{
+			if (this.ownsMask && !this.restored)
+			{
+				GridOperations.DeleteGrid(this.mask);
+			}
+		}
+		public IAction CreateCopy(object target)
+		{
+			ActivatedNode<MaskReference> instance = (ActivatedNode<MaskReference>)target;
+			// The copy is locked and owned by the new action, so each copy frees its own grid.
+			GridHandle copy = GridOperations.CopyMask(this.mask);
+			GridOperations.LockGrid(copy);
+			return new RestoreMaskAction(instance, copy, true);
+		}
+		public void DeleteMask()
+		{
+			// Deletes the node's current mask, not the one held here; it must run before
+			// RestoreMask, which replaces it.
+			GridOperations.DeleteGrid(this.node.Instance.Mask);
+		}
+		public void RestoreMask()
+		{
+			// After this the node holds the grid, so Dispose no longer frees it.
+			this.node.Instance.Mask = this.mask;
+			this.restored = true;
+		}
+		public void Commit()
+		{
+		}
+		public string Description
+		{
+			get
+			{
+				return "Restore mask (internal action)";
+			}
+		}
+	}
+}

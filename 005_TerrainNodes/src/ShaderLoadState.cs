@@ -1,0 +1,12 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Declaration order follows load progress.
+	/// </summary>
+	public enum ShaderLoadState
+	{
+		NotLoaded,
+		Loading,
+		Loaded
+	}
+}

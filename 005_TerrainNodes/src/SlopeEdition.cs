@@ -1,0 +1,11 @@
+namespace TerrainNodes
+{
+	/// <summary>
+	/// Slope values are entered either as degrees or as percent.
+	/// </summary>
+	public enum SlopeEdition
+	{
+		Degrees,
+		Percent
+	}
+}

@@ -1,0 +1,219 @@
+using NodeAssembly.Data.Nodes;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TerrainNodes
+{
+    /// <summary>
+    /// Forwards grid data from one flow-kind input to the output; most overrides narrow the inputs
+    /// to that single connector unless Boolean_1 is set on the node.
+    /// </summary>
+    public abstract class SubpartNode : SubpartNodeBase
+    {
+        // constructors
+        public SubpartNode(NodeBase node, NodeCallback callback) : base(node, callback)
+        {
+        }
+
+        public override void RefreshOutput()
+        {
+            // Uses the base tile info when any flow-kind connector is present, otherwise this
+            // node's own; falls back to the shared default when the chosen one is null.
+            TileInfo entry = this.GClass198_0.IEnumerable_8.Any(connector => ConnectorExtensions.IsFlowKind(connector)) ? base.GClass547_1 : this.GClass547_1;
+            if (entry == null)
+            {
+                entry = NodeDefaults.gclass547_0;
+            }
+            this.method_31(entry);
+        }
+
+        public override GridNative.GridSubpart CreateUpdateSubpart(TaskKind kind, GridNative.GridRequest request)
+        {
+            return GridNative.GridOperations.CreateSubpartToUpdate(this.method_47(kind), request);
+        }
+
+        public override GridNative.GridSubpart TryCreateAccurateSubpart(TaskKind kind, GridNative.GridSubpart subpart)
+        {
+            // Only inputs that are both linked and carry a grid value are checked; an empty set
+            // passes All, so the accurate subpart is then returned.
+            IEnumerable<Graph.ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.method_2(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
+            GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
+            // If every input can supply the accurate subpart it is kept; otherwise it is deleted
+            // here so it is not leaked and the caller gets the original subpart back.
+            if (inputs.All(connector => this.method_50(kind, kind, ConnectorExtensions.GetConnectorId(connector), accurateSubpart)))
+            {
+                return accurateSubpart;
+            }
+            GridNative.GridOperations.DeleteSubpart(accurateSubpart);
+            return subpart;
+        }
+
+        public override GridNative.GridSubpart GetSubpartForConnector(ref TaskKind kind, GridNative.GridSubpart subpart, NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            GridNative.GridSubpart result = subpart;
+            // Only the flow connector receives the requested subpart; any other connector gets an
+            // empty one, so no work is requested from it.
+            if (this.IsConnectorPresent && connectorId == this.FlowConnectorId.Value)
+            {
+                return result;
+            }
+            return GridNative.GridOperations.CreateEmptySubpart();
+        }
+
+        public override GridNative.GridSubpart PassThroughSubpart(TaskKind kind, GridNative.GridSubpart subpart, NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            return subpart;
+        }
+
+        public override bool IsSubpartUpToDate(TaskKind kind, GridNative.GridSubpart subpart)
+        {
+            // Without a matching flow connector there is nothing to wait for, so the subpart
+            // counts as up to date.
+            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.GClass198_0.method_1(this.FlowConnectorId.Value))), subpart);
+        }
+
+        public override ITask CombineInputTasks(TaskKind kind, GridNative.GridSubpart subpart)
+        {
+            // One task per flow-kind connector; a single task is returned as is rather than
+            // wrapped.
+            List<ITask> list = new List<ITask>(
+                from connector in this.GClass198_0.IEnumerable_6
+                where ConnectorExtensions.IsFlowKind(connector)
+                select this.CreateInputTask(connector, subpart));
+            if (list.Count == 1)
+            {
+                return list[0];
+            }
+            return new CombinedInputTask(list);
+        }
+
+        /// <summary>
+        /// With Boolean_1 clear, only connectors whose direction equals the enum default are kept.
+        /// </summary>
+        public override IEnumerable<Graph.ConnectorDefinition> FilteredInputs => ((Graph.BaseNode)this.GClass198_0).Boolean_1 ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(Graph.ConnectorDirection));
+
+        /// <summary>
+        /// False for connectors listed in ConnectorList and when there is no flow connector;
+        /// otherwise true when the kind matches the flow connector's kind.
+        /// </summary>
+        protected bool IsSameKindAsConnector(Graph.ConnectorDefinition connector)
+        {
+            bool result;
+
+            if (this.ConnectorList.Contains(ConnectorExtensions.GetConnectorId(connector)))
+            {
+                result = false;
+            }
+            else if (this.FlowConnectorId != null)
+            {
+                result = (ConnectorExtensions.GetConnectorKind(connector) == ConnectorExtensions.GetConnectorKind(this.GClass198_0.method_1(this.FlowConnectorId.Value)));
+            }
+            else
+            {
+                result = false;
+            }
+
+            return result;
+        }
+
+        // helper properties and methods
+        protected override IEnumerable<Graph.ConnectorDefinition> ConnectorInputs
+        {
+            get
+            {
+                IEnumerable<Graph.ConnectorDefinition> result;
+
+                if (((Graph.BaseNode)this.GClass198_0).Boolean_1)
+                {
+                    result = base.ConnectorInputs;
+                }
+                else if (IsConnectorPresent)
+                {
+                    // With Boolean_1 clear, the flow connector is the only input, and none at all
+                    // when it is absent or of another kind.
+                    result = new[] { this.GClass198_0.method_1(this.FlowConnectorId.Value) };
+                }
+                else
+                {
+                    result = Enumerable.Empty<Graph.ConnectorDefinition>();
+                }
+
+                return result;
+            }
+        }
+
+        protected override IEnumerable<Graph.ConnectorLink> MappedOutputs
+        {
+            get
+            {
+                return ((Graph.BaseNode)this.GClass198_0).Boolean_1 ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
+            }
+        }
+
+        protected List<NodeAssembly.Data.Nodes.ConnectorId> ConnectorList
+        {
+            get => connectorList;
+            private set => this.connectorList = value;
+        }
+
+        /// <summary>
+        /// The connector checked depends on the first set flag of Boolean_13, Boolean_14,
+        /// Boolean_15, with 11002 as the fallback.
+        /// </summary>
+        protected virtual bool IsConnectorPresent => this.IsSameKindAsConnector(this.GClass198_0.method_1(Boolean_13 ? (NodeAssembly.Data.Nodes.ConnectorId)2001 :
+                                                                       (Boolean_14 ? (NodeAssembly.Data.Nodes.ConnectorId)4001 :
+                                                                            (Boolean_15 ? (NodeAssembly.Data.Nodes.ConnectorId)10002 : (NodeAssembly.Data.Nodes.ConnectorId)11002))));
+        // helpers
+        private ITask CreateInputTask(Graph.ConnectorDefinition connector, GridNative.GridSubpart subpart)
+        {
+            GridNative.GridHandle source = this.imethod_33(ConnectorExtensions.GetConnectorId(connector));
+            ITask result;
+            // A same-kind input is copied into the flow connector's grid, using the RGB copy
+            // unless smethod_6 or smethod_7 holds for the target.
+            if (this.IsSameKindAsConnector(connector))
+            {
+                GridNative.GridHandle target = this.imethod_33(this.FlowConnectorId.Value);
+                if (!GridNative.GridKinds.smethod_6(target) && !GridNative.GridKinds.smethod_7(target))
+                {
+                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
+                    return result;
+                }
+
+                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
+            }
+            else if (!GridNative.GridKinds.smethod_6(source) && !GridNative.GridKinds.smethod_7(source))
+            {
+                if (GridNative.GridKinds.smethod_8(source))
+                {
+                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.GStruct0_4, subpart, this.defaultColor));
+                    return result;
+                }
+
+                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.GStruct0_4, subpart));
+            }
+            else
+            {
+                // All remaining inputs are filled with a constant 0.
+                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantGridTask(source, subpart, 0f));
+            }
+
+            return result;
+        }
+        // private helper properties and methods
+        private System.Collections.Generic.List<NodeAssembly.Data.Nodes.ConnectorId> connectorList = new System.Collections.Generic.List<NodeAssembly.Data.Nodes.ConnectorId>();
+
+        /// <summary>
+        /// Null when no flow-kind connector exists; callers reading .Value rely on
+        /// IsConnectorPresent or a null check first.
+        /// </summary>
+        private System.Nullable<NodeAssembly.Data.Nodes.ConnectorId> FlowConnectorId => this.GClass198_0.IEnumerable_4.Where(connector => ConnectorExtensions.IsFlowKind(connector))
+                                                                                          .Select(connector => (System.Nullable<NodeAssembly.Data.Nodes.ConnectorId>)ConnectorExtensions.GetConnectorId(connector))
+                                                                                          .FirstOrDefault();
+
+        private bool IsLinked(Graph.ConnectorDefinition connector) => this.GClass198_0.method_2(connector.Int32_0);
+
+        private Graph.ConnectorLink GetLink(Graph.ConnectorDefinition connector) => this.GClass198_0.method_4(connector.Int32_0);
+
+        private readonly Core.ColorRampEntry defaultColor = new Core.ColorRampEntry(1f, 1f, 1f);
+    }
+}

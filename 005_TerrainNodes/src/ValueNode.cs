@@ -1,0 +1,42 @@
+using Graph;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+    public class ValueNode : FloatValueNode
+    {
+        public ValueNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
+        public int IntValue
+        {
+            get
+            {
+                return (int)this.ComputeValue();
+            }
+        }
+        protected override float ComputeValue()
+        {
+            bool isConnected = ((BaseNode)this.Node).IsInputConnected;
+            float result;
+            if (isConnected)
+            {
+                // The linked input is clamped to 0..1, and the current checked state is the
+                // fallback.
+                result = (float)this.GetClampedIntInput(this.HostNode, this.Checkbox.Connector, this.Checkbox.Checked ? 1 : 0, 0, 1);
+            }
+            else
+            {
+                // When unconnected, the default state is used rather than the current Checked
+                // flag.
+                result = (float)(this.Checkbox.DefaultChecked ? 1 : 0);
+            }
+            return result;
+        }
+        private CheckboxNode Checkbox
+        {
+            get
+            {
+                return (CheckboxNode)this.Node.Data;
+            }
+        }
+    }
+}
