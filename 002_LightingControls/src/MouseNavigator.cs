@@ -221,7 +221,7 @@ namespace LightingControls
 
 		private void ShowCursorForm(Control control)
 		{
-			Form owner = GClass42.smethod_1<GInterface24>().Form_0;
+			Form owner = GClass42.smethod_1<GInterface24>().MainForm;
 			this.cursorForm.Show(owner);
 			this.UpdateCursorImage();
 			Point screen = control.PointToScreen(this.anchor);

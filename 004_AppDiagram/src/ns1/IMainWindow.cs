@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace ns1
+{
+	/// <summary>
+	/// The program's main window, the owner of the dialogs (002 calls it GInterface24).
+	/// </summary>
+	public interface IMainWindow
+	{
+		Form MainForm { get; }
+	}
+}

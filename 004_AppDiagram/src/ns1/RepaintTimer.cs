@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+namespace ns1
+{
+	public delegate void TimerTickHandler(object sender, EventArgs e, float elapsed);
+
+	/// <summary>
+	/// A WinForms timer for repaints and animations; each tick passes the seconds elapsed since
+	/// the previous one (002 calls it GClass19).
+	/// </summary>
+	public class RepaintTimer : IDisposable
+	{
+		private readonly Timer timer = new Timer();
+
+		private readonly Stopwatch stopwatch = new Stopwatch();
+
+		public event TimerTickHandler Elapsed;
+
+		public event TimerTickHandler Event_0
+		{
+			add => Elapsed += value;
+			remove => Elapsed -= value;
+		}
+
+		public RepaintTimer(int intervalMilliseconds)
+		{
+			timer.Interval = intervalMilliseconds;
+			timer.Tick += OnTick;
+		}
+
+		public bool IsRunning => timer.Enabled;
+
+		public void StartTimer()
+		{
+			if (!timer.Enabled)
+			{
+				stopwatch.Restart();
+				timer.Start();
+			}
+		}
+
+		public void method_0() => StartTimer();
+
+		public void Stop()
+		{
+			timer.Stop();
+			stopwatch.Stop();
+		}
+
+		public void Dispose()
+		{
+			timer.Dispose();
+		}
+
+		private void OnTick(object sender, EventArgs e)
+		{
+			float elapsed = (float)stopwatch.Elapsed.TotalSeconds;
+			stopwatch.Restart();
+			Elapsed?.Invoke(this, e, elapsed);
+		}
+	}
+}
