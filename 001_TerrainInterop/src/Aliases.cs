@@ -5,3 +5,4 @@ global using ColorRampHandle = GridNative.ColorRampResult;
 global using GridLayer = Core.GridTransform;
 global using GpuParameter = ns1.ValueRange;
 global using GridHandle = GridNative.GridHandle;
+global using CameraHandle = GridNative.GridRequest;

@@ -2,14 +2,15 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Runtime.CompilerServices;
+using TerrainInterop;
 
-namespace TerrainInterop
+namespace GridNative
 {
     /// <summary>
     /// Class making communication with the TerrainDll dynamic library possible.
     /// Usage : add the using TerrainInterop at the beginning of the CS files making a DLL call to TerrainDll.dll
     /// </summary>
-    public static class TerrainNative2
+    public static class GridOperations
     {
         /// <summary>
         /// No EntryPoint is given, so every function below is looked up in this library by its

@@ -1,8 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using ns1;
+using TerrainInterop;
 
-namespace TerrainInterop
+namespace GridNative
 {
 	/// <summary>
 	/// Static P/Invoke table for the native terrain library; every entry resolves by its exact
@@ -12,7 +13,7 @@ namespace TerrainInterop
 	/// ANSI. The file-name parameters that carry an explicit LPWStr attribute are the only UTF-16
 	/// strings. A bool without MarshalAs is passed as a 4-byte Win32 BOOL.
 	/// </summary>
-	public static class TerrainNativeMethods
+	public static class GridTaskRunner
 	{
 		private const string DllName = "TerrainDll.dll";
 
@@ -225,7 +226,7 @@ namespace TerrainInterop
 		public static extern TerrainTask CreateColorMapFromRGBTask(GridHandle output, GridHandle red, GridHandle green, GridHandle blue, GridLayer inputLayer, GridLayer outputLayer, SubpartHandle subpart);
 
 		[DllImport("TerrainDll.dll", EntryPoint = "CreateSplitColorMapIntoRGBTask")]
-		public static extern TerrainTask CreateSplitColorMapIntoRGBTask(GridHandle input, GridHandle red, GridHandle green, GridHandle blue, SubpartHandle subpart);
+		public static extern TerrainTask CreateSplitColorMapIntoRGBTask(GridHandle red, GridHandle green, GridHandle blue, GridHandle input, SubpartHandle subpart);
 
 		[DllImport("TerrainDll.dll", EntryPoint = "CreateNormalMapFromTerrainTask")]
 		public static extern TerrainTask CreateNormalMapFromTerrainTask(GridHandle output, GridHandle input, SubpartHandle subpart);

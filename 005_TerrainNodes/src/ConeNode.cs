@@ -22,7 +22,7 @@ namespace TerrainNodes
 			float height = this.CurrentMaxHeight;
 			// The value passed as radius is the cone's half angle in radians.
 			float radius = this.GetEffectiveAngle();
-			GridTask task = GridTaskRunner.CreateConeTask(outputGrid, height, radius, subpart);
+			GridTask task = GridTaskRunner.CreateConeTask(outputGrid, radius, height, subpart);
 			return base.WrapTask(kind, task);
 		}
 		public float ComputeAngleFromHeights(float minHeight, float maxHeight)

@@ -8,7 +8,7 @@ namespace TerrainNodes
 	/// </summary>
 	public interface IFlowSimulationNode
 	{
-		List<Core.GridPiece> GetSubpartPieces();
+		List<GridPiece> GetSubpartPieces();
 
 		GridNative.GridHandle GetOutputTerrain();
 	}

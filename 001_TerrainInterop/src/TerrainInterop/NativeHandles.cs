@@ -16,9 +16,6 @@ namespace TerrainInterop
 	public struct MeshHandle : INativeHandle { public IntPtr Handle { get; set; } }
 
 	[StructLayout(LayoutKind.Sequential)]
-	public struct CameraHandle : INativeHandle { public IntPtr Handle { get; set; } }
-
-	[StructLayout(LayoutKind.Sequential)]
 	public struct LightHandle : INativeHandle { public IntPtr Handle { get; set; } }
 
 	[StructLayout(LayoutKind.Sequential)]
