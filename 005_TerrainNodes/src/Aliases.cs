@@ -11,3 +11,6 @@ global using ComputeShaders = TerrainInterop.GraphicsNative;
 global using IntSlotPool = TerrainInterop.ProfilerNative;
 global using GeometryKernel = TerrainInterop.TerrainNative;
 global using GridPiece = ns1.ValueRange;
+global using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
+global using DefaultValueAttribute = System.ComponentModel.DefaultValueAttribute;
+global using ColorRampEntry = ns1.ClearValue;

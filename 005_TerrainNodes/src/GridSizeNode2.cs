@@ -64,7 +64,7 @@ namespace TerrainNodes
                 NodeBase _global = this.GridNode;
                 // It ensures compatibility with the type of global node and method.
                 IGridCell _entity = (IGridCell)Activator.CreateInstance(_global.GInterface61_0.GetType());
-                ((ICopyable)_entity).imethod_2((ICopyable)_global.GInterface61_0);
+                ((ICopyable)_entity).CopyFrom((ICopyable)_global.GInterface61_0);
                 // Row and Column cut the float down to an int, so 12.9 becomes 12.
                 float _val = (float)_connectorOfValue.Value;
                 switch (_connectorOfValue.Connector)

@@ -1,11 +1,12 @@
-namespace TerrainNodes {
+namespace Core {
     using GridNative;
+    using TerrainNodes;
     using Core;
 
     /// <summary>
     /// Builds grid-to-grid transform matrices and compares grid sizes.
     /// </summary>
-    public static class GridTransform {
+    public partial class GridTransform {
         /// <summary>
         /// Composed innermost first: translate, source centering, aspect, rotation, cell ratio,
         /// scale, then target centering, so rotation and scale pivot about the grid centers.

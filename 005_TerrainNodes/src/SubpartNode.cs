@@ -214,6 +214,6 @@ namespace TerrainNodes
 
         private Graph.ConnectorLink GetLink(Graph.ConnectorDefinition connector) => this.GClass198_0.method_4(connector.Int32_0);
 
-        private readonly Core.ColorRampEntry defaultColor = new Core.ColorRampEntry(1f, 1f, 1f);
+        private readonly ColorRampEntry defaultColor = new ColorRampEntry(1f, 1f, 1f);
     }
 }

@@ -113,6 +113,10 @@ namespace TerrainNodes
 			}
 		}
 
+		bool IExpiring.HasExpiredEntries() => this.HasWorkToDo();
+
+		void IExpiring.RemoveExpired() => this.DoWork();
+
 		/// <summary>
 		/// Each call finishes at most one completed task and starts at most one new task.
 		/// </summary>

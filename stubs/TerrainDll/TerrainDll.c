@@ -581,3 +581,8 @@ BOOL IsPythonTaskSuccessful(void *task) { return get(task, TASK) != NULL; }
 char *GetPythonTaskError(void *task) { return copyText(""); }
 void GetPythonTaskOutputFloatValues(void *task, float *values, int count) { if (values && count > 0) memset(values, 0, count * sizeof(float)); }
 void GetPythonTaskOutputFileNameValues(void *task, WCHAR **fileNames, int count) { }
+
+/* ---- Profiler sections: nothing is measured ---- */
+
+void ProfilerStart(const char *name) { }
+void ProfilerStop(void) { }
