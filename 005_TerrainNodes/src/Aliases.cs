@@ -14,3 +14,4 @@ global using GridPiece = ns1.ValueRange;
 global using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 global using DefaultValueAttribute = System.ComponentModel.DefaultValueAttribute;
 global using ColorRampEntry = ns1.ClearValue;
+global using ComponentKeys = TerrainNodes.CommandStrings;
