@@ -6,6 +6,8 @@ namespace TerrainNodes
 	public enum AngleEdition
 	{
 		Degrees,
-		Radians
+		Radians,
+		Angle = Degrees,
+		Secondary = Radians
 	}
 }

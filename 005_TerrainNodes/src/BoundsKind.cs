@@ -8,6 +8,12 @@ namespace TerrainNodes
 		Unbounded,
 		Minimum,
 		Maximum,
-		Both
+		Both,
+		Height = Unbounded,
+		Mask = Minimum,
+		Color = Maximum,
+		Vector = Both,
+		const_0 = Unbounded,
+		const_1 = Minimum
 	}
 }

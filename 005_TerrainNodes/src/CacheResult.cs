@@ -6,6 +6,10 @@ namespace TerrainNodes
 	public enum CacheResult
 	{
 		Hit,
-		Miss
+		Miss,
+		Success = Hit,
+		Failure = Miss,
+		const_0 = Hit,
+		const_1 = Miss
 	}
 }

@@ -6,6 +6,8 @@ namespace TerrainNodes
 	public enum ChangeKind
 	{
 		Value,
-		Structure
+		Structure,
+		Normal = Value,
+		Internal = Structure
 	}
 }

@@ -26,6 +26,9 @@ namespace TerrainNodes
 		[Description("Raw16")]
 		Raw16,
 		[Description("Raw32")]
-		Raw32
+		Raw32,
+		Bmp8 = Bmp,
+		Tga8 = Tga,
+		Exr32 = Exr
 	}
 }

@@ -6,6 +6,7 @@ namespace TerrainNodes
 	public enum CompileResult
 	{
 		Success,
-		Failure
+		Failure,
+		Failed = Failure
 	}
 }

@@ -6,6 +6,13 @@ namespace TerrainNodes
 	public enum ConnectionChangeKind
 	{
 		Connected,
-		Disconnected
+		Disconnected,
+		Changed = Connected,
+		Replaced = Connected,
+		Updated = Connected,
+		FutureValueUpdating = Connected,
+		const_0 = Connected,
+		Cleared = Disconnected,
+		Removed = Disconnected
 	}
 }

@@ -6,6 +6,11 @@ namespace TerrainNodes
 	public enum CurveMode
 	{
 		Horizontal,
-		Vertical
+		Vertical,
+		Normalized = Horizontal,
+		Clamped = Horizontal,
+		Primary = Horizontal,
+		Absolute = Vertical,
+		Secondary = Vertical
 	}
 }

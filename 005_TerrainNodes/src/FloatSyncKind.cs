@@ -5,6 +5,8 @@ namespace TerrainNodes
 	/// </summary>
 	public enum FloatSyncKind
 	{
-		Default
+		Default,
+		Changed = Default,
+		ValueChanged = Default
 	}
 }

@@ -6,6 +6,8 @@ namespace TerrainNodes
 	public enum HeightMode
 	{
 		Absolute,
-		Relative
+		Relative,
+		Linear = Absolute,
+		const_0 = Absolute
 	}
 }

@@ -6,6 +6,9 @@ namespace TerrainNodes
 	public enum LoadMode
 	{
 		Immediate,
-		Deferred
+		Deferred,
+		Open = Immediate,
+		const_0 = Immediate,
+		Import = Deferred
 	}
 }

@@ -2,11 +2,18 @@ namespace TerrainNodes
 {
 	/// <summary>
 	/// None is 0 and the default.
+	/// By their use: 0 nothing is cached (load from the files), 1 all is cached, 2 part is.
 	/// </summary>
 	public enum LoadMode2
 	{
 		None,
 		Partial,
-		Full
+		Full,
+		const_0 = None,
+		Cached = Partial,
+		Complete = Partial,
+		const_1 = Partial,
+		PartlyCached = Full,
+		const_2 = Full
 	}
 }

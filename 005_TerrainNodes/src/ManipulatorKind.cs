@@ -10,6 +10,11 @@ namespace TerrainNodes
 		TranslationY,
 		ScaleX,
 		ScaleY,
-		Rotation
+		Rotation,
+		OffsetX = TranslationX,
+		TranslateX = TranslationX,
+		OffsetY = TranslationY,
+		TranslateY = TranslationY,
+		Rotate = Rotation
 	}
 }

@@ -8,6 +8,10 @@ namespace TerrainNodes
 		Created,
 		Deleted,
 		Computed,
-		Failed
+		Failed,
+		ScriptChanged,
+		CompileStarted,
+		CompileSucceeded,
+		CompileFailed
 	}
 }

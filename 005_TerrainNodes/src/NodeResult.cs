@@ -6,6 +6,9 @@ namespace TerrainNodes
 	public enum NodeResult
 	{
 		Success,
-		Failure
+		Failure,
+		Handled = Success,
+		NotHandled = Failure,
+		Ignored = Failure
 	}
 }

@@ -6,6 +6,7 @@ namespace TerrainNodes
 	public enum OffsetMode
 	{
 		Absolute,
-		Relative
+		Relative,
+		const_1 = Relative
 	}
 }

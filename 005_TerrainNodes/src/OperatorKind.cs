@@ -9,6 +9,8 @@ namespace TerrainNodes
 		Minus,
 		Multiply,
 		Divide,
-		Modulo
+		Modulo,
+		Add = Plus,
+		Subtract = Minus
 	}
 }

@@ -5,6 +5,8 @@ namespace TerrainNodes
 	/// </summary>
 	public enum OutputNameKind
 	{
-		Default
+		Default,
+		FileNameChanged = Default,
+		const_0 = Default
 	}
 }

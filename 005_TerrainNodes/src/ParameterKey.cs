@@ -37,6 +37,21 @@ namespace TerrainNodes
 		Color4,
 		Export0 = 25000,
 		Export1,
-		Export2
+		Export2,
+		const_1 = Generation1,
+		const_2 = Generation2,
+		const_3 = Generation3,
+		const_6 = Erosion1,
+		const_7 = Erosion2,
+		const_16 = Composition1,
+		const_17 = Composition2,
+		const_18 = Composition3,
+		const_19 = Composition4,
+		const_23 = Color2,
+		const_24 = Color3,
+		Interpolation = Color0,
+		Range = Color1,
+		StopCount = Color2,
+		Stop = Color3
 	}
 }

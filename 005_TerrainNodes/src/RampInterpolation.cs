@@ -6,6 +6,8 @@ namespace TerrainNodes
 	public enum RampInterpolation
 	{
 		Linear,
-		Smooth
+		Smooth,
+		const_0 = Linear,
+		Nearest = Smooth
 	}
 }

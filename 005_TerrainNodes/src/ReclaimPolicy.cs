@@ -7,6 +7,8 @@ namespace TerrainNodes
 	{
 		Keep,
 		Release,
-		Discard
+		Discard,
+		const_0 = Keep,
+		const_1 = Release
 	}
 }

@@ -7,6 +7,7 @@ namespace TerrainNodes
 	{
 		Idle,
 		Running,
-		Stopped
+		Stopped,
+		Cancelled = Stopped
 	}
 }

@@ -6,6 +6,7 @@ namespace TerrainNodes
 	public enum SaveMode
 	{
 		Immediate,
-		Deferred
+		Deferred,
+		External = Deferred
 	}
 }

@@ -7,6 +7,8 @@ namespace TerrainNodes
 	{
 		NotLoaded,
 		Loading,
-		Loaded
+		Loaded,
+		Unloaded = NotLoaded,
+		Pending = Loading
 	}
 }

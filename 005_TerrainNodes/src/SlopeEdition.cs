@@ -6,6 +6,8 @@ namespace TerrainNodes
 	public enum SlopeEdition
 	{
 		Degrees,
-		Percent
+		Percent,
+		Angle = Degrees,
+		Primary = Degrees
 	}
 }

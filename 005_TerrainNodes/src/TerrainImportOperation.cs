@@ -103,9 +103,9 @@ namespace TerrainNodes
 
 		public override ITask CreateTaskForSubpart(TaskKind kind, GridSubpart subpart)
 		{
-			// With the cache feature off the mode is always Full, whatever the service would
+			// With the cache feature off the mode is always None (load all from the files), whatever the service would
 			// report.
-			LoadMode2 mode = IsFeatureEnabled ? GetLoadMode() : LoadMode2.Full;
+			LoadMode2 mode = IsFeatureEnabled ? GetLoadMode() : LoadMode2.None;
 			bool flag = mode == LoadMode2.Cached;
 			bool flag2 = mode == LoadMode2.PartlyCached;
 			if (flag)
