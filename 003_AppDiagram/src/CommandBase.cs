@@ -255,6 +255,68 @@ namespace App.Diagram
             this.Executor.Execute((ICommand)command);
         }
 
+        public bool CanUndo => this.Executor.CanUndo;
+
+        public bool CanRedo => this.Executor.CanRedo;
+
+        #region Notices
+        // Each change is announced on the command bus; exclusive and inclusive tell the views
+        // whether to leave the selection alone or to add the items to it.
+        protected void NotifyNodeChanged(NodeAction action, WorldState node, bool exclusive, bool inclusive) =>
+            this.CommandBus.Execute(new GraphObjectReference(action, node) { IsExclusive = exclusive, IsInclusive = inclusive });
+
+        protected void method_8(NodeAction action, WorldState node, bool exclusive, bool inclusive) =>
+            this.NotifyNodeChanged(action, node, exclusive, inclusive);
+
+        protected void method_9(NodeAction action, SlotPair link, bool exclusive, bool inclusive) =>
+            this.CommandBus.Execute(new GraphObjectReference(action, link) { IsExclusive = exclusive, IsInclusive = inclusive });
+
+        protected void NotifyGroupChanged(GroupAction action, ColoredShape group, bool exclusive, bool inclusive) =>
+            this.CommandBus.Execute(new ItemSelector(action, group) { IsExclusive = exclusive, IsInclusive = inclusive });
+
+        protected void method_10(GroupAction action, ColoredShape group, bool exclusive, bool inclusive) =>
+            this.NotifyGroupChanged(action, group, exclusive, inclusive);
+
+        protected void method_12(NodeAction action, List<SlotPair> links, bool exclusive, bool inclusive) =>
+            this.CommandBus.Execute(new GraphObjectReference(action, links) { IsExclusive = exclusive, IsInclusive = inclusive });
+
+        protected void method_14(ComponentAction action, NodeModel model) =>
+            this.CommandBus.Execute(new NodeReference(action, model));
+
+        protected void method_15(CommandPhase phase, NodeModel model) =>
+            this.CommandBus.Execute(new ComponentNodeReference(phase, (ComponentNodeModel)model));
+
+        protected void NotifyNodesAdded(List<WorldState> nodes) =>
+            this.CommandBus.Execute(new GraphObjectReference(NodeAction.AddedMany, nodes));
+
+        protected void NotifyNodesRemoving(List<WorldState> nodes) =>
+            this.CommandBus.Execute(new GraphObjectReference(NodeAction.RemovingMany, nodes));
+
+        protected void NotifyNodesRemoved(List<WorldState> nodes) =>
+            this.CommandBus.Execute(new GraphObjectReference(NodeAction.RemovedMany, nodes));
+
+        protected void NotifyGroupsAdded(List<ColoredShape> groups, bool hasNodes = false) =>
+            this.CommandBus.Execute(new ItemSelector(GroupAction.AddedMany, groups) { IsInclusive = hasNodes });
+
+        protected void NotifyGroupsRemoving(List<ColoredShape> groups) =>
+            this.CommandBus.Execute(new ItemSelector(GroupAction.RemovingMany, groups));
+
+        protected void NotifyGroupsRemoved(List<ColoredShape> groups) =>
+            this.CommandBus.Execute(new ItemSelector(GroupAction.RemovedMany, groups));
+
+        /// <summary>
+        /// Adds component models to a board, as pasting component nodes needs them there.
+        /// </summary>
+        protected void AddChildBoards(List<NodeModel> models, Board board) => models.ForEach(delegate (NodeModel model) {
+            board.AddChildBoard(model);
+            this.method_14(ComponentAction.Added, model); });
+
+        protected void RemoveChildBoards(List<NodeModel> models, Board board) => models.ForEach(delegate (NodeModel model) {
+            this.method_14(ComponentAction.Removing, model);
+            board.RemoveChildBoard(model);
+            this.method_14(ComponentAction.Removed, model); });
+        #endregion
+
         /// <summary>
         /// Resolved on every access rather than cached, so a replaced registration takes effect on
         /// the next command.

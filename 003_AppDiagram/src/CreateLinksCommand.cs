@@ -28,6 +28,8 @@ namespace App.Diagram
             return command;
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public void Execute()
         {
             // The links are read before the actions run, so the notification lists the links as
@@ -128,6 +130,8 @@ namespace App.Diagram
             return new CopyGraphObjectsCommand(tuple.Item1, tuple.Item2, this.items, this.location, this.ownerBoard, false);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public virtual void Execute()
         {
             // Child boards are added before the nodes that refer to them and are removed only
@@ -198,7 +202,7 @@ namespace App.Diagram
             // layout is kept; copies and originals pair up by position in their lists.
             Point2 offset = Point2.Subtract(location, this.GetMinimum(originals));
             this.groups = new List<ColoredShape>(copies);
-            foreach (Tuple<ColoredShape, ColoredShape> pair in CollectionUtil.Zip(this.groups, originals))
+            foreach (Tuple<ColoredShape, ColoredShape> pair in this.groups.Zip(originals, Tuple.Create))
             {
                 pair.Item1.Location = Point2.Add(pair.Item2.Location, offset);
             }
@@ -213,6 +217,8 @@ namespace App.Diagram
             // new copies relative to this command's copies.
             return new CopyGroupsCommand(tuple.Item1, tuple.Item2, this.groups, this.location, this.hasNodes);
         }
+
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
 
         public void Execute()
         {
@@ -286,6 +292,8 @@ namespace App.Diagram
             return null;
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public void Execute()
         {
             // The replacement node is created before the old objects are deleted; undo runs the
@@ -342,6 +350,8 @@ namespace App.Diagram
                 this.oldSize, this.newSize);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public void Execute()
         {
             // Location and size are set together and then announced once as a resize.
@@ -387,6 +397,8 @@ namespace App.Diagram
             // The same offset is applied to the new group.
             return new MoveGroupCommand(board, group, this.offset);
         }
+
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
 
         public override string Description
         {

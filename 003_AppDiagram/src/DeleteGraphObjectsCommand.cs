@@ -56,6 +56,8 @@ namespace App.Diagram
             return new DeleteGraphObjectsCommand(board, shapes);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public void Suspend()
         {
             // Only the node part takes part in suspend, hold and finish; group deletion has no

@@ -51,6 +51,8 @@ namespace App.Diagram
             return new DeleteNodeCommand(board, node);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => CreateInstance(state);
+
         public virtual void Suspend()
         {
             // Suspend and Hold send the Removing notice early; the flag stops Execute or Redo from

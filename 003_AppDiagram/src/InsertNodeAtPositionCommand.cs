@@ -44,6 +44,8 @@ namespace App.Diagram
             return new InsertNodeAtPositionCommand(movedNode, link, fromPosition, toPosition);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => Create(state);
+
         public void Execute()
         {
             // The move is added first so Undo reverses it last, after the links and the removed

@@ -54,6 +54,8 @@ namespace App.Diagram
 			return new InsertNodeCommand(targetBoard, insertedNode, link);
 		}
 
+		ICommand ICommandFactory.Rebind(object state) => Create(state);
+
 		public void Execute()
 		{
 			// A null result, when either port is no longer found, makes the next line throw.

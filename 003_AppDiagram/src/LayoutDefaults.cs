@@ -18,5 +18,11 @@ namespace App.Diagram {
         public static readonly Point2 DefaultPadding = new Point2(15f, 15f);
 
         public static readonly float DefaultBorderWidth = 2f;
+
+        public static Point2 gstruct26_0 => DefaultNodeSize;
+
+        public static Point2 gstruct26_3 => DefaultPadding;
+
+        public static Point2 GroupPadding => DefaultPadding;
     }
 }

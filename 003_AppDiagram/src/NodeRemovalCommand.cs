@@ -68,6 +68,8 @@ namespace App.Diagram
             return new NodeRemovalCommand(targetBoard, copiedNode, links);
         }
 
+        ICommand ICommandFactory.Rebind(object state) => Create(state);
+
         /// <summary>
         /// After Undo the region is destroyed through the board; if never executed the node is
         /// disposed directly; while executed the board keeps it.

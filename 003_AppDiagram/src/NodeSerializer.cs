@@ -77,9 +77,9 @@ namespace App.Diagram
 					writer.method_15(node.Guid_0);
 				}
 
-				// The optional block opens with a leading true, which the reader takes as its
-				// presence marker before reading the flag.
-				if (node is global::NodeModel)
+				// Only custom node models (ComponentNodeModel) write the optional block. It opens with
+				// a leading true, which the reader passes on as isCustomNodeModel.
+				if (node is ComponentNodeModel)
 				{
 					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10014))
 					{

@@ -8,6 +8,9 @@ namespace App.Diagram
 		First,
 		Second,
 		Third,
-		Fourth
+		Fourth,
+		const_0 = First,
+		const_1 = Second,
+		const_2 = Third
 	}
 }

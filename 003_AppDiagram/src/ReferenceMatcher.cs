@@ -28,6 +28,8 @@ namespace App.Diagram {
             return command is NodeReference && MatchesNodeReference(command as NodeReference, board);
         }
 
+        public static bool BelongsTo(ISelection selection, Board board) => GroupContainsItem(selection, board);
+
         public static bool GroupContainsItem(ISelection selection, Board board) {
             if (selection is WorldState) {
                 return board.ContainsRegion((WorldState)selection);

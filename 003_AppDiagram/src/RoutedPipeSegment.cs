@@ -179,6 +179,16 @@ namespace App.Diagram
             }
         }
 
+        public WorldState State => Edge;
+
+        public WorldState Owner => Edge;
+
+        public WorldState Region => Edge;
+
+        public WorldState GClass197_0 => Edge;
+
+        public ConnectorModel GClass65_0 => Vertex;
+
         public bool IsFilled
         {
             get
@@ -318,5 +328,11 @@ namespace App.Diagram
                 pipeSegment2 = value;
             }
         }
+
+        public Slot First => PipeSegment1;
+
+        public Slot GClass205_0 => PipeSegment1;
+
+        public Slot GClass205_1 => PipeSegment2;
     }
 }

@@ -158,7 +158,12 @@ namespace App.Diagram
 			return RootBoard.NestedBoards.First((Board board) => board.ContainsMarker(container));
 		}
 
-		protected ns1.ICommandBus CommandBus => ns1.ServiceLocator.Resolve<ns1.ICommandBus>();
+		/// <summary>
+		/// The document's board, whose nested boards hold every group.
+		/// </summary>
+		protected Board RootBoard => CurrentBoard;
+
+		protected ICommandBus CommandBus => ServiceLocator.Resolve<ICommandBus>();
 
 		private IEnumerable<Shape> EntriesFor(ColoredShape container)
 		{

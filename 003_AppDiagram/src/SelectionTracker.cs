@@ -12,7 +12,7 @@ namespace App.Diagram
 
 		public SelectionTracker()
 		{
-			selectionHolder = ns1.ServiceLocator.Resolve<ns1.SelectionHolder>();
+			selectionHolder = ServiceLocator.Resolve<ns1.SelectionHolder>();
 			selectionHolder.SelectionChanged += OnSelectionChanged;
 		}
 

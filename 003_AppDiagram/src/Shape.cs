@@ -68,6 +68,19 @@ namespace App.Diagram
 			}
 		}
 
+		public Bounds Bounds => this.Area;
+
+		public Bounds GStruct23_0 => this.Area;
+
+		public Point2 Location { get => this.Position; set => this.Position = value; }
+
+		public Point2 GStruct26_0 { get => this.Position; set => this.Position = value; }
+
+		/// <summary>
+		/// The size, under the name the node constructor gives it.
+		/// </summary>
+		public Point2 Origin { get => this.Size; set => this.Size = value; }
+
 		public bool IsMarked
 		{
 			get

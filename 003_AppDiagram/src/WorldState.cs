@@ -75,6 +75,23 @@ namespace App.Diagram
 
 		public Binding Binding { get; private set; }
 
+		public NodeBase GClass187_0 => this.Source;
+
+		public NodeBase Definition => this.Source;
+
+		public NodeBase TargetOwner => this.Source;
+
+		/// <summary>
+		/// The graph of a component node; null for other nodes.
+		/// </summary>
+		public Binding GClass190_0 => this.Binding;
+
+		public Binding Owner => this.Binding;
+
+		public Binding Target => this.Binding;
+
+		public Binding Component => this.Binding;
+
 		public Func<WorldState, string> LabelFunc { get; set; }
 
 		public IEnumerable<ConnectorModel> AllNodes

@@ -53,6 +53,34 @@ namespace ns1
 
 		public static Point2 Divide(Point2 a, float divisor) => new Point2(a.X / divisor, a.Y / divisor);
 
+		public static Point2 Multiply(Point2 a, Point2 b) => new Point2(a.X * b.X, a.Y * b.Y);
+
+		public static float Distance(Point2 a, Point2 b) => (a - b).Length();
+
+		public static Point2 Min(Point2 a, Point2 b) => new Point2(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y));
+
+		public static Point2 Abs(Point2 a) => new Point2(Math.Abs(a.X), Math.Abs(a.Y));
+
+		public static bool AreEqual(Point2 a, Point2 b) => a.X == b.X && a.Y == b.Y;
+
+		public static Point2 smethod_3(Point2 a, Point2 b) => Multiply(a, b);
+
+		public static bool smethod_9(Point2 a, Point2 b) => !AreEqual(a, b);
+
+		public static Point2 smethod_14(Point2 a, Point2 b) => Min(a, b);
+
+		public static Point2 smethod_17(Point2 a) => Abs(a);
+
+		public static float smethod_19(Point2 a, Point2 b) => Distance(a, b);
+
+		public static bool operator ==(Point2 a, Point2 b) => AreEqual(a, b);
+
+		public static bool operator !=(Point2 a, Point2 b) => !AreEqual(a, b);
+
+		public override bool Equals(object obj) => obj is Point2 other && AreEqual(this, other);
+
+		public override int GetHashCode() => X.GetHashCode() * 31 + Y.GetHashCode();
+
 		public static Point2 smethod_0(Point2 a, Point2 b) => Add(a, b);
 
 		public static Point2 smethod_1(Point2 a, Point2 b) => Subtract(a, b);

@@ -1,0 +1,16 @@
+namespace App.Diagram
+{
+	/// <summary>
+	/// Where a connector sits and which way it links: inputs on the left, parameter inputs along
+	/// the bottom (Horizontal, ordered by X), outputs on the right. An output may have many links,
+	/// an input one. Any and const_2 are the names some callers give the output kind.
+	/// </summary>
+	public enum ElementKind
+	{
+		Input,
+		Horizontal,
+		Output,
+		const_2 = Output,
+		Any = Output
+	}
+}

@@ -1,0 +1,30 @@
+namespace App.Diagram
+{
+	/// <summary>
+	/// What happened to the nodes or links of a GraphObjectReference notice.
+	/// </summary>
+	public enum NodeAction
+	{
+		Added,
+		Removing,
+		Removed,
+		AddedMany,
+		RemovingMany,
+		RemovedMany,
+		Refresh,
+		RefreshMany,
+		Renamed = 10,
+		LinkAdded = 15,
+		LinkRemoved,
+		LinksAdded,
+		LinksRemoved,
+		const_0 = Added,
+		const_1 = Removing,
+		const_2 = Removed,
+		const_10 = Renamed,
+		const_15 = LinkAdded,
+		const_16 = LinkRemoved,
+		const_17 = LinksAdded,
+		const_18 = LinksRemoved
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using ns1;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// A node type: its id, name and connectors, the size new nodes of it get (Position), and whether
+	/// its nodes can be enabled and disabled (IsActive). Every WorldState is made from one.
+	/// </summary>
+	public class NodeBase
+	{
+		public NodeBase(int id, string name, List<ConnectorModel> connectors, Point2 position)
+		{
+			Int32_0 = id;
+			Name = name;
+			Connectors = connectors;
+			Position = position;
+		}
+
+		public int Int32_0 { get; set; }
+
+		public string Name { get; set; }
+
+		public string String_0 { get => Name; set => Name = value; }
+
+		public Point2 Position { get; set; }
+
+		public Point2 GStruct26_0 { get => Position; set => Position = value; }
+
+		public List<ConnectorModel> Connectors { get; }
+
+		public List<ConnectorModel> List_0 => Connectors;
+
+		public bool IsActive { get; set; } = true;
+
+		/// <summary>
+		/// Whether the type belongs to the document, so it is saved and copied with it.
+		/// </summary>
+		public bool IsVisible { get; set; } = true;
+	}
+}

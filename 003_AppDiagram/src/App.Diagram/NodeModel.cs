@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using ns1;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// A node type defined by a graph of its own: a component model (or, as ComponentNodeModel, a
+	/// custom node model). Its nodes are WorldStates bound to a copy of that graph.
+	/// </summary>
+	public class NodeModel : NodeBase
+	{
+		public NodeModel(Link link, int index, string name, List<ConnectorModel> connectors, IGraph graph, Point2 location = default, Guid? guid = default)
+			: base(index, name, connectors, location)
+		{
+			Category = link;
+			Graph = graph;
+			Guid_0 = guid ?? Guid.NewGuid();
+		}
+
+		public Link Category { get; }
+
+		public IGraph Graph { get; set; }
+
+		public IGraph Port => Graph;
+
+		public IGraph GInterface30_0 => Graph;
+
+		public Guid Guid_0 { get; set; }
+
+		public Guid Identifier => Guid_0;
+
+		public string String_1 { get => Name; set => Name = value; }
+
+		public string String_2 { get; set; }
+
+		public string String_3 { get; set; }
+
+		public int Int32_1 { get; set; }
+
+		public Color Color_0 { get; set; }
+
+		public bool Boolean_1 { get; set; }
+
+		public bool Boolean_2 { get; set; }
+
+		public bool Boolean_3 { get => IsVisible; set => IsVisible = value; }
+
+		public bool SourceIsVisible => IsVisible;
+
+		/// <summary>
+		/// Set when the graph is owned elsewhere, so the board holding this model does not dispose it.
+		/// </summary>
+		public bool BoundState { get; set; }
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ns1
+{
+	/// <summary>
+	/// Several commands run as one undo step: in order on Execute and Redo, in reverse on Undo.
+	/// </summary>
+	public class CompositeAction : ICommand, IDisposable
+	{
+		private readonly List<ICommand> commands;
+
+		public CompositeAction(List<ICommand> commands, string description)
+		{
+			this.commands = commands;
+			Description = description;
+		}
+
+		public string Description { get; }
+
+		public void Execute() => commands.ForEach(command => command.Execute());
+
+		public void Redo() => commands.ForEach(command => command.Redo());
+
+		public void Undo() => Enumerable.Reverse(commands).ToList().ForEach(command => command.Undo());
+
+		public void Dispose() => commands.OfType<IDisposable>().ToList().ForEach(command => command.Dispose());
+	}
+}

@@ -1,0 +1,10 @@
+namespace ns1
+{
+	/// <summary>
+	/// The program's clipboard of copied diagram items.
+	/// </summary>
+	public class EditorContext : IEditorContext
+	{
+		public ISelection Selection { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace ns1
+{
+	public interface IDrawable
+	{
+		void Draw();
+
+		void Update();
+	}
+}

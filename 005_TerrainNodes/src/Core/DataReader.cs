@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using ns1;
+
+namespace Core
+{
+	/// <summary>
+	/// Reads what DataWriter wrote, in the same order. Leaving a section moves to its end, so a
+	/// section may hold more than this reader takes from it.
+	/// </summary>
+	public class DataReader
+	{
+		private readonly BinaryReader reader;
+
+		private readonly Stack<KeyValuePair<int, long>> openSections = new Stack<KeyValuePair<int, long>>();
+
+		private readonly Dictionary<int, List<object>> references = new Dictionary<int, List<object>>();
+
+		public DataReader(Stream stream)
+		{
+			reader = new BinaryReader(stream);
+		}
+
+		private long Position => reader.BaseStream.Position;
+
+		private long SectionEnd => openSections.Count > 0 ? openSections.Peek().Value : reader.BaseStream.Length;
+
+		/// <summary>
+		/// Enters the section when the next one has this key. A missing optional section gives
+		/// false and leaves the stream where it was; a missing required one throws.
+		/// </summary>
+		public bool TryEnterSection<T>(T key, ReadFlags flags) where T : IConvertible
+		{
+			int expected = key.ToInt32(CultureInfo.InvariantCulture);
+			int found = Position + 8 <= SectionEnd ? reader.ReadInt32() : int.MinValue;
+			if (found == expected)
+			{
+				int length = reader.ReadInt32();
+				openSections.Push(new KeyValuePair<int, long>(expected, Position + length));
+				return true;
+			}
+			if (found != int.MinValue)
+			{
+				reader.BaseStream.Position -= 4;
+			}
+			if (flags == ReadFlags.Optional)
+			{
+				return false;
+			}
+			throw new InvalidDataException("Section " + expected + " expected" + (found == int.MinValue ? "." : ", found " + found + "."));
+		}
+
+		public void ExitSection<T>(T key) where T : IConvertible
+		{
+			KeyValuePair<int, long> section = openSections.Pop();
+			if (section.Key != key.ToInt32(CultureInfo.InvariantCulture))
+			{
+				throw new InvalidOperationException("Section " + key + " is not the open section " + section.Key + ".");
+			}
+			reader.BaseStream.Position = section.Value;
+		}
+
+		public void Register<T>(object item, T channel) where T : IConvertible
+		{
+			int key = channel.ToInt32(CultureInfo.InvariantCulture);
+			if (!references.TryGetValue(key, out List<object> list))
+			{
+				references[key] = list = new List<object>();
+			}
+			list.Add(item);
+		}
+
+		public object ReadReference()
+		{
+			int channel = reader.ReadInt32();
+			if (channel == 0)
+			{
+				return null;
+			}
+			int index = reader.ReadInt32();
+			if (!references.TryGetValue(channel, out List<object> list) || index < 0 || index >= list.Count)
+			{
+				throw new InvalidDataException("Reference " + index + " on channel " + channel + " was not registered.");
+			}
+			return list[index];
+		}
+
+		public bool ReadBoolean() => reader.ReadBoolean();
+
+		/// <summary>
+		/// Gives the default where the open section has no bytes left, as in data written before the
+		/// value existed.
+		/// </summary>
+		public bool ReadBoolean(bool defaultValue) => Position < SectionEnd ? reader.ReadBoolean() : defaultValue;
+
+		public int ReadInt32() => reader.ReadInt32();
+
+		public uint ReadUInt32() => reader.ReadUInt32();
+
+		public long ReadInt64() => reader.ReadInt64();
+
+		public float ReadSingle() => reader.ReadSingle();
+
+		public string ReadString()
+		{
+			int length = reader.ReadInt32();
+			return length < 0 ? null : System.Text.Encoding.UTF8.GetString(reader.ReadBytes(length));
+		}
+
+		public Point2 ReadPoint() => new Point2(reader.ReadSingle(), reader.ReadSingle());
+
+		public DateTime ReadDateTime() => DateTime.FromBinary(reader.ReadInt64());
+
+		public Color ReadColor() => Color.FromArgb(reader.ReadInt32());
+
+		public Guid ReadGuid() => new Guid(reader.ReadBytes(16));
+
+		public byte[] ReadBytes(int count) => reader.ReadBytes(count);
+
+		public void method_0<T>(object item, T channel) where T : IConvertible => Register(item, channel);
+
+		public bool method_1<T>(T key, ReadFlags flags) where T : IConvertible => TryEnterSection(key, flags);
+
+		public bool TryBeginSection<T>(T key, ReadFlags flags) where T : IConvertible => TryEnterSection(key, flags);
+
+		public void method_21<T>(T key) where T : IConvertible => ExitSection(key);
+
+		public void EndSection<T>(T key) where T : IConvertible => ExitSection(key);
+
+		public bool method_3() => ReadBoolean();
+
+		public int method_4() => ReadInt32();
+
+		public long method_6() => ReadInt64();
+
+		public float method_7() => ReadSingle();
+
+		public string method_8() => ReadString();
+
+		public Point2 method_9() => ReadPoint();
+
+		public DateTime method_11() => ReadDateTime();
+
+		public Color method_12() => ReadColor();
+
+		public Guid method_15() => ReadGuid();
+
+		public byte[] method_16(int count) => ReadBytes(count);
+
+		public bool method_17(bool defaultValue) => ReadBoolean(defaultValue);
+	}
+}
