@@ -61,10 +61,10 @@ namespace App.Diagram
                 // with no effect on the result.
                 items.ForEach<Shape>(delegate (Shape item) {
                     bounds = Bounds.Union(bounds, item.Bounds); });
-                // The group is moved out by the full padding but grown by only half of it; with
-                // padding 10 and items spanning 100, the group starts 10 before and is 105 wide.
+                // The group reaches the padding past the items on every side; with padding 10 and
+                // items spanning 100, the group starts 10 before and is 120 wide.
                 group.Position = bounds.Position - DiagramSettings.GroupPadding;
-                group.Size = bounds.Size + (DiagramSettings.GroupPadding / 2f);
+                group.Size = bounds.Size + (DiagramSettings.GroupPadding * 2f);
             }
             else
                 group.Position = position;

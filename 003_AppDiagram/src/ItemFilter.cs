@@ -42,9 +42,9 @@ namespace App.Diagram
 				{
 					bool hasLinks = this.state.ContainsLinks<int>(current.Int32_0);
 					bool linked = hasLinks;
-					// Include yields linked connectors, None yields unlinked ones, and Exclude
-					// yields nothing.
-					if ((hasLinks && this.mode == ItemFilter.FilterMode.Include) || (!linked && this.mode == ItemFilter.FilterMode.None))
+					// None yields linked connectors, Include unlinked ones, and Exclude every
+					// connector of the kinds.
+					if ((hasLinks && this.mode != ItemFilter.FilterMode.Include) || (!linked && this.mode != ItemFilter.FilterMode.None))
 					{
 						yield return current;
 					}

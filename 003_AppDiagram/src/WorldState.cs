@@ -170,7 +170,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new ItemFilter(this, ItemFilter.FilterMode.None, ElementKind.Input, new ElementKind?(ElementKind.Output));
+				return new ItemFilter(this, ItemFilter.FilterMode.None, ElementKind.Input, new ElementKind?(ElementKind.Horizontal));
 			}
 		}
 
