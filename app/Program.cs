@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using App.Diagram;
 using Core;
 using ns1;
 
@@ -23,7 +25,13 @@ namespace TerrainApp
 		/// </summary>
 		internal static MainForm Start()
 		{
-			MainForm mainForm = new MainForm();
+			ServiceLocator.Register(new SelectionHolder());
+			ServiceLocator.Register(new CommandExecutor());
+			ServiceLocator.Register<IMessageBus>(new MessageBus());
+			ServiceLocator.Register<IEditorContext>(new EditorContext());
+			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
+			ConfigurableLayoutCommands controller = new ConfigurableLayoutCommands(nodeFactory) { CurrentBoard = new Board() };
+			MainForm mainForm = new MainForm(nodeFactory, controller);
 			ServiceLocator.Register<IMainWindow>(mainForm);
 			return mainForm;
 		}

@@ -1,3 +1,5 @@
+using System;
+
 namespace TerrainApp.Tests
 {
 	/// <summary>
@@ -5,8 +7,8 @@ namespace TerrainApp.Tests
 	/// </summary>
 	internal static class TestApp
 	{
-		private static MainForm mainForm;
+		private static readonly Lazy<MainForm> mainForm = new Lazy<MainForm>(Program.Start);
 
-		public static MainForm Start() => mainForm ?? (mainForm = Program.Start());
+		public static MainForm Start() => mainForm.Value;
 	}
 }
