@@ -13,3 +13,4 @@ global using NodeNameCommand = App.Diagram.GraphObjectReference;
 global using GroupCommand2 = App.Diagram.ItemSelector;
 global using SelectionScope = App.Diagram.ReferenceMatcher;
 global using Context = System.Object;
+global using NodeAction = TerrainNodes.CommandKind;

@@ -12,7 +12,7 @@ namespace App.Diagram
     /// Regions and markers are each kept in a list and a hash set. The list gives draw order (last
     /// is topmost) and the set gives fast containment. Every add and remove must update both.
     /// </summary>
-    public class Board : IDisposable, IGraph
+    public partial class Board : IDisposable, IGraph
     {
         private string name;
         private readonly Guid guid;

@@ -9,5 +9,15 @@ namespace App.Diagram {
         /// </summary>
         public ComponentNodeModel(Link link, int index, string name, List<ConnectorModel> connectors, IGraph graph, Point2 location = default, Guid? guid = default)
             : base(link, index, name, connectors, graph, location, guid) { }
+
+        /// <summary>
+        /// The palette category of a component model, by id or by library name, and its
+        /// description (the fields its edit dialog sets).
+        /// </summary>
+        public int CategoryId { get => Int32_1; set => Int32_1 = value; }
+
+        public string CategoryName { get => String_3 ?? ""; set => String_3 = value; }
+
+        public string Message => String_2 ?? "";
     }
 }

@@ -40,6 +40,12 @@ namespace App.Diagram {
 
         public IEnumerable<SlotPair> Links => (IEnumerable<SlotPair>)Target;
 
+        public NodeAction Kind => Action;
+
+        public WorldState Node => Item;
+
+        public IEnumerable<WorldState> Nodes => Items;
+
         public bool IsExclusive { get; set; }
 
         public bool IsInclusive { get; set; }

@@ -75,7 +75,7 @@ namespace App.Diagram
     /// Identifies a connection point by the owning region, compared by reference, and a connector
     /// index. Two Slot instances for the same point are equal.
     /// </summary>
-    public class Slot : ISelection
+    public partial class Slot : ISelection
     {
         private WorldState edge;
         private int vertexId;

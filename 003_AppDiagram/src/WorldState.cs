@@ -6,7 +6,7 @@ using ns1;
 
 namespace App.Diagram
 {
-	public class WorldState : Shape
+	public partial class WorldState : Shape
 	{
 		public event Action Changed;
 

@@ -14,33 +14,33 @@ namespace TerrainNodes
         }
 
 
-        public override TaskKind ResolveUpdateResult() {
+        public override TaskKind GetUpdateKind() {
             if (UseColorMap && Boolean_13) {
                 var gridHandle = GStruct0_0;
                 var colorMap = GridOperations.GetGridColorMap(gridHandle);
                 // Without Boolean_0 on the color map, the base decision applies.
                 if (!colorMap.Boolean_0) {
-                    return base.ResolveUpdateResult();
+                    return base.GetUpdateKind();
                 }
                 // A GEnum91_0 result gives const_0. Any other result gives const_1, which the two
                 // overrides below treat as pass-through.
-                if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, GClass198_0.GStruct16_0) == GEnum91.GEnum91_0) {
+                if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, GClass198_0.GStruct16_0) == 0) {
                     return TaskKind.const_0;
                 }
                 return TaskKind.const_1;
             }
-            return base.ResolveUpdateResult();
+            return base.GetUpdateKind();
         }
 
-        public override GridSubpart ApplyUpdateResult(TaskKind taskKind, GridSubpart subpart) {
+        public override GridSubpart UpdateSubpart(TaskKind taskKind, GridSubpart subpart) {
             // Under const_1, the subpart is returned unchanged and the base update is skipped.
             if (taskKind == TaskKind.const_1) {
                 return subpart;
             }
-            return base.ApplyUpdateResult(taskKind, subpart);
+            return base.UpdateSubpart(taskKind, subpart);
         }
 
-        public override GridSubpart GetConnectorSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId) {
+        public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId) {
             // Under const_1, only the primary terrain input receives the incoming subpart. Every
             // other connector gets a new empty subpart.
             if (taskKind == TaskKind.const_1) {
@@ -49,7 +49,7 @@ namespace TerrainNodes
                 }
                 return GridOperations.CreateEmptySubpart();
             }
-            return base.GetConnectorSubpart(ref taskKind, subpart, connectorId);
+            return base.ResolveNeighborhoodSubpart(ref taskKind, subpart, connectorId);
         }
     }
 }

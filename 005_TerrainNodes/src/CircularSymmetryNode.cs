@@ -40,14 +40,14 @@ namespace TerrainNodes
 		/// A paired curve step is only made when both curves hold a FloatSeries; otherwise the base
 		/// tracker is used.
 		/// </summary>
-		public override IDescribedCommand CreateTracker(IGraphNode settings, bool merge)
+		public override IDescribedCommand CreateParameterCommand(IGraphNode settings, bool merge)
 		{
 			HeightCurveFilter filter = (HeightCurveFilter)settings;
 			if (filter.Curve.Data is FloatSeries && this.node.Instance.Curve.Data is FloatSeries)
 			{
 				return new CurveStepPair<HeightCurveFilter>(this.node, filter, merge);
 			}
-			return base.CreateTracker(settings, merge);
+			return base.CreateParameterCommand(settings, merge);
 		}
 		public ICompatibilityCheck CreateDefaultCurve()
 		{

@@ -55,7 +55,7 @@ namespace TerrainNodes
             }
         }
 
-        public override void UpdateOutputColorMap()
+        public override void UpdateGridSettings()
         {
             if (this.UseColorMap && this.GClass198_0.method_0(this.PrimaryOutputConnector) && this.AllowsColorMapping())
             {
@@ -74,7 +74,7 @@ namespace TerrainNodes
                 }
                 using (ColorMapNode.ColorMapLease lease = new ColorMapNode.ColorMapLease(previousColorMap))
                 {
-                    base.UpdateOutputColorMap();
+                    base.UpdateGridSettings();
                     GridNative.GridHandle inputColorMap = GridNative.GridOperations.GetGridColorMap(this.imethod_33(this.PrimaryInputConnector));
                     if (inputColorMap.Boolean_0)
                     {
@@ -108,7 +108,7 @@ namespace TerrainNodes
                     return;
                 }
             }
-            base.UpdateOutputColorMap();
+            base.UpdateGridSettings();
         }
 
         public override TaskKind GetUpdateKind()
@@ -133,11 +133,11 @@ namespace TerrainNodes
 
         }
 
-        public override GridNative.GridSubpart CreateColorMapSubpart(TaskKind kind, GridNative.GridSubpart subpart)
+        public override GridNative.GridSubpart UpdateSubpart(TaskKind kind, GridNative.GridSubpart subpart)
         {
             if (kind == default(TaskKind) || !this.UseColorMap)
             {
-                return base.CreateColorMapSubpart(kind, subpart);
+                return base.UpdateSubpart(kind, subpart);
             }
             GridNative.GridSubpart result;
             if (this.AllowsColorMapping())
@@ -145,7 +145,7 @@ namespace TerrainNodes
                 GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
                 // Uses & instead of && so both input sets are always evaluated, even when the
                 // first check fails.
-                if (this.InputConnectorIds.All(connectorId => this.method_50(TaskKind.const_1, TaskKind.const_0, connectorId, accurateSubpart)) & this.ColorInputConnectorIds.All(connectorId => this.method_50(TaskKind.const_1, TaskKind.const_1, connectorId, accurateSubpart)))
+                if (this.InputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.const_1, TaskKind.const_0, connectorId, accurateSubpart)) & this.ColorInputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.const_1, TaskKind.const_1, connectorId, accurateSubpart)))
                 {
                     result = accurateSubpart;
                 }
@@ -163,7 +163,7 @@ namespace TerrainNodes
             return result;
         }
 
-        public override GridNative.GridSubpart ResolveInputSubpart(ref TaskKind kind, GridNative.GridSubpart subpart, NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        public override GridNative.GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridNative.GridSubpart subpart, NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
             if (UseColorMap && kind != default(TaskKind))
             {
@@ -200,20 +200,20 @@ namespace TerrainNodes
                 // them.
                 return GridNative.GridOperations.CreateEmptySubpart();
             }
-            return base.ResolveInputSubpart(ref kind, subpart, connectorId);
+            return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
         }
 
-        public override bool AreInputsUpToDate(TaskKind kind, GridNative.GridSubpart subpart)
+        public override bool CanApplySubpart(TaskKind kind, GridNative.GridSubpart subpart)
         {
             if (kind == default(TaskKind))
             {
-                return base.AreInputsUpToDate(kind, subpart);
+                return base.CanApplySubpart(kind, subpart);
             }
             // Both sets are checked with & so every connector is queried.
-            return Enumerable.All(this.InputConnectorIds, (ConnectorId connectorId) => this.method_49(TaskKind.const_1, TaskKind.const_0, connectorId, subpart)) & Enumerable.All(this.ColorInputConnectorIds, (ConnectorId connectorId) => this.method_49(TaskKind.const_1, TaskKind.const_1, connectorId, subpart));
+            return Enumerable.All(this.InputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.const_1, TaskKind.const_0, connectorId, subpart)) & Enumerable.All(this.ColorInputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.const_1, TaskKind.const_1, connectorId, subpart));
         }
 
-        public override IEnumerable<Graph.ConnectorLink> GetOutputSubparts(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        public override IEnumerable<ConnectorLink> PropagateChange(NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
             if (this.UseColorMap)
             {
@@ -235,10 +235,10 @@ namespace TerrainNodes
                     }
                 }
             }
-            return base.GetOutputSubparts(connectorId);
+            return base.PropagateChange(connectorId);
         }
 
-        public override IEnumerable<Graph.ConnectorLink> GetInputSubparts(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        public override IEnumerable<ConnectorLink> GetOutputLinks(NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
             if (this.UseColorMap)
             {
@@ -253,7 +253,7 @@ namespace TerrainNodes
                 }
                 return this.GClass198_0.method_3(this.PrimaryOutputConnector);
             }
-            return base.GetInputSubparts(connectorId);
+            return base.GetOutputLinks(connectorId);
         }
 
         // virtual properties and methods
@@ -263,24 +263,24 @@ namespace TerrainNodes
 
         protected virtual bool AllowsColorMapping() => false;
 
-        protected override void OnInputAdded(ITask task)
+        protected override void OnHandlerStarted(ITask task)
         {
-            base.OnInputAdded(task);
+            base.OnHandlerStarted(task);
             if (UseColorMap)
             {
                 RefreshCompletionState();
             }
         }
 
-        protected override void OnInputRemoved(ITask task)
+        protected override void OnHandlerCompleted(ITask task)
         {
-            base.OnInputRemoved(task);
+            base.OnHandlerCompleted(task);
             if (this.UseColorMap)
             {
                 RefreshCompletionState();
                 // Removing a task with Int32_0 equal to 1 publishes a connector command carrying
                 // the const_1 grid as both its old and new grid.
-                if (task.Int32_0 == 1)
+                if (task.KindId == 1)
                 {
                     GridNative.GridHandle grid = this.method_47(TaskKind.const_1);
                     Core.ServiceLocator.smethod_1<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.GClass198_0, grid, grid));
@@ -288,14 +288,14 @@ namespace TerrainNodes
             }
         }
 
-        protected override IEnumerable<Graph.ConnectorDefinition> GetKindInputs(TaskKind kind)
+        protected override IEnumerable<ConnectorDefinition> GetActiveConnectors(TaskKind kind)
         {
             if (kind == TaskKind.const_1)
             {
                 // Color-map tasks use only the inputs listed in ColorInputConnectorIds.
-                return base.GetKindInputs(kind).Where(IsColorInput);
+                return base.GetActiveConnectors(kind).Where(IsColorInput);
             }
-            return base.GetKindInputs(kind);
+            return base.GetActiveConnectors(kind);
         }
         // helper properties and methods
 
@@ -356,7 +356,7 @@ namespace TerrainNodes
 
         // private helper properties and methods
 
-        private bool IsColorInput(Graph.ConnectorDefinition connector) => this.ColorInputConnectorIds.Contains(ConnectorExtensions.GetConnectorId(connector));
+        private bool IsColorInput(ConnectorDefinition connector) => this.ColorInputConnectorIds.Contains(ConnectorExtensions.GetConnectorId(connector));
 
         /// <summary>
         /// Holds a reference to an RGB grid for the lifetime of a using block; an invalid handle is

@@ -71,7 +71,7 @@ namespace TerrainNodes
 		}
 		private float GetEffectiveAngle()
 		{
-			if (this.node.Instance.Edition == AngleEdition.Angle)
+			if (this.node.Instance.EditionType == AngleEdition.Angle)
 			{
 				return AngleConverter.ToRadians(this.CurrentHalfAngle);
 			}

@@ -30,13 +30,17 @@ namespace TerrainNodes
 			GridConnectors.Add(connector);
 		}
 
-		public override GridSubpart ResolveInputSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connector)
+		protected void method_57(ConnectorId connector) => RegisterConnector(connector);
+
+		protected GridStatus method_60(ConnectorId connector, float defaultValue, out float value, out GridHandle grid, out GridTransform transform) => ResolveGridTransform(connector, defaultValue, out value, out grid, out transform);
+
+		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connector)
 		{
 			if (GridConnectors.Contains(connector))
 			{
 				return CreateGridSubpart(taskKind, taskKind, connector, subpart);
 			}
-			return base.ResolveInputSubpart(ref taskKind, subpart, connector);
+			return base.ResolveNeighborhoodSubpart(ref taskKind, subpart, connector);
 		}
 
 		public override GridSubpart ResolveInputSubpartPair(TaskKind outputKind, TaskKind inputKind, GridSubpart subpart, ConnectorId connector)

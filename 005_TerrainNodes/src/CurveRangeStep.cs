@@ -20,13 +20,13 @@ namespace TerrainNodes
 			this._oldValues = oldValues;
 			this._newValues = newValues;
 		}
-		public IAction Bind( object series )
+		public IAction Rebind( object series )
 		{
 			// Only the target series changes on rebind; the value arrays are shared with the
 			// original step.
 			return new CurveRangeStep( (FloatSeries) series, this._offset, this._oldValues, this._newValues );
 		}
-		public void Apply()
+		public void Execute()
 		{
 			this._newValues.CopyTo( this._series.Values, this._offset );
 		}

@@ -11,10 +11,10 @@ namespace TerrainNodes
 			var disabled = !node.IsEnabled ? NodeStrings.Disabled : "";
 			// A disabled marker follows the title when there is one, and otherwise it follows the
 			// item name.
-			var result = node.Title.Length > 0 ? node.Title + disabled + "\n" : "";
-			result += node.Comment.Length > 0 ? node.Comment + "\n" : "";
+			var result = node.Label.Length > 0 ? node.Label + disabled + "\n" : "";
+			result += node.Title.Length > 0 ? node.Title + "\n" : "";
 			result += _ItemName( node );
-			result += ( node.Title.Length != 0 ? "" : disabled ?? "" );
+			result += ( node.Label.Length != 0 ? "" : disabled ?? "" );
 			if ( node.Component != null )
 			{
 				var entry = (ComponentEntryModel) node.Entry;

@@ -95,11 +95,11 @@ namespace TerrainNodes
 			}
 			return base.CanApplySubpart( taskKind, gridPart );
 		}
-		public override IEnumerable<ConnectorLink> GetConnectionItems( ConnectorId connectorId )
+		public override IEnumerable<ConnectorLink> PropagateChange( ConnectorId connectorId )
 		{
 			if ( this.IsActive && this._ranges.ContainsKey( connectorId ) )
 				this.UpdateGridRange( connectorId );
-			return base.GetConnectionItems( connectorId );
+			return base.PropagateChange( connectorId );
 		}
 		/// <summary>
 		/// Adding a connector that is already present throws, because Dictionary.Add rejects

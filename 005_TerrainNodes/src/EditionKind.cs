@@ -6,6 +6,7 @@ namespace TerrainNodes
 	public enum EditionKind
 	{
 		Simple,
-		Advanced
+		Advanced,
+		List
 	}
 }

@@ -8,6 +8,7 @@ namespace TerrainNodes
 		Heightmap,
 		Mask,
 		ColorMap,
-		NormalMap
+		NormalMap,
+		Any
 	}
 }

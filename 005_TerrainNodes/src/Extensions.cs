@@ -14,22 +14,22 @@ namespace TerrainNodes
         /// <summary>
         /// Lazy: the cast runs during enumeration, not when this method returns.
         /// </summary>
-        public static IEnumerable<NodeBase> ToNodesFromReadOnlyList(this Graph.GraphContainer container)
+        public static IEnumerable<NodeBase> ToNodesFromReadOnlyList(this GraphContainer container)
         {
             return container.ReadOnlyCollection_0.Select((node) => (NodeBase)node);
         }
 
-        public static IEnumerable<NodeBase> ToNodesFromEnumerable(this Graph.GraphContainer container)
+        public static IEnumerable<NodeBase> ToNodesFromEnumerable(this GraphContainer container)
         {
             return from node in container.IEnumerable_1 select (NodeBase)node;
         }
 
-        public static IEnumerable<NodeBase> ToNodesFromSecondEnumerable(this Graph.GraphContainer container)
+        public static IEnumerable<NodeBase> ToNodesFromSecondEnumerable(this GraphContainer container)
         {
             return from node in container.IEnumerable_2 select (NodeBase)node;
         }
 
-        public static IEnumerable<NodeBase> ToNodesFromLastReadOnlyList(this Graph.GraphContainer container)
+        public static IEnumerable<NodeBase> ToNodesFromLastReadOnlyList(this GraphContainer container)
         {
             return container.ReadOnlyCollection_3.Select((node) => (NodeBase)node);
         }
@@ -41,12 +41,12 @@ namespace TerrainNodes
         /// <summary>
         /// The link's integer id is reinterpreted as a ConnectorId with no range check.
         /// </summary>
-        public static ConnectorId ToConnectorId(this Graph.ConnectorLink link)
+        public static ConnectorId ToConnectorId(this ConnectorLink link)
         {
             return (ConnectorId)link.Int32_0;
         }
 
-        public static NodeBase ToNode(this Graph.ConnectorLink link)
+        public static NodeBase ToNode(this ConnectorLink link)
         {
             return (NodeBase)link.GClass197_0;
         }

@@ -181,6 +181,12 @@ namespace TerrainNodes
             }
         }
 
+        public ICompatibilityCheck Data
+        {
+            get => Curve;
+            set => Curve = value;
+        }
+
         private ICompatibilityCheck curve;
 
 

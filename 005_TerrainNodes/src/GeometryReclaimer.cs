@@ -132,7 +132,7 @@ namespace TerrainNodes
 		{
 			GridHandle savedGrid = default(GridHandle);
 			// A false result means nothing more can be saved, which ends ReclaimAll.
-			if (GridOperations.SaveMemory(ref savedGrid))
+			if (GridOperations.SaveMemory(out savedGrid))
 			{
 				if (!savedGrid.Boolean_0)
 				{
@@ -149,7 +149,7 @@ namespace TerrainNodes
 				if (node2 != null)
 				{
 					node2.GEnum125_0 = NodeState.Pending;
-					((IGraphNodeOps)this.editor.imethod_0(node2)).imethod_48();
+					((IGraphNodeOps)this.editor.GetExecution(node2)).ClearCache();
 					// The visited set is cleared before and after so link cycles stop the walk and
 					// no state leaks between nodes.
 					this.visitedLinks.Clear();
@@ -182,11 +182,11 @@ namespace TerrainNodes
 				return;
 			}
 			this.visitedLinks.Add(link);
-			IExportExecution execution = this.editor.imethod_0(link.GClass197_0);
+			IExportExecution execution = this.editor.GetExecution(link.GClass197_0);
 			IGraphNodeOps nodeOps = execution as IGraphNodeOps;
 			if (nodeOps != null)
 			{
-				IEnumerable<ConnectorLink> links = nodeOps.imethod_49((ConnectorId)link.Int32_0);
+				IEnumerable<ConnectorLink> links = nodeOps.GetOutputLinks((ConnectorId)link.Int32_0);
 				if (links != null)
 				{
 					MoreEnumerable.ForEach<ConnectorLink>(links, new Action<ConnectorLink>(this.VisitLink));
@@ -195,7 +195,7 @@ namespace TerrainNodes
 			}
 			else
 			{
-				execution.imethod_31();
+				execution.ResetResults();
 			}
 		}
 

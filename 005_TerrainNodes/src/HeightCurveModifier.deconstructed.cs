@@ -74,6 +74,8 @@ namespace TerrainNodes
 			}
 		}
 
+		public CurveHolder CurveData => this.Curve;
+
 		public void ClearHistogram()
 		{
 			this.Curve = null;

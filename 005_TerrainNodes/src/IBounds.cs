@@ -62,6 +62,29 @@ namespace TerrainNodes
 		/// <summary>
 		/// Raised without arguments, so handlers must re-read whichever properties they need.
 		/// </summary>
+		/// <summary>
+		/// The range of a grid's width and height in cells, and of its cell size in metres.
+		/// </summary>
+		int MinGridSize
+		{
+			get;
+		}
+
+		int MaxGridSize
+		{
+			get;
+		}
+
+		float MinCellSize
+		{
+			get;
+		}
+
+		float MaxCellSize
+		{
+			get;
+		}
+
 		event Action Changed;
 	}
 }

@@ -16,13 +16,18 @@ namespace TerrainNodes
 		IEnumerable<NodeBase> GetNodes(GraphNode graphNode);
 		void Refresh();
 
+		/// <summary>
+		/// Brings the node's state up to date with its inputs before the scheduler picks work.
+		/// </summary>
+		void UpdateState();
+
 		event Action Changed;
 
 		/// <summary>
 		/// Handlers build the action for a command; the result is an IAction, so it can be executed
 		/// or undone.
 		/// </summary>
-		event Func<Core.IDescribedCommand, NodeBase, Core.IAction> CommandRequested;
+		event Func<Core.IDescribedCommand, NodeBase, IAction> CommandRequested;
 
 		event Action ComputeStarted;
 
@@ -45,7 +50,7 @@ namespace TerrainNodes
 
 		void SetNode(NodeBase node);
 
-		Core.GInterface6 GetSettings();
+		ns1.ISelection GetSettings();
 
 		/// <summary>
 		/// Typed as object so callers are not tied to a UI toolkit; show sets initial visibility.
@@ -89,36 +94,36 @@ namespace TerrainNodes
 		/// </summary>
 		Core.IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true);
 
-		IEnumerable<ConnectorDefinition> Connectors
+		IEnumerable<ConnectorDefinition> Inputs
 		{
 			get;
 		}
 
-		ConnectorLink GetLink(ConnectorId connectorId);
+		ConnectorLink ResolveLink(ConnectorId connectorId);
 
-		void Compute();
+		void PrepareExport();
 
-		void ComputePreview();
+		void PrepareLive();
 
 		void ResetResults();
 
 		/// <summary>
-		/// Call CanCompute before CreateTask, and CanComputePreview before CreatePreviewTask.
+		/// Call CanRunExport before CreateExportTask, and CanRunLive before CreateLiveTask.
 		/// </summary>
-		bool CanCompute();
+		bool CanRunExport();
 
-		ITask CreateTask();
+		ITask CreateExportTask();
 
-		bool CanComputePreview();
+		bool CanRunLive();
 
-		ITask CreatePreviewTask();
+		ITask CreateLiveTask();
 
 		/// <summary>
 		/// Feeds measured run time back to the controller after a task finishes.
 		/// </summary>
-		void ReportTaskDuration(ITask task, TimeSpan duration);
+		void ReportProgress(ITask task, TimeSpan duration);
 
-		IEnumerable<ConnectorLink> GetLinks(ConnectorId connectorId);
+		IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId);
 
 		/// <summary>
 		/// Lock and Unlock are expected to be called in pairs.
@@ -127,7 +132,7 @@ namespace TerrainNodes
 
 		void Unlock();
 
-		Core.GClass48 Context
+		ns1.CommandExecutor Context
 		{
 			get;
 		}

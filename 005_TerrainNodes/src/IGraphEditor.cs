@@ -8,6 +8,6 @@ namespace TerrainNodes
 	/// </summary>
 	public interface IGraphEditor
 	{
-		IExportExecution CreateController(GraphNode graphNode);
+		IExportExecution GetExecution(GraphNode graphNode);
 	}
 }

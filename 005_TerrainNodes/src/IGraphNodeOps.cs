@@ -15,27 +15,27 @@ namespace TerrainNodes
 		/// <summary>
 		/// Primary and secondary task kinds let one node serve both full and preview work.
 		/// </summary>
-		TaskKind GetPrimaryTaskKind();
+		TaskKind GetExportTaskKind();
 
-		TaskKind GetSecondaryTaskKind();
+		TaskKind GetLiveTaskKind();
 
-		GridNative.GridSubpart ComputeSubpart(TaskKind taskKind, GridNative.GridRequest request);
+		GridNative.GridSubpart CreateExportSubpart(TaskKind taskKind, GridNative.GridRequest request);
 
-		GridNative.GridSubpart ComputeSubpartPreview(TaskKind taskKind, GridNative.GridRequest request);
+		GridNative.GridSubpart CreateLiveSubpart(TaskKind taskKind, GridNative.GridRequest request);
 
-		GridNative.GridSubpart RefineSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
+		GridNative.GridSubpart TransformExportSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		GridNative.GridSubpart RefineSubpartPreview(TaskKind taskKind, GridNative.GridSubpart subpart);
+		GridNative.GridSubpart TransformLiveSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
 
 		/// <summary>
 		/// taskKind is passed by ref, so the callee may change the kind the caller continues with.
 		/// </summary>
-		GridNative.GridSubpart GetInputSubpart(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
+		GridNative.GridSubpart MapExportInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
 		/// Preview counterpart of GetInputSubpart; it may also rewrite taskKind.
 		/// </summary>
-		GridNative.GridSubpart GetInputSubpartPreview(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
+		GridNative.GridSubpart MapLiveInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
 		/// Maps a subpart from sourceKind to targetKind for one connector.
@@ -47,13 +47,13 @@ namespace TerrainNodes
 		/// <summary>
 		/// Check this before CreateSubpartTask to avoid recomputing a cached subpart.
 		/// </summary>
-		bool IsSubpartCached(TaskKind taskKind, GridNative.GridSubpart subpart);
+		bool CanRunExportOn(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		bool IsSubpartPreviewCached(TaskKind taskKind, GridNative.GridSubpart subpart);
+		bool CanRunLiveOn(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		ITask CreateSubpartTask(TaskKind taskKind, GridNative.GridSubpart subpart);
+		ITask CreateExportTaskFor(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		ITask CreateSubpartPreviewTask(TaskKind taskKind, GridNative.GridSubpart subpart);
+		ITask CreateLiveTaskFor(TaskKind taskKind, GridNative.GridSubpart subpart);
 
 		/// <summary>
 		/// Drops cached subparts, so later IsSubpartCached calls return false until they are

@@ -10,7 +10,7 @@ namespace TerrainNodes
 	{
 		void ClearHistogram();
 
-		CurveHolder CurveHolder
+		CurveHolder CurveData
 		{
 			get;
 		}

@@ -33,7 +33,7 @@ namespace TerrainNodes
 			set;
 		}
 
-		LoadMode LoadMode
+		LoadMode Mode
 		{
 			get;
 			set;

@@ -12,6 +12,23 @@ namespace TerrainNodes
 
 		void Run();
 
+		void Start();
+
+		bool IsComplete();
+
+		/// <summary>
+		/// Ends a finished task on the scheduler's thread, where its results reach the node.
+		/// </summary>
+		void Finish();
+
+		/// <summary>
+		/// The TaskKind the task runs for.
+		/// </summary>
+		int KindId
+		{
+			get;
+		}
+
 		bool IsFinished();
 
 		void Cancel();

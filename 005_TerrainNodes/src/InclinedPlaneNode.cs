@@ -187,7 +187,7 @@ namespace TerrainNodes
 				object obj = this.Node.GetValue<ConnectorId>(ConnectorId.InclinationAngle);
 				// Angle driven either by the edit mode or by a linked inclination input that
 				// carries a float.
-				return this.node.Instance.Edition == SlopeEdition.Angle || (ConnectorLink.AreDifferent(link, null) && obj is float);
+				return this.node.Instance.EditionType == SlopeEdition.Angle || (ConnectorLink.AreDifferent(link, null) && obj is float);
 			}
 		}
 	}

@@ -36,7 +36,7 @@ namespace TerrainNodes
     {
       if (kind != TaskKind.Full || !this.IsNeighborhoodEnabled)
         return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
-      GridHandle grid = this.GetGrid(connectorId);
+      GridHandle grid = this.GetConnectorGrid(connectorId);
       GridSubpart result;
       // The unlimited form ignores the base subpart; the limited form extends the base complete
       // subpart and then releases it.
@@ -46,22 +46,22 @@ namespace TerrainNodes
       }
       else
       {
-        GridSubpart completeSubpart = base.CreateCompleteSubpart(TaskKind.Full, TaskKind.Full, subpart, connectorId);
+        GridSubpart completeSubpart = base.ResolveInputSubpartPair(TaskKind.Full, TaskKind.Full, subpart, connectorId);
         result = GridTaskRunner.CreateInputGridSubpartWithNeighborhood(grid, completeSubpart);
         // The intermediate subpart is released once the neighbourhood subpart has been built from
         // it.
-        this.ReleaseSubpart(completeSubpart, subpart);
+        this.DeleteSubpartIfChanged(completeSubpart, subpart);
       }
       return result;
     }
 
-    public override GridSubpart CreateCompleteSubpart(TaskKind kind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
+    public override GridSubpart ResolveInputSubpartPair(TaskKind kind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
     {
       // Neighbourhood extension applies only when both kinds are Full and the neighbourhood is
       // enabled.
       if (kind != TaskKind.Full || targetKind != TaskKind.Full || !this.IsNeighborhoodEnabled)
-        return base.CreateCompleteSubpart(kind, targetKind, subpart, connectorId);
-      GridHandle grid = this.GetGrid(connectorId);
+        return base.ResolveInputSubpartPair(kind, targetKind, subpart, connectorId);
+      GridHandle grid = this.GetConnectorGrid(connectorId);
       GridSubpart result;
       if (this.UseUnlimitedNeighborhood)
       {
@@ -69,9 +69,9 @@ namespace TerrainNodes
       }
       else
       {
-        GridSubpart completeSubpart = base.CreateCompleteSubpart(kind, targetKind, subpart, connectorId);
+        GridSubpart completeSubpart = base.ResolveInputSubpartPair(kind, targetKind, subpart, connectorId);
         result = GridTaskRunner.CreateCompleteInputGridSubpartWithNeighborhood(grid, completeSubpart);
-        this.ReleaseSubpart(completeSubpart, subpart);
+        this.DeleteSubpartIfChanged(completeSubpart, subpart);
       }
       return result;
     }

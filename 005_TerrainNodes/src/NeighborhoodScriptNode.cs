@@ -78,6 +78,12 @@ public sealed class NeighborhoodScriptNode : GridModifierBase, IBatchInfo, ICopy
         set => this.column = value;
     }
 
+    GraphNode IGridCell.Node
+    {
+        get => this.TargetNode;
+        set => this.TargetNode = value;
+    }
+
     [CurveEditor]
     public GraphNode TargetNode
     {

@@ -10,7 +10,7 @@ namespace TerrainNodes
     /// Base for graph nodes; holds one value per output connector keyed by connector id and owns
     /// the native grids and colour ramps in it while KeepGridsAlive is true.
     /// </summary>
-    public abstract class NodeBase : Graph.GraphNode
+    public abstract class NodeBase : GraphNode
     {
         private NodeState state;
         private GridNative.GridRequest request;
@@ -27,14 +27,14 @@ namespace TerrainNodes
 
         public abstract IGraphNode NodeData { get; }
 
-        public NodeBase(Graph.NodeModel model)
+        public NodeBase(NodeModel model)
             : base(model)
         {
             this.Initialize();
         }
 
-        public NodeBase(Graph.ComponentEntryModel entry)
-            : base(entry, new Graph.GraphContainer())
+        public NodeBase(ComponentEntryModel entry)
+            : base(entry, new GraphContainer())
         {
             this.Initialize();
         }
@@ -66,20 +66,20 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Writes a scope for batch info and one for base state, then runs StateSaving handlers
-        /// inside the outer scope; LoadState must keep the same scope keys and order.
+        /// Reads a scope for batch info and one for base state, then runs StateSaving handlers
+        /// inside the outer scope; Write must keep the same scope keys and order.
         /// </summary>
-        public override void SaveState(Core.DataReader reader)
+        public override void Read(Core.DataReader reader)
         {
             using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_1))
             {
                 using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_2))
                 {
-                    ((Core.IBatchInfo)this.NodeData).imethod_0(reader);
+                    ((Core.IBatchInfo)this.NodeData).Deserialize(reader);
                 }
                 using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_3))
                 {
-                    base.SaveState(reader);
+                    base.Read(reader);
                 }
                 Action<NodeBase, Core.DataReader> action = this.stateSaving;
                 if (action == null)
@@ -91,17 +91,17 @@ namespace TerrainNodes
         }
 
 
-        public override void LoadState(Core.DataWriter writer)
+        public override void Write(Core.DataWriter writer)
         {
             using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_1))
             {
                 using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_2))
                 {
-                    ((Core.IBatchInfo)this.NodeData).imethod_1(writer);
+                    ((Core.IBatchInfo)this.NodeData).Serialize(writer);
                 }
                 using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_3))
                 {
-                    base.LoadState(writer);
+                    base.Write(writer);
                 }
                 Action<NodeBase, Core.DataWriter> action = this.stateLoading;
                 if (action == null)
@@ -118,14 +118,14 @@ namespace TerrainNodes
         /// </summary>
         public object GetValue<T>(T key) where T : IConvertible
         {
-            if (base.method_1<T>(key).GEnum18_0 == Graph.ConnectorDirection.Output)
+            if (base.method_1<T>(key).GEnum18_0 == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 this.values.TryGetValue(index, out var value);
                 return value;
             }
-            Graph.ConnectorLink link = base.method_4<T>(key);
-            if (Graph.ConnectorLink.smethod_3(link, null))
+            ConnectorLink link = base.method_4<T>(key);
+            if (ConnectorLink.smethod_3(link, null))
             {
                 // Recurses into the source node using the id of the linked output connector.
                 return ConnectorExtensions2.ToNode(link).GetValue<int>(link.GClass65_0.Int32_0);
@@ -197,10 +197,10 @@ namespace TerrainNodes
             }
         }
 
-        public override void vmethod_1(Graph.ConnectorDefinition connector)
+        public override void AddNode(ConnectorDefinition connector)
         {
-            base.vmethod_1(connector);
-            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+            base.AddNode(connector);
+            if (connector.GEnum18_0 == ConnectorDirection.Output)
             {
                 this.InitializeConnectorValue(connector);
             }
@@ -210,9 +210,9 @@ namespace TerrainNodes
         /// Removing an output connector releases and drops its stored value before the base removes
         /// the connector.
         /// </summary>
-        public override void vmethod_2<T>(T key)
+        public override void RemoveNode<T>(T key)
         {
-            if (base.method_1<T>(key).GEnum18_0 == Graph.ConnectorDirection.Output)
+            if (base.method_1<T>(key).GEnum18_0 == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 if (this.values.TryGetValue(index, out var value))
@@ -224,12 +224,12 @@ namespace TerrainNodes
                     this.values.Remove(index);
                 }
             }
-            base.vmethod_2<T>(key);
+            base.RemoveNode<T>(key);
         }
 
-        public override void vmethod_3()
+        public override void Clear()
         {
-            base.vmethod_3();
+            base.Clear();
             if (this.KeepGridsAlive)
             {
                 this.values.Values.ForEach(this.ReleaseValue);
@@ -241,9 +241,9 @@ namespace TerrainNodes
         /// The old value is freed before the base call and a fresh default is created after it, so
         /// the slot never keeps a stale handle.
         /// </summary>
-        public override void vmethod_4(Graph.ConnectorDefinition connector, int index)
+        public override void SetNodeLevel(ConnectorDefinition connector, int index)
         {
-            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output && this.values.TryGetValue(connector.Int32_0, out var value))
+            if (connector.GEnum18_0 == ConnectorDirection.Output && this.values.TryGetValue(connector.Int32_0, out var value))
             {
                 if (this.KeepGridsAlive)
                 {
@@ -251,8 +251,8 @@ namespace TerrainNodes
                 }
                 this.values.Remove(connector.Int32_0);
             }
-            base.vmethod_4(connector, index);
-            if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+            base.SetNodeLevel(connector, index);
+            if (connector.GEnum18_0 == ConnectorDirection.Output)
             {
                 this.InitializeConnectorValue(connector);
             }
@@ -262,7 +262,7 @@ namespace TerrainNodes
         /// Values are read before vmethod_2 releases them; the two are then stored back under the
         /// swapped ids, so only the other key changes.
         /// </summary>
-        public virtual void SwapNodeValues(Graph.ConnectorDefinition first, Graph.ConnectorDefinition second)
+        public virtual void SwapNodeValues(ConnectorDefinition first, ConnectorDefinition second)
         {
             int firstId = first.Int32_0;
             int secondId = second.Int32_0;
@@ -272,19 +272,19 @@ namespace TerrainNodes
             object secondValue = null;
             // Only the first connector's direction is checked; both are treated as outputs or both
             // as inputs.
-            if (first.GEnum18_0 == Graph.ConnectorDirection.Output)
+            if (first.GEnum18_0 == ConnectorDirection.Output)
             {
                 hasFirst = this.values.TryGetValue(firstId, out firstValue);
                 hasSecond = this.values.TryGetValue(secondId, out secondValue);
             }
-            this.vmethod_2(firstId);
-            this.vmethod_2(secondId);
-            first.Int32_0 = secondId;
-            second.Int32_0 = firstId;
+            this.RemoveNode(firstId);
+            this.RemoveNode(secondId);
+            first.Id = secondId;
+            second.Id = firstId;
             // Values still held at the old ids are dropped even when KeepGridsAlive is false.
             this.values.Remove(firstId);
             this.values.Remove(secondId);
-            if (first.GEnum18_0 == Graph.ConnectorDirection.Output)
+            if (first.GEnum18_0 == ConnectorDirection.Output)
             {
                 if (hasSecond)
                 {
@@ -296,8 +296,49 @@ namespace TerrainNodes
                 }
             }
             // Base is used so the override does not put default values over the swapped ones.
-            base.vmethod_1(first);
-            base.vmethod_1(second);
+            base.AddNode(first);
+            base.AddNode(second);
+        }
+
+        // The names sibling files give the node's settings, state and request.
+        public IGraphNode GInterface61_0 => this.NodeData;
+
+        public IGraphNode Settings => this.NodeData;
+
+        public IGraphNode Data => this.NodeData;
+
+        public NodeState GEnum125_0
+        {
+            get => this.State;
+            set => this.State = value;
+        }
+
+        public GridNative.GridRequest GStruct16_0 => this.Request;
+
+        /// <summary>
+        /// The scheduler computes the nodes that are not paused after the selected ones, and the
+        /// paused ones (such as new export nodes) last.
+        /// </summary>
+        public bool IsRequired => !this.IsPaused;
+
+        /// <summary>
+        /// Whether the node is still in its graph, so it may still show a cost.
+        /// </summary>
+        public bool IsLoaded => !this.IsDisposed;
+
+        /// <summary>
+        /// The connectors that may carry a grid into the node: its inputs and parameters.
+        /// </summary>
+        public IEnumerable<ConnectorDefinition> GridValueConnectors => this.AllConnectors.Where(connector => connector.Kind != ConnectorDirection.Output);
+
+        /// <summary>
+        /// The connectors whose input the node's last computation used.
+        /// </summary>
+        public HashSet<int> UsedConnectors { get; } = new HashSet<int>();
+
+        public void MarkConnectorUsed(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        {
+            this.UsedConnectors.Add((int)connectorId);
         }
 
         public NodeState State
@@ -489,9 +530,9 @@ namespace TerrainNodes
         private void Initialize()
         {
             this.State = NodeState.const_0;
-            foreach (Graph.ConnectorDefinition connector in this.IEnumerable_0)
+            foreach (ConnectorDefinition connector in this.IEnumerable_0)
             {
-                if (connector.GEnum18_0 == Graph.ConnectorDirection.Output)
+                if (connector.GEnum18_0 == ConnectorDirection.Output)
                 {
                     this.InitializeConnectorValue(connector);
                 }
@@ -504,7 +545,7 @@ namespace TerrainNodes
         /// Flow connectors start with the empty grid handle; const_2 kinds start with a new colour
         /// ramp; other kinds get no entry, so GetValue returns null for them.
         /// </summary>
-        private void InitializeConnectorValue(Graph.ConnectorDefinition connector)
+        private void InitializeConnectorValue(ConnectorDefinition connector)
         {
             ConnectorKind kind = ConnectorExtensions.GetConnectorKind(connector);
             if (ConnectorExtensions.IsFlowKind(connector))
@@ -575,7 +616,7 @@ namespace TerrainNodes
             }
         }
 
-        private GridNative.GridHandle GetGrid(Graph.ConnectorDefinition connector)
+        private GridNative.GridHandle GetGrid(ConnectorDefinition connector)
         {
             return (GridNative.GridHandle)this.GetValue<int>(connector.Int32_0);
         }

@@ -16,12 +16,12 @@ namespace TerrainNodes
         /// <summary>
         /// By default there is no primary or secondary link, so callers get null.
         /// </summary>
-        public override ITask GetPrimaryLink()
+        public override ITask CreateExportTask()
         {
             return null;
         }
 
-        public override ITask GetSecondaryLink()
+        public override ITask CreateLiveTask()
         {
             return null;
         }
@@ -29,26 +29,26 @@ namespace TerrainNodes
         /// <summary>
         /// TaskKind.None from both mode getters means no default or fallback kind is declared.
         /// </summary>
-        public virtual TaskKind GetDefaultMode()
+        public virtual TaskKind GetExportTaskKind()
         {
             return TaskKind.None;
         }
 
-        public virtual TaskKind GetFallbackMode()
+        public virtual TaskKind GetLiveTaskKind()
         {
             return TaskKind.None;
         }
 
-        public abstract ITask CreateInputLink(TaskKind kind, GridSubpart subpart);
+        public abstract ITask CreateExportTaskFor(TaskKind kind, GridSubpart subpart);
 
-        public abstract ITask CreateOutputLink(TaskKind kind, GridSubpart subpart);
+        public abstract ITask CreateLiveTaskFor(TaskKind kind, GridSubpart subpart);
 
-        public virtual GridSubpart CreateEmptyInputPart(TaskKind kind, GridRequest request)
+        public virtual GridSubpart CreateExportSubpart(TaskKind kind, GridRequest request)
         {
             return GridOperations.CreateEmptySubpart();
         }
 
-        public virtual GridSubpart CreateEmptyOutputPart(TaskKind kind, GridRequest request)
+        public virtual GridSubpart CreateLiveSubpart(TaskKind kind, GridRequest request)
         {
             return GridOperations.CreateEmptySubpart();
         }
@@ -56,12 +56,12 @@ namespace TerrainNodes
         /// <summary>
         /// Filters hand back the incoming subpart itself, unfiltered.
         /// </summary>
-        public virtual GridSubpart ApplyInputFilter(TaskKind kind, GridSubpart subpart)
+        public virtual GridSubpart TransformExportSubpart(TaskKind kind, GridSubpart subpart)
         {
             return subpart;
         }
 
-        public virtual GridSubpart ApplyOutputFilter(TaskKind kind, GridSubpart subpart)
+        public virtual GridSubpart TransformLiveSubpart(TaskKind kind, GridSubpart subpart)
         {
             return subpart;
         }
@@ -69,12 +69,12 @@ namespace TerrainNodes
         /// <summary>
         /// Every connection is accepted unless an override narrows it.
         /// </summary>
-        public virtual bool CanConnectInput(TaskKind kind, GridSubpart subpart)
+        public virtual bool CanRunExportOn(TaskKind kind, GridSubpart subpart)
         {
             return true;
         }
 
-        public virtual bool CanConnectOutput(TaskKind kind, GridSubpart subpart)
+        public virtual bool CanRunLiveOn(TaskKind kind, GridSubpart subpart)
         {
             return true;
         }
@@ -83,27 +83,27 @@ namespace TerrainNodes
         /// By default kind stays unchanged and the same subpart comes back; overrides may rewrite
         /// kind through the ref.
         /// </summary>
-        public virtual GridSubpart ResolveInputMode(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart MapExportInput(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
         {
             return subpart;
         }
 
-        public virtual GridSubpart ResolveOutputMode(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart MapLiveInput(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
         {
             return subpart;
         }
 
-        public virtual GridSubpart TransferSubpart(TaskKind sourceKind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart ConvertSubpart(TaskKind sourceKind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
         {
             return subpart;
         }
 
-        public virtual GridSubpart ReplaceSubpart(TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart GetOutputSubpart(TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
         {
             return subpart;
         }
 
-        public virtual void ResetState()
+        public virtual void ClearCache()
         {
         }
 
@@ -111,7 +111,7 @@ namespace TerrainNodes
         /// Returns null rather than an empty sequence, so callers must check for null before
         /// enumerating.
         /// </summary>
-        public virtual IEnumerable<ConnectorLink> GetConnectedItems(ConnectorId connectorId)
+        public virtual IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId)
         {
             return null;
         }

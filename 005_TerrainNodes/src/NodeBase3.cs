@@ -46,6 +46,12 @@ public class NodeBase3 : ParameterBase, IBatchInfo, ICopyable, IGraphNode, IConn
     /// <summary>
     /// Owner starts null and is set from outside.
     /// </summary>
+    NodeBase IConnectorLink.Node
+    {
+        get => this.Owner;
+        set => this.Owner = value;
+    }
+
     [CurveEditor]
     public NodeBase Owner
     {

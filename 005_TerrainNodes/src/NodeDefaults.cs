@@ -97,7 +97,7 @@ namespace TerrainNodes
         /// </summary>
         public override void UpdateGridSettings()
         {
-            TileInfo tileInfo = this.GridSettings;
+            TileInfo tileInfo = this.OutputTileInfo;
             this.UpdateOutputGrids(tileInfo);
             bool condition;
             if (HasPrimaryTerrain || HasPrimaryMask || HasPrimaryColorMap || HasPrimaryVectorMap)
@@ -133,6 +133,23 @@ namespace TerrainNodes
                 }
             }
         }
+
+        // The names sibling files give the members below.
+        public bool Boolean_13 => HasPrimaryTerrain;
+
+        public bool Boolean_14 => HasPrimaryMask;
+
+        public bool Boolean_15 => HasPrimaryColorMap;
+
+        public GridHandle GStruct0_0 => PrimaryTerrain;
+
+        public GridHandle GStruct0_4 => PrimaryOutput;
+
+        public GridHandle OutputGrid => PrimaryOutput;
+
+        public GridHandle TargetGrid => PrimaryOutput;
+
+        public GridHandle imethod_33(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
         public virtual bool HasPrimaryTerrain
         {
@@ -265,7 +282,7 @@ namespace TerrainNodes
             }
         }
 
-        public virtual TileInfo GridSettings
+        public virtual TileInfo OutputTileInfo
         {
             get
             {

@@ -84,35 +84,35 @@ namespace TerrainNodes
 			return result;
 		}
 
-		protected ActivatedNode<DepositionNode> CreateTextNodeA(Graph.NodeFactory factory, string caption)
+		protected ActivatedNode<DepositionNode> CreateTextNodeA(App.Diagram.NodeFactory factory, string caption)
 		{
 			var node = (ActivatedNode<DepositionNode>)(object)factory.CreateNode(30003);
 			node.Caption = caption;
 			return node;
 		}
 
-		protected ActivatedNode<DepositionNode> CreateTextNodeB(Graph.NodeFactory factory, string caption)
+		protected ActivatedNode<DepositionNode> CreateTextNodeB(App.Diagram.NodeFactory factory, string caption)
 		{
 			var node = (ActivatedNode<DepositionNode>)(object)factory.CreateNode(30004);
 			node.Caption = caption;
 			return node;
 		}
 
-		protected ActivatedNode<ScatterNode> CreateValueNodeA(Graph.NodeFactory factory, string caption)
+		protected ActivatedNode<ScatterNode> CreateValueNodeA(App.Diagram.NodeFactory factory, string caption)
 		{
 			var node = (ActivatedNode<ScatterNode>)(object)factory.CreateNode(30005);
 			node.Caption = caption;
 			return node;
 		}
 
-		protected ActivatedNode<ScatterNode> CreateValueNodeB(Graph.NodeFactory factory, string caption)
+		protected ActivatedNode<ScatterNode> CreateValueNodeB(App.Diagram.NodeFactory factory, string caption)
 		{
 			var node = (ActivatedNode<ScatterNode>)(object)factory.CreateNode(30006);
 			node.Caption = caption;
 			return node;
 		}
 
-		protected ActivatedNode<FractalNode> CreatePairValueNode(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<FractalNode> CreatePairValueNode(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<FractalNode>)(object)factory.CreateNode(30007);
 			node.Instance.Title = title;
@@ -121,7 +121,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<ClampNode> CreatePairNodeA(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<ClampNode> CreatePairNodeA(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<ClampNode>)(object)factory.CreateNode(30010);
 			node.Instance.Title = title;
@@ -130,7 +130,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<ClampNode> CreatePairNodeB(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<ClampNode> CreatePairNodeB(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<ClampNode>)(object)factory.CreateNode(30011);
 			node.Instance.Title = title;
@@ -139,7 +139,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<ClampNode> CreatePairNodeC(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<ClampNode> CreatePairNodeC(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<ClampNode>)(object)factory.CreateNode(30012);
 			node.Instance.Title = title;
@@ -148,7 +148,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<ClampNode> CreatePairNodeD(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<ClampNode> CreatePairNodeD(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<ClampNode>)(object)factory.CreateNode(30013);
 			node.Instance.Title = title;
@@ -157,7 +157,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<ClampNode> CreatePairNodeE(Graph.NodeFactory factory, string title, string code)
+		protected ActivatedNode<ClampNode> CreatePairNodeE(App.Diagram.NodeFactory factory, string title, string code)
 		{
 			var node = (ActivatedNode<ClampNode>)(object)factory.CreateNode(30014);
 			node.Instance.Title = title;
@@ -166,7 +166,7 @@ namespace TerrainNodes
 			return node;
 		}
 
-		protected ActivatedNode<NeighborhoodScriptNode> CreateEmptyNode(Graph.NodeFactory factory) => (ActivatedNode<NeighborhoodScriptNode>)(object)factory.CreateNode(30002);
+		protected ActivatedNode<NeighborhoodScriptNode> CreateEmptyNode(App.Diagram.NodeFactory factory) => (ActivatedNode<NeighborhoodScriptNode>)(object)factory.CreateNode(30002);
 
 		protected void AddConnectorDefinition(NodeBase node, string name, ConnectorId connectorId, ConnectorDirection direction, ConnectorKind kind) => node.AddConnector(new ConnectorDefinition(name, (int)connectorId, direction, (int)kind, default(Point2), ConnectorFlags.Dynamic));
 

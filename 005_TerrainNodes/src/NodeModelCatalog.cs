@@ -26,7 +26,7 @@ namespace TerrainNodes
 			AddDefaultCategories();
 		}
 
-		public IEnumerable<NodeCategory> AllModels
+		public IEnumerable<NodeCategory> Categories
 		{
 			get
 			{
@@ -64,16 +64,16 @@ namespace TerrainNodes
 			}
 		}
 
-		public NodeCategory FindByCategory(NodeModelCategoryId categoryId)
+		public NodeCategory GetCategory(NodeModelCategoryId categoryId)
 		{
 			// An unknown id gives the default value instead of throwing.
 			categories.TryGetValue(categoryId, out var value);
 			return value;
 		}
 
-		public NodeCategory FindModel(NodeModel model)
+		public NodeCategory GetCategoryForModel(NodeModel model)
 		{
-			IEnumerable<NodeCategory> allModels = AllModels;
+			IEnumerable<NodeCategory> allModels = Categories;
 			if (model is ComponentEntryModel entry)
 			{
 				// A non-empty CategoryName takes precedence over CategoryId. First throws

@@ -179,17 +179,17 @@ namespace TerrainNodes
             IEventBus @interface = ServiceLocator.smethod_1<IEventBus>();
             // Subscribed for the life of the node; Dispose unsubscribes so the bus does not keep
             // the node alive.
-            @interface.Event_0 += new Action(this.RefreshSeed);
+            @interface.EventRaised += new Action(this.RefreshSeed);
 
             // each noise instance owns its seed
-            CurrentSeed = @interface.imethod_0(1);
+            CurrentSeed = @interface.GetEventId(1);
             method_57(NodeAssembly.Data.Nodes.ConnectorId.Height);
         }
         public override void Dispose()
         {
             // A new delegate over the same target and method is equal to the subscribed one, so
             // this removal works.
-            ServiceLocator.smethod_1<IEventBus>().Event_0 -= new Action(this.RefreshSeed);
+            ServiceLocator.smethod_1<IEventBus>().EventRaised -= new Action(this.RefreshSeed);
             base.Dispose();
         }
         /// <summary>
@@ -308,7 +308,7 @@ namespace TerrainNodes
         {
             IEventBus _ginterface = ServiceLocator.smethod_1<IEventBus>();
             //generation new seed for local instance of noise 
-            this.CurrentSeed = _ginterface.imethod_0(1);
+            this.CurrentSeed = _ginterface.GetEventId(1);
         }
 
 

@@ -62,7 +62,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override GridSubpart ResolveInputSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connector)
+		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connector)
 		{
 			if (GridEnabled)
 			{
@@ -82,7 +82,7 @@ namespace TerrainNodes
 					}
 				}
 			}
-			return base.ResolveInputSubpart(ref taskKind, subpart, connector);
+			return base.ResolveNeighborhoodSubpart(ref taskKind, subpart, connector);
 		}
 
 		public override GridSubpart ResolveInputSubpartPair(TaskKind outputKind, TaskKind inputKind, GridSubpart subpart, ConnectorId connector)
@@ -169,7 +169,7 @@ namespace TerrainNodes
 			GridSubpart sourceSubpart = base.ResolveInputSubpartPair(outputKind, inputKind, subpart, this.SourceConnector);
 			bool result = GridOperations.IsSubpartUpToDate(sourceGrid, sourceSubpart) && ((side == ConnectorSide.First) ? GridOperations.AreMaskSubpartValuesEqualToZero(sourceGrid, sourceSubpart) : GridOperations.AreMaskSubpartValuesEqualToOne(sourceGrid, sourceSubpart));
 			// Runs whether or not the test passed, using the mask region that was just resolved.
-			method_51(sourceSubpart, subpart);
+			DeleteSubpartIfChanged(sourceSubpart, subpart);
 			return result;
 		}
 

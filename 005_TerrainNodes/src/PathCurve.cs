@@ -273,6 +273,10 @@ namespace TerrainNodes
             return new BezierPoint(Position, Kind, InHandle, OutHandle);
         }
         
+        public Point2 InTangent => GetHandle(BezierPoint.HandleSide.Incoming);
+
+        public Point2 OutTangent => GetHandle(BezierPoint.HandleSide.Outgoing);
+
         public Point2 GetHandle(BezierPoint.HandleSide side)
         {
             if (side == BezierPoint.HandleSide.Incoming)

@@ -20,7 +20,7 @@ namespace TerrainNodes
 
 		public string Description => CommandStrings.PointToManualCurve;
 
-		public void Apply()
+		public void Execute()
 		{
 			// Turns the sampled series into a path curve with fixed end points at x 0 and 1 and up
 			// to pointCount-2 inner points.
@@ -81,7 +81,7 @@ namespace TerrainNodes
 			this._curveData.Curve = this._sampledCurve;
 			this.notifyNodeChanged();
 		}
-		public IAction Bind( object value )
+		public IAction Rebind( object value )
 		{
 			var node = value as NodeBase;
 			return new SampleCurveStep( ( node.Settings as IHistogramNode ).CurveData, node, this._pointCount );

@@ -15,16 +15,16 @@ namespace TerrainNodes
         {
         }
 
-        public override void RefreshOutput()
+        public override void UpdateGridSettings()
         {
             // Uses the base tile info when any flow-kind connector is present, otherwise this
             // node's own; falls back to the shared default when the chosen one is null.
-            TileInfo entry = this.GClass198_0.IEnumerable_8.Any(connector => ConnectorExtensions.IsFlowKind(connector)) ? base.GClass547_1 : this.GClass547_1;
+            TileInfo entry = this.GClass198_0.IEnumerable_8.Any(connector => ConnectorExtensions.IsFlowKind(connector)) ? base.OutputTileInfo : this.OutputTileInfo;
             if (entry == null)
             {
-                entry = NodeDefaults.gclass547_0;
+                entry = NodeDefaults.DefaultTile;
             }
-            this.method_31(entry);
+            this.UpdateOutputGrids(entry);
         }
 
         public override GridNative.GridSubpart CreateUpdateSubpart(TaskKind kind, GridNative.GridRequest request)
@@ -36,11 +36,11 @@ namespace TerrainNodes
         {
             // Only inputs that are both linked and carry a grid value are checked; an empty set
             // passes All, so the accurate subpart is then returned.
-            IEnumerable<Graph.ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.method_2(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
+            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.method_2(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
             GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
             // If every input can supply the accurate subpart it is kept; otherwise it is deleted
             // here so it is not leaked and the caller gets the original subpart back.
-            if (inputs.All(connector => this.method_50(kind, kind, ConnectorExtensions.GetConnectorId(connector), accurateSubpart)))
+            if (inputs.All(connector => this.WillConnectorBeUpToDate(kind, kind, ConnectorExtensions.GetConnectorId(connector), accurateSubpart)))
             {
                 return accurateSubpart;
             }
@@ -90,13 +90,13 @@ namespace TerrainNodes
         /// <summary>
         /// With Boolean_1 clear, only connectors whose direction equals the enum default are kept.
         /// </summary>
-        public override IEnumerable<Graph.ConnectorDefinition> FilteredInputs => ((Graph.BaseNode)this.GClass198_0).Boolean_1 ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(Graph.ConnectorDirection));
+        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).Boolean_1 ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(ConnectorDirection));
 
         /// <summary>
         /// False for connectors listed in ConnectorList and when there is no flow connector;
         /// otherwise true when the kind matches the flow connector's kind.
         /// </summary>
-        protected bool IsSameKindAsConnector(Graph.ConnectorDefinition connector)
+        protected bool IsSameKindAsConnector(ConnectorDefinition connector)
         {
             bool result;
 
@@ -117,13 +117,13 @@ namespace TerrainNodes
         }
 
         // helper properties and methods
-        protected override IEnumerable<Graph.ConnectorDefinition> ConnectorInputs
+        protected override IEnumerable<ConnectorDefinition> ConnectorInputs
         {
             get
             {
-                IEnumerable<Graph.ConnectorDefinition> result;
+                IEnumerable<ConnectorDefinition> result;
 
-                if (((Graph.BaseNode)this.GClass198_0).Boolean_1)
+                if (((GraphNode)this.GClass198_0).Boolean_1)
                 {
                     result = base.ConnectorInputs;
                 }
@@ -135,18 +135,18 @@ namespace TerrainNodes
                 }
                 else
                 {
-                    result = Enumerable.Empty<Graph.ConnectorDefinition>();
+                    result = Enumerable.Empty<ConnectorDefinition>();
                 }
 
                 return result;
             }
         }
 
-        protected override IEnumerable<Graph.ConnectorLink> MappedOutputs
+        protected override IEnumerable<ConnectorLink> MappedOutputs
         {
             get
             {
-                return ((Graph.BaseNode)this.GClass198_0).Boolean_1 ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
+                return ((GraphNode)this.GClass198_0).Boolean_1 ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
             }
         }
 
@@ -164,7 +164,7 @@ namespace TerrainNodes
                                                                        (Boolean_14 ? (NodeAssembly.Data.Nodes.ConnectorId)4001 :
                                                                             (Boolean_15 ? (NodeAssembly.Data.Nodes.ConnectorId)10002 : (NodeAssembly.Data.Nodes.ConnectorId)11002))));
         // helpers
-        private ITask CreateInputTask(Graph.ConnectorDefinition connector, GridNative.GridSubpart subpart)
+        private ITask CreateInputTask(ConnectorDefinition connector, GridNative.GridSubpart subpart)
         {
             GridNative.GridHandle source = this.imethod_33(ConnectorExtensions.GetConnectorId(connector));
             ITask result;
@@ -210,9 +210,9 @@ namespace TerrainNodes
                                                                                           .Select(connector => (System.Nullable<NodeAssembly.Data.Nodes.ConnectorId>)ConnectorExtensions.GetConnectorId(connector))
                                                                                           .FirstOrDefault();
 
-        private bool IsLinked(Graph.ConnectorDefinition connector) => this.GClass198_0.method_2(connector.Int32_0);
+        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.method_2(connector.Int32_0);
 
-        private Graph.ConnectorLink GetLink(Graph.ConnectorDefinition connector) => this.GClass198_0.method_4(connector.Int32_0);
+        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.method_4(connector.Int32_0);
 
         private readonly ColorRampEntry defaultColor = new ColorRampEntry(1f, 1f, 1f);
     }

@@ -14,6 +14,34 @@ namespace TerrainNodes
         {
         }
 
+        // The scheduler's names (IGraphNodeOps) for the members below: the export ones compute an
+        // enabled node, the live ones the pass-through of a disabled node.
+        public TaskKind GetExportTaskKind() => GetUpdateKind();
+
+        public GridSubpart CreateExportSubpart(TaskKind kind, GridRequest request) => CreateSubpartToUpdate(kind, request);
+
+        public GridSubpart CreateLiveSubpart(TaskKind kind, GridRequest request) => CreateUpdateSubpart(kind, request);
+
+        public GridSubpart TransformExportSubpart(TaskKind kind, GridSubpart subpart) => UpdateSubpart(kind, subpart);
+
+        public GridSubpart TransformLiveSubpart(TaskKind kind, GridSubpart subpart) => TryCreateAccurateSubpart(kind, subpart);
+
+        public GridSubpart MapExportInput(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId) => ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
+
+        public GridSubpart MapLiveInput(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId) => GetSubpartForConnector(ref kind, subpart, connectorId);
+
+        public GridSubpart ConvertSubpart(TaskKind kind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId) => ResolveInputSubpartPair(kind, targetKind, subpart, connectorId);
+
+        public GridSubpart GetOutputSubpart(TaskKind kind, GridSubpart subpart, ConnectorId connectorId) => PassThroughSubpart(kind, subpart, connectorId);
+
+        public bool CanRunExportOn(TaskKind kind, GridSubpart subpart) => CanApplySubpart(kind, subpart);
+
+        public bool CanRunLiveOn(TaskKind kind, GridSubpart subpart) => IsSubpartUpToDate(kind, subpart);
+
+        public ITask CreateExportTaskFor(TaskKind kind, GridSubpart subpart) => CreateTask(kind, subpart);
+
+        public ITask CreateLiveTaskFor(TaskKind kind, GridSubpart subpart) => CombineInputTasks(kind, subpart);
+
         public override void ClearPendingUpdate()
         {
             // Resets the estimate to the default and publishes only when it actually differed, so
@@ -29,12 +57,12 @@ namespace TerrainNodes
 
         public abstract GridSubpart CreateUpdateSubpart(TaskKind kind, GridRequest request);
 
-        public virtual TaskKind GetPrimaryLayer()
+        public virtual TaskKind GetUpdateKind()
         {
             return TaskKind.Grid;
         }
 
-        public virtual TaskKind GetSecondaryLayer()
+        public virtual TaskKind GetLiveTaskKind()
         {
             return TaskKind.Grid;
         }
@@ -44,13 +72,13 @@ namespace TerrainNodes
             return GridOperations.CreateSubpartToUpdate(GetLayerColorMap(kind), request);
         }
 
-        public abstract GridSubpart UpdateSubpart(TaskKind kind, GridSubpart subpart);
+        public abstract GridSubpart TryCreateAccurateSubpart(TaskKind kind, GridSubpart subpart);
 
         /// <summary>
         /// Returns the accurate subpart only when every active connector will be current for it.
         /// Otherwise the accurate one is freed here and the caller keeps its original subpart.
         /// </summary>
-        public virtual GridSubpart TryUpdateSubpart(TaskKind kind, GridSubpart subpart)
+        public virtual GridSubpart UpdateSubpart(TaskKind kind, GridSubpart subpart)
         {
             GridSubpart accurateSubpart = GridOperations.CreateAccurateSubpart(subpart);
 
@@ -64,65 +92,73 @@ namespace TerrainNodes
             return subpart;
         }
 
-        public abstract GridSubpart ReleaseSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId);
+        public abstract GridSubpart GetSubpartForConnector(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId);
 
-        public virtual GridSubpart ReleaseConnectorSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
         {
             Node.MarkConnectorUsed(connectorId);
             return subpart;
         }
 
-        public abstract GridSubpart ConnectSubpart(TaskKind kind, GridSubpart subpart, ConnectorId connectorId);
+        public abstract GridSubpart PassThroughSubpart(TaskKind kind, GridSubpart subpart, ConnectorId connectorId);
 
-        public virtual GridSubpart PrepareSubpartBetween(TaskKind kind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
+        public virtual GridSubpart ResolveInputSubpartPair(TaskKind kind, TaskKind targetKind, GridSubpart subpart, ConnectorId connectorId)
         {
             Node.MarkConnectorUsed(connectorId);
             return subpart;
         }
 
-        public override bool IsSimulationEnabled()
+        public override bool CanRunExport()
         {
             return true;
         }
 
-        public abstract bool IsSubpartReady(TaskKind kind, GridSubpart subpart);
+        public abstract bool IsSubpartUpToDate(TaskKind kind, GridSubpart subpart);
 
-        public abstract ITask GetSubpartSource(TaskKind kind, GridSubpart subpart);
+        public abstract ITask CreateTask(TaskKind kind, GridSubpart subpart);
 
-        public abstract ITask GetSubpartTarget(TaskKind kind, GridSubpart subpart);
+        public abstract ITask CombineInputTasks(TaskKind kind, GridSubpart subpart);
 
         /// <summary>
-        /// The default PrepareSubpartBetween marks each checked connector as used, so this check
+        /// The default ResolveInputSubpartPair marks each checked connector as used, so this check
         /// has that side effect.
         /// </summary>
-        public virtual bool AllConnectorsReady(TaskKind kind, GridSubpart subpart)
+        public virtual bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
         {
             return GetActiveConnectors(kind).All(connector => IsConnectorUpToDate(kind, kind, connector.GetConnectorId(), subpart));
         }
 
-        public override bool IsOutputEnabled()
+        public override bool CanRunLive()
         {
             return true;
         }
 
-        public override ITask CreateInputHandler()
+        public override ITask CreateExportTask()
         {
             return null;
         }
 
-        public override ITask CreateOutputHandler()
+        public override ITask CreateLiveTask()
         {
             return null;
         }
 
-        public virtual void OnSubpartsChanged()
+        public virtual void ClearCache()
         {
         }
 
-        public virtual IEnumerable<ConnectorLink> GetConnectorItems(ConnectorId connectorId)
+        public virtual IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId)
         {
             return null;
         }
+
+        protected FullLoadTask WrapTask(TaskKind kind, GridNative.GridTask gridTask) => CreateHandlerWithStruct(kind, gridTask);
+
+        protected FullLoadTask method_42(TaskKind kind, GridNative.GridTask gridTask) => CreateHandlerWithStruct(kind, gridTask);
+
+        protected GridHandle method_47(TaskKind kind) => GetLayerColorMap(kind);
+
+        protected GridHandle method_48(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
 
         protected FullLoadTask CreateHandlerWithStruct(TaskKind kind, GridNative.GridTask gridTask)
         {
@@ -144,7 +180,7 @@ namespace TerrainNodes
             return task;
         }
 
-        protected void SubscribeHandlerEvents(GridTask task)
+        protected void SubscribeHandlerEvents(GridTaskBase task)
         {
             task.Started += OnHandlerStarted;
             task.Completed += OnHandlerCompleted;
@@ -164,7 +200,7 @@ namespace TerrainNodes
         {
             UpdateCompletionState();
             RefreshStateIfChanged();
-            IEnumerable<ConnectorDefinition> valueInputs = Node.AllConnectors.Where(connector => connector.Direction == ConnectorDirection.Input && connector.IsFlowKind());
+            IEnumerable<ConnectorDefinition> valueInputs = Node.AllConnectors.Where(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
             foreach (ConnectorDefinition connector in valueInputs)
             {
                 var grid = GetConnectorGrid((ConnectorId) connector.Id);
@@ -174,12 +210,12 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Runs only for a loaded, active node. Node must be a BaseNode, or the cast throws.
+        /// Runs only for a loaded, active node.
         /// Publishes only when the estimate changed.
         /// </summary>
         protected void RefreshStateIfChanged()
         {
-            if (Node.IsLoaded && ((BaseNode) Node).IsActive)
+            if (Node.IsLoaded && Node.IsActive)
             {
                 GraphNode.CostEstimate estimate = ComputeStateSpan();
 
@@ -273,7 +309,7 @@ namespace TerrainNodes
         /// </summary>
         protected bool IsConnectorUpToDate(TaskKind kind, TaskKind targetKind, ConnectorId connectorId, GridSubpart subpart)
         {
-            GridSubpart preparedSubpart = PrepareSubpartBetween(kind, targetKind, subpart, connectorId);
+            GridSubpart preparedSubpart = ResolveInputSubpartPair(kind, targetKind, subpart, connectorId);
             GridHandle grid = GetConnectorColorMap(targetKind, connectorId);
             bool result = GridOperations.IsSubpartEmpty(preparedSubpart) || GridOperations.IsSubpartUpToDate(grid, preparedSubpart);
 
@@ -284,7 +320,7 @@ namespace TerrainNodes
 
         protected bool WillConnectorBeUpToDate(TaskKind kind, TaskKind targetKind, ConnectorId connectorId, GridSubpart subpart)
         {
-            GridSubpart preparedSubpart = PrepareSubpartBetween(kind, targetKind, subpart, connectorId);
+            GridSubpart preparedSubpart = ResolveInputSubpartPair(kind, targetKind, subpart, connectorId);
             GridHandle grid = GetConnectorColorMap(targetKind, connectorId);
             bool result = GridOperations.IsSubpartEmpty(preparedSubpart) || GridOperations.WillSubpartBeUpToDate(grid, preparedSubpart);
 

@@ -398,7 +398,7 @@ namespace TerrainNodes
 			NodeBase result;
 			if ((result = NodeSequenceExtensions.ToNodesFromEnumerable(this.graph).Where((NodeBase node) => node.IsSelected).FirstOrDefault(new Func<NodeBase, bool>(this.IsSelectedCandidate))) == null)
 			{
-				if ((result = NodeSequenceExtensions.ToNodesFromEnumerable(this.graph).Where((NodeBase node) => ((BaseNode)node).IsRequired).FirstOrDefault(new Func<NodeBase, bool>(this.IsRequiredCandidate))) == null)
+				if ((result = NodeSequenceExtensions.ToNodesFromEnumerable(this.graph).Where((NodeBase node) => node.IsRequired).FirstOrDefault(new Func<NodeBase, bool>(this.IsRequiredCandidate))) == null)
 				{
 					result = NodeSequenceExtensions.ToNodesFromEnumerable(this.graph).Where((NodeBase node) => node.IsPaused).FirstOrDefault(new Func<NodeBase, bool>(this.IsPausedCandidate));
 				}
@@ -526,7 +526,7 @@ namespace TerrainNodes
 				IGraphNodeOps nodeOps = (IGraphNodeOps)execution;
 				TaskKind migratedColorType;
 				GridSubpart fromSource;
-				if (((BaseNode)node).IsLiveMode)
+				if (node.IsLiveMode)
 				{
 					migratedColorType = nodeOps.GetLiveTaskKind();
 					fromSource = nodeOps.CreateLiveSubpart(migratedColorType, request);
@@ -544,7 +544,7 @@ namespace TerrainNodes
 		private SubpartTarget TransformTarget(IGraphNodeOps nodeOps, NodeBase node, SubpartTarget target)
 		{
 			GridSubpart subpart;
-			if (((BaseNode)node).IsLiveMode)
+			if (node.IsLiveMode)
 			{
 				subpart = nodeOps.TransformLiveSubpart(target.Kind, target.Subpart);
 			}
@@ -563,7 +563,7 @@ namespace TerrainNodes
 			TaskKind kind = target.Kind;
 			IGraphNodeOps nodeOps = (IGraphNodeOps)execution;
 			GridSubpart subpart;
-			if (((BaseNode)node).IsLiveMode)
+			if (node.IsLiveMode)
 			{
 				subpart = nodeOps.MapLiveInput(ref kind, target.Subpart, ConnectorExtensions.GetConnectorId(input));
 			}
@@ -579,7 +579,7 @@ namespace TerrainNodes
 			if (execution is IGraphNodeOps)
 			{
 				IGraphNodeOps nodeOps = (IGraphNodeOps)execution;
-				if (((BaseNode)node).IsLiveMode)
+				if (node.IsLiveMode)
 				{
 					return nodeOps.CanRunLiveOn(target.Kind, target.Subpart);
 				}
@@ -587,7 +587,7 @@ namespace TerrainNodes
 			}
 			else
 			{
-				if (((BaseNode)node).IsLiveMode)
+				if (node.IsLiveMode)
 				{
 					return execution.CanRunLive();
 				}
@@ -600,7 +600,7 @@ namespace TerrainNodes
 			if (execution is IGraphNodeOps)
 			{
 				IGraphNodeOps nodeOps = (IGraphNodeOps)execution;
-				if (((BaseNode)node).IsLiveMode)
+				if (node.IsLiveMode)
 				{
 					return nodeOps.CreateLiveTaskFor(target.Kind, target.Subpart);
 				}
@@ -608,7 +608,7 @@ namespace TerrainNodes
 			}
 			else
 			{
-				if (((BaseNode)node).IsLiveMode)
+				if (node.IsLiveMode)
 				{
 					return execution.CreateLiveTask();
 				}
@@ -618,7 +618,7 @@ namespace TerrainNodes
 
 		private void Prepare(IExportExecution execution, NodeBase node)
 		{
-			if (((BaseNode)node).IsLiveMode)
+			if (node.IsLiveMode)
 			{
 				execution.PrepareLive();
 				return;

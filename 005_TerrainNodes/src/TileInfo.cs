@@ -26,6 +26,8 @@ namespace TerrainNodes
 			this.Handle = handle;
 		}
 
+		public GridHandle ColorMap => this.Handle;
+
 		public int Columns
 		{
 			get

@@ -34,7 +34,7 @@ namespace TerrainNodes
 			GridTask task = GridTaskRunner.CreateTranslatedCurveTask(targetGrid, array, array.Length, subpart);
 			return base.WrapTask(kind, task);
 		}
-		public override IDescribedCommand CreateTracker(IGraphNode settings, bool merge)
+		public override IDescribedCommand CreateParameterCommand(IGraphNode settings, bool merge)
 		{
 			HeightCurveModifier modifier = (HeightCurveModifier)settings;
 			// A paired curve step is only made when both the new and the current curve hold a
@@ -43,7 +43,7 @@ namespace TerrainNodes
 			{
 				return new CurveStepPair<HeightCurveModifier>(this.node, modifier, merge);
 			}
-			return base.CreateTracker(settings, merge);
+			return base.CreateParameterCommand(settings, merge);
 		}
 		public ICompatibilityCheck CreateDefaultCurve()
 		{

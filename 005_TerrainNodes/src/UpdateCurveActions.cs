@@ -28,20 +28,20 @@ namespace TerrainNodes
 			( (T) this.storedValue ).ClearHistogram();
 			this._curveStep = curveStep;
 		}
-		public override IAction Bind( object value )
+		public override IAction Rebind( object value )
 		{
 			var node = (ActivatedNode<T>) value;
 			var curve = (FloatSeries) node.Instance.CurveData.Curve;
 			// The stored delta is bound to the curve of the given node, so the same change can be
 			// replayed on another node.
-			var curveStep = (IDescribedCommand) this._curveStep.Bind( curve );
+			var curveStep = (IDescribedCommand) this._curveStep.Rebind( curve );
 			var result = new CurveStepPair<T>( node, (T) this.storedValue, true, curveStep );
 			return result;
 		}
-		public override void Apply()
+		public override void Execute()
 		{
-			( (IAction) this._curveStep ).Apply();
-			base.Apply();
+			( (IAction) this._curveStep ).Execute();
+			base.Execute();
 		}
 		public override void Undo()
 		{
@@ -68,7 +68,7 @@ namespace TerrainNodes
 			this._node = node;
 		}
 		public string Description => CommandStrings.PointToManualCurve;
-		public void Apply()
+		public void Execute()
 		{
 			this._originalCurve = this._curveData.Curve;
 			// Resamples into 1000 values; the source curve must be a PathCurve.
@@ -87,7 +87,7 @@ namespace TerrainNodes
 			this._curveData.Curve = this._smoothedCurve;
 			this.notifyNodeChanged();
 		}
-		public IAction Bind( object value )
+		public IAction Rebind( object value )
 		{
 			var node = value as NodeBase;
 			return new SmoothCurveStep( ( node.Settings as IHistogramNode ).CurveData, this._curveMode, node );

@@ -21,6 +21,13 @@ namespace App.Diagram
 
 		public Link Category { get; }
 
+		/// <summary>
+		/// The node type whose name a node's tooltip shows.
+		/// </summary>
+		public NodeBase DatabaseItem => this;
+
+		public string ItemName => Name;
+
 		public IGraph Graph { get; set; }
 
 		public IGraph Port => Graph;

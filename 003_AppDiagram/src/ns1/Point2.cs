@@ -39,6 +39,17 @@ namespace ns1
 
 		public float method_1() => Length();
 
+		/// <summary>
+		/// The vector of length 1 in the same direction; the zero vector stays zero.
+		/// </summary>
+		public Point2 method_2()
+		{
+			float length = Length();
+			return length > 0f ? new Point2(X / length, Y / length) : this;
+		}
+
+		public bool NearlyEquals(Point2 other, float tolerance) => Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance;
+
 		public Point method_3() => ToPoint();
 
 		public Size method_5() => ToSize();

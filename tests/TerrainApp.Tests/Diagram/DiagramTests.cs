@@ -63,7 +63,7 @@ namespace TerrainApp.Tests.Diagram
 			Core.ServiceLocator.Resolve<Core.IMessageBus>().CommandPublished += notices.Add;
 			WorldState a = Add(0, 0), b = Add(300, 0), d = Add(150, 200);
 			Assert.Equal(new[] { a, b, d }, board.Regions);
-			Assert.Equal(NodeAction.Added, ((GraphObjectReference)notices[0]).Action);
+			Assert.Equal(TerrainNodes.CommandKind.Added, ((GraphObjectReference)notices[0]).Action);
 			SlotPair ab = Wire(a, b);
 			controller.SelectPort(ab);
 			Assert.True(ab.IsLinked());

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Diagram
+{
+	/// <summary>
+	/// The graph node under the names the terrain nodes (005) give its members, and what they keep
+	/// on it: the cost of computing it, batches and whether it holds a computed state.
+	/// </summary>
+	public partial class WorldState
+	{
+		/// <summary>
+		/// What computing the node costs: the grid (time) part and the memory part, and the
+		/// progress of a running computation.
+		/// </summary>
+		public struct CostEstimate
+		{
+			public float GridCost;
+
+			public float MemoryCost;
+
+			public float Progress;
+
+			public bool IsIndeterminate;
+
+			public float Time { get => GridCost; set => GridCost = value; }
+
+			public float Memory { get => MemoryCost; set => MemoryCost = value; }
+
+			public static bool AreEqual(CostEstimate first, CostEstimate second)
+			{
+				return first.GridCost == second.GridCost && first.MemoryCost == second.MemoryCost && first.Progress == second.Progress && first.IsIndeterminate == second.IsIndeterminate;
+			}
+
+			public static bool NotEqual(CostEstimate first, CostEstimate second) => !AreEqual(first, second);
+
+			public static bool AreDifferent(CostEstimate first, CostEstimate second) => !AreEqual(first, second);
+
+			public static bool operator ==(CostEstimate first, CostEstimate second) => AreEqual(first, second);
+
+			public static bool operator !=(CostEstimate first, CostEstimate second) => !AreEqual(first, second);
+
+			public override bool Equals(object other) => other is CostEstimate estimate && AreEqual(this, estimate);
+
+			public override int GetHashCode() => GridCost.GetHashCode() ^ MemoryCost.GetHashCode();
+		}
+
+		public CostEstimate Cost { get; set; }
+
+		public CostEstimate Estimate { get => Cost; set => Cost = value; }
+
+		public NodeModel Model => (NodeModel)Source;
+
+		public NodeModel Entry => Model;
+
+		/// <summary>
+		/// The node type the node was made from, whose name the tooltip shows.
+		/// </summary>
+		public NodeBase DatabaseItem => Source;
+
+		/// <summary>
+		/// A disabled node computes its pass-through: the scheduler takes its live (bypass) tasks.
+		/// </summary>
+		public bool IsLiveMode => !IsVisible;
+
+		public bool IsActive => SourceIsActive;
+
+		public bool IsEnabled => IsVisible;
+
+		public bool Boolean_1 => IsVisible;
+
+		public virtual bool HasState => false;
+
+		public virtual void BeginBatch()
+		{
+		}
+
+		public virtual void EndBatch()
+		{
+		}
+
+		public IEnumerable<ConnectorModel> AllConnectors => AllNodes;
+
+		public IEnumerable<ConnectorModel> Connectors => AllNodes;
+
+		public IEnumerable<ConnectorModel> InputConnectors => ForwardNodes;
+
+		public IEnumerable<ConnectorModel> OutputConnectors => ForwardNodesKind1;
+
+		public IEnumerable<Slot> OutputLinks => OutgoingLinks;
+
+		public IEnumerable<ConnectorModel> IEnumerable_0 => AllNodes;
+
+		public IEnumerable<ConnectorModel> IEnumerable_4 => ForwardNodes;
+
+		public IEnumerable<ConnectorModel> IEnumerable_6 => ForwardNodesKind2;
+
+		public IEnumerable<ConnectorModel> IEnumerable_8 => BackwardLinkedNodes;
+
+		public IEnumerable<Slot> IEnumerable_17 => AllLinks;
+
+		public void AddConnector(ConnectorModel connector) => AddNode(connector);
+
+		public bool HasConnector<T>(T id) where T : IConvertible => ContainsNode(id);
+
+		public bool HasInput<T>(T id) where T : IConvertible => ContainsNode(id) && GetNode(id).Kind != ElementKind.Output;
+
+		public ConnectorModel GetConnector<T>(T id) where T : IConvertible => GetNode(id);
+
+		public Slot GetLink<T>(T id) where T : IConvertible => FindFirstLink(id);
+
+		public IEnumerable<Slot> GetLinks<T>(T id) where T : IConvertible => FindLinks(id);
+
+		public bool method_0<T>(T id) where T : IConvertible => ContainsNode(id);
+
+		public ConnectorModel method_1<T>(T id) where T : IConvertible => GetNode(id);
+
+		public bool method_2<T>(T id) where T : IConvertible => ContainsLinks(id);
+
+		public IEnumerable<Slot> method_3<T>(T id) where T : IConvertible => FindLinks(id);
+
+		public Slot method_4<T>(T id) where T : IConvertible => FindFirstLink(id);
+	}
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TerrainNodes;
+
+namespace Core
+{
+	/// <summary>
+	/// The base of every node's settings. Its parameters are the public properties its classes
+	/// declare with a [DisplayName]: each is saved under the key of its [ConnectorName] (else of
+	/// its display name) and copied by CopyFrom. [CurveEditor] properties (curves, lists, owners)
+	/// are left to the class that declares them, which saves them itself; CopyFrom copies their
+	/// lists into new ones and leaves ICopyable values (a curve) to the class's own CopyFrom.
+	/// </summary>
+	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
+	{
+		public virtual void CopyFrom(ICopyable source)
+		{
+			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))
+			{
+				object value = property.GetValue(source);
+				if (value is ICopyable)
+				{
+					continue;
+				}
+				if (value is IList && value.GetType().IsGenericType)
+				{
+					value = Activator.CreateInstance(value.GetType(), value);
+				}
+				property.SetValue(this, value);
+			}
+		}
+
+		public virtual void Serialize(DataWriter writer) => WriteData(writer);
+
+		public virtual void Deserialize(DataReader reader) => ReadData(reader);
+
+		public virtual void WriteData(DataWriter writer)
+		{
+			foreach (PropertyInfo property in SavedProperties(GetType()))
+			{
+				using (SerializationScope.BeginWrite(writer, Key(property)))
+				{
+					WriteValue(writer, property.PropertyType, property.GetValue(this));
+				}
+			}
+		}
+
+		/// <summary>
+		/// A parameter missing from the document keeps its current value.
+		/// </summary>
+		public virtual void ReadData(DataReader reader)
+		{
+			foreach (PropertyInfo property in SavedProperties(GetType()))
+			{
+				int key = Key(property);
+				if (reader.TryBeginSection(key, ReadFlags.Optional))
+				{
+					property.SetValue(this, ReadValue(reader, property.PropertyType));
+					reader.EndSection(key);
+				}
+			}
+		}
+
+		private static IEnumerable<PropertyInfo> Properties(Type type)
+		{
+			return type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && (p.IsDefined(typeof(DisplayNameAttribute)) || p.IsDefined(typeof(CurveEditorAttribute))));
+		}
+
+		private static IEnumerable<PropertyInfo> SavedProperties(Type type)
+		{
+			return Properties(type).Where(p => !p.IsDefined(typeof(CurveEditorAttribute))).OrderBy(Key);
+		}
+
+		private static int Key(PropertyInfo property)
+		{
+			ConnectorNameAttribute connectorName = property.GetCustomAttribute<ConnectorNameAttribute>();
+			return KeyRegistry.GetKey(connectorName != null ? connectorName.Name : property.GetCustomAttribute<DisplayNameAttribute>().DisplayName);
+		}
+
+		private static void WriteValue(DataWriter writer, Type type, object value)
+		{
+			if (type.IsEnum)
+			{
+				writer.WriteInt32(Convert.ToInt32(value));
+			}
+			else if (type == typeof(bool))
+			{
+				writer.WriteBoolean((bool)value);
+			}
+			else if (type == typeof(int))
+			{
+				writer.WriteInt32((int)value);
+			}
+			else if (type == typeof(uint))
+			{
+				writer.WriteUInt32((uint)value);
+			}
+			else if (type == typeof(float))
+			{
+				writer.WriteSingle((float)value);
+			}
+			else if (type == typeof(Guid))
+			{
+				writer.WriteGuid((Guid)value);
+			}
+			else
+			{
+				writer.WriteString((string)value);
+			}
+		}
+
+		private static object ReadValue(DataReader reader, Type type)
+		{
+			if (type.IsEnum)
+			{
+				return Enum.ToObject(type, reader.ReadInt32());
+			}
+			if (type == typeof(bool))
+			{
+				return reader.ReadBoolean();
+			}
+			if (type == typeof(int))
+			{
+				return reader.ReadInt32();
+			}
+			if (type == typeof(uint))
+			{
+				return reader.ReadUInt32();
+			}
+			if (type == typeof(float))
+			{
+				return reader.ReadSingle();
+			}
+			if (type == typeof(Guid))
+			{
+				return reader.ReadGuid();
+			}
+			return reader.ReadString();
+		}
+	}
+}

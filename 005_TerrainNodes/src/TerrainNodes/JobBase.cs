@@ -1,0 +1,450 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Core;
+using NodeAssembly.Data.Nodes;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// The root of every node's controller: it serves one graph node (NodeBase), builds its
+	/// control through the NodeCallback, turns edits of its settings into undoable commands,
+	/// keeps its state in step with its inputs and gives the scheduler its tasks.
+	/// The export members compute an enabled node; the live ones the pass-through of a disabled
+	/// node (GraphNode.IsLiveMode).
+	/// </summary>
+	public abstract class JobBase : IExportExecution, IDisposable
+	{
+		private readonly NodeCallback callback;
+
+		private object control;
+
+		private IGraphNode editStart;
+
+		private int lockCount;
+
+		/// <summary>
+		/// Flags a node's controller sets for itself: whether it runs a simulation and whether it
+		/// keeps the subparts it computed.
+		/// </summary>
+		protected bool IsRunning { get; set; }
+
+		protected bool IsCachingEnabled { get; set; } = true;
+
+		public JobBase(NodeBase node, NodeCallback callback)
+		{
+			this.Node = node;
+			this.callback = callback;
+		}
+
+		public event Action Changed;
+
+		public event Func<IDescribedCommand, NodeBase, IAction> CommandRequested;
+
+		public event Action ComputeStarted;
+
+		public event Action ComputeFinished;
+
+		public NodeBase Node { get; private set; }
+
+		public NodeBase GClass198_0 => Node;
+
+		public NodeBase OwnerNode => Node;
+
+		public string Title => string.IsNullOrEmpty(Node.Label) ? Node.Model.Name : Node.Label;
+
+		/// <summary>
+		/// The undo history edits of the settings go to.
+		/// </summary>
+		public ns1.CommandExecutor Context => ServiceLocator.Get<ns1.CommandExecutor>();
+
+		public ns1.CommandExecutor History => Context;
+
+		/// <summary>
+		/// The connectors whose links the scheduler follows upstream: the linked inputs.
+		/// </summary>
+		public IEnumerable<ConnectorDefinition> Inputs => FilteredInputs;
+
+		public virtual IEnumerable<ConnectorDefinition> FilteredInputs => ConnectorInputs.Where(connector => Node.ContainsLinks(connector.Id));
+
+		/// <summary>
+		/// The node's input and parameter connectors.
+		/// </summary>
+		protected virtual IEnumerable<ConnectorDefinition> ConnectorInputs => Node.AllConnectors.Where(connector => connector.Kind != ConnectorDirection.Output);
+
+		/// <summary>
+		/// The links into the node its state depends on.
+		/// </summary>
+		protected virtual IEnumerable<ConnectorLink> MappedOutputs => ConnectorInputs.Where(connector => Node.ContainsLinks(connector.Id)).Select(connector => Node.FindFirstLink(connector.Id));
+
+		public virtual void Initialize()
+		{
+			Refresh();
+		}
+
+		public virtual void Attach()
+		{
+			ServiceLocator.Get<IMessageBus>().CommandPublished += OnCommand;
+		}
+
+		public virtual void Detach()
+		{
+			ServiceLocator.Get<IMessageBus>().CommandPublished -= OnCommand;
+		}
+
+		public virtual void Dispose()
+		{
+			Detach();
+		}
+
+		public virtual IEnumerable<NodeBase> GetNodes(GraphNode graphNode)
+		{
+			yield return Node;
+		}
+
+		/// <summary>
+		/// The outputs follow the settings, and the node's control is told.
+		/// </summary>
+		public virtual void Refresh()
+		{
+			UpdateGridSettings();
+			UpdateControl();
+		}
+
+		/// <summary>
+		/// The node must compute again: its outputs are emptied and it waits for the scheduler.
+		/// </summary>
+		public virtual void Invalidate()
+		{
+			ClearGridContent();
+			Node.State = NodeState.Outdated;
+		}
+
+		/// <summary>
+		/// A node never computed, or one an input of which changed, must compute.
+		/// </summary>
+		public virtual void UpdateState()
+		{
+			OnModeChanged();
+			if (Node.State == NodeState.NotComputed)
+			{
+				Node.State = NodeState.Outdated;
+			}
+			else if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => ((NodeBase)link.Node).State != NodeState.UpToDate))
+			{
+				Invalidate();
+			}
+		}
+
+		public virtual void OnModeChanged()
+		{
+		}
+
+		public virtual void UpdateGridSettings()
+		{
+		}
+
+		/// <summary>
+		/// The measured value ranges of the inputs are dropped, and taken again from the inputs
+		/// that are computed.
+		/// </summary>
+		public virtual void RefreshRanges()
+		{
+		}
+
+		public virtual void ReapplyConnectors()
+		{
+		}
+
+		/// <summary>
+		/// Whether the colour map of an output can be shown follows its inputs'.
+		/// </summary>
+		public virtual void ApplyColorMapAvailability()
+		{
+		}
+
+		public virtual void ClearGridContent()
+		{
+		}
+
+		public virtual void ClearPendingUpdate()
+		{
+		}
+
+		public virtual string BuildDescription()
+		{
+			return Title;
+		}
+
+		public virtual void CopyInputSettings(NodeBase source)
+		{
+		}
+
+		public virtual void PrepareExport()
+		{
+			ClearPendingUpdate();
+			RefreshRanges();
+			ReapplyConnectors();
+			UpdateGridSettings();
+			ApplyColorMapAvailability();
+		}
+
+		public virtual void PrepareLive()
+		{
+			PrepareExport();
+		}
+
+		public virtual void ResetResults()
+		{
+			ClearGridContent();
+		}
+
+		public virtual bool CanRunExport()
+		{
+			return MappedOutputs.All(link => ((NodeBase)link.Node).State == NodeState.UpToDate);
+		}
+
+		public virtual bool CanRunLive()
+		{
+			return CanRunExport();
+		}
+
+		public virtual ITask CreateExportTask()
+		{
+			return new ExportStatusCommand(Node);
+		}
+
+		public virtual ITask CreateLiveTask()
+		{
+			return new ExportStatusCommand(Node);
+		}
+
+		public virtual void ReportProgress(ITask task, TimeSpan duration)
+		{
+			GraphNode.CostEstimate estimate = Node.Estimate;
+			estimate.Progress = task.Progress;
+			Node.Estimate = estimate;
+		}
+
+		/// <summary>
+		/// The link the scheduler computes for this node's connector: the node itself.
+		/// </summary>
+		public virtual ConnectorLink ResolveLink(ConnectorId connectorId)
+		{
+			return new ConnectorLink(Node, (int)connectorId);
+		}
+
+		/// <summary>
+		/// The links further downstream a finished input makes out of date; none by default.
+		/// </summary>
+		public virtual IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId)
+		{
+			return null;
+		}
+
+		public void SetNode(NodeBase node)
+		{
+			Node = node;
+		}
+
+		public ns1.ISelection GetSettings() => Node;
+
+		public object CreateControl(object parentControl, bool show)
+		{
+			control = callback(this, parentControl, show);
+			return control;
+		}
+
+		public void ShowView()
+		{
+			if (control is Control view)
+			{
+				view.Visible = true;
+			}
+		}
+
+		public void HideView()
+		{
+			if (control is Control view)
+			{
+				view.Visible = false;
+			}
+		}
+
+		public virtual void UpdateControl()
+		{
+			Changed?.Invoke();
+		}
+
+		public ConnectorKind GetConnectorKind(ConnectorId connectorId) => (ConnectorKind)Node.GetConnector(connectorId).Channel;
+
+		public void SetConnectorKind(ConnectorId connectorId, ConnectorKind connectorKind) => Node.GetConnector(connectorId).Channel = (int)connectorKind;
+
+		public IEnumerable<ConnectorId> GetLinkedConnectors(ConnectorId connectorId)
+		{
+			return (Node.FindLinks(connectorId) ?? Enumerable.Empty<ConnectorLink>()).Select(link => (ConnectorId)link.Index);
+		}
+
+		public virtual void OnKeyDown(object sender, KeyEventArgs e)
+		{
+		}
+
+		/// <summary>
+		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
+		/// command when the edit ends; CancelEdit puts the settings back.
+		/// </summary>
+		public void BeginEdit()
+		{
+			editStart = Copy(Node.NodeData);
+		}
+
+		public void OnParameterChanged(IGraphNode parameters)
+		{
+			((IAction)CreateParameterCommand(parameters)).Execute();
+		}
+
+		public void EndEdit()
+		{
+			if (editStart != null)
+			{
+				GridOverrideValue command = new GridOverrideValue(Node, editStart, Node.NodeData, true);
+				editStart = null;
+				ExecuteCommand(command);
+			}
+		}
+
+		/// <summary>
+		/// Runs a command on the node through the undo history (or the action a CommandRequested
+		/// handler makes of it).
+		/// </summary>
+		public void ExecuteCommand(IDescribedCommand command)
+		{
+			IAction action = CommandRequested?.Invoke(command, Node) ?? (IAction)command;
+			History.Execute(action);
+		}
+
+		public void CancelEdit()
+		{
+			if (editStart != null)
+			{
+				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();
+				editStart = null;
+			}
+		}
+
+		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
+		{
+			return new GridOverrideValue(Node, Node.NodeData, parameters, notify);
+		}
+
+		public void Lock()
+		{
+			lockCount++;
+			Node.IsLocked = true;
+		}
+
+		public void Unlock()
+		{
+			lockCount--;
+			Node.IsLocked = lockCount > 0;
+		}
+
+		/// <summary>
+		/// The value of a number input, or the setting's value where none is linked, within
+		/// [min, max].
+		/// </summary>
+		public float GetConnectorValue(ConnectorId connectorId, float value, float min, float max)
+		{
+			return MathUtil.Clamp(ResolveInput(connectorId, value), min, max);
+		}
+
+		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+		public int method_11(ConnectorId connectorId, int value, int min, int max)
+		{
+			return (int)MathUtil.Clamp(ResolveInput<float>(connectorId, value), min, max);
+		}
+
+		/// <summary>
+		/// The value of the first connector the node has of the two (a terrain and a mask size
+		/// input), within [min, max].
+		/// </summary>
+		public float GetSizeValue(ConnectorId connectorId, ConnectorId otherConnectorId, float value, float min, float max)
+		{
+			return GetConnectorValue(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value, min, max);
+		}
+
+		public uint method_9(ConnectorId connectorId, uint value, uint min, uint max)
+		{
+			return (uint)Math.Min(Math.Max(ResolveInput<float>(connectorId, value), min), max);
+		}
+
+		/// <summary>
+		/// The value the connector holds where it is one of T (a linked number, a grid), else value.
+		/// </summary>
+		public T ResolveInput<T>(ConnectorId connectorId, T value)
+		{
+			object input = Node.HasConnector(connectorId) ? Node.GetValue(connectorId) : null;
+			return input is T linked ? linked : value;
+		}
+
+		public T vmethod_3<T>(ConnectorId connectorId, T value) => ResolveInput(connectorId, value);
+
+		/// <summary>
+		/// Whether a grid feeds the connector.
+		/// </summary>
+		protected bool method_17(ConnectorId connectorId) => Node.HasConnector(connectorId) && Node.IsGridValue(connectorId);
+
+		/// <summary>
+		/// An angle in degrees brought into [0, 360).
+		/// </summary>
+		public static float smethod_0(float degrees)
+		{
+			float angle = degrees % 360f;
+			return angle < 0f ? angle + 360f : angle;
+		}
+
+		private static IGraphNode Copy(IGraphNode data)
+		{
+			IGraphNode copy = (IGraphNode)Activator.CreateInstance(data.GetType());
+			((ICopyable)copy).CopyFrom((ICopyable)data);
+			return copy;
+		}
+
+		/// <summary>
+		/// The node's settings changed: it computes again.
+		/// </summary>
+		private void OnCommand(ICommand command)
+		{
+			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			{
+				Invalidate();
+				Refresh();
+			}
+		}
+
+		/// <summary>
+		/// The task of a node that has nothing to compute: it marks the node computed.
+		/// </summary>
+		public sealed class ExportStatusCommand : GridTaskBase
+		{
+			private readonly NodeBase node;
+
+			public ExportStatusCommand(NodeBase node)
+			{
+				this.node = node;
+			}
+
+			public override string GetDescription() => "Update node state";
+
+			public override bool AreTasksFinished() => true;
+
+			public override void FinalizeTasks()
+			{
+				node.State = NodeState.UpToDate;
+				base.FinalizeTasks();
+			}
+		}
+	}
+}
