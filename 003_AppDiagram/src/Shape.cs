@@ -81,7 +81,7 @@ namespace App.Diagram
 		/// </summary>
 		public Point2 Origin { get => this.Size; set => this.Size = value; }
 
-		public bool IsMarked
+		public virtual bool IsMarked
 		{
 			get
 			{

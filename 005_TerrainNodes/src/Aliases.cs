@@ -33,3 +33,4 @@ global using ComponentEntryModel = App.Diagram.ComponentNodeModel;
 global using INodeModelCatalog = TerrainNodes.INodeCategoryProvider;
 global using NodeStrings = TerrainNodes.StringResources;
 global using NodeCommand = App.Diagram.GraphObjectReference;
+global using IProjectService = TerrainNodes.IGraphContainerProvider;

@@ -90,6 +90,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
+		/// The node's tooltip: its names and what it computed.
+		/// </summary>
+		string BuildDescription();
+
+		/// <summary>
 		/// With notify false the command is built without raising notifications.
 		/// </summary>
 		Core.IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true);

@@ -414,6 +414,22 @@ namespace TerrainNodes
             }
         }
 
+        /// <summary>
+        /// Selecting the node on the canvas selects it for the scheduler and its grids' display.
+        /// </summary>
+        public override bool IsMarked
+        {
+            get
+            {
+                return base.IsMarked;
+            }
+            set
+            {
+                base.IsMarked = value;
+                this.IsSelected = value;
+            }
+        }
+
         public override bool IsLocked
         {
             get

@@ -144,7 +144,7 @@ namespace TerrainNodes
 		/// The project is resolved on each access, so a project service and project must exist
 		/// before enumeration.
 		/// </summary>
-		private IEnumerable<ComponentEntryModel> ComponentEntries => ServiceLocator.Resolve<IProjectService>().Project.ComponentEntries;
+		private IEnumerable<ComponentEntryModel> ComponentEntries => ServiceLocator.Resolve<IProjectService>().GraphContainer.ComponentEntries;
 
 		private void RemoveLibraryCategory(string name)
 		{

@@ -2,8 +2,11 @@ namespace TerrainNodes
 {
 	/// <summary>
 	/// Idle is 0 and the default.
-	/// By their use: 0 is a node without a valid result, 1 one waiting to be computed, 2 one being
-	/// computed and 3 an up-to-date one.
+	/// By their use: 0 is a node without a valid result, which must be computed (Outdated: its
+	/// output grids are emptied when it goes there); 2 one whose computation is wanted and being
+	/// set up (Pending); 3 one whose computation is all scheduled or done, so the nodes after it
+	/// may go on (Changed, NodeBase.IsRunning); 1 one the scheduler need not compute (UpToDate:
+	/// a task still running for it is stale).
 	/// </summary>
 	public enum NodeState
 	{
@@ -17,10 +20,10 @@ namespace TerrainNodes
 		Inactive = Idle,
 		Unchanged = Idle,
 		NotComputed = Idle,
+		Outdated = Idle,
 		const_0 = Idle,
-		Outdated = Computed,
 		Valid = Computed,
 		Disabled = Computed,
-		UpToDate = Changed
+		UpToDate = Computed
 	}
 }

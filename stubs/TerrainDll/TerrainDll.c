@@ -335,10 +335,14 @@ void CancelTask(void *task)
 }
 
 void DeleteTask(void *task) { CancelTask(task); drop(get(task, TASK)); }
+/* A task has no name of its own here. */
+char *GetTaskName(void *task) { return copyText(get(task, TASK) ? "Task" : ""); }
 
 /* ---- Generators ---- */
 
 void *CreateConstantGridTask(void *output, void *subpart, float value) { return constantTask(output, subpart, value); }
+void *CreateConstantElevationTask(void *output, float elevation, void *subpart) { return constantTask(output, subpart, elevation); }
+void *CreateConstantElevationWithMaskTask(void *output, float elevation, void *mask, void *maskLayer, void *subpart) { return task1(output, subpart); }
 void *CreatePerlinNoiseTask(void *output, float a, float b, void *mask, void *maskLayer, float f, int octaves, int n, const float *curve, float l, float p, float o, unsigned int seed, unsigned int variant, BOOL absolute, void *subpart) { return task1(output, subpart); }
 void *CreateRidgedNoiseTask(void *output, float a, float b, void *mask, void *maskLayer, float f, int octaves, int n, const float *curve, float l, float p, float o, unsigned int seed, unsigned int variant, BOOL absolute, void *subpart) { return task1(output, subpart); }
 void *CreateBillowyNoiseTask(void *output, float a, float b, void *mask, void *maskLayer, float f, int octaves, int n, const float *curve, float l, float p, float o, unsigned int seed, unsigned int variant, BOOL absolute, void *subpart) { return task1(output, subpart); }

@@ -122,16 +122,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A node never computed, or one an input of which changed, must compute.
+		/// A node an input of which must compute again must compute again itself.
 		/// </summary>
 		public virtual void UpdateState()
 		{
 			OnModeChanged();
-			if (Node.State == NodeState.NotComputed)
-			{
-				Node.State = NodeState.Outdated;
-			}
-			else if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => ((NodeBase)link.Node).State != NodeState.UpToDate))
+			if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}
@@ -174,7 +170,7 @@ namespace TerrainNodes
 
 		public virtual string BuildDescription()
 		{
-			return Title;
+			return DescriptionBuilder.BuildNodeDescription(Node);
 		}
 
 		public virtual void CopyInputSettings(NodeBase source)
@@ -202,7 +198,7 @@ namespace TerrainNodes
 
 		public virtual bool CanRunExport()
 		{
-			return MappedOutputs.All(link => ((NodeBase)link.Node).State == NodeState.UpToDate);
+			return !MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node));
 		}
 
 		public virtual bool CanRunLive()
@@ -405,6 +401,8 @@ namespace TerrainNodes
 			return angle < 0f ? angle + 360f : angle;
 		}
 
+		private static bool IsOutdated(NodeBase node) => node.State == NodeState.Outdated || node.State == NodeState.Pending;
+
 		private static IGraphNode Copy(IGraphNode data)
 		{
 			IGraphNode copy = (IGraphNode)Activator.CreateInstance(data.GetType());
@@ -442,7 +440,7 @@ namespace TerrainNodes
 
 			public override void FinalizeTasks()
 			{
-				node.State = NodeState.UpToDate;
+				node.State = NodeState.Changed;
 				base.FinalizeTasks();
 			}
 		}

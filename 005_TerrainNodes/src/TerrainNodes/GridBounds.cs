@@ -1,0 +1,50 @@
+using System;
+
+namespace TerrainNodes
+{
+	/// <summary>
+	/// The limits nodes keep their grids to: width and height 16 to 8192 cells, cells 0.01 to
+	/// 1000 metres, heights -10000 to 100000 metres and mask values 0 to 1. Width and Height are
+	/// the largest grid, ColumnOffset and RowOffset the smallest, CellWidth and CellHeight the
+	/// cell size range, MinX/MaxX the height range and MinY/MaxY the mask range.
+	/// </summary>
+	public sealed class GridBounds : IBounds
+	{
+		public int MinGridSize => 16;
+
+		public int MaxGridSize => 8192;
+
+		public float MinCellSize => 0.01f;
+
+		public float MaxCellSize => 1000f;
+
+		public int Width => MaxGridSize;
+
+		public int Height => MaxGridSize;
+
+		public float CellWidth => MinCellSize;
+
+		public float CellHeight => MaxCellSize;
+
+		public int ColumnOffset => MinGridSize;
+
+		public int RowOffset => MinGridSize;
+
+		public float MinX => -10000f;
+
+		public float MinY => 0f;
+
+		public float MaxX => 100000f;
+
+		public float MaxY => 1f;
+
+		/// <summary>
+		/// The limits are fixed, so they never change.
+		/// </summary>
+		public event Action Changed
+		{
+			add { }
+			remove { }
+		}
+	}
+}
