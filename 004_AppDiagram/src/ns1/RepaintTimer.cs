@@ -30,7 +30,24 @@ namespace ns1
 			timer.Tick += OnTick;
 		}
 
-		public bool IsRunning => timer.Enabled;
+		/// <summary>
+		/// Setting it starts or stops the timer.
+		/// </summary>
+		public bool IsRunning
+		{
+			get => timer.Enabled;
+			set
+			{
+				if (value)
+				{
+					StartTimer();
+				}
+				else
+				{
+					Stop();
+				}
+			}
+		}
 
 		public void StartTimer()
 		{
@@ -42,6 +59,15 @@ namespace ns1
 		}
 
 		public void method_0() => StartTimer();
+
+		/// <summary>
+		/// Starts the interval anew, so a tick comes one interval after the last call.
+		/// </summary>
+		public void Restart()
+		{
+			Stop();
+			StartTimer();
+		}
 
 		public void Stop()
 		{
