@@ -25,6 +25,7 @@ namespace TerrainApp
 		{
 			MainForm mainForm = new MainForm();
 			ServiceLocator.Register<IMainWindow>(mainForm);
+			ServiceLocator.Register<IMessageBoxService>(new MessageBoxService());
 			return mainForm;
 		}
 	}
