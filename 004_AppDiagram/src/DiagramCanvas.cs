@@ -43,6 +43,13 @@ namespace App.Diagram
         private readonly int fadeInterval = 17; // 60 fps opti
         private IDiagramItem mouseDownItem;
 
+        // The names these handlers give to the fields of ViewerControl.
+        private DiagramModel graph => document;
+        private IDiagramItem hoveredItem { get => anchorItem; set => anchorItem = value; }
+        private Viewport screenToWorld => inverseViewport;
+        private Viewport worldToScreen => viewport;
+        private ref RectF viewRect => ref viewArea;
+
         #endregion
 
         #region Constructors
@@ -60,8 +67,8 @@ namespace App.Diagram
             MouseLeave += DiagramCanvas_MouseLeave;
             interaction = new InteractionController(new DefaultInputBindings(), viewConfig);
             interaction.Panning += HandleDrag;
-            interaction.Dragging += HandleDrag;
-            interaction.Zooming += HandleZoom;
+            interaction.SecondaryDragging += HandleDrag;
+            interaction.WheelScrolled += HandleZoom;
             renderers.AddRange(new IInputTool[]
             {
                 new CtrlClickTool(GetInsertableConnection, RaiseObjectDropped),
@@ -95,7 +102,7 @@ namespace App.Diagram
 
         public bool HandleKeyPress(Keys keys)
         {
-            return interaction.ProcessKey(keys);
+            return interaction.IsNavigationKey(keys);
         }
 
         #endregion
@@ -287,7 +294,7 @@ namespace App.Diagram
                     if (endpoint.Pin.Kind == ItemKind.Output || !endpointConnected)
                     {
                         var dragTool = (ItemDragTool)activeTool;
-                        dragTool.DropPosition = new Vector2(e.Location);
+                        dragTool.CursorPosition = new Vector2(e.Location);
                         dragTool.Begin(hoveredItem);
                         nodeInsertRequested(PointToScreen(e.Location));
                     }
@@ -387,7 +394,7 @@ namespace App.Diagram
             }
             // Pan and drag gestures pass to the interaction controller. startDrag is true only on
             // the first move, before the tool reports that it is dragging.
-            if (activeTool != defaultTool && (interaction.IsPanGesture(e) || interaction.IsDragGesture(e)))
+            if (activeTool != defaultTool && (interaction.CanStartPan(e) || interaction.CanStartSecondary(e)))
             {
                 var startDrag = !activeTool.IsDragging;
                 interaction.OnMouseMove(this, e, startDrag);
@@ -583,7 +590,7 @@ namespace App.Diagram
             if (activeTool == null)
             {
                 activeTool = defaultTool;
-                interaction.Reset();
+                interaction.CancelDrag();
             }
         }
 
@@ -885,7 +892,7 @@ namespace App.Diagram
 
         private void UpdateGroupCursor(MouseEventArgs mouseArgs)
         {
-            if (hoveredItem is GroupItem && !interaction.IsButtonPressed(mouseArgs, MouseButtons.Left))
+            if (hoveredItem is GroupItem && !interaction.IsPlainClick(mouseArgs, MouseButtons.Left))
             {
                 var group = hoveredItem as GroupItem;
                 var worldPoint = screenToWorld.TransformPoint(new Vector2(mouseArgs.Location));
@@ -1141,7 +1148,7 @@ namespace App.Diagram
 
         private bool CanConnectTo(EndpointModel endpoint)
         {
-            return ((LayoutController)controller).CanConnect(activeTool.SourceEndpoint, endpoint);
+            return ((LayoutController)controller).CanConnect(activeTool.Endpoint, endpoint);
         }
 
         #endregion

@@ -93,7 +93,7 @@ namespace App.Diagram
 			}
 			else
 			{
-				colors = Settings.gclass271_0;
+				colors = Settings.DefaultPortColors;
 			}
 			Vector2 center = Endpoint.GetItemPosition(Viewport);
 			ComputeRadii(Endpoint, highlighted, out var radius, out var border);

@@ -115,7 +115,7 @@ namespace App.Diagram
 			((DocumentEditor)this.controller).Document = document;
 			foreach (IInputTool tool in this.renderers)
 			{
-				tool.Document = document;
+				tool.Model = document;
 				tool.Controller = this.controller;
 			}
 		}
@@ -189,13 +189,13 @@ namespace App.Diagram
 		{
 			// Requires the selection to be a NodeItem, otherwise the cast throws.
 			NodeItem node = (NodeItem)((DiagramModel2)this.controller).Selection;
-			this.OpenNodeComments(node, CommentVisibility.Shown);
+			this.OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Comment);
 		}
 
 		public void HideComments()
 		{
 			NodeItem node = (NodeItem)((DiagramModel2)this.controller).Selection;
-			this.OpenNodeComments(node, CommentVisibility.Hidden);
+			this.OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Name);
 		}
 
 		public Vector2 ClientPointToGraph(System.Drawing.Point screenPoint)
@@ -454,8 +454,8 @@ namespace App.Diagram
 			{
 				SceneRenderer renderer = new SceneRenderer(graphics, this.document, this.renderSettings, this.viewport, this.overlays, ((DiagramModel2)this.controller).Selection);
 				Point point = base.PointToClient(System.Windows.Forms.Cursor.Position);
-				// Assumes a paint tool is set whenever a document is present.
-				this.paintTool.Paint(renderer, point);
+				// The active tool paints its overlay (rubber band, dragged link).
+				this.activeTool.Paint(renderer, point);
 			}
 			this.AfterPaint?.Invoke();
 			this.SetRefreshRequest(refreshRequested);

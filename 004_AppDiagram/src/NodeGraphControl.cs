@@ -28,6 +28,15 @@ namespace App.Diagram
 
 		private Action unlockViewAction;
 
+		// The names these methods give to the fields of ViewerControl.
+		private DocumentController gclass221_0 => controller;
+
+		private Viewport gclass140_1 => inverseViewport;
+
+		private RenderSettings gclass270_0 => renderSettings;
+
+		private IDiagramItem ginterface6_0 => anchorItem;
+
 		public bool LockMenuEnabled
 		{
 			get
@@ -231,7 +240,7 @@ namespace App.Diagram
 			GroupItem group = newGroup;
 			// Opens the dialog in creation mode; edits are copied onto the group only on OK, so
 			// cancelling creates nothing.
-			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GEnum32.const_0);
+			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GroupEditMode.Create);
 			// Copied to a local first so a handler removed on another thread between the null
 			// check and the call cannot cause a null reference.
 			Action<GroupEditForm> action = groupEditFormOpening;
@@ -240,9 +249,9 @@ namespace App.Diagram
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				group.String_0 = groupEditForm.String_0;
-				group.String_1 = groupEditForm.String_1;
-				group.Color_0 = groupEditForm.Color_0;
+				group.String_0 = groupEditForm.GroupName;
+				group.String_1 = groupEditForm.GroupComments;
+				group.Color_0 = groupEditForm.GroupColor;
 				((ViewController)gclass221_0).vmethod_33(group, position, list);
 			}
 		}
@@ -265,7 +274,7 @@ namespace App.Diagram
 			// Refuses the selection before any component is built, showing a warning instead.
 			if (!((ViewController)gclass221_0).vmethod_35(list))
 			{
-				EventBus.smethod_1<GInterface21>().imethod_0(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				EventBus.smethod_1<GInterface21>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is
@@ -352,7 +361,7 @@ namespace App.Diagram
 			}
 		}
 
-		protected void OpenNodeComments(NodeItem node, NodeCommentsForm.CommentVisibility visibility)
+		protected void OpenNodeComments(NodeItem node, NodeCommentsForm.NodeCommentsFocus visibility)
 		{
 			NodeCommentsForm nodeCommentsForm = new NodeCommentsForm(gclass221_0, node, visibility);
 			Action<NodeCommentsForm> action = nodeCommentsFormOpening;
@@ -365,13 +374,13 @@ namespace App.Diagram
 			// The node comes from the entry's Tag, set when the menu was built, not from the
 			// current selection.
 			NodeItem node = (sender as ToolStripMenuItem).Tag as NodeItem;
-			OpenNodeComments(node, NodeCommentsForm.CommentVisibility.const_0);
+			OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Name);
 		}
 
 		private void OnEditCommentClick(object sender, EventArgs e)
 		{
 			NodeItem node = (sender as ToolStripMenuItem).Tag as NodeItem;
-			OpenNodeComments(node, NodeCommentsForm.CommentVisibility.const_1);
+			OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Comment);
 		}
 
 		/// <summary>
@@ -451,13 +460,13 @@ namespace App.Diagram
 			GroupItem group = (GroupItem)item;
 			// Edit mode; the changes go through the view controller only on OK, so cancelling
 			// leaves the group unchanged.
-			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GEnum32.const_1);
+			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GroupEditMode.Edit);
 			Action<GroupEditForm> action = groupEditFormOpening;
 			action?.Invoke(groupEditForm);
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				((ViewController)gclass221_0).vmethod_34(group, groupEditForm.String_0, groupEditForm.String_1, groupEditForm.Color_0);
+				((ViewController)gclass221_0).vmethod_34(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace App.Diagram
 
 		public override bool HandleMouse(IDiagramItem hitItem, IDiagramItem selectedItem, Vector2 position, MouseEventArgs e, Keys modifiers, ClickMode clickMode)
 		{
-			return clickMode == ClickMode.Normal && this.interaction.method_4(e);
+			return clickMode == ClickMode.Normal && this.interaction.CanStartPan(e);
 		}
 
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)

@@ -38,7 +38,7 @@ namespace App.Diagram
 			else
 			{
 				bool started;
-				if (started = this.interaction.method_5(e))
+				if (started = this.interaction.CanStartSecondary(e))
 				{
 					this.worldStart = position;
 					// Screen and world start points are kept separately: one draws the band, the

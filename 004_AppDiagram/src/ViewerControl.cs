@@ -23,7 +23,7 @@ namespace App.Diagram
 
 		protected IInputTool activeTool;
 
-		protected IInputTool paintTool;
+		protected IInputTool defaultTool;
 
 		protected IDiagramItem anchorItem;
 
@@ -78,9 +78,9 @@ namespace App.Diagram
 		/// </summary>
 		protected void RecalculateTransforms()
 		{
-			ns1.Vector2 scale = ns1.Vector2.DivideComponents(new ns1.Vector2((float)base.Width, (float)base.Height), this.viewArea.Size);
+			Vector2 scale = Vector2.DivideComponents(new Vector2((float)base.Width, (float)base.Height), this.viewArea.Size);
 			this.viewport.SetScale(scale);
-			this.viewport.Translation = ns1.Vector2.Negate(this.viewport.Apply(this.viewArea.Position));
+			this.viewport.Translation = Vector2.Negate(this.viewport.Apply(this.viewArea.Position));
 			// Rebuilt on every call, so the inverse is never left out of step with the forward
 			// transform.
 			this.inverseViewport = this.viewport.Invert();
