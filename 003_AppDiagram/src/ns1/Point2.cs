@@ -59,10 +59,12 @@ namespace ns1
 
 		public static Point2 Multiply(float factor, Point2 a) => Multiply(a, factor);
 
+		public static Point2 Multiply(Point2 a, Point2 b) => new Point2(a.X * b.X, a.Y * b.Y);
+
 		/// <summary>
 		/// Component-wise product, e.g. a size times a relative anchor (0..1 on each axis).
 		/// </summary>
-		public static Point2 Scale(Point2 a, Point2 b) => new Point2(a.X * b.X, a.Y * b.Y);
+		public static Point2 Scale(Point2 a, Point2 b) => Multiply(a, b);
 
 		/// <summary>
 		/// Component-wise quotient, e.g. a point inside an area divided by the area's size.
