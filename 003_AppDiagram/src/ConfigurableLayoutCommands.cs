@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -30,6 +31,18 @@ namespace App.Diagram
         #endregion
 
         /// <summary>
+        /// Opens the node's editor: its properties in a grid, in a dialog owned by the window.
+        /// </summary>
+        public override void AttachControl(WorldState node, Control control)
+        {
+            using (Form editor = new Form { Text = node.GClass187_0.Name, ClientSize = new Size(360, 420), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+            {
+                editor.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = node });
+                editor.ShowDialog(control);
+            }
+        }
+
+        /// <summary>
         /// This hides the inherited IsMovable, so callers typed as LayoutCommands still get the
         /// selection-based result.
         /// </summary>
@@ -52,6 +65,8 @@ namespace App.Diagram
                 return false;
             }
         }
+
+        public override bool IsEditable => !IsReadOnly;
 
         public virtual bool IsSingleTarget
         {
@@ -85,6 +100,7 @@ namespace App.Diagram
         {
             Single,
             Multiple,
+            SwitchWithWires,
         }
     }
 }

@@ -43,5 +43,17 @@ namespace App.Diagram {
         public bool IsExclusive { get; set; }
 
         public bool IsInclusive { get; set; }
+
+        public NodeAction Kind => Action;
+
+        public WorldState Node => Item;
+
+        public IEnumerable<WorldState> Nodes => Items;
+
+        public SlotPair Connection => Link;
+
+        public bool IsSuppressed => IsExclusive;
+
+        public bool IsAdditive => IsInclusive;
     }
 }

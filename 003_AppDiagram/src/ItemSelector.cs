@@ -30,5 +30,15 @@ namespace App.Diagram {
         public bool IsExclusive { get; set; }
 
         public bool IsInclusive { get; set; }
+
+        public GroupAction Kind => Action;
+
+        public ColoredShape Group => Item;
+
+        public IEnumerable<ColoredShape> Groups => Items;
+
+        public bool IsSuppressed => IsExclusive;
+
+        public bool IsAdditive => IsInclusive;
     }
 }

@@ -152,6 +152,31 @@ namespace App.Diagram
         }
 
         /// <summary>
+        /// Renames a node and sets its comment; a name that another node of the board already has
+        /// is refused (an empty name is no name and never clashes).
+        /// </summary>
+        public virtual LayoutCommands.RenameResult RenameNode(WorldState node, string name, string comment)
+        {
+            if (!string.IsNullOrEmpty(name) && this.CurrentBoard.Regions.Any(other => other != node && other.Label == name))
+                return LayoutCommands.RenameResult.AlreadyExists;
+            this.SetNodeText(node, name, comment);
+            return LayoutCommands.RenameResult.Success;
+        }
+
+        /// <summary>
+        /// Places a copy of the node on top of it, with the node's incoming wires, and selects the
+        /// copy; the move that follows (a Ctrl-drag) joins the copy as one undo step.
+        /// </summary>
+        public virtual void CopyNode(WorldState node)
+        {
+            WorldState copy = (WorldState)this.CloneItem(node);
+            List<SlotPair> links = node.BackwardLinkedNodes.Select(connector => new SlotPair(node.FindFirstLink(connector.Id), new Slot(copy, connector.Id))).ToList();
+            this.Executor.Execute(new NodeRemovalCommand(this.CurrentBoard, copy, links));
+            this.Selection = copy;
+            this.PendingRefresh = true;
+        }
+
+        /// <summary>
         /// Builds the command that aligns the nodes along their orientation.
         /// </summary>
         /// <param name="nodes"></param>
@@ -363,6 +388,25 @@ namespace App.Diagram
             ColoredShape copy = new ColoredShape();
             copy.CopyFrom(item);
             return (Shape)copy;
+        }
+
+        /// <summary>
+        /// Whether the document may be changed through the canvas.
+        /// </summary>
+        public virtual bool IsEditable => true;
+
+        public InteractionMode Mode => IsEditable ? InteractionMode.Edit : InteractionMode.ReadOnly;
+
+        public enum RenameResult
+        {
+            Success,
+            AlreadyExists,
+        }
+
+        public enum InteractionMode
+        {
+            Edit,
+            ReadOnly,
         }
 
         /// <summary>

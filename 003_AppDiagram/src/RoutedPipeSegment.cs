@@ -189,6 +189,18 @@ namespace App.Diagram
 
         public ConnectorModel GClass65_0 => Vertex;
 
+        public WorldState Node => Edge;
+
+        public ConnectorModel Pin => Vertex;
+
+        public int Int32_0 => Index;
+
+        public bool Boolean_0 => IsFilled;
+
+        public bool IsConnected => IsFilled;
+
+        public static bool smethod_2(Slot left, Slot right) => left == right;
+
         public bool IsFilled
         {
             get
@@ -334,5 +346,15 @@ namespace App.Diagram
         public Slot GClass205_0 => PipeSegment1;
 
         public Slot GClass205_1 => PipeSegment2;
+
+        public Slot method_0(Slot endpoint) => GetOther(endpoint);
+
+        public void method_1() => Connect();
+
+        public void method_2() => Disconnect();
+
+        public static bool smethod_0(SlotPair left, SlotPair right) => left == right;
+
+        public static bool smethod_1(SlotPair left, SlotPair right) => left != right;
     }
 }

@@ -76,6 +76,8 @@ namespace App.Diagram
 
 		public Point2 GStruct26_0 { get => this.Position; set => this.Position = value; }
 
+		public Point2 GStruct26_1 { get => this.Size; set => this.Size = value; }
+
 		/// <summary>
 		/// The size, under the name the node constructor gives it.
 		/// </summary>
@@ -140,6 +142,29 @@ namespace App.Diagram
 				this.tooltip = value;
 			}
 		}
+
+		/// <summary>
+		/// The texts under the names the canvas gives them: a node's or group's name (Label) and
+		/// its comments (Title).
+		/// </summary>
+		public string String_0 { get => this.Label; set => this.Label = value; }
+
+		public string String_1 { get => this.Title; set => this.Title = value; }
+
+		public string Name => this.Label;
+
+		public string Comments => this.Title;
+
+		public string Description => this.Title;
+
+		/// <summary>
+		/// Selected (IsMarked) and enabled (IsVisible), as the canvas reads them.
+		/// </summary>
+		public bool Boolean_0 => this.IsMarked;
+
+		public bool Boolean_1 => this.IsVisible;
+
+		public bool IsEnabled => this.IsVisible;
 
 		public Guid Identifier
 		{

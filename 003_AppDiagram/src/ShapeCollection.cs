@@ -20,6 +20,8 @@ namespace App.Diagram
 			}
 		}
 
+		public ReadOnlyCollection<Shape> ReadOnlyCollection_0 => this.Items;
+
 		public ShapeCollection(IEnumerable<Shape> shapes)
 		{
 			// Copies the sequence, so later changes to the source do not affect this collection.

@@ -94,6 +94,38 @@ namespace App.Diagram
 
 		public Func<WorldState, string> LabelFunc { get; set; }
 
+		/// <summary>
+		/// The node's own look; null uses its type's.
+		/// </summary>
+		public ElementVisual GClass185_0 { get; set; }
+
+		public NodeBase Template => this.Source;
+
+		/// <summary>
+		/// The view is locked to this node.
+		/// </summary>
+		public bool Boolean_1 => this.IsLocked;
+
+		/// <summary>
+		/// Nodes of a type that can be enabled and disabled carry the switch that does it.
+		/// </summary>
+		public bool HasToggleButton => this.SourceIsActive;
+
+		public bool Boolean_2 => this.HasToggleButton;
+
+		/// <summary>
+		/// The node's task state as the canvas shows it: running (with its progress) and valid.
+		/// </summary>
+		public bool Boolean_3 { get; set; }
+
+		public TaskProgress GStruct29_0 { get; set; }
+
+		public bool Boolean_12 { get; set; } = true;
+
+		public IEnumerable<ConnectorModel> IEnumerable_1 => this.ActiveNodes;
+
+		public IEnumerable<ConnectorModel> IEnumerable_8 => this.BackwardLinkedNodes;
+
 		public IEnumerable<ConnectorModel> AllNodes
 		{
 			get
@@ -353,6 +385,12 @@ namespace App.Diagram
 			}
 			return null;
 		}
+
+		public IEnumerable<Slot> method_3<T>(T id) where T : IConvertible => this.FindLinks(id);
+
+		public Slot method_4<T>(T id) where T : IConvertible => this.FindFirstLink(id);
+
+		public bool method_9(int nodeId) => this.IsMarked2(nodeId);
 
 		public virtual void AddNode(ConnectorModel node)
 		{

@@ -66,10 +66,10 @@ namespace App.Diagram
 				// otherwise as a plain node move.
 				if (ConnectionItem.smethod_1(connection, null))
 				{
-					this.Controller.vmethod_68(this.node, connection, this.startPosition, this.node.GStruct26_0);
+					this.Controller.MoveConnector(this.node, connection, this.startPosition, this.node.GStruct26_0);
 					return;
 				}
-				this.Controller.vmethod_67(this.node, this.startPosition, this.node.GStruct26_0);
+				this.Controller.MoveNode(this.node, this.startPosition, this.node.GStruct26_0);
 			}
 		}
 

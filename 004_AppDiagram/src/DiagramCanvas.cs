@@ -480,7 +480,7 @@ namespace App.Diagram
             if (hoveredItem is GroupItem)
             {
                 var group = hoveredItem as GroupItem;
-                ((DiagramModel2)controller).SelectGroupContents(group);
+                ((DiagramModel2)controller).AddContainer(group);
                 // Mouse-up after a double-click would otherwise set the selection back to the
                 // single group; the flag is consumed by the next read of SelectionSuppressed.
                 SelectionSuppressed = true;
@@ -640,7 +640,7 @@ namespace App.Diagram
             if (screenWidth > layoutSettings.SubtitleFontSize || activeTool.IsReadOnly)
             {
                 Predicate<EndpointModel> filter = CanConnectTo;
-                var endpoint = graph.FindEndpoint(point, radius, activeTool.IsReadOnly ? filter : null);
+                var endpoint = graph.FindNearestSlot(point, radius, activeTool.IsReadOnly ? filter : null);
                 if (endpoint != null && activeTool.CanApply(endpoint))
                 {
                     return endpoint;
@@ -648,18 +648,18 @@ namespace App.Diagram
             }
             // Order of precedence: pins, then nodes, then links, then groups. An item the active
             // tool cannot apply to falls through to the next kind.
-            var node = graph.FindNode(point);
+            var node = graph.FindRegionAt(point);
             if (node != null && activeTool.CanApply(node))
             {
                 return node;
             }
             Func<ConnectionItem, Vector2, bool> nearTest = IsNearConnection;
-            var connection = graph.FindConnection(point, nearTest);
+            var connection = graph.FindPairWhere(point, nearTest);
             if (connection != null && activeTool.CanApply(connection))
             {
                 return connection;
             }
-            var group = graph.FindGroup(point);
+            var group = graph.FindNearestMarker(point);
             if (group != null && activeTool.CanApply(group))
             {
                 return group;
@@ -725,13 +725,13 @@ namespace App.Diagram
                 }
                 else
                 {
-                    text = node.ToolTip;
+                    text = node.Tooltip;
                 }
             }
             else if (hoveredItem is GroupItem)
             {
                 var group = hoveredItem as GroupItem;
-                var count = graph.GetNodesInRect(group.Bounds).Count;
+                var count = graph.RegionsIn(group.Bounds).Count;
                 // The singular format is used for zero nodes as well as for one.
                 var format = count > 1 ? CursorResources.GroupToolTipNodes : CursorResources.GroupToolTipNode;
                 text = group.Name;
@@ -749,13 +749,13 @@ namespace App.Diagram
         {
             if (hoveredItem is NodeItem)
             {
-                graph.BringToFront(hoveredItem as NodeItem);
+                graph.MoveRegionToTop(hoveredItem as NodeItem);
                 return;
             }
             if (hoveredItem is EndpointModel)
             {
                 var endpoint = hoveredItem as EndpointModel;
-                graph.BringToFront(endpoint.Node);
+                graph.MoveRegionToTop(endpoint.Node);
             }
         }
 
@@ -778,12 +778,12 @@ namespace App.Diagram
                     if (hoveredItem is DiagramItemBase)
                     {
                         var item = (DiagramItemBase)hoveredItem;
-                        if (((DiagramModel2)controller).IsSelected(item))
+                        if (((DiagramModel2)controller).ContainsItem(item))
                         {
-                            ((DiagramModel2)controller).RemoveFromSelection(item);
+                            ((DiagramModel2)controller).RemoveItem(item);
                             return;
                         }
-                        ((DiagramModel2)controller).AddToSelection(item);
+                        ((DiagramModel2)controller).AddItem(item);
                     }
                     break;
             }
@@ -879,14 +879,14 @@ namespace App.Diagram
             var dialogResult = messageBox.Show(owner, CursorResources.EnableNodeText, CursorResources.EnableNodeTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
             if (dialogResult == DialogResult.Yes)
             {
-                ((NodeEditor)controller).EnableNode(node);
+                ((NodeEditor)controller).Select(node);
                 OpenNodeEditor(node);
             }
         }
 
         private void OpenNodeEditor(NodeItem node)
         {
-            ((LayoutController)controller).ShowNodeEditor(node, EventBus.Resolve<IMainWindow>().MainForm);
+            ((LayoutController)controller).AttachControl(node, EventBus.Resolve<IMainWindow>().MainForm);
             editorOpened = true;
         }
 
@@ -932,7 +932,7 @@ namespace App.Diagram
                 // The button hit test works in screen space. It is skipped when MaxNodeWidth
                 // projects to no more than GridSpacing pixels, presumably because the button is
                 // too small to click at that zoom.
-                var buttonScale = node.Appearance.Theme.ButtonScale * worldToScreen.scale.X;
+                var buttonScale = node.GClass187_0.GInterface31_0.WidthRatio * worldToScreen.scale.X;
                 var maxWidth = layoutSettings.MaxNodeWidth;
                 var screenSize = worldToScreen.TransformVector(new Vector2(maxWidth, 0f));
                 var screenWidth = screenSize.X;
@@ -953,11 +953,11 @@ namespace App.Diagram
             var node = item as NodeItem;
             if (node.IsEnabled)
             {
-                ((NodeEditor)controller).DisableNode(node);
+                ((NodeEditor)controller).Deselect(node);
             }
             else
             {
-                ((NodeEditor)controller).EnableNode(node);
+                ((NodeEditor)controller).Select(node);
             }
             Invalidate();
         }
@@ -1090,7 +1090,7 @@ namespace App.Diagram
         private ConnectionItem GetConnectionUnderCursor()
         {
             var worldPoint = screenToWorld.TransformPoint(new Vector2(PointToClient(Cursor.Position)));
-            return ((DocumentEditor)controller).ActiveGraph.FindConnection(worldPoint, IsNearConnection);
+            return ((DocumentEditor)controller).CurrentBoard.FindPairWhere(worldPoint, IsNearConnection);
         }
 
         private ConnectionItem GetInsertableConnection()
@@ -1119,10 +1119,11 @@ namespace App.Diagram
             {
                 return false;
             }
-            // The node fits into the link only when it has a free pin matching the link's start
-            // and a free pin matching its end, and only while the deferred-link tool is active.
-            var inputMatches = node.InputPins.Any((pin) => !node.IsPinConnected(pin.Index) && connection.Start == new EndpointModel(node, pin.Index));
-            var outputMatches = node.OutputPins.Any((pin) => !node.IsPinConnected(pin.Index) && connection.End == new EndpointModel(node, pin.Index));
+            // The node fits into the link only when it has a free input that can take the link's
+            // start and a free output that can feed its end, and only while the deferred-link tool
+            // is active.
+            var inputMatches = node.ForwardNodes.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(connection.GClass205_0, new EndpointModel(node, pin.Index)));
+            var outputMatches = node.ForwardNodesKind1.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(new EndpointModel(node, pin.Index), connection.GClass205_1));
             return activeTool is DeferredLinkTool && inputMatches && outputMatches;
         }
 
@@ -1148,7 +1149,7 @@ namespace App.Diagram
 
         private bool CanConnectTo(EndpointModel endpoint)
         {
-            return ((LayoutController)controller).CanConnect(activeTool.Endpoint, endpoint);
+            return ((LayoutController)controller).CompareRanges(activeTool.Endpoint, endpoint);
         }
 
         #endregion

@@ -150,7 +150,7 @@ namespace App.Diagram
 			ComputeRadii(model, false, out var radius, out _);
 			radius += 1f;
 			Color color = Settings.TitleColor;
-			float steps = model.GClass197_0.GClass187_0.GInterface31_0.Single_2 * Viewport.gstruct26_0.Single_0 * Settings.TitleMaxChars;
+			float steps = model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio * Viewport.gstruct26_0.Single_0 * Settings.TitleMaxChars;
 			// The step count never drops below TitleLineCount, so at low zoom the glow keeps a
 			// minimum width; amount scales it, for example amount 0.5 with 20 steps gives 10
 			// circles.
@@ -192,8 +192,8 @@ namespace App.Diagram
 			{
 				radius = Settings.ValueFontSize;
 			}
-			radius = radius * model.GClass197_0.GClass187_0.GInterface31_0.Single_2;
-			border = border * model.GClass197_0.GClass187_0.GInterface31_0.Single_2;
+			radius = radius * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
+			border = border * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
 			radius = radius * Viewport.gstruct26_0.Single_0;
 			border = border * Viewport.gstruct26_0.Single_0;
 		}
@@ -314,7 +314,7 @@ namespace App.Diagram
 
 		protected IScale Scale => Node.GClass187_0.GInterface31_0;
 
-		protected float ScaledUnit => Scale.Single_2 * Viewport.gstruct26_0.Single_0;
+		protected float ScaledUnit => Scale.WidthRatio * Viewport.gstruct26_0.Single_0;
 
 		public ElementRenderer(NodeItem nodeItem, Viewport currentViewport, RenderSettings renderSettings)
 		{
@@ -379,7 +379,7 @@ namespace App.Diagram
 					{
 						DrawExpandedFrame(fill, cornerRadius);
 					}
-					else if (((DiagramItemBase)Node).Boolean_0 && Scale.Boolean_0)
+					else if (((DiagramItemBase)Node).Boolean_0 && Scale.HasRightConnectors)
 					{
 						float headerHeight = Scaled(Settings.MinNodeHeight);
 						DrawHeader(headerHeight, cornerRadius, fillColor);
@@ -687,7 +687,7 @@ namespace App.Diagram
 		/// </summary>
 		private float Scaled(float value)
 		{
-			return value * Scale.Single_2 * Viewport.gstruct26_0.Single_0;
+			return value * Scale.WidthRatio * Viewport.gstruct26_0.Single_0;
 		}
 	}
 	public sealed class TaggedValue

@@ -58,9 +58,9 @@ namespace App.Diagram
 
 		public LayoutController.InteractionMode Mode => ((LayoutController)this.controller).Mode;
 
-		public bool CanCopy => ((LayoutController)this.controller).CanCopy();
+		public bool CanCopy => ((LayoutController)this.controller).IsMovable;
 
-		public bool CanPaste => ((LayoutController)this.controller).CanPaste();
+		public bool CanPaste => ((LayoutController)this.controller).CurrentCategory != LayoutController.SelectionCategory.None;
 
 		public RectF VisibleArea => this.inverseViewport.TransformRect(new RectF(base.ClientRectangle));
 
@@ -93,8 +93,8 @@ namespace App.Diagram
 			base.DoubleBuffered = true;
 			// These are subscriptions to shared event sources. Handlers filter by document because
 			// events from other documents arrive too.
-			EventBus.Get<IChangeNotifier>().Changed += OnGraphChanged;
-			EventBus.Get<ViewportEventSource>().Changed += OnItemChanged;
+			EventBus.Get<IChangeNotifier>().CommandPublished += OnGraphChanged;
+			EventBus.Get<ViewportEventSource>().SelectionChanged += OnItemChanged;
 			this.repaintTimer.Elapsed += OnRepaintTimerTick;
 		}
 
@@ -112,7 +112,7 @@ namespace App.Diagram
 			// new one is handed to the controller and tools.
 			this.anchorItem = null;
 			((DiagramModel2)this.controller).Selection = null;
-			((DocumentEditor)this.controller).Document = document;
+			((DocumentEditor)this.controller).CurrentBoard = document;
 			foreach (IInputTool tool in this.renderers)
 			{
 				tool.Model = document;
@@ -122,12 +122,12 @@ namespace App.Diagram
 
 		public void RunAutoLayout()
 		{
-			((LayoutController)this.controller).RunAutoLayout();
+			((LayoutController)this.controller).ResetSelection();
 		}
 
 		public void ResetView()
 		{
-			((ViewController)this.controller).ResetView();
+			((ViewController)this.controller).ExecuteForItem();
 		}
 
 		public void ScrollToCursor()
@@ -135,7 +135,7 @@ namespace App.Diagram
 			Vector2 cursor = this.inverseViewport.TransformPoint(new Vector2(base.PointToClient(System.Windows.Forms.Cursor.Position)));
 			// Clamps the point to the top-left 90% of the view area before centring on it.
 			cursor = Vector2.Clamp(cursor, this.viewArea.Position, Vector2.Add(this.viewArea.Position, Vector2.Multiply(this.viewArea.Size, ViewFillRatio)));
-			((LayoutController)this.controller).CenterOn(cursor);
+			((LayoutController)this.controller).MoveSelection(cursor);
 		}
 
 		public void ResetSelection()
@@ -150,20 +150,20 @@ namespace App.Diagram
 			IDiagramItem selection = ((DiagramModel2)this.controller).Selection;
 			if (selection is NodeItem)
 			{
-				((NodeEditor)this.controller).DeleteNode((NodeItem)selection);
+				((NodeEditor)this.controller).Select((NodeItem)selection);
 				return;
 			}
-			// Deletes only the items that are not flagged selected, while the collapse path below
-			// takes only the selected ones.
+			// Enables only the items that are disabled, while the path below disables only the
+			// enabled ones.
 			if (selection is ItemCollection)
 			{
 				IList<DiagramItemBase> items = ((ItemCollection)selection).Items;
-				((NodeEditor)this.controller).DeleteItems(from item in items
-				where !item.IsSelected
+				((NodeEditor)this.controller).SelectItems(from item in items
+				where !item.IsEnabled
 				select item);
 				return;
 			}
-			((NodeEditor)this.controller).DeleteGroup((GroupItem)selection);
+			((NodeEditor)this.controller).Select((GroupItem)selection);
 		}
 
 		public void CollapseSelected()
@@ -171,18 +171,18 @@ namespace App.Diagram
 			IDiagramItem selection = ((DiagramModel2)this.controller).Selection;
 			if (selection is NodeItem)
 			{
-				((NodeEditor)this.controller).CollapseNode((NodeItem)selection);
+				((NodeEditor)this.controller).Deselect((NodeItem)selection);
 				return;
 			}
 			if (selection is ItemCollection)
 			{
 				IList<DiagramItemBase> items = ((ItemCollection)selection).Items;
-				((NodeEditor)this.controller).CollapseItems(from item in items
-				where item.IsSelected
+				((NodeEditor)this.controller).DeselectItems(from item in items
+				where item.IsEnabled
 				select item);
 				return;
 			}
-			((NodeEditor)this.controller).CollapseGroup((GroupItem)selection);
+			((NodeEditor)this.controller).Deselect((GroupItem)selection);
 		}
 
 		public void ShowComments()
@@ -209,7 +209,7 @@ namespace App.Diagram
 			base.OnHandleDestroyed(e);
 			// The model is disposed only when the controller owns it. The animator is stopped so
 			// that no step callback runs after the handle is gone.
-			if (this.controller.OwnsModel)
+			if (this.controller.IsMovable)
 			{
 				((DiagramModel2)this.controller).Dispose();
 			}
@@ -226,7 +226,7 @@ namespace App.Diagram
 		/// </summary>
 		private void OnGraphChanged(IGraphChange change)
 		{
-			if (this.document != null && ItemMatcher.IsFor(change, this.document))
+			if (this.document != null && ItemMatcher.MatchesReference(change, this.document))
 			{
 				if (change is NodeChangeEvent)
 				{
@@ -234,7 +234,7 @@ namespace App.Diagram
 					switch (nodeChange.Kind)
 					{
 					case NodeChangeKind.ConnectionRemoved:
-						((DiagramModel2)this.controller).RemoveConnectionFromSelection(nodeChange.Connection);
+						((DiagramModel2)this.controller).RemoveLink(nodeChange.Connection);
 						this.ClearAnchorForConnection(nodeChange.Connection);
 						break;
 					case NodeChangeKind.ConnectionSelected:
@@ -244,14 +244,14 @@ namespace App.Diagram
 						}
 						break;
 					case NodeChangeKind.Removed:
-						((DiagramModel2)this.controller).RemoveFromSelection(nodeChange.Node);
+						((DiagramModel2)this.controller).RemoveItem(nodeChange.Node);
 						this.ClearAnchorForNode(nodeChange.Node);
 						break;
 					case NodeChangeKind.Added:
 						this.FocusNode(nodeChange.Node);
 						break;
 					case NodeChangeKind.MultiRemoved:
-						((DiagramModel2)this.controller).RemoveRangeFromSelection(nodeChange.Nodes);
+						((DiagramModel2)this.controller).RemoveItems(nodeChange.Nodes);
 						this.ClearAnchorForNodes(nodeChange.Nodes);
 						break;
 					case NodeChangeKind.Moving:
@@ -279,11 +279,11 @@ namespace App.Diagram
 						this.SelectItems(linkChange.Groups, linkChange.IsSuppressed, linkChange.IsAdditive);
 						break;
 					case LinkChangeKind.Removed:
-						((DiagramModel2)this.controller).RemoveFromSelection(linkChange.Group);
+						((DiagramModel2)this.controller).RemoveItem(linkChange.Group);
 						this.ClearAnchorForGroup(linkChange.Group);
 						break;
 					case LinkChangeKind.MultiRemoved:
-						((DiagramModel2)this.controller).RemoveRangeFromSelection(linkChange.Groups);
+						((DiagramModel2)this.controller).RemoveItems(linkChange.Groups);
 						// Every removed group is checked, because the anchor may be any one of
 						// them.
 						MoreEnumerable.ForEach(linkChange.Groups, this.ClearAnchorForGroup);
@@ -325,7 +325,7 @@ namespace App.Diagram
 			{
 				if (additive)
 				{
-					((DiagramModel2)this.controller).AddToSelection(item);
+					((DiagramModel2)this.controller).AddItem(item);
 					return;
 				}
 				((DiagramModel2)this.controller).Selection = item;
@@ -344,7 +344,7 @@ namespace App.Diagram
 			{
 				if (additive)
 				{
-					((DiagramModel2)this.controller).AddRangeToSelection(items);
+					((DiagramModel2)this.controller).AddItems(items);
 					return;
 				}
 				((DiagramModel2)this.controller).Selection = new ItemCollection(items);
@@ -403,7 +403,7 @@ namespace App.Diagram
 
 		private void ClearAnchorForConnection(ConnectionItem connection)
 		{
-			if (this.anchorItem is ConnectionItem && ConnectionItem.Matches((ConnectionItem)this.anchorItem, connection))
+			if (this.anchorItem is ConnectionItem && (ConnectionItem)this.anchorItem == connection)
 			{
 				this.anchorItem = null;
 			}
@@ -479,7 +479,7 @@ namespace App.Diagram
 			Point screenPoint = new Point(e.X, e.Y);
 			Point clientPoint = base.PointToClient(screenPoint);
 			((DiagramItemBase)node).Position = this.inverseViewport.TransformPoint(new Vector2(clientPoint));
-			((LayoutController)this.controller).AddNode(node);
+			((LayoutController)this.controller).RemoveNode(node);
 		}
 
 		private void FocusNode(NodeItem node)
@@ -513,7 +513,7 @@ namespace App.Diagram
 
 		private void FitToDocument()
 		{
-			RectF bounds = this.document.GetBounds();
+			RectF bounds = this.document.ComputeBounds();
 			// An empty document has zero size. Using 500x300 avoids a zero-size view and a
 			// division by zero in the scale.
 			if (Vector2.AreEqual(bounds.Size, new Vector2(0f, 0f)))

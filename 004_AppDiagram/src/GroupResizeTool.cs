@@ -38,7 +38,7 @@ namespace App.Diagram
 				}
 				// The item list is fixed at press; items entering or leaving the bounds during the
 				// drag are not added or removed.
-				this.items = new List<DiagramItemBase>(this.Controller.GClass206_1.method_21(this.group.GStruct23_0));
+				this.items = new List<DiagramItemBase>(this.Controller.CurrentBoard.method_21(this.group.GStruct23_0));
 				return true;
 			}
 			return false;
@@ -60,7 +60,7 @@ namespace App.Diagram
 				Vector2 current = this.group.GStruct26_0;
 				this.RevertOffset();
 				Vector2 offset = Vector2.smethod_1(current, this.startPosition);
-				this.Controller.vmethod_69(this.group, offset);
+				this.Controller.MoveGroup(this.group, offset);
 			}
 		}
 

@@ -94,7 +94,7 @@ namespace App.Diagram
 			if (target is EndpointModel)
 			{
 				EndpointModel other = target as EndpointModel;
-				if (this.Controller.vmethod_61(this.Endpoint, other))
+				if (this.Controller.CompareRanges(this.Endpoint, other))
 				{
 					ConnectionItem link = new ConnectionItem(this.Endpoint, other);
 					bool chained = other.Boolean_0 && other.GClass65_0.GEnum18_0 != ItemKind.const_2;
@@ -114,10 +114,10 @@ namespace App.Diagram
 							// controller records the replacing pair.
 							chainedLink.method_2();
 							this.PostCommand(NodeChangeKind.const_16, chainedLink);
-							this.Controller.vmethod_41(link, chainedLink);
+							this.Controller.ConnectPorts(link, chainedLink);
 							return;
 						}
-						this.Controller.vmethod_32(link);
+						this.Controller.SelectPort(link);
 						return;
 					}
 					else
@@ -134,10 +134,10 @@ namespace App.Diagram
 						{
 							chainedLink.method_2();
 							this.PostCommand(NodeChangeKind.const_16, chainedLink);
-							this.Controller.vmethod_63(this.connection, link, chainedLink);
+							this.Controller.ConnectThreePorts(this.connection, link, chainedLink);
 							return;
 						}
-						this.Controller.vmethod_62(this.connection, link);
+						this.Controller.ConnectPortPair(this.connection, link);
 						return;
 					}
 				}
@@ -146,7 +146,7 @@ namespace App.Diagram
 			{
 				// A relink released away from a valid endpoint is handed to the controller with
 				// the detached connection.
-				this.Controller.vmethod_42(this.connection);
+				this.Controller.SetPortDirection(this.connection);
 				return;
 			}
 			if (this.linkMode != ItemDragTool.LinkMode.Move)
@@ -198,7 +198,7 @@ namespace App.Diagram
 				EndpointModel other = hitItem as EndpointModel;
 				// Shows the no-drop cursor only over another eligible endpoint that the controller
 				// would refuse to link.
-				if (other.GClass65_0.Boolean_1 && !(this.Endpoint).Equals(other) && !this.Controller.vmethod_61(this.Endpoint, other))
+				if (other.GClass65_0.Boolean_1 && !(this.Endpoint).Equals(other) && !this.Controller.CompareRanges(this.Endpoint, other))
 				{
 					Cursor.Current = Cursors.No;
 					return;

@@ -35,7 +35,7 @@ namespace App.Diagram
 			{
 				return false;
 			}
-			IDiagramItem resolved = this.Controller.method_1(selectedItem);
+			IDiagramItem resolved = this.Controller.ExpandSelection(selectedItem);
 			if (resolved is ItemCollection)
 			{
 				this.items = new List<DiagramItemBase>(((ItemCollection)resolved).ReadOnlyCollection_0);
@@ -65,7 +65,7 @@ namespace App.Diagram
 				MultiMoveTool.AddDelta shift = new MultiMoveTool.AddDelta();
 				shift.delta = Vector2.smethod_1(this.items[0].GStruct26_0, this.startPosition);
 				this.items.ForEach(new Action<DiagramItemBase>(shift.Shift));
-				this.Controller.vmethod_71(this.items, shift.delta);
+				this.Controller.MoveItems(this.items, shift.delta);
 			}
 		}
 

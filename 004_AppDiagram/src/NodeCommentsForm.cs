@@ -29,7 +29,7 @@ namespace App.Diagram
             node = nodeParam;
             focus = focusParam;
             // A node with no visual of its own uses its template's.
-            ElementVisual visual = node.Visual is null ? node.Template.Visual : node.Visual;
+            ElementVisual visual = node.GClass185_0 ?? node.Template.GClass185_0;
             LabelTypeOfTheNode.Text = visual.TypeName;
             LoadValues();
         }

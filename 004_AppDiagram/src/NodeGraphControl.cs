@@ -207,12 +207,12 @@ namespace App.Diagram
 
 		public void AlignNodes()
 		{
-			((LayoutController)gclass221_0).vmethod_65();
+			((LayoutController)gclass221_0).AlignSelection();
 		}
 
 		public void SpaceNodesEvenly()
 		{
-			((LayoutController)gclass221_0).vmethod_66();
+			((LayoutController)gclass221_0).SpaceSelection();
 		}
 
 		public void CreateGroup(Vector2 position)
@@ -234,7 +234,7 @@ namespace App.Diagram
 			}
 			GroupItem newGroup = new GroupItem
 			{
-				String_0 = GClass263.smethod_0(((DocumentEditor)gclass221_0).GClass206_1),
+				String_0 = GClass263.smethod_0(((DocumentEditor)gclass221_0).CurrentBoard),
 				Color_0 = GClass262.smethod_0()
 			};
 			GroupItem group = newGroup;
@@ -252,7 +252,7 @@ namespace App.Diagram
 				group.String_0 = groupEditForm.GroupName;
 				group.String_1 = groupEditForm.GroupComments;
 				group.Color_0 = groupEditForm.GroupColor;
-				((ViewController)gclass221_0).vmethod_33(group, position, list);
+				((ViewController)gclass221_0).FitGroupToItems(group, position, list);
 			}
 		}
 
@@ -272,17 +272,17 @@ namespace App.Diagram
 				list.AddRange(((ItemCollection)selection).ReadOnlyCollection_0);
 			}
 			// Refuses the selection before any component is built, showing a warning instead.
-			if (!((ViewController)gclass221_0).vmethod_35(list))
+			if (!((ViewController)gclass221_0).CanGroup(list))
 			{
 				EventBus.smethod_1<GInterface21>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is
 			// applied to the graph only after OK or when the dialog is skipped.
-			GClass188 component = ((ViewController)gclass221_0).vmethod_36(CursorResources.NewComponent, list);
+			GClass188 component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
 			if (showEditForm)
 			{
-				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.vmethod_76(DocumentController.GEnum24.SwitchWithWires), gclass221_0.Int32_0, gclass270_0.ColorPalette, allowRevert: false);
+				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);
 				Action<ComponentModelEditForm> action = componentEditFormOpening;
 				action?.Invoke(componentModelEditForm);
 				// Cancelling drops the component without changing the graph.
@@ -291,7 +291,7 @@ namespace App.Diagram
 					return;
 				}
 			}
-			((ViewController)gclass221_0).vmethod_37(component, list);
+			((ViewController)gclass221_0).AddToGroup(component, list);
 		}
 
 		/// <summary>
@@ -304,8 +304,8 @@ namespace App.Diagram
 			ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
 			IDiagramItem selection = ((DiagramModel2)gclass221_0).GInterface6_0;
 			AddLockViewMenuItems(contextMenuStrip, selection);
-			bool flag = ((LayoutController)gclass221_0).method_9();
-			bool flag2 = ((LayoutController)gclass221_0).method_10();
+			bool flag = ((LayoutController)gclass221_0).CanAlign();
+			bool flag2 = ((LayoutController)gclass221_0).CanSpace();
 			if (flag || flag2)
 			{
 				if (flag)
@@ -343,7 +343,7 @@ namespace App.Diagram
 			// so the new group appears where the menu was opened.
 			Vector2 localPosition = gclass140_1.method_12(new Vector2(location));
 			AddGroupMenuItems(contextMenuStrip, ginterface6_0, selection, localPosition);
-			if (((ViewController)gclass221_0).Boolean_5)
+			if (((ViewController)gclass221_0).HasNodes)
 			{
 				ToolStripMenuItem value = new ToolStripMenuItem(CursorResources.CreateComponent, null, OnCreateComponentClick);
 				contextMenuStrip.Items.Add(value);
@@ -466,7 +466,7 @@ namespace App.Diagram
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				((ViewController)gclass221_0).vmethod_34(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
+				((ViewController)gclass221_0).SetGroupLabel(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace App.Diagram
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
 			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).vmethod_17(group);
+			((NodeEditor)gclass221_0).Select(group);
 		}
 
 		private void OnDisableGroupClick(object sender, EventArgs e)
@@ -483,7 +483,7 @@ namespace App.Diagram
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
 			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).vmethod_18(group);
+			((NodeEditor)gclass221_0).Deselect(group);
 		}
 
 		private void OnUnlockViewClick(object sender, EventArgs e)

@@ -21,7 +21,7 @@ namespace App.Diagram
 
         public static RectF ComputeAxisRect(RectF bounds, IScale scaleSource, Viewport viewport)
         {
-            Vector2 size = scaleSource.GStruct23_3.GStruct26_1;
+            Vector2 size = scaleSource.BadgeRegion.GStruct26_1;
 
             // The top edge sits four item heights above bounds.Single_3. That distance is scaled
             // by both the item and the view, but the size itself is scaled only by the view.
@@ -48,7 +48,7 @@ namespace App.Diagram
 
         private static float ScaleLength(float length, IScale scaleSource, Viewport viewport)
         {
-            return length * scaleSource.Single_2 * viewport.gstruct26_0.Single_0;
+            return length * scaleSource.WidthRatio * viewport.gstruct26_0.Single_0;
         }
     }
 }

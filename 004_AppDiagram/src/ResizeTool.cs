@@ -118,7 +118,7 @@ namespace App.Diagram
 			{
 				Vector2 newPosition = this.group.GStruct26_0;
 				this.group.GStruct26_0 = this.startPosition;
-				this.Controller.vmethod_70(this.group, this.startPosition, newPosition, this.startSize, this.group.GStruct26_1);
+				this.Controller.ResizeGroup(this.group, this.startPosition, newPosition, this.startSize, this.group.GStruct26_1);
 			}
 		}
 

@@ -35,7 +35,7 @@ namespace App.Diagram
 		/// Rectangle of graph space currently shown. RecalculateTransforms must run after every
 		/// change to it.
 		/// </summary>
-		protected ns1.RectF viewArea;
+		protected RectF viewArea;
 
 		protected ns1.Viewport viewport = new ns1.Viewport();
 
@@ -68,7 +68,7 @@ namespace App.Diagram
 			this.controller = controller;
 			this.layoutSettings = layoutSettings;
 			this.renderSettings = renderSettings;
-			this.viewArea = new ns1.RectF(0f, 0f, (float)base.Width, (float)base.Height);
+			this.viewArea = new RectF(0f, 0f, (float)base.Width, (float)base.Height);
 		}
 
 		/// <summary>

@@ -33,7 +33,10 @@ namespace App.Diagram
 			IsVisible = other.IsVisible;
 			Level = other.Level;
 			Guid_0 = other.Guid_0;
+			side = other.side;
 		}
+
+		private Direction? side;
 
 		public string Name { get; set; }
 
@@ -68,6 +71,27 @@ namespace App.Diagram
 		public Point2 Offset => Position;
 
 		public bool Boolean_0 => IsActive;
+
+		/// <summary>
+		/// Whether wires can be dragged from and to it.
+		/// </summary>
+		public bool Boolean_1 => IsPinned;
+
+		public bool IsInteractive => IsPinned;
+
+		public string Description => Name;
+
+		public Point2 GStruct26_0 { get => Position; set => Position = value; }
+
+		/// <summary>
+		/// The side it sits on: as the node's layout sets it, else by kind (inputs left, parameter
+		/// inputs at the bottom, outputs right).
+		/// </summary>
+		public Direction GEnum20_0
+		{
+			get => side ?? (Kind == ElementKind.Input ? Direction.Left : Kind == ElementKind.Horizontal ? Direction.Down : Direction.Right);
+			set => side = value;
+		}
 
 		public void Write(DataWriter writer)
 		{

@@ -19,6 +19,9 @@ namespace App.Diagram
 		const_0 = Added,
 		const_2 = Removing,
 		const_4 = Removed,
-		const_6 = Changed
+		const_6 = Changed,
+		Selected = Refresh,
+		MultiSelected = RefreshMany,
+		MultiRemoved = RemovedMany
 	}
 }

@@ -1,7 +1,9 @@
 namespace App.Diagram
 {
 	/// <summary>
-	/// What happened to the nodes or links of a GraphObjectReference notice.
+	/// What happened to the nodes or links of a GraphObjectReference notice. The canvas selects
+	/// the nodes of a Refresh (Selected) and a new link (ConnectionSelected) unless the notice is
+	/// exclusive, and repaints Moving and Hovered lazily.
 	/// </summary>
 	public enum NodeAction
 	{
@@ -13,6 +15,8 @@ namespace App.Diagram
 		RemovedMany,
 		Refresh,
 		RefreshMany,
+		Moving,
+		Hovered,
 		Renamed = 10,
 		LinkAdded = 15,
 		LinkRemoved,
@@ -25,6 +29,11 @@ namespace App.Diagram
 		const_15 = LinkAdded,
 		const_16 = LinkRemoved,
 		const_17 = LinksAdded,
-		const_18 = LinksRemoved
+		const_18 = LinksRemoved,
+		Selected = Refresh,
+		MultiSelected = RefreshMany,
+		MultiRemoved = RemovedMany,
+		ConnectionSelected = LinkAdded,
+		ConnectionRemoved = LinkRemoved
 	}
 }

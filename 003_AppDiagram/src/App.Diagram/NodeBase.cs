@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using ns1;
 
 namespace App.Diagram
@@ -32,6 +33,15 @@ namespace App.Diagram
 		public List<ConnectorModel> List_0 => Connectors;
 
 		public bool IsActive { get; set; } = true;
+
+		/// <summary>
+		/// The look and layout of its nodes on the canvas, and the colour of their border.
+		/// </summary>
+		public ElementVisual GClass185_0 { get; set; }
+
+		public IScale GInterface31_0 { get; set; }
+
+		public Color Color_0 { get; set; }
 
 		/// <summary>
 		/// Whether the type belongs to the document, so it is saved and copied with it.

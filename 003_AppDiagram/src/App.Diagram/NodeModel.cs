@@ -39,8 +39,6 @@ namespace App.Diagram
 
 		public int Int32_1 { get; set; }
 
-		public Color Color_0 { get; set; }
-
 		public bool Boolean_1 { get; set; }
 
 		public bool Boolean_2 { get; set; }

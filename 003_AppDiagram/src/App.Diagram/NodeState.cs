@@ -4,8 +4,9 @@ using ns1;
 namespace App.Diagram
 {
 	/// <summary>
-	/// Removes one link, or toggles it: a link given as Disconnected is connected again. Undo does
-	/// the opposite. With notify the change is announced on the bus, inclusive or not.
+	/// Removes one link; undo connects it again. A link given as Disconnected was cut already (the
+	/// canvas cuts a wire end while it is dragged away), so only its removal is recorded. With
+	/// notify the change is announced on the bus, inclusive or not.
 	/// </summary>
 	public class NodeState : ConnectionCommandBase, ICommand, ICommandFactory
 	{
@@ -37,7 +38,7 @@ namespace App.Diagram
 
 		public void Execute()
 		{
-			this.Apply(this.kind == NodeState.NodeStateKind.Disconnected);
+			this.Apply(false);
 		}
 
 		public void Redo()
@@ -47,10 +48,10 @@ namespace App.Diagram
 
 		public void Undo()
 		{
-			this.Apply(this.kind != NodeState.NodeStateKind.Disconnected);
+			this.Apply(true);
 		}
 
-		public string Description => string.Format(this.kind == NodeState.NodeStateKind.Disconnected ? Messages.CreateLink : Messages.DeleteLink, this.BuildPairDescription(new List<SlotPair> { this.link }));
+		public string Description => string.Format(Messages.DeleteLink, this.BuildPairDescription(new List<SlotPair> { this.link }));
 
 		public SlotPair method_16()
 		{
@@ -63,7 +64,7 @@ namespace App.Diagram
 			{
 				this.link.Connect();
 			}
-			else
+			else if (this.link.IsLinked())
 			{
 				this.link.Disconnect();
 			}
@@ -74,7 +75,7 @@ namespace App.Diagram
 		}
 
 		/// <summary>
-		/// The link's state when the command is made; const_0 removes a link known to be there.
+		/// The link's state when the command is made; const_0 is a link known to be there.
 		/// </summary>
 		public enum NodeStateKind
 		{

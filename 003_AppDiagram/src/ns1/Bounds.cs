@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 
 namespace ns1
 {
@@ -22,7 +23,34 @@ namespace ns1
 		{
 		}
 
+		public Bounds(RectangleF rect) : this(rect.X, rect.Y, rect.Width, rect.Height)
+		{
+		}
+
+		public Bounds(Bounds other) : this(other.Position, other.Size)
+		{
+		}
+
 		public Point2 Location { get => Position; set => Position = value; }
+
+		public Point2 GStruct26_0 { get => Position; set => Position = value; }
+
+		public Point2 GStruct26_1 { get => Size; set => Size = value; }
+
+		public Point2 Center => Position + Size / 2f;
+
+		/// <summary>
+		/// Corners and edge midpoints: bottom-left, bottom-right, right-middle, left-middle.
+		/// </summary>
+		public Point2 GStruct26_5 => Center;
+
+		public Point2 GStruct26_3 => new Point2(Left, Bottom);
+
+		public Point2 GStruct26_4 => new Point2(Right, Bottom);
+
+		public Point2 GStruct26_7 => new Point2(Right, Top + Height / 2f);
+
+		public Point2 GStruct26_8 => new Point2(Left, Top + Height / 2f);
 
 		public float Width => Size.X;
 
@@ -44,11 +72,19 @@ namespace ns1
 
 		public float Single_3 => Bottom;
 
+		public float Single_4 => Position.X;
+
+		public float Single_5 => Position.Y;
+
 		public float Single_6 => Width;
 
 		public float Single_7 => Height;
 
 		public bool Contains(Point2 point) => point.X >= Left && point.X <= Right && point.Y >= Top && point.Y <= Bottom;
+
+		public bool Contains(Bounds other) => Contains(other.Position) && Contains(other.Position + other.Size);
+
+		public bool method_5(Point2 point) => Contains(point);
 
 		public bool Intersects(Bounds other) => other.Left <= Right && other.Right >= Left && other.Top <= Bottom && other.Bottom >= Top;
 
@@ -56,6 +92,47 @@ namespace ns1
 		/// Grows every side by the amount, as RectangleF.Inflate does.
 		/// </summary>
 		public Bounds Inflate(Point2 amount) => new Bounds(Position - amount, Size + amount * 2f);
+
+		public Bounds method_2(Point2 amount) => Inflate(amount);
+
+		public Rectangle method_0() => Rectangle.Round(method_1());
+
+		public RectangleF method_1() => new RectangleF(Position.X, Position.Y, Size.X, Size.Y);
+
+		/// <summary>
+		/// The part given in fractions of this rectangle, e.g. (0, 0.5, 1, 0.5) is its lower half.
+		/// </summary>
+		public Bounds GetSubRect(Bounds fraction) => new Bounds(Position + Point2.Multiply(Size, fraction.Position), Point2.Multiply(Size, fraction.Size));
+
+		public Bounds method_4(Bounds fraction) => GetSubRect(fraction);
+
+		/// <summary>
+		/// Cuts the given width and height off the anchored side; a null amount cuts nothing.
+		/// </summary>
+		public Bounds method_8(float? width, float? height, Anchor anchor)
+		{
+			float dx = width ?? 0f;
+			float dy = height ?? 0f;
+			switch (anchor)
+			{
+			case Anchor.Top:
+				return new Bounds(Left, Top + dy, Width, Height - dy);
+			case Anchor.Bottom:
+				return new Bounds(Left, Top, Width, Height - dy);
+			case Anchor.Left:
+				return new Bounds(Left + dx, Top, Width - dx, Height);
+			default:
+				return new Bounds(Left, Top, Width - dx, Height);
+			}
+		}
+
+		public enum Anchor
+		{
+			Top,
+			Bottom,
+			Left,
+			Right
+		}
 
 		public static Bounds Union(Bounds a, Bounds b)
 		{

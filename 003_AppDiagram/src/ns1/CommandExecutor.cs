@@ -27,6 +27,8 @@ namespace ns1
 			undoSteps.Add(command);
 		}
 
+		public void method_0(ICommand command) => Execute(command);
+
 		public void Undo()
 		{
 			ICommand command = undoSteps[undoSteps.Count - 1];
