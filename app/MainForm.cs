@@ -1,21 +1,75 @@
+using System;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using App.Diagram;
+using Core;
+using LightingControls;
 using ns1;
 
 namespace TerrainApp
 {
 	/// <summary>
-	/// The program's main window.
+	/// The program's main window: the graph canvas with the open document, and the menu.
 	/// </summary>
 	public class MainForm : Form, IMainWindow
 	{
+		private const string FileFilter = "Terrain graphs (*.graph)|*.graph|All files (*.*)|*.*";
+
+		private readonly GraphView graphView;
+
+		private ToolStripMenuItem undoItem;
+
+		private ToolStripMenuItem redoItem;
+
+		private ToolStripMenuItem copyItem;
+
+		private ToolStripMenuItem pasteItem;
+
+		private ToolStripMenuItem deleteItem;
+
+		private string fileName;
+
 		public MainForm(NodeFactory nodeFactory, ConfigurableLayoutCommands controller)
 		{
 			NodeFactory = nodeFactory;
 			Controller = controller;
 			Text = "Terrain Graph Editor";
 			ClientSize = new Size(1024, 700);
+			// The middle button pans; a left drag from empty space draws the selection band.
+			MouseNavigationBindings viewConfig = new MouseNavigationBindings(Keys.None, MouseButtons.Middle, Keys.None, MouseButtons.None, Keys.None, MouseButtons.None) { SecondaryKeys = Keys.None };
+			graphView = new GraphView(controller, new App.Diagram.LayoutSettings(), new RenderSettings(), viewConfig) { Dock = DockStyle.Fill, LockMenuEnabled = true };
+			graphView.NodeInsertRequested += ShowNodePicker;
+			// A Ctrl-drag on a node drags a copy of it.
+			graphView.ObjectDropped += (item, point) =>
+			{
+				if (item is WorldState node)
+				{
+					controller.CopyNode(node);
+				}
+			};
+			// The view can be locked to one node at a time.
+			graphView.UnlockPermission = () => controller.CurrentBoard.Regions.Any(node => node.IsLocked);
+			graphView.LockViewAction = () =>
+			{
+				if (controller.Selection is WorldState node)
+				{
+					node.IsLocked = true;
+				}
+			};
+			graphView.UnlockViewAction = () =>
+			{
+				foreach (WorldState node in controller.CurrentBoard.Regions)
+				{
+					node.IsLocked = false;
+				}
+			};
+			Application.Idle += UpdateMenu;
+			Controls.Add(graphView);
+			MainMenuStrip = BuildMenu();
+			Controls.Add(MainMenuStrip);
+			graphView.SetDocument(controller.CurrentBoard);
 		}
 
 		/// <summary>
@@ -28,6 +82,174 @@ namespace TerrainApp
 		/// </summary>
 		public ConfigurableLayoutCommands Controller { get; }
 
+		public GraphView GraphView => graphView;
+
 		Form IMainWindow.MainForm => this;
+
+		/// <summary>
+		/// Keys that steer the canvas while its mouse button is held stay with it.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			return graphView.HandleKeyPress(keyData) || base.ProcessCmdKey(ref msg, keyData);
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			Application.Idle -= UpdateMenu;
+			base.OnFormClosed(e);
+		}
+
+		private MenuStrip BuildMenu()
+		{
+			ToolStripMenuItem file = new ToolStripMenuItem("&File");
+			file.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				Item("&New", Keys.Control | Keys.N, delegate { SetDocument(new Board(), null); }),
+				Item("&Open...", Keys.Control | Keys.O, delegate { OpenFile(); }),
+				Item("&Save", Keys.Control | Keys.S, delegate { SaveFile(fileName); }),
+				Item("Save &As...", Keys.None, delegate { SaveFile(null); }),
+				new ToolStripSeparator(),
+				Item("E&xit", Keys.None, delegate { Close(); })
+			});
+			ToolStripMenuItem edit = new ToolStripMenuItem("&Edit");
+			edit.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				undoItem = Item("&Undo", Keys.Control | Keys.Z, delegate { Executor.Undo(); graphView.Invalidate(); }),
+				redoItem = Item("&Redo", Keys.Control | Keys.Y, delegate { Executor.Redo(); graphView.Invalidate(); }),
+				new ToolStripSeparator(),
+				// The canvas names these after what its controller calls do: RunAutoLayout puts the
+				// selection on the editor's clipboard, ScrollToCursor pastes it at the cursor (kept
+				// inside the view) and ResetView deletes the selection.
+				copyItem = Item("&Copy", Keys.Control | Keys.C, delegate { graphView.RunAutoLayout(); }),
+				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
+				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); })
+			});
+			ToolStripMenuItem view = new ToolStripMenuItem("&View");
+			view.DropDownItems.Add(Item("&Reset", Keys.Control | Keys.D0, delegate { graphView.ResetSelection(); }));
+			MenuStrip menu = new MenuStrip();
+			menu.Items.AddRange(new ToolStripItem[] { file, edit, view });
+			return menu;
+		}
+
+		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler click) => new ToolStripMenuItem(text, null, click) { ShortcutKeys = keys };
+
+		/// <summary>
+		/// The edit commands (and their shortcuts) follow what the controller allows, checked
+		/// whenever the window is idle.
+		/// </summary>
+		private void UpdateMenu(object sender, EventArgs e)
+		{
+			undoItem.Enabled = graphView.CanUndo;
+			redoItem.Enabled = graphView.CanRedo;
+			copyItem.Enabled = graphView.CanCopy;
+			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
+			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
+		}
+
+		private static CommandExecutor Executor => ServiceLocator.Resolve<CommandExecutor>();
+
+		/// <summary>
+		/// Releasing a wire end on empty space offers the node types at that point; the new node
+		/// is joined to the wire end by its first connector that fits.
+		/// </summary>
+		private void ShowNodePicker(Point screenPoint)
+		{
+			Slot wireEnd = Controller.Selection as Slot;
+			Point2 position = graphView.ClientPointToGraph(screenPoint);
+			ContextMenuStrip picker = new ContextMenuStrip();
+			foreach (NodeFactoryEntry entry in NodeFactory.Entries)
+			{
+				picker.Items.Add(entry.Node.Name, null, delegate { AddNode(entry.Node.Int32_0, position, wireEnd); });
+			}
+			if (picker.Items.Count > 0)
+			{
+				picker.Show(screenPoint);
+			}
+		}
+
+		internal void AddNode(int type, Point2 position, Slot wireEnd)
+		{
+			WorldState node = NodeFactory.CreatePort(type);
+			node.Position = position;
+			// LayoutCommands.RemoveNode runs the add-node command (003 names it so).
+			Controller.RemoveNode(node);
+			ConnectorModel fit = wireEnd == null ? null : node.ActiveNodes.FirstOrDefault(connector => Controller.CompareRanges(wireEnd, new Slot(node, connector.Id)));
+			if (fit != null)
+			{
+				Controller.SelectPort(new SlotPair(wireEnd, new Slot(node, fit.Id)));
+			}
+		}
+
+		/// <summary>
+		/// A new or opened document starts with an empty undo history.
+		/// </summary>
+		internal void SetDocument(Board board, string path)
+		{
+			Board old = Controller.CurrentBoard;
+			ServiceLocator.Register(new CommandExecutor());
+			graphView.SetDocument(board);
+			old.Dispose();
+			fileName = path;
+			Text = "Terrain Graph Editor" + (path == null ? "" : " - " + Path.GetFileName(path));
+		}
+
+		private void OpenFile()
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog { Filter = FileFilter })
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					try
+					{
+						SetDocument(Load(dialog.FileName), dialog.FileName);
+					}
+					catch (NodeNotSupportedException e)
+					{
+						ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					}
+				}
+			}
+		}
+
+		private void SaveFile(string path)
+		{
+			if (path == null)
+			{
+				using (SaveFileDialog dialog = new SaveFileDialog { Filter = FileFilter })
+				{
+					if (dialog.ShowDialog(this) != DialogResult.OK)
+					{
+						return;
+					}
+					path = dialog.FileName;
+				}
+			}
+			Save(path);
+			fileName = path;
+			Text = "Terrain Graph Editor - " + Path.GetFileName(path);
+		}
+
+		internal void Save(string path)
+		{
+			using (FileStream stream = File.Create(path))
+			{
+				new GraphSerializer().Attach(Controller.CurrentBoard, new DataWriter(stream));
+			}
+		}
+
+		/// <summary>
+		/// Component models are read as plain or custom models; their nodes hold their own graph.
+		/// </summary>
+		internal Board Load(string path)
+		{
+			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
+				? new ComponentNodeModel(null, id, name, connectors, graph, size, guid)
+				: new NodeModel(null, id, name, connectors, graph, size, guid);
+			using (FileStream stream = File.OpenRead(path))
+			{
+				return new GraphSerializer().Build(new DataReader(stream), NodeFactory, createModel, model => new NodeFactoryEntry(model, type => new WorldState((NodeModel)type, new Board()), node => new WorldState((NodeModel)node.Source, new Board())));
+			}
+		}
 	}
 }

@@ -1,13 +1,15 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using App.Diagram;
 using LightingControls;
 
 namespace ControlsExample
 {
 	/// <summary>
 	/// Shows the controls of 002 that the editor itself does not host: the light-direction pad, a
-	/// TrackBar and NumericUpDown kept in step, and the adaptive number box.
+	/// TrackBar and NumericUpDown kept in step, and the adaptive number box; and the developer's
+	/// GUID dialog of the canvas, on a GUID of its own.
 	/// </summary>
 	internal static class Program
 	{
@@ -24,7 +26,18 @@ namespace ControlsExample
 			NumericUpDown number = new NumericUpDown { Location = new Point(220, 110), Minimum = 1, Maximum = 1000, Value = 1 };
 			ValueSynchronizer synchronizer = new ValueSynchronizer((s, e) => { }, trackBar, number, ValueScale.Logarithmic);
 			AdaptiveNumericUpDown adaptive = new AdaptiveNumericUpDown { Location = new Point(220, 150), Maximum = 10000 };
-			form.Controls.AddRange(new Control[] { pad, direction, trackBar, number, adaptive });
+			GuidHolder guid = new GuidHolder(Guid.NewGuid());
+			Label guidText = new Label { Location = new Point(10, 250), AutoSize = true, Text = guid.Guid.ToString() };
+			Button editGuid = new Button { Location = new Point(300, 245), Width = 110, Text = "Edit GUID..." };
+			editGuid.Click += delegate
+			{
+				using (DevEditGUIDForm dialog = new DevEditGUIDForm(guid))
+				{
+					dialog.ShowDialog(form);
+				}
+				guidText.Text = guid.Guid.ToString();
+			};
+			form.Controls.AddRange(new Control[] { pad, direction, trackBar, number, adaptive, guidText, editGuid });
 			form.FormClosed += (s, e) => synchronizer.Dispose();
 			Application.Run(form);
 		}

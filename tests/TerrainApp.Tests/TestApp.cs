@@ -1,4 +1,8 @@
 using System;
+using Xunit;
+
+// The tests share the program's one main window, controller and services.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TerrainApp.Tests
 {
