@@ -490,9 +490,7 @@ namespace App.Diagram
         private void OnAutoScrollTick(object sender, EventArgs e, float elapsed)
         {
             viewRect.Position = Vector2.Add(viewRect.Position, autoScrollDelta);
-            // The stored mouse position goes through TransformVector, not TransformPoint, so the
-            // view offset is not applied to it.
-            var mousePosition = screenToWorld.TransformVector(new Vector2(lastMousePosition));
+            var mousePosition = screenToWorld.TransformPoint(new Vector2(lastMousePosition));
             activeTool.UpdateBounds(ref viewRect, mousePosition, autoScrollDelta, hoveredItem);
             RecalculateTransforms();
             Invalidate();

@@ -117,10 +117,12 @@ namespace TerrainApp.Tests.Canvas
 			Send("OnMouseDown", button, point);
 		}
 
+		public void Release(Point point, MouseButtons button = MouseButtons.Left) => Send("OnMouseUp", button, point);
+
 		public void Click(Point point, MouseButtons button = MouseButtons.Left)
 		{
 			Press(point, button);
-			Send("OnMouseUp", button, point);
+			Release(point, button);
 		}
 
 		/// <summary>
@@ -134,7 +136,7 @@ namespace TerrainApp.Tests.Canvas
 			{
 				Move(new Point(from.X + (to.X - from.X) * step / 4, from.Y + (to.Y - from.Y) * step / 4), button);
 			}
-			Send("OnMouseUp", button, to);
+			Release(to, button);
 		}
 
 		public void Wheel(Point point, int delta) => Send("OnMouseWheel", MouseButtons.None, point, delta);

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -66,6 +67,7 @@ namespace TerrainApp.Tests.Canvas
 				: target == "header" ? canvas.At(header) : target == "border" ? canvas.At(groupLeft) : target == "body" ? canvas.At(body) : new Point(5, 5);
 			canvas.Press(point, button);
 			Assert.Equal(tool, canvas.Field<object>("activeTool").GetType().Name);
+			canvas.Release(point, button);
 		}
 
 		[Theory]
@@ -103,6 +105,21 @@ namespace TerrainApp.Tests.Canvas
 			canvas.Drag(canvas.At(d), drop);
 			Assert.False(wire.IsLinked());
 			Assert.True(new SlotPair(new Slot(a, 2), new Slot(d, 1)).IsLinked() && new SlotPair(new Slot(d, 2), new Slot(c, 1)).IsLinked());
+		}
+
+		[Fact]
+		public void AnAutoScrollStepKeepsTheSelectionBandWhereThePointerIs()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			canvas.View.ResetSelection();
+			Point start = canvas.At(new Point2(-30, -30));
+			canvas.Press(start);
+			canvas.Move(new Point(start.X + 10, start.Y + 10), MouseButtons.Left);
+			Point end = canvas.At(new Point2(200, 100));
+			canvas.Move(end, MouseButtons.Left);
+			typeof(DiagramCanvas).GetMethod("OnAutoScrollTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(canvas.View, new object[] { null, EventArgs.Empty, 0.03f });
+			Assert.Same(a, canvas.Controller.Selection);
+			canvas.Release(end);
 		}
 
 		[Theory]
