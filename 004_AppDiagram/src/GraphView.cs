@@ -520,9 +520,8 @@ namespace App.Diagram
 			{
 				bounds.Size = this.defaultDocumentSize;
 			}
-			// Grows the view by 30% of the bounds size. For example, 500x300 becomes 650x390,
-			// assuming Inflate adds the whole amount.
-			this.viewArea = bounds.Inflate(Vector2.Multiply(bounds.Size, this.documentMargin));
+			// Grows the view by 30% of the bounds size. For example, 500x300 becomes 650x390.
+			this.viewArea = bounds.Grow(Vector2.Multiply(bounds.Size, this.documentMargin));
 			this.AdjustAspect(true);
 			this.RecalculateTransforms();
 		}
@@ -555,12 +554,12 @@ namespace App.Diagram
 					// For example, a client aspect of 2 with a view of 600x600 widens the view to
 					// 1200 wide.
 					float x = this.viewArea.Width * clientAspect / viewAspect;
-					this.viewArea = this.viewArea.Inflate(new Vector2(x - this.viewArea.Width, 0f));
+					this.viewArea = this.viewArea.Grow(new Vector2(x - this.viewArea.Width, 0f));
 				}
 				if (heighten)
 				{
 					float y = this.viewArea.Height * viewAspect / clientAspect;
-					this.viewArea = this.viewArea.Inflate(new Vector2(0f, y - this.viewArea.Height));
+					this.viewArea = this.viewArea.Grow(new Vector2(0f, y - this.viewArea.Height));
 				}
 			}
 		}

@@ -16,12 +16,12 @@ namespace App.Diagram
 		Refresh = 8,
 		RefreshMany,
 		Resized,
+		Selected,
+		MultiSelected,
 		const_0 = Added,
 		const_2 = Removing,
 		const_4 = Removed,
 		const_6 = Changed,
-		Selected = Refresh,
-		MultiSelected = RefreshMany,
 		MultiRemoved = RemovedMany
 	}
 }

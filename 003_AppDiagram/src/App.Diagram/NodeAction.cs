@@ -2,8 +2,8 @@ namespace App.Diagram
 {
 	/// <summary>
 	/// What happened to the nodes or links of a GraphObjectReference notice. The canvas selects
-	/// the nodes of a Refresh (Selected) and a new link (ConnectionSelected) unless the notice is
-	/// exclusive, and repaints Moving and Hovered lazily.
+	/// the nodes of Selected and a new link (ConnectionSelected) unless the notice is exclusive,
+	/// and repaints Moving and Hovered lazily.
 	/// </summary>
 	public enum NodeAction
 	{
@@ -18,6 +18,8 @@ namespace App.Diagram
 		Moving,
 		Hovered,
 		Renamed = 10,
+		Selected,
+		MultiSelected,
 		LinkAdded = 15,
 		LinkRemoved,
 		LinksAdded,
@@ -30,8 +32,6 @@ namespace App.Diagram
 		const_16 = LinkRemoved,
 		const_17 = LinksAdded,
 		const_18 = LinksRemoved,
-		Selected = Refresh,
-		MultiSelected = RefreshMany,
 		MultiRemoved = RemovedMany,
 		ConnectionSelected = LinkAdded,
 		ConnectionRemoved = LinkRemoved

@@ -95,6 +95,12 @@ namespace ns1
 
 		public Bounds method_2(Point2 amount) => Inflate(amount);
 
+		/// <summary>
+		/// Grows the size by the amount, half on each side, so the centre stays; the canvas fits
+		/// its view with it (500x300 grown by 150x90 is 650x390).
+		/// </summary>
+		public Bounds Grow(Point2 amount) => Inflate(amount / 2f);
+
 		public Rectangle method_0() => Rectangle.Round(method_1());
 
 		public RectangleF method_1() => new RectangleF(Position.X, Position.Y, Size.X, Size.Y);

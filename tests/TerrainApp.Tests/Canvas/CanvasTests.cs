@@ -23,6 +23,8 @@ namespace TerrainApp.Tests.Canvas
 		{
 			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
 			canvas.View.ResetSelection();
+			Point2 scale = canvas.Field<Viewport>("viewport").scale;
+			Assert.Equal(scale.X, scale.Y, 3);
 			canvas.Click(canvas.At(a));
 			Assert.Same(a, canvas.Controller.Selection);
 			Point from = canvas.At(a);
@@ -37,6 +39,20 @@ namespace TerrainApp.Tests.Canvas
 			Assert.True(canvas.Menu("Edit", "Undo"));
 			Assert.True(canvas.Board.ContainsRegion(b) && wire.IsLinked());
 			canvas.Paint().Dispose();
+		}
+
+		[Fact]
+		public void AMovedSelectionMovesTogetherAndStaysSelected()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			canvas.View.ResetSelection();
+			ShapeCollection both = new ShapeCollection(new Shape[] { a, b });
+			canvas.Controller.Selection = both;
+			Point from = canvas.At(a);
+			canvas.Drag(from, new Point(from.X, from.Y + 50));
+			Assert.Equal(a.Position.Y, b.Position.Y);
+			Assert.True(a.Position.Y > 20);
+			Assert.Same(both, canvas.Controller.Selection);
 		}
 
 		[Theory]
