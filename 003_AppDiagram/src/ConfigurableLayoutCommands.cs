@@ -37,7 +37,10 @@ namespace App.Diagram
         {
             using (Form editor = new Form { Text = node.GClass187_0.Name, ClientSize = new Size(360, 420), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
             {
+                Button close = new Button { Text = "Close", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
                 editor.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = node });
+                editor.Controls.Add(close);
+                editor.CancelButton = close;
                 editor.ShowDialog(control);
             }
         }

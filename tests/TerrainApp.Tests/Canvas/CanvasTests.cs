@@ -55,6 +55,30 @@ namespace TerrainApp.Tests.Canvas
 			Assert.Same(both, canvas.Controller.Selection);
 		}
 
+		/// <summary>
+		/// The Ctrl-drag tool is handed the press as the canvas does (the window system reports the
+		/// Ctrl key, which a test cannot hold).
+		/// </summary>
+		[Fact]
+		public void ACtrlDragDragsACopyOfTheNodeWithItsInputAndOneUndoTakesItBack()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			canvas.Wire(a, b);
+			canvas.View.ResetSelection();
+			canvas.Move(canvas.At(b));
+			IInputTool tool = canvas.Field<System.Collections.Generic.List<IInputTool>>("renderers")[0];
+			Assert.True(tool.HandleMouse(b, b, b.Position, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), Keys.Control, ClickMode.Alternate));
+			Bounds view = canvas.Field<Bounds>("viewArea");
+			tool.UpdateBounds(ref view, b.Position, new Point2(0, 150), null);
+			tool.Begin(null);
+			WorldState copy = canvas.Board.Regions[2];
+			Assert.Equal(new Point2(300, 150), copy.Position);
+			Assert.Equal(new Point2(300, 0), b.Position);
+			Assert.True(new SlotPair(new Slot(a, 2), new Slot(copy, 1)).IsLinked());
+			Executor.Undo();
+			Assert.Equal(new[] { a, b }, canvas.Board.Regions);
+		}
+
 		[Theory]
 		[InlineData("node", MouseButtons.Left, "DeferredLinkTool")]
 		[InlineData("both", MouseButtons.Left, "MultiMoveTool")]
