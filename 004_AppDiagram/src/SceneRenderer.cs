@@ -121,8 +121,8 @@ namespace App.Diagram
 			{
 				foreach (int pinId in item.IEnumerable_8.Select((PinModel c) => c.Int32_0))
 				{
-					// One link bundle is drawn per output pin, and links are drawn from their
-					// source node only, so each one is drawn once.
+					// One link bundle is drawn per linked input pin, from the node the link enters,
+					// so each one is drawn once.
 					ConnectionItem link = new ConnectionItem(new EndpointModel(item, pinId), item.method_4<int>(pinId));
 					bool isSelected = ConnectionItem.smethod_0(selectedLink, link);
 					TaggedValue highlight = highlights.FirstOrDefault((TaggedValue g) => link.Equals(g.Value));

@@ -12,7 +12,8 @@ namespace App.Diagram
 	public class ElementVisual
 	{
 		/// <summary>
-		/// A zero size or an empty colour keeps the default.
+		/// A zero size or an empty colour keeps the default (labels white, as on the canvas's dark
+		/// node body).
 		/// </summary>
 		public ElementVisual(string title, Bounds textArea, Bounds titleArea, Bounds imageArea, Bitmap bitmap = null, float fontSize = 0f, Color color = default(Color))
 		{
@@ -68,7 +69,7 @@ namespace App.Diagram
 
 		public float Single_1 { get; set; } = 14f;
 
-		public Color Color_0 { get; set; } = Color.Black;
+		public Color Color_0 { get; set; } = Color.White;
 
 		public Bounds GStruct23_0 { get; set; }
 
