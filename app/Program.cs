@@ -33,6 +33,7 @@ namespace TerrainApp
 			ConfigurableLayoutCommands controller = new ConfigurableLayoutCommands(nodeFactory) { CurrentBoard = new Board() };
 			MainForm mainForm = new MainForm(nodeFactory, controller);
 			ServiceLocator.Register<IMainWindow>(mainForm);
+			ServiceLocator.Register<IMessageBoxService>(new MessageBoxService());
 			return mainForm;
 		}
 	}

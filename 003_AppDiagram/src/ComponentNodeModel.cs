@@ -19,5 +19,7 @@ namespace App.Diagram {
         public string CategoryName { get => String_3 ?? ""; set => String_3 = value; }
 
         public string Message => String_2 ?? "";
+
+        public IGraph Content => Graph;
     }
 }

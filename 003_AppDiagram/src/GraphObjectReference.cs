@@ -40,14 +40,20 @@ namespace App.Diagram {
 
         public IEnumerable<SlotPair> Links => (IEnumerable<SlotPair>)Target;
 
+        public bool IsExclusive { get; set; }
+
+        public bool IsInclusive { get; set; }
+
         public NodeAction Kind => Action;
 
         public WorldState Node => Item;
 
         public IEnumerable<WorldState> Nodes => Items;
 
-        public bool IsExclusive { get; set; }
+        public SlotPair Connection => Link;
 
-        public bool IsInclusive { get; set; }
+        public bool IsSuppressed => IsExclusive;
+
+        public bool IsAdditive => IsInclusive;
     }
 }

@@ -6,6 +6,8 @@ namespace App.Diagram
 	public enum Toggle
 	{
 		Off,
-		On
+		On,
+		None = Off,
+		Dynamic = On
 	}
 }

@@ -28,6 +28,15 @@ namespace App.Diagram
 
 		private Action unlockViewAction;
 
+		// The names these methods give to the fields of ViewerControl.
+		private DocumentController gclass221_0 => controller;
+
+		private Viewport gclass140_1 => inverseViewport;
+
+		private RenderSettings gclass270_0 => renderSettings;
+
+		private IDiagramItem ginterface6_0 => anchorItem;
+
 		public bool LockMenuEnabled
 		{
 			get
@@ -198,12 +207,12 @@ namespace App.Diagram
 
 		public void AlignNodes()
 		{
-			((LayoutController)gclass221_0).vmethod_65();
+			((LayoutController)gclass221_0).AlignSelection();
 		}
 
 		public void SpaceNodesEvenly()
 		{
-			((LayoutController)gclass221_0).vmethod_66();
+			((LayoutController)gclass221_0).SpaceSelection();
 		}
 
 		public void CreateGroup(Vector2 position)
@@ -225,13 +234,13 @@ namespace App.Diagram
 			}
 			GroupItem newGroup = new GroupItem
 			{
-				String_0 = GClass263.smethod_0(((DocumentEditor)gclass221_0).GClass206_1),
+				String_0 = GClass263.smethod_0(((DocumentEditor)gclass221_0).CurrentBoard),
 				Color_0 = GClass262.smethod_0()
 			};
 			GroupItem group = newGroup;
 			// Opens the dialog in creation mode; edits are copied onto the group only on OK, so
 			// cancelling creates nothing.
-			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GEnum32.const_0);
+			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GroupEditMode.Create);
 			// Copied to a local first so a handler removed on another thread between the null
 			// check and the call cannot cause a null reference.
 			Action<GroupEditForm> action = groupEditFormOpening;
@@ -240,10 +249,10 @@ namespace App.Diagram
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				group.String_0 = groupEditForm.String_0;
-				group.String_1 = groupEditForm.String_1;
-				group.Color_0 = groupEditForm.Color_0;
-				((ViewController)gclass221_0).vmethod_33(group, position, list);
+				group.String_0 = groupEditForm.GroupName;
+				group.String_1 = groupEditForm.GroupComments;
+				group.Color_0 = groupEditForm.GroupColor;
+				((ViewController)gclass221_0).FitGroupToItems(group, position, list);
 			}
 		}
 
@@ -263,17 +272,17 @@ namespace App.Diagram
 				list.AddRange(((ItemCollection)selection).ReadOnlyCollection_0);
 			}
 			// Refuses the selection before any component is built, showing a warning instead.
-			if (!((ViewController)gclass221_0).vmethod_35(list))
+			if (!((ViewController)gclass221_0).CanGroup(list))
 			{
-				EventBus.smethod_1<GInterface21>().imethod_0(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				EventBus.smethod_1<GInterface21>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is
 			// applied to the graph only after OK or when the dialog is skipped.
-			GClass188 component = ((ViewController)gclass221_0).vmethod_36(CursorResources.NewComponent, list);
+			GClass188 component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
 			if (showEditForm)
 			{
-				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.vmethod_76(DocumentController.GEnum24.SwitchWithWires), gclass221_0.Int32_0, gclass270_0.ColorPalette, allowRevert: false);
+				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);
 				Action<ComponentModelEditForm> action = componentEditFormOpening;
 				action?.Invoke(componentModelEditForm);
 				// Cancelling drops the component without changing the graph.
@@ -282,7 +291,7 @@ namespace App.Diagram
 					return;
 				}
 			}
-			((ViewController)gclass221_0).vmethod_37(component, list);
+			((ViewController)gclass221_0).AddToGroup(component, list);
 		}
 
 		/// <summary>
@@ -295,8 +304,8 @@ namespace App.Diagram
 			ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
 			IDiagramItem selection = ((DiagramModel2)gclass221_0).GInterface6_0;
 			AddLockViewMenuItems(contextMenuStrip, selection);
-			bool flag = ((LayoutController)gclass221_0).method_9();
-			bool flag2 = ((LayoutController)gclass221_0).method_10();
+			bool flag = ((LayoutController)gclass221_0).CanAlign();
+			bool flag2 = ((LayoutController)gclass221_0).CanSpace();
 			if (flag || flag2)
 			{
 				if (flag)
@@ -334,7 +343,7 @@ namespace App.Diagram
 			// so the new group appears where the menu was opened.
 			Vector2 localPosition = gclass140_1.method_12(new Vector2(location));
 			AddGroupMenuItems(contextMenuStrip, ginterface6_0, selection, localPosition);
-			if (((ViewController)gclass221_0).Boolean_5)
+			if (((ViewController)gclass221_0).HasNodes)
 			{
 				ToolStripMenuItem value = new ToolStripMenuItem(CursorResources.CreateComponent, null, OnCreateComponentClick);
 				contextMenuStrip.Items.Add(value);
@@ -352,7 +361,7 @@ namespace App.Diagram
 			}
 		}
 
-		protected void OpenNodeComments(NodeItem node, NodeCommentsForm.CommentVisibility visibility)
+		protected void OpenNodeComments(NodeItem node, NodeCommentsForm.NodeCommentsFocus visibility)
 		{
 			NodeCommentsForm nodeCommentsForm = new NodeCommentsForm(gclass221_0, node, visibility);
 			Action<NodeCommentsForm> action = nodeCommentsFormOpening;
@@ -365,13 +374,13 @@ namespace App.Diagram
 			// The node comes from the entry's Tag, set when the menu was built, not from the
 			// current selection.
 			NodeItem node = (sender as ToolStripMenuItem).Tag as NodeItem;
-			OpenNodeComments(node, NodeCommentsForm.CommentVisibility.const_0);
+			OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Name);
 		}
 
 		private void OnEditCommentClick(object sender, EventArgs e)
 		{
 			NodeItem node = (sender as ToolStripMenuItem).Tag as NodeItem;
-			OpenNodeComments(node, NodeCommentsForm.CommentVisibility.const_1);
+			OpenNodeComments(node, NodeCommentsForm.NodeCommentsFocus.Comment);
 		}
 
 		/// <summary>
@@ -451,13 +460,13 @@ namespace App.Diagram
 			GroupItem group = (GroupItem)item;
 			// Edit mode; the changes go through the view controller only on OK, so cancelling
 			// leaves the group unchanged.
-			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GEnum32.const_1);
+			GroupEditForm groupEditForm = new GroupEditForm(group, GroupEditForm.GroupEditMode.Edit);
 			Action<GroupEditForm> action = groupEditFormOpening;
 			action?.Invoke(groupEditForm);
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				((ViewController)gclass221_0).vmethod_34(group, groupEditForm.String_0, groupEditForm.String_1, groupEditForm.Color_0);
+				((ViewController)gclass221_0).SetGroupLabel(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
 			}
 		}
 
@@ -466,7 +475,7 @@ namespace App.Diagram
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
 			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).vmethod_17(group);
+			((NodeEditor)gclass221_0).Select(group);
 		}
 
 		private void OnDisableGroupClick(object sender, EventArgs e)
@@ -474,7 +483,7 @@ namespace App.Diagram
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
 			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).vmethod_18(group);
+			((NodeEditor)gclass221_0).Deselect(group);
 		}
 
 		private void OnUnlockViewClick(object sender, EventArgs e)

@@ -34,3 +34,7 @@ global using INodeModelCatalog = TerrainNodes.INodeCategoryProvider;
 global using NodeStrings = TerrainNodes.StringResources;
 global using NodeCommand = App.Diagram.GraphObjectReference;
 global using IProjectService = TerrainNodes.IGraphContainerProvider;
+global using IConnectorLayout = App.Diagram.IScale;
+global using ConnectorSide = App.Diagram.Direction;
+global using NodeHeader = App.Diagram.ElementVisual;
+global using ConnectionCommand = App.Diagram.SlotPair;

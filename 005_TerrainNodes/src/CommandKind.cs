@@ -3,8 +3,10 @@ namespace TerrainNodes
 	/// <summary>
 	/// Do is 0 and the default.
 	/// The kinds of the change notices (NodeCommand) published on the message bus, for nodes and
-	/// links of the graph (003 calls it NodeAction) and for the terrain nodes' own changes. The
-	/// numbers of the graph's notices are theirs (const_N = N); Do, Undo and Redo share the first.
+	/// links of the graph (003 calls it NodeAction, 004 NodeChangeKind) and for the terrain nodes'
+	/// own changes. The numbers of the graph's notices are theirs (const_N = N); Do, Undo and Redo
+	/// share the first. The canvas selects the nodes of Selected and a new link
+	/// (ConnectionSelected) unless the notice is exclusive, and repaints Moving and Hovered lazily.
 	/// </summary>
 	public enum CommandKind
 	{
@@ -19,8 +21,12 @@ namespace TerrainNodes
 		RemovedMany,
 		Refresh,
 		RefreshMany,
-		Renamed = 10,
+		Moving,
+		Hovered,
+		Renamed,
 		ParameterChanged,
+		Selected,
+		MultiSelected,
 		LinkAdded = 15,
 		LinkRemoved,
 		LinksAdded,
@@ -53,6 +59,9 @@ namespace TerrainNodes
 		const_16 = LinkRemoved,
 		const_17 = LinksAdded,
 		const_18 = LinksRemoved,
+		MultiRemoved = RemovedMany,
+		ConnectionSelected = LinkAdded,
+		ConnectionRemoved = LinkRemoved,
 		NodeAdded = Added,
 		NodesAdded = AddedMany,
 		NodeRemoved = Removed,

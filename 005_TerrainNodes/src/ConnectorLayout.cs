@@ -30,7 +30,7 @@ namespace TerrainNodes
 		public ConnectorLayout()
 		{
 			ILayoutProvider provider = ServiceLocator.smethod_1<ILayoutProvider>();
-			this.parameters = provider.GClass554_0;
+			this.parameters = provider.ParameterBlock;
 		}
 
 		/// <summary>
@@ -66,6 +66,15 @@ namespace TerrainNodes
 			// Set last so it reflects the counts taken at the start of this call.
 			this.HasRightConnectors = (this.secondKindCount > 0);
 		}
+
+		/// <summary>
+		/// The areas of the node's look (NodeHeader): its text, its title and its image.
+		/// </summary>
+		public Bounds HeaderLocation => this.TopRegion;
+
+		public Bounds HeaderSize => this.BottomRegion;
+
+		public Bounds HeaderTextLocation => this.PreviewRegion;
 
 		public Point2 Size
 		{

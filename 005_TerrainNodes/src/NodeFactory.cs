@@ -69,7 +69,7 @@ namespace TerrainNodes
 			};
 		}
 
-		protected ActivatedNode<T> WrapParameterNode<T>(NodeModel model) where T : IGraphNode, new() => new ActivatedNode<T>(model);
+		protected ActivatedNode<T> WrapParameterNode<T>(App.Diagram.NodeBase model) where T : IGraphNode, new() => new ActivatedNode<T>((NodeModel)model);
 
 		protected ActivatedNode<T> CloneNodeWrapper<T>(GraphNode source) where T : IGraphNode, new()
 		{

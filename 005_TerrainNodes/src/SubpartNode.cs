@@ -6,7 +6,7 @@ namespace TerrainNodes
 {
     /// <summary>
     /// Forwards grid data from one flow-kind input to the output; most overrides narrow the inputs
-    /// to that single connector unless Boolean_1 is set on the node.
+    /// to that single connector while the node is disabled.
     /// </summary>
     public abstract class SubpartNode : SubpartNodeBase
     {
@@ -88,9 +88,9 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// With Boolean_1 clear, only connectors whose direction equals the enum default are kept.
+        /// While the node is disabled, only connectors whose direction equals the enum default are kept.
         /// </summary>
-        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).Boolean_1 ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(ConnectorDirection));
+        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).IsEnabled ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(ConnectorDirection));
 
         /// <summary>
         /// False for connectors listed in ConnectorList and when there is no flow connector;
@@ -123,13 +123,13 @@ namespace TerrainNodes
             {
                 IEnumerable<ConnectorDefinition> result;
 
-                if (((GraphNode)this.GClass198_0).Boolean_1)
+                if (((GraphNode)this.GClass198_0).IsEnabled)
                 {
                     result = base.ConnectorInputs;
                 }
                 else if (IsConnectorPresent)
                 {
-                    // With Boolean_1 clear, the flow connector is the only input, and none at all
+                    // While the node is disabled, the flow connector is the only input, and none at all
                     // when it is absent or of another kind.
                     result = new[] { this.GClass198_0.method_1(this.FlowConnectorId.Value) };
                 }
@@ -146,7 +146,7 @@ namespace TerrainNodes
         {
             get
             {
-                return ((GraphNode)this.GClass198_0).Boolean_1 ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
+                return ((GraphNode)this.GClass198_0).IsEnabled ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
             }
         }
 

@@ -19,6 +19,17 @@ namespace App.Diagram
 			Guid_0 = guid ?? Guid.NewGuid();
 		}
 
+		/// <summary>
+		/// A node type of the terrain nodes: its size comes from its layout, and its nodes can be
+		/// switched on and off where active.
+		/// </summary>
+		public NodeModel(Link link, int index, string name, List<ConnectorModel> connectors, Point2 size, Color color, bool active)
+			: this(link, index, name, connectors, null, size)
+		{
+			Color_0 = color;
+			IsActive = active;
+		}
+
 		public Link Category { get; }
 
 		/// <summary>
@@ -45,8 +56,6 @@ namespace App.Diagram
 		public string String_3 { get; set; }
 
 		public int Int32_1 { get; set; }
-
-		public Color Color_0 { get; set; }
 
 		public bool Boolean_1 { get; set; }
 

@@ -9,8 +9,6 @@ namespace App.Diagram
 	/// </summary>
 	public partial class Board
 	{
-		public ReadOnlyCollection<WorldState> ReadOnlyCollection_0 => Regions;
-
 		public ReadOnlyCollection<WorldState> ReadOnlyCollection_3 => DetachedRegions;
 
 		public IEnumerable<WorldState> IEnumerable_1 => RegionWalk;

@@ -55,6 +55,15 @@ namespace App.Diagram
 		public NodeModel Entry => Model;
 
 		/// <summary>
+		/// The node's name on the canvas.
+		/// </summary>
+		public string Caption
+		{
+			get => Label;
+			set => Label = value;
+		}
+
+		/// <summary>
 		/// The node type the node was made from, whose name the tooltip shows.
 		/// </summary>
 		public NodeBase DatabaseItem => Source;
@@ -66,9 +75,6 @@ namespace App.Diagram
 
 		public bool IsActive => SourceIsActive;
 
-		public bool IsEnabled => IsVisible;
-
-		public bool Boolean_1 => IsVisible;
 
 		public virtual bool HasState => false;
 
@@ -96,8 +102,6 @@ namespace App.Diagram
 
 		public IEnumerable<ConnectorModel> IEnumerable_6 => ForwardNodesKind2;
 
-		public IEnumerable<ConnectorModel> IEnumerable_8 => BackwardLinkedNodes;
-
 		public IEnumerable<Slot> IEnumerable_17 => AllLinks;
 
 		public void AddConnector(ConnectorModel connector) => AddNode(connector);
@@ -118,8 +122,5 @@ namespace App.Diagram
 
 		public bool method_2<T>(T id) where T : IConvertible => ContainsLinks(id);
 
-		public IEnumerable<Slot> method_3<T>(T id) where T : IConvertible => FindLinks(id);
-
-		public Slot method_4<T>(T id) where T : IConvertible => FindFirstLink(id);
 	}
 }
