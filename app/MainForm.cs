@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -7,13 +8,17 @@ using App.Diagram;
 using Core;
 using LightingControls;
 using ns1;
+using TerrainNodes;
+using NodeFactory = App.Diagram.NodeFactory;
+using TaskScheduler = TerrainNodes.TaskScheduler;
 
 namespace TerrainApp
 {
 	/// <summary>
-	/// The program's main window: the graph canvas with the open document, and the menu.
+	/// The program's main window: the graph canvas with the open document, the palette of node
+	/// types and the menu. The document's nodes are computed by its task scheduler.
 	/// </summary>
-	public class MainForm : Form, IMainWindow
+	public class MainForm : Form, IMainWindow, IProjectService
 	{
 		private const string FileFilter = "Terrain graphs (*.graph)|*.graph|All files (*.*)|*.*";
 
@@ -31,10 +36,13 @@ namespace TerrainApp
 
 		private string fileName;
 
-		public MainForm(NodeFactory nodeFactory, ConfigurableLayoutCommands controller)
+		public MainForm(NodeFactory nodeFactory, ConfigurableLayoutCommands controller, GraphEditor graphEditor)
 		{
 			NodeFactory = nodeFactory;
 			Controller = controller;
+			GraphEditor = graphEditor;
+			// The palette's categories include those of the document's component models.
+			ServiceLocator.Register<IProjectService>(this);
 			Text = "Terrain Graph Editor";
 			ClientSize = new Size(1024, 700);
 			// The middle button pans; a left drag from empty space draws the selection band.
@@ -65,11 +73,14 @@ namespace TerrainApp
 					node.IsLocked = false;
 				}
 			};
+			controller.ShowNodeEditor += (node, owner) => ShowNodeEditor(node);
 			Application.Idle += UpdateMenu;
 			Controls.Add(graphView);
+			Controls.Add(BuildPalette());
 			MainMenuStrip = BuildMenu();
 			Controls.Add(MainMenuStrip);
 			graphView.SetDocument(controller.CurrentBoard);
+			Scheduler = new TaskScheduler(controller.CurrentBoard, graphEditor);
 		}
 
 		/// <summary>
@@ -83,6 +94,18 @@ namespace TerrainApp
 		public ConfigurableLayoutCommands Controller { get; }
 
 		public GraphView GraphView => graphView;
+
+		/// <summary>
+		/// Gives each node its controller.
+		/// </summary>
+		public GraphEditor GraphEditor { get; }
+
+		/// <summary>
+		/// Computes the open document's nodes.
+		/// </summary>
+		public TaskScheduler Scheduler { get; private set; }
+
+		public Board GraphContainer => Controller.CurrentBoard;
 
 		Form IMainWindow.MainForm => this;
 
@@ -158,14 +181,110 @@ namespace TerrainApp
 			Slot wireEnd = Controller.Selection as Slot;
 			Point2 position = graphView.ClientPointToGraph(screenPoint);
 			ContextMenuStrip picker = new ContextMenuStrip();
-			foreach (NodeFactoryEntry entry in NodeFactory.Entries)
+			foreach (KeyValuePair<Link, List<NodeFactoryEntry>> category in NodeTypesByCategory())
 			{
-				picker.Items.Add(entry.Node.Name, null, delegate { AddNode(entry.Node.Int32_0, position, wireEnd); });
+				ToolStripMenuItem categoryItem = new ToolStripMenuItem(category.Key.Name);
+				foreach (NodeFactoryEntry entry in category.Value)
+				{
+					categoryItem.DropDownItems.Add(entry.Node.Name, null, delegate { AddNode(entry.Node.Int32_0, position, wireEnd); });
+				}
+				picker.Items.Add(categoryItem);
 			}
 			if (picker.Items.Count > 0)
 			{
 				picker.Show(screenPoint);
 			}
+		}
+
+		/// <summary>
+		/// The node types in the palette's categories, in the catalog's order; empty categories
+		/// are left out.
+		/// </summary>
+		internal List<KeyValuePair<Link, List<NodeFactoryEntry>>> NodeTypesByCategory()
+		{
+			INodeCategoryProvider catalog = ServiceLocator.Resolve<INodeCategoryProvider>();
+			return (from category in catalog.Categories
+				let entries = NodeFactory.Entries.Where(entry => entry.Node is NodeModel model && catalog.GetCategoryForModel(model) == category).ToList()
+				where entries.Count > 0
+				select new KeyValuePair<Link, List<NodeFactoryEntry>>(category, entries)).ToList();
+		}
+
+		/// <summary>
+		/// The palette lists the node types by category; one dragged onto the canvas is added
+		/// where it is dropped.
+		/// </summary>
+		private Control BuildPalette()
+		{
+			TreeView palette = new TreeView { Dock = DockStyle.Left, Width = 200 };
+			foreach (KeyValuePair<Link, List<NodeFactoryEntry>> category in NodeTypesByCategory())
+			{
+				TreeNode categoryNode = palette.Nodes.Add(category.Key.Name);
+				foreach (NodeFactoryEntry entry in category.Value)
+				{
+					categoryNode.Nodes.Add(new TreeNode(entry.Node.Name) { Tag = entry.Node.Int32_0 });
+				}
+			}
+			palette.ExpandAll();
+			palette.ItemDrag += (sender, e) =>
+			{
+				if (((TreeNode)e.Item).Tag is int type)
+				{
+					palette.DoDragDrop(NewNodeData(type), DragDropEffects.Copy);
+				}
+			};
+			return palette;
+		}
+
+		/// <summary>
+		/// A new node of the type, as the canvas takes a dropped one.
+		/// </summary>
+		internal DataObject NewNodeData(int type)
+		{
+			return new DataObject(typeof(WorldState).ToString(), NodeFactory.CreatePort(type));
+		}
+
+		/// <summary>
+		/// The node's editor: its control from the NodeCallback in a dialog. Edits show at once;
+		/// OK makes them one undoable step, Cancel takes them back.
+		/// </summary>
+		internal void ShowNodeEditor(WorldState node)
+		{
+			IExportExecution nodeController = GraphEditor.GetExecution(node);
+			using (Form dialog = new Form { Text = nodeController.Title, ClientSize = new Size(320, 400), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+			{
+				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+				Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
+				Control editor = (Control)nodeController.CreateControl(dialog, true);
+				editor.Dock = DockStyle.Fill;
+				dialog.Controls.Add(editor);
+				dialog.Controls.Add(ok);
+				dialog.Controls.Add(cancel);
+				dialog.AcceptButton = ok;
+				dialog.CancelButton = cancel;
+				nodeController.BeginEdit();
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					nodeController.EndEdit();
+				}
+				else
+				{
+					nodeController.CancelEdit();
+				}
+			}
+			graphView.Invalidate();
+		}
+
+		/// <summary>
+		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
+		/// every change the node takes at once.
+		/// </summary>
+		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
+		{
+			IGraphNode settings = (IGraphNode)Activator.CreateInstance(nodeController.Node.NodeData.GetType());
+			settings.CopyFrom(nodeController.Node.NodeData);
+			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Visible = show };
+			grid.PropertyValueChanged += (sender, e) => nodeController.OnParameterChanged(settings);
+			return grid;
 		}
 
 		internal void AddNode(int type, Point2 position, Slot wireEnd)
@@ -188,8 +307,11 @@ namespace TerrainApp
 		{
 			Board old = Controller.CurrentBoard;
 			ServiceLocator.Register(new CommandExecutor());
+			Scheduler.Dispose();
+			GraphEditor.Clear();
 			graphView.SetDocument(board);
 			old.Dispose();
+			Scheduler = new TaskScheduler(board, GraphEditor);
 			fileName = path;
 			Text = "Terrain Graph Editor" + (path == null ? "" : " - " + Path.GetFileName(path));
 		}

@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using App.Diagram;
 using Core;
+using Graph;
 using ns1;
+using TerrainNodes;
+using NodeFactory = App.Diagram.NodeFactory;
 
 [assembly: InternalsVisibleTo("TerrainApp.Tests")]
 
@@ -29,12 +34,56 @@ namespace TerrainApp
 			ServiceLocator.Register(new CommandExecutor());
 			ServiceLocator.Register<IMessageBus>(new MessageBus());
 			ServiceLocator.Register<IEditorContext>(new EditorContext());
+			// The expiry registry's timer drives the task scheduler and the other idle work.
+			ServiceLocator.Register<IExpiryRegistry>(new ExpiryRegistry());
+			ServiceLocator.Register<IThreadFactory>(new ThreadFactory());
+			ServiceLocator.Register<IBounds>(new GridBounds());
+			ServiceLocator.Register<IEventBus>(new SessionEvents());
+			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
+			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
+			List<NodeBinding> bindings = new List<NodeBinding>();
+			foreach (object factory in NodeFactories())
+			{
+				AddNodeTypes(factory, nodeFactory, bindings);
+			}
+			GraphEditor graphEditor = new GraphEditor(bindings);
+			ServiceLocator.Register<IGraphEditor>(graphEditor);
 			ConfigurableLayoutCommands controller = new ConfigurableLayoutCommands(nodeFactory) { CurrentBoard = new Board() };
-			MainForm mainForm = new MainForm(nodeFactory, controller);
+			MainForm mainForm = new MainForm(nodeFactory, controller, graphEditor);
 			ServiceLocator.Register<IMainWindow>(mainForm);
 			ServiceLocator.Register<IMessageBoxService>(new MessageBoxService());
 			return mainForm;
+		}
+
+		/// <summary>
+		/// The node families, one factory each. A factory whose builders create other factories'
+		/// nodes (the custom-node ids the warp builders use) comes after those.
+		/// </summary>
+		private static IEnumerable<object> NodeFactories()
+		{
+			yield return new TerrainGeneratorFactory();
+		}
+
+		/// <summary>
+		/// Each Create*/Build* method of a factory that takes the NodeCallback gives one node type:
+		/// its descriptor goes into the graph's node factory (what the palette offers and documents
+		/// are read with), its binding to the graph editor (which makes each node's controller).
+		/// </summary>
+		private static void AddNodeTypes(object factory, NodeFactory nodeFactory, List<NodeBinding> bindings)
+		{
+			NodeCallback callback = MainForm.CreateNodeControl;
+			foreach (MethodInfo method in factory.GetType().GetMethods().Where(IsNodeTypeBuilder))
+			{
+				Tuple<NodeDescriptor, NodeBinding> nodeType = (Tuple<NodeDescriptor, NodeBinding>)method.Invoke(factory, new object[] { callback });
+				nodeFactory.Add(nodeType.Item1);
+				bindings.Add(nodeType.Item2);
+			}
+		}
+
+		private static bool IsNodeTypeBuilder(MethodInfo method)
+		{
+			return (method.Name.StartsWith("Create") || method.Name.StartsWith("Build")) && method.ReturnType == typeof(Tuple<NodeDescriptor, NodeBinding>) && method.GetParameters().Select(parameter => parameter.ParameterType).SequenceEqual(new[] { typeof(NodeCallback) });
 		}
 	}
 }

@@ -52,8 +52,15 @@ namespace App.Diagram
                 this.MoveGroupTo(this.editorContext.Selection as ColoredShape, position);
         }
 
+        /// <summary>
+        /// Asks the program to show a node's editor, owned by the given window (the canvas does on
+        /// a double-click).
+        /// </summary>
+        public event Action<WorldState, Control> ShowNodeEditor;
+
         public virtual void AttachControl(WorldState node, Control control)
         {
+            this.ShowNodeEditor?.Invoke(node, control);
         }
 
         public virtual void RemoveNode(WorldState node)

@@ -55,6 +55,8 @@ namespace TerrainApp.Tests.Canvas
 				}
 			}
 			App.SetDocument(Board, null);
+			// Its nodes are plain graph nodes, which the terrain nodes' scheduler does not compute.
+			App.Scheduler.Enabled = false;
 		}
 
 		public GraphView View => App.GraphView;
