@@ -31,21 +31,6 @@ namespace App.Diagram
         #endregion
 
         /// <summary>
-        /// Opens the node's editor: its properties in a grid, in a dialog owned by the window.
-        /// </summary>
-        public override void AttachControl(WorldState node, Control control)
-        {
-            using (Form editor = new Form { Text = node.GClass187_0.Name, ClientSize = new Size(360, 420), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
-            {
-                Button close = new Button { Text = "Close", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
-                editor.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = node });
-                editor.Controls.Add(close);
-                editor.CancelButton = close;
-                editor.ShowDialog(control);
-            }
-        }
-
-        /// <summary>
         /// This hides the inherited IsMovable, so callers typed as LayoutCommands still get the
         /// selection-based result.
         /// </summary>

@@ -13,22 +13,22 @@ namespace TerrainNodes
 	{
 		public ParameterBlock ParameterBlock { get; } = new ParameterBlock
 		{
-			Parameter0 = 90f,
-			Parameter1 = 90f,
-			Parameter2 = 50f,
-			Parameter3 = 12f,
-			Parameter4 = 6f,
-			Parameter6 = 6f,
-			Parameter10 = 50f,
+			Parameter0 = 180f,
+			Parameter1 = 180f,
+			Parameter2 = 100f,
+			Parameter3 = 20f,
+			Parameter4 = 60f,
+			Parameter6 = 10f,
+			Parameter10 = 100f,
 			Parameter11 = 0f,
-			Parameter12 = 30f,
-			Parameter13 = 12f,
-			Parameter14 = 2f,
+			Parameter12 = 70f,
+			Parameter13 = 26f,
+			Parameter14 = 3f,
 			Parameter15 = 0.8f,
-			Parameter16 = 16f,
+			Parameter16 = 30f,
 			Parameter17 = 0.15f,
 			Parameter18 = 0.15f,
-			Parameter20 = 20f
+			Parameter20 = 30f
 		};
 	}
 }
