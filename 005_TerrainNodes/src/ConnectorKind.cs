@@ -36,7 +36,7 @@ namespace TerrainNodes
 		NormalMap = VectorMap,
 		Unconnected = VectorMap,
 		Scalar = Float,
-		RangedScalar = Float,
+		RangedScalar = FloatOrMask,
 		Number = Float,
 		Integer = Float,
 		HeightValue = Float,

@@ -64,9 +64,21 @@ namespace Core
 			}
 		}
 
+		/// <summary>
+		/// Each class's own, so a setting that hides one of its base class by name (the
+		/// Mandelbrot's iteration count over the grid width) is one more setting.
+		/// </summary>
 		private static IEnumerable<PropertyInfo> Properties(Type type)
 		{
-			return type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && (p.IsDefined(typeof(DisplayNameAttribute)) || p.IsDefined(typeof(CurveEditorAttribute))));
+			return Types(type).SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)).Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && (p.IsDefined(typeof(DisplayNameAttribute)) || p.IsDefined(typeof(CurveEditorAttribute))));
+		}
+
+		private static IEnumerable<Type> Types(Type type)
+		{
+			for (Type t = type; t != typeof(ParameterBase); t = t.BaseType)
+			{
+				yield return t;
+			}
 		}
 
 		private static IEnumerable<PropertyInfo> SavedProperties(Type type)

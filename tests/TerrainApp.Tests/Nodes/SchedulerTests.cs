@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using App.Diagram;
+using Core;
+using NodeAssembly.Data.Nodes;
+using TerrainNodes;
+using Xunit;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+
+namespace TerrainApp.Tests.Nodes
+{
+	/// <summary>
+	/// The rules the generators' job rests on: which node the scheduler computes first, stale
+	/// tasks, the node states, the limits of the parameters and a node's saved state.
+	/// </summary>
+	public class SchedulerTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		private readonly List<NodeBase> started = new List<NodeBase>();
+
+		public SchedulerTests()
+		{
+			app.SetDocument(new Board(), null);
+			app.Scheduler.TaskStarted = (task, node, kind, subpart) => started.Add(node);
+		}
+
+		private static void Poll(int times = 100)
+		{
+			for (int i = 0; i < times; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private NodeBase Add(NodeModelId type)
+		{
+			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		[Fact]
+		public void SelectedNodesComputeFirstThenRequiredOnesThenPausedOnes()
+		{
+			NodeBase paused = Add(NodeModelId.PerlinNoiseGenerator);
+			NodeBase required = Add(NodeModelId.ConeGenerator);
+			NodeBase selected = Add(NodeModelId.HalfSphereGenerator);
+			paused.IsPaused = true;
+			selected.IsMarked = true;
+			Poll();
+			Assert.Equal(new[] { selected, required, paused }, started);
+		}
+
+		[Fact]
+		public void NodeGoesPendingComputedAndOutdatedWhenItsParametersChangeWhileItsStaleTaskIsCancelled()
+		{
+			NodeState atStart = NodeState.None;
+			app.Scheduler.TaskStarted = (task, node, kind, subpart) => atStart = node.State;
+			NodeBase node = Add(NodeModelId.ConstantElevationGenerator);
+			Assert.Equal(NodeState.Outdated, node.State);
+			Poll(1);
+			Assert.Equal(NodeState.Pending, atStart);
+			Assert.Equal(NodeState.Changed, node.State);
+			bool cancelled = false;
+			app.Scheduler.TaskAdded = task => ((GridTaskBase)task).Cancelled += delegate { cancelled = true; };
+			ElevationModifier settings = new ElevationModifier { Weight = 25f };
+			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+			Poll(1);
+			Assert.Equal(NodeState.Changed, node.State);
+			settings.Weight = 50f;
+			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+			Assert.Equal(NodeState.Outdated, node.State);
+			Poll(1);
+			Assert.True(cancelled);
+			Assert.Equal(NodeState.Changed, node.State);
+		}
+
+		/// <summary>
+		/// Settings outside a parameter's range (here the noise's frequency, height, octaves and
+		/// detail, and the grid's width) are taken at the range's nearest end.
+		/// </summary>
+		[Theory]
+		[InlineData("Frequency", 10f, "Scale", 2f)]
+		[InlineData("Frequency", 0.0001f, "Scale", 3000f)]
+		[InlineData("Amplitude", 0f, "Height", 0.1f)]
+		[InlineData("OctavesCount", 50, "DetailLevelCount", 10)]
+		[InlineData("Persistence", 1f, "DetailAttenuation", 10f)]
+		[InlineData("Width", 100000, "GridWidth", 8192)]
+		public void ParametersAreKeptWithinTheirRanges(string setting, object value, string parameter, object expected)
+		{
+			NodeBase node = Add(NodeModelId.PerlinNoiseGenerator);
+			Array.Find(node.NodeData.GetType().GetProperties(), property => ((DisplayNameAttribute)Attribute.GetCustomAttribute(property, typeof(DisplayNameAttribute)))?.DisplayName == setting).SetValue(node.NodeData, value);
+			object controller = app.GraphEditor.GetExecution(node);
+			Assert.Equal(expected, controller.GetType().GetProperty(parameter).GetValue(controller));
+		}
+
+		/// <summary>
+		/// A node's settings are written with it and read back into a new node of its type, the
+		/// ones a setting hides (the Mandelbrot's iteration count over its grid width) included.
+		/// </summary>
+		[Fact]
+		public void NodeStateIsSavedAndLoaded()
+		{
+			ActivatedNode<ComplexPlaneSettings> node = (ActivatedNode<ComplexPlaneSettings>)Add(NodeModelId.MandelbrotGenerator);
+			node.Instance.Column = 77;
+			((GridModifierBase)node.Instance).Column = 2048;
+			node.Instance.YMax = 0.25f;
+			MemoryStream stream = new MemoryStream();
+			node.Write(new DataWriter(stream));
+			ActivatedNode<ComplexPlaneSettings> read = (ActivatedNode<ComplexPlaneSettings>)app.NodeFactory.CreatePort((int)NodeModelId.MandelbrotGenerator);
+			stream.Position = 0;
+			read.Read(new DataReader(stream));
+			Assert.Equal(77, read.Instance.Column);
+			Assert.Equal(2048, ((GridModifierBase)read.Instance).Column);
+			Assert.Equal(0.25f, read.Instance.YMax);
+		}
+	}
+}
