@@ -7,13 +7,14 @@ using Graph;
 namespace TerrainNodes
 {
 	/// <summary>
-	/// Per-node subpart computation: full and preview variants for compute, refine, cache test and
-	/// task creation.
+	/// Per-node subpart computation: export variants for an enabled node and live ones for a
+	/// disabled node's pass-through, for the region to compute, its refinement, the inputs' regions,
+	/// the check that a task can run and task creation.
 	/// </summary>
 	public interface IGraphNodeOps : IExportExecution, IDisposable
 	{
 		/// <summary>
-		/// Primary and secondary task kinds let one node serve both full and preview work.
+		/// The export and live task kinds let one node serve both its own work and its pass-through.
 		/// </summary>
 		TaskKind GetExportTaskKind();
 
@@ -33,7 +34,7 @@ namespace TerrainNodes
 		GridNative.GridSubpart MapExportInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
-		/// Preview counterpart of GetInputSubpart; it may also rewrite taskKind.
+		/// Live counterpart of MapExportInput; it may also rewrite taskKind.
 		/// </summary>
 		GridNative.GridSubpart MapLiveInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
@@ -45,7 +46,7 @@ namespace TerrainNodes
 		GridNative.GridSubpart GetOutputSubpart(TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
-		/// Check this before CreateSubpartTask to avoid recomputing a cached subpart.
+		/// Check this before CreateExportTaskFor: whether the inputs the subpart needs are ready.
 		/// </summary>
 		bool CanRunExportOn(TaskKind taskKind, GridNative.GridSubpart subpart);
 
@@ -56,8 +57,7 @@ namespace TerrainNodes
 		ITask CreateLiveTaskFor(TaskKind taskKind, GridNative.GridSubpart subpart);
 
 		/// <summary>
-		/// Drops cached subparts, so later IsSubpartCached calls return false until they are
-		/// recomputed.
+		/// Drops the subparts the node kept, after its grids were freed.
 		/// </summary>
 		void ClearCache();
 		IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId);
