@@ -45,6 +45,15 @@ namespace App.Diagram
 
 		public WorldState CreateNode(int id) => CreatePort(id);
 
+		// The names the terrain nodes (005) give the members above.
+		public void vmethod_1(NodeFactoryEntry entry) => Add(entry);
+
+		public WorldState vmethod_3(int id) => CreatePort(id);
+
+		public WorldState CloneNode(WorldState node) => ClonePort(node);
+
+		protected List<NodeFactoryEntry> list_0 => entries;
+
 		public virtual WorldState ClonePort(WorldState port)
 		{
 			NodeFactoryEntry entry = entries.Find(candidate => candidate.Node.Int32_0 == port.GClass187_0.Int32_0);

@@ -151,7 +151,7 @@ namespace App.Diagram
 
 		public string String_1 { get => this.Title; set => this.Title = value; }
 
-		public string Name => this.Label;
+		public string Name { get => this.Label; set => this.Label = value; }
 
 		public string Comments => this.Title;
 

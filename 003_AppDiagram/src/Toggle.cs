@@ -8,6 +8,7 @@ namespace App.Diagram
 		Off,
 		On,
 		None = Off,
-		Dynamic = On
+		Dynamic = On,
+		Mandatory = On
 	}
 }

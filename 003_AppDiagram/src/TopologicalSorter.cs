@@ -8,6 +8,17 @@ namespace App.Diagram
         #region Methods
 
         /// <summary>
+        /// The same for a list of a kind of model (component models).
+        /// </summary>
+        public void Sort<T>(List<T> nodes) where T : NodeModel
+        {
+            List<NodeModel> sorted = nodes.Cast<NodeModel>().ToList();
+            this.Sort(sorted);
+            nodes.Clear();
+            nodes.AddRange(sorted.Cast<T>());
+        }
+
+        /// <summary>
         /// Sorts nodes so that every node follows the nodes it depends on.
         /// </summary>
         /// <param name="nodes">On entry, contains the nodes.

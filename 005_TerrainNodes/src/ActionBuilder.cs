@@ -8,11 +8,11 @@ namespace TerrainNodes
 {
     public sealed class ActionBuilder
     {
-        private readonly NodeFactory factory;
+        private readonly App.Diagram.NodeFactory factory;
 
         private readonly GraphContainer graph;
 
-        public ActionBuilder(NodeFactory factory, GraphContainer graph)
+        public ActionBuilder(App.Diagram.NodeFactory factory, GraphContainer graph)
         {
             this.factory = factory;
             this.graph = graph;

@@ -13,20 +13,20 @@ namespace TerrainNodes
     public sealed class ChainedNodeSession : CommandBase, IDisposable, IDescribedCommand, IAction
     {
         private readonly GraphContainer container;
-        private readonly NodeFactory nodeFactory;
-        private readonly List<BaseNode> nodes;
+        private readonly App.Diagram.NodeFactory nodeFactory;
+        private readonly List<Shape> nodes;
         private readonly ComponentEntryModel entryModel;
         private ConnectAction connectAction;
         private NodeGroupingAction groupingAction;
 
-        public ChainedNodeSession(GraphContainer container, NodeFactory nodeFactory, ComponentEntryModel entryModel, List<BaseNode> nodes)
+        public ChainedNodeSession(GraphContainer container, App.Diagram.NodeFactory nodeFactory, ComponentEntryModel entryModel, List<Shape> nodes)
         {
             this.container = container;
             this.nodeFactory = nodeFactory;
             this.entryModel = entryModel;
             // The list is copied so later changes to the caller's list do not alter what gets
             // grouped. An empty list makes First() throw in Execute.
-            this.nodes = new List<BaseNode>(nodes);
+            this.nodes = new List<Shape>(nodes);
         }
 
         public void Dispose()
@@ -34,7 +34,7 @@ namespace TerrainNodes
             groupingAction?.Dispose();
         }
 
-        public IAction FindChildSession(object key)
+        public IAction Rebind(object key)
         {
             return null;
         }
@@ -63,32 +63,32 @@ namespace TerrainNodes
 
             // Subtracts the half-size offset from the centre, placing the new node's centre on the
             // group centre. Example: group centre (200,100), size 40x20 gives position (180,90).
-            targetNode.Position = Core.Point2.Subtract(collectiveSpace.Center,
-                Core.Point2.Subtract(nodeSize.Center, nodeSize.TopLeft));
+            targetNode.Position = Point2.Subtract(collectiveSpace.Center,
+                Point2.Subtract(nodeSize.Center, nodeSize.Position));
 
             groupingAction = new NodeGroupingAction(container, nodes, targetNode, updates);
             groupingAction.Execute();
         }
 
-        public void Suspend()
+        public void Undo()
         {
             // Suspends in execution order and resumes in reverse, so the grouping is always undone
             // before the connection it depends on.
-            connectAction.Suspend();
-            groupingAction.Suspend();
+            connectAction.Undo();
+            groupingAction.Undo();
         }
 
-        public void Resume()
+        public void Redo()
         {
-            groupingAction.Resume();
-            connectAction.Resume();
+            groupingAction.Redo();
+            connectAction.Redo();
         }
 
-        public string StatusText
+        public string Description
         {
             get
             {
-                return connectAction.StatusText;
+                return connectAction.Description;
             }
         }
     }

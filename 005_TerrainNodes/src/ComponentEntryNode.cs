@@ -20,10 +20,10 @@ namespace TerrainNodes
 			base.Node.KeepGridsAlive = false;
 		}
 
-		public override void Apply()
+		public override void UpdateState()
 		{
 			NodeState previousState = base.Node.State;
-			base.Apply();
+			base.UpdateState();
 			// With a stored source value the state follows the source; otherwise it depends only
 			// on the host connector's direction.
 			if (HasStoredValue)
@@ -50,7 +50,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override void Restore()
+		public override void UpdateGridSettings()
 		{
 			object previousValue = base.Node.GetValue(Connector);
 			object value = null;
@@ -72,12 +72,12 @@ namespace TerrainNodes
 			}
 		}
 
-		public override void Reset()
+		public override void ClearGridContent()
 		{
-			Restore();
+			UpdateGridSettings();
 		}
 
-		public override ConnectorLink GetConnector(ConnectorId connector)
+		public override ConnectorLink ResolveLink(ConnectorId connector)
 		{
 			ConnectorLink link = SourceLink;
 			// While the source is still Changed, consumers link to this node instead of going
@@ -89,17 +89,17 @@ namespace TerrainNodes
 			return new ConnectorLink(base.Node, (int)connector);
 		}
 
-		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateExportTaskFor(TaskKind kind, GridSubpart subpart)
 		{
 			return new ActionTask("Component entry node task", new Action(SyncState));
 		}
 
-		public override ITask CreateDefaultTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateLiveTaskFor(TaskKind kind, GridSubpart subpart)
 		{
-			return CreateTask(kind, subpart);
+			return CreateExportTaskFor(kind, subpart);
 		}
 
-		public override IEnumerable<ConnectorLink> ResolveConnectors(ConnectorId connector)
+		public override IEnumerable<ConnectorLink> PropagateChange(ConnectorId connector)
 		{
 			base.Node.State = SourceNode.State;
 			// Clears any cost estimate and publishes CostReset only when a cost was actually set.
@@ -111,7 +111,7 @@ namespace TerrainNodes
 			return base.Node.GetLinks(Connector);
 		}
 
-		public override IEnumerable<ConnectorLink> ResolveConnectorsKeepState(ConnectorId connector)
+		public override IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connector)
 		{
 			base.Node.State = SourceNode.State;
 			return base.Node.GetLinks(Connector);
@@ -133,7 +133,7 @@ namespace TerrainNodes
 			}
 		}
 
-		protected override T ReadValueOr<T>(ConnectorId connector, T fallback)
+		public override T ResolveInput<T>(ConnectorId connector, T fallback)
 		{
 			// Without a host connection any stored value counts as stale; null or wrong-typed
 			// values fall back as well.
@@ -178,7 +178,21 @@ namespace TerrainNodes
 			MessageBus.Publish(new ConnectorCommand(ConnectionChangeKind.Cleared, base.Node, oldGrid));
 		}
 
-		protected SecondaryNodeBase Host => (SecondaryNodeBase)base.Node.Owner;
+		/// <summary>
+		/// The value linked to the component node's connector, within [min, max], or value where
+		/// none is linked.
+		/// </summary>
+		protected float GetClampedFloatInput(NodeBase host, ConnectorId connector, float value, float min, float max)
+		{
+			return MathUtil.Clamp(host.GetFloatValue(connector) ?? value, min, max);
+		}
+
+		protected int GetClampedIntInput(NodeBase host, ConnectorId connector, int value, int min, int max)
+		{
+			return (int)MathUtil.Clamp(host.GetFloatValue(connector) ?? value, min, max);
+		}
+
+		protected SecondaryNodeBase Host => (SecondaryNodeBase)base.Node.NodeData;
 
 		protected ConnectorId Connector => (ConnectorId)base.Node.OutputConnectors.First<ConnectorDefinition>().Id;
 

@@ -15,7 +15,7 @@ namespace TerrainNodes
     public class ComponentExitNode : NodeBase2
     {
         public ComponentExitNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
-        public override void SyncState()
+        public override void UpdateGridSettings()
         {
             // Read the target's old value before overwriting it, so the change report can compare
             // old and new.
@@ -25,11 +25,11 @@ namespace TerrainNodes
             this.PublishValueChange(o, n);
             this.Node.State = this.SourceNode.State;
         }
-        public override void RefreshState()
+        public override void ClearGridContent()
         {
-            this.SyncState();
+            this.UpdateGridSettings();
         }
-        public override ConnectorLink GetConnectorNode(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        public override ConnectorLink ResolveLink(NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
             var link = this.SourceLink;
             // While the source is not Changed, callers get the source link directly. Once it is
@@ -46,17 +46,17 @@ namespace TerrainNodes
             }
             return @result;
         }
-        public override ITask CreateInputLink(TaskKind kind, GridSubpart subpart)
+        public override ITask CreateExportTaskFor(TaskKind kind, GridSubpart subpart)
         {
             // The same task serves input and output links. It only copies the source state and
             // moves no value.
             return new ActionTask("Component exit node task", new Action(this.SyncStateFromSource));
         }
-        public override ITask CreateOutputLink(TaskKind kind, GridSubpart subpart)
+        public override ITask CreateLiveTaskFor(TaskKind kind, GridSubpart subpart)
         {
-            return this.CreateInputLink(kind, subpart);
+            return this.CreateExportTaskFor(kind, subpart);
         }
-        public override IEnumerable<ConnectorLink> ProcessConnector(NodeAssembly.Data.Nodes.ConnectorId connectorId)
+        public override IEnumerable<ConnectorLink> PropagateChange(NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
             this.Node.State = this.SourceNode.State;
             // Only an Idle target is raised to Pending. A target that is already Pending or
@@ -83,7 +83,7 @@ namespace TerrainNodes
             // node.
             return this.TargetNode.GetLinks<NodeAssembly.Data.Nodes.ConnectorId>(this.TargetConnectorId);
         }
-        public override IEnumerable<NodeBase> GetSourceNodes(GraphNode graph)
+        public override IEnumerable<NodeBase> GetNodes(GraphNode graph)
         {
             // With no target there is nothing to depend on, so the result is empty rather than
             // null.
@@ -147,6 +147,11 @@ namespace TerrainNodes
                 return this.ExitData.Connector;
             }
         }
+        // The names the exit behaviours give the two connectors.
+        protected NodeAssembly.Data.Nodes.ConnectorId SourceConnector => this.SourceConnectorId;
+
+        protected NodeAssembly.Data.Nodes.ConnectorId TargetConnector => this.TargetConnectorId;
+
         protected NodeBase SourceNode
         {
             get

@@ -19,7 +19,7 @@ namespace TerrainNodes
 		{
 		}
 
-		public Tuple<NodeDescriptor, NodeBinding> CreateComponentNodePair(ComponentEntryModel entryModel, NodeFactory factory, NodeCallback callback = null)
+		public Tuple<NodeDescriptor, NodeBinding> CreateComponentNodePair(ComponentEntryModel entryModel, App.Diagram.NodeFactory factory, NodeCallback callback = null)
 		{
 			// The factory is stored on the builder before any node is created. CreateComponentNode
 			// runs later, through the descriptor's callback, and uses the builder's state at that
@@ -254,7 +254,7 @@ namespace TerrainNodes
 		/// Creates a component node for a ComponentEntryModel. The cast throws InvalidCastException
 		/// for any other model type, so this creator must only be registered with component models.
 		/// </summary>
-		private GraphNode CreateComponentNode(NodeModel model)
+		private GraphNode CreateComponentNode(App.Diagram.NodeBase model)
 		{
 			ComponentEntryModel entryModel = (ComponentEntryModel)model;
 			ActivatedNode<ReferenceMapper> node = new ActivatedNode<ReferenceMapper>(entryModel);
@@ -276,7 +276,7 @@ namespace TerrainNodes
 		/// </summary>
 		private GraphNode CloneComponentNode(GraphNode source)
 		{
-			GraphNode clone = CreateComponentNode(source.GClass187_0);
+			GraphNode clone = CreateComponentNode(source.Model);
 			method_27(clone, source);
 			clone.String_0 = source.String_0;
 			clone.String_1 = source.String_1;
@@ -354,14 +354,14 @@ namespace TerrainNodes
 				// The casts here also yield null for a node that is not
 				// ActivatedNode<TertiaryNode>, which holds only while the binding is used with
 				// this descriptor's nodes.
-				binding = new NodeBinding(model, (NodeBase node) => new ConnectorLinkHandler(node as ActivatedNode<TertiaryNode>, callback));
+				binding = new NodeBinding(model, (NodeBase node) => new FloatConnectorSync(node as ActivatedNode<TertiaryNode>, callback));
 				break;
 			case ExitMode.Inverted:
-				binding = new NodeBinding(model, (NodeBase node) => new ConnectorBehavior(node as ActivatedNode<TertiaryNode>, callback));
+				binding = new NodeBinding(model, (NodeBase node) => new ConnectorLinkHandler(node as ActivatedNode<TertiaryNode>, callback));
 				break;
 			// Every value other than Reversed and Inverted lands here, including Standard.
 			default:
-				binding = new NodeBinding(model, (NodeBase node) => new FloatConnectorSync(node as ActivatedNode<TertiaryNode>, callback));
+				binding = new NodeBinding(model, (NodeBase node) => new ConnectorBehavior(node as ActivatedNode<TertiaryNode>, callback));
 				break;
 			}
 			return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);

@@ -15,26 +15,26 @@ namespace TerrainNodes
         /// Choosing the first input names the node and its connector after the second editor's
         /// title; ApplySecondInput does the reverse.
         /// </summary>
-        public override void ApplyFirstInput()
+        public override void Redo()
         {
-            base.ApplyFirstInput();
-            ((BaseNode)base.node).Name = SecondEditor.Title;
+            base.Redo();
+            ((Shape)base.node).Name = SecondEditor.Title;
             ((IConnectorLink)OwnerEditor).Node.GetConnector<ConnectorId>(((IConnectorLink)OwnerEditor).Connector).Name = SecondEditor.Title;
             // Refresh is published only after both names are set, so listeners see the final
             // titles.
             NotifyChanged();
         }
 
-        public override void ApplyDefault()
+        public override void Execute()
         {
             // The default choice behaves exactly like picking the first input.
-            ApplyFirstInput();
+            Redo();
         }
 
-        public override void ApplySecondInput()
+        public override void Undo()
         {
-            base.ApplySecondInput();
-            ((BaseNode)base.node).Name = FirstEditor.Title;
+            base.Undo();
+            ((Shape)base.node).Name = FirstEditor.Title;
             ((IConnectorLink)OwnerEditor).Node.GetConnector<ConnectorId>(((IConnectorLink)OwnerEditor).Connector).Name = FirstEditor.Title;
             NotifyChanged();
         }
@@ -42,7 +42,7 @@ namespace TerrainNodes
         /// <summary>
         /// No target is ever resolved; callers always get null.
         /// </summary>
-        public override IAction ResolveTarget(object target) => null;
+        public override IAction Rebind(object target) => null;
 
         public string UpdateComponentParameterKey => ComponentKeys.UpdateComponentParameterNode;
 

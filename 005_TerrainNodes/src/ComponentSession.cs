@@ -12,19 +12,19 @@ namespace TerrainNodes
 	{
 		private readonly ColorNode colorNode;
 
-		private readonly NodeFactory factory;
+		private readonly App.Diagram.NodeFactory factory;
 
-		private readonly NodeBinding binding;
+		private readonly App.Diagram.CustomNodeCommand binding;
 
 		private readonly NodeRunner runner;
 
-		public ComponentSession(ColorNode node, GraphContainer container, NodeFactory nodeFactory, Point2 position)
+		public ComponentSession(ColorNode node, GraphContainer container, App.Diagram.NodeFactory nodeFactory, Point2 position)
 		{
 			colorNode = node;
 			factory = nodeFactory;
-			binding = new NodeBinding(container, node, true);
+			binding = new App.Diagram.CustomNodeCommand(container, node, true);
 			GraphNode graphNode = factory.CreateNode(((NodeModel)node).TypeId);
-			((BaseNode)graphNode).Position = position;
+			((Shape)graphNode).Position = position;
 			runner = new NodeRunner(container, graphNode);
 		}
 

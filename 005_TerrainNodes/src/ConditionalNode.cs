@@ -6,22 +6,22 @@ namespace TerrainNodes
     public abstract class ConditionalNode : ComponentEntryNode
     {
         public ConditionalNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
-        public override void Apply()
+        public override void UpdateState()
         {
             // State follows the source only when the input is linked and a stored value exists.
             // Otherwise it is marked Changed.
-            this.Node.State = (((BaseNode)this.Node).IsInputConnected && this.HasStoredValue) ? this.SourceNode.State : NodeState.Changed;
+            this.Node.State = (this.Node.IsInputConnected && this.HasStoredValue) ? this.SourceNode.State : NodeState.Changed;
         }
-        public override void Restore() {}
-        public override ITask CreateTask()
+        public override void UpdateGridSettings() {}
+        public override ITask CreateExportTask()
         {
             return new JobBase.ExportStatusCommand(this.Node);
         }
-        public override ITask CreateFallbackTask()
+        public override ITask CreateLiveTask()
         {
             return new JobBase.ExportStatusCommand(this.Node);
         }
-        public override IDescribedCommand CreateBinding(IGraphNode data, bool undoable = true)
+        public override IDescribedCommand CreateParameterCommand(IGraphNode data, bool undoable = true)
         {
             INodeEditor newEditor = (INodeEditor)data;
             INodeEditor storedEditor = (INodeEditor)this.storedData;
@@ -36,11 +36,19 @@ namespace TerrainNodes
             // stored editor.
             return new ComponentParameterUpdater(this.Node, currentEditor, storedEditor);
         }
-        public override void CopyFrom(NodeBase source)
+        public override void CopyInputSettings(NodeBase source)
         {
-            base.CopyFrom(source);
+            base.CopyInputSettings(source);
             // After a copy, the editor title is reset to this node's own name.
-            this.Editor.Title = ((BaseNode)this.Node).Name;
+            this.Editor.Title = ((Shape)this.Node).Name;
+        }
+        /// <summary>
+        /// The file name linked to the component node's connector, or fileName where none is
+        /// linked.
+        /// </summary>
+        protected string BuildFileName(NodeBase host, NodeAssembly.Data.Nodes.ConnectorId connector, string fileName)
+        {
+            return host.GetValue(connector) as string ?? fileName;
         }
         private INodeEditor Editor
         {

@@ -19,38 +19,38 @@ namespace TerrainNodes
         {
         }
 
-        public override void ApplyConnectorState()
+        public override void UpdateState()
         {
             if (!IsEnabled)
             {
-                base.ApplyConnectorState();
+                base.UpdateState();
                 return;
             }
             // The state must be read before the base call, because only a transition from a
             // non-None state to None counts as a disconnect here.
             NodeState state = Node.State;
-            base.ApplyConnectorState();
+            base.UpdateState();
             if (Node.State == NodeState.None && state != NodeState.None)
             {
                 // Runs after the base call, so this reads whatever handle the target connector
                 // holds once the base behaviour has applied its state.
-                GridNative.GridHandle currentComponentState2 = (GridNative.GridHandle)Node.GetValue<ConnectorId>(TargetConnector);
+                GridNative.GridHandle currentComponentState2 = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
                 NotifyConnectionChange(currentComponentState2, GridHandle.Empty);
             }
         }
 
-        public override void ValidateConnectorState()
+        public override void UpdateGridSettings()
         {
             if (!IsEnabled)
             {
-                base.ValidateConnectorState();
+                base.UpdateGridSettings();
                 return;
             }
             // The handle is read on both sides of the base validation so any change it makes can
             // be detected.
-            GridNative.GridHandle previousComponentState = (GridNative.GridHandle)Node.GetValue<ConnectorId>(TargetConnector);
-            base.ValidateConnectorState();
-            GridNative.GridHandle currentComponentState = (GridNative.GridHandle)Node.GetValue<ConnectorId>(TargetConnector);
+            GridNative.GridHandle previousComponentState = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
+            base.UpdateGridSettings();
+            GridNative.GridHandle currentComponentState = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
             // Stays silent when the previous handle was empty or nothing changed, so a first
             // connection never publishes from this path.
             if (!GridNative.GridHandle.NotEquals(previousComponentState, GridHandle.Empty) || !GridNative.GridHandle.NotEquals(previousComponentState, currentComponentState))
@@ -60,7 +60,7 @@ namespace TerrainNodes
             NotifyConnectionChange(previousComponentState, currentComponentState);
         }
 
-        public override IEnumerable<Graph.ConnectorLink> GetConnectorItems(ConnectorId connectorId)
+        public override IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId)
         {
             // Copies the source node's state. Changed is demoted to Pending so that reading the
             // links does not pass on a Changed mark.
@@ -69,7 +69,7 @@ namespace TerrainNodes
             {
                 Node.State = NodeState.Pending;
             }
-            return Node.GetLinks<ConnectorId>(TargetConnector);
+            return TargetNode.GetLinks<ConnectorId>(TargetConnector);
         }
 
         protected bool IsEnabled
@@ -91,11 +91,11 @@ namespace TerrainNodes
             // publishes Disconnected with only the previous handle.
             if (GridNative.GridHandle.NotEquals(current, GridHandle.Empty))
             {
-                action = new ConnectorCommand(ConnectionChangeKind.Connected, Node, previous, current);
+                action = new ConnectorCommand(ConnectionChangeKind.Connected, TargetNode, previous, current);
             }
             else
             {
-                action = new ConnectorCommand(ConnectionChangeKind.Disconnected, Node, previous);
+                action = new ConnectorCommand(ConnectionChangeKind.Disconnected, TargetNode, previous);
             }
             MessageBus.Publish(action);
         }

@@ -23,20 +23,20 @@ namespace TerrainNodes
             this.newName = newName;
         }
 
-        public void Apply()
+        public void Execute()
         {
-            ((BaseNode)node).Name = newName;
+            ((Shape)node).Name = newName;
             ((NodeModel)entryModel).Connectors.Find(IsRenamedConnector).Name = newName;
         }
 
         public void Redo()
         {
-            Apply();
+            Execute();
         }
 
         public void Undo()
         {
-            ((BaseNode)node).Name = oldName;
+            ((Shape)node).Name = oldName;
             ((NodeModel)entryModel).Connectors.Find(IsRestoredConnector).Name = oldName;
         }
 

@@ -10,9 +10,9 @@ namespace TerrainNodes
         {
             return this.ComputeValue();
         }
-        public override void CopyFrom(NodeBase source)
+        public override void CopyInputSettings(NodeBase source)
         {
-            base.CopyFrom(source);
+            base.CopyInputSettings(source);
             // Range fields are copied only from a FloatRangeSetting source. Other sources get just
             // the base copy.
             FloatRangeSetting sourceSetting = source.Data as FloatRangeSetting;
@@ -29,7 +29,7 @@ namespace TerrainNodes
         protected override float ComputeValue()
         {
             float result;
-            if (((BaseNode)this.Node).IsInputConnected)
+            if (this.Node.IsInputConnected)
             {
                 // A linked input is clamped to the minimum and maximum, with the current Value as
                 // fallback.

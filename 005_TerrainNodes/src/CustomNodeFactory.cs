@@ -12,7 +12,7 @@ namespace TerrainNodes
   {
     public Tuple<NodeDescriptor, NodeBinding> CreateBaseCustomNode(
       ColorNode colorNode,
-      NodeFactory nodeFactory,
+      App.Diagram.NodeFactory nodeFactory,
       NodeCallback callback = null)
     {
       // The factory argument is kept in a field so later calls through this instance can use it;
@@ -157,16 +157,16 @@ namespace TerrainNodes
     {
       // The clone is built from the source's model, so it starts with the model's connectors
       // before the source's state is copied on top.
-      GraphNode clone = this.CreateCustomNode(source.GClass187_0);
+      GraphNode clone = this.CreateCustomNode(source.Model);
       // After method_27 runs, the two string properties are copied by hand so the clone keeps the
       // source's values for them.
       this.method_27(clone, source);
-      ((Graph.BaseNode) clone).String_0 = ((Graph.BaseNode) source).String_0;
-      ((Graph.BaseNode) clone).String_1 = ((Graph.BaseNode) source).String_1;
+      ((Shape) clone).String_0 = ((Shape) source).String_0;
+      ((Shape) clone).String_1 = ((Shape) source).String_1;
       return clone;
     }
 
-    private GraphNode CreateCustomNode(NodeModel nodeModel)
+    private GraphNode CreateCustomNode(App.Diagram.NodeBase nodeModel)
     {
       ColorNode colorNode = (ColorNode) nodeModel;
       ActivatedNode<EmptyReferenceMapper> activatedNode = new ActivatedNode<EmptyReferenceMapper>((ComponentEntryModel) colorNode);
@@ -210,7 +210,7 @@ namespace TerrainNodes
       return nodeModel;
     }
 
-    private GraphNode CreateGpuScriptNodeInstance(NodeModel nodeModel)
+    private GraphNode CreateGpuScriptNodeInstance(App.Diagram.NodeBase nodeModel)
     {
       ActivatedNode<NeighborhoodScriptNode> activatedNode = this.method_9<NeighborhoodScriptNode>(nodeModel);
       // The sample script is stored as the node's initial Script text and is not parsed here; its
@@ -219,7 +219,7 @@ namespace TerrainNodes
       return activatedNode;
     }
 
-    private GraphNode CreatePythonScriptNodeInstance(NodeModel nodeModel)
+    private GraphNode CreatePythonScriptNodeInstance(App.Diagram.NodeBase nodeModel)
     {
       ActivatedNode<ScriptNode> activatedNode = this.method_9<ScriptNode>(nodeModel);
       // Only the first block of the Python sample runs as written; the later examples are

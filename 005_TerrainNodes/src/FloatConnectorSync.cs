@@ -16,9 +16,9 @@ namespace TerrainNodes
         {
         }
 
-        public override void ApplyFloatSync()
+        public override void UpdateState()
         {
-            base.ApplyFloatSync();
+            base.UpdateState();
             if (Node.State != NodeState.None)
             {
                 SyncValue();
@@ -27,11 +27,11 @@ namespace TerrainNodes
 
         private void SyncValue()
         {
-            float? currentValue = Node.GetFloatValue<ConnectorId>(TargetConnector);
+            float? currentValue = TargetNode.GetFloatValue<ConnectorId>(TargetConnector);
             float? newValue = Node.GetFloatValue<ConnectorId>(SourceConnector);
             // The value is written and the node marked Changed before the comparison, so this
             // happens even when the value is unchanged.
-            Node.SetValue<ConnectorId>(TargetConnector, newValue);
+            TargetNode.SetValue<ConnectorId>(TargetConnector, newValue);
             Node.State = NodeState.Changed;
             float? nullable2 = newValue;
             float valueOrDefault = (nullable2.GetValueOrDefault());
@@ -42,7 +42,7 @@ namespace TerrainNodes
             {
                 return;
             }
-            ICommand action = new ConnectorChangeItem(FloatSyncKind.ValueChanged, Node, TargetConnector, currentValue, newValue);
+            ICommand action = new ConnectorChangeItem(FloatSyncKind.ValueChanged, TargetNode, TargetConnector, currentValue, newValue);
             ServiceLocator.Resolve<IMessageBus>().Publish(action);
         }
     }

@@ -4,9 +4,9 @@ namespace TerrainNodes
     {
         protected abstract float ComputeValue();
         public FloatValueNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
-        public override void Apply()
+        public override void UpdateState()
         {
-            base.Apply();
+            base.UpdateState();
             // The value is computed and stored only when the base Apply left a state other than
             // None.
             bool flag = this.Node.State != NodeState.None;

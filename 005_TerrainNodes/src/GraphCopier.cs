@@ -10,10 +10,10 @@ namespace TerrainNodes
 {
     public sealed class GraphCopier
     {
-        private readonly NodeFactory nodeFactory;
+        private readonly App.Diagram.NodeFactory nodeFactory;
         private readonly Dictionary<GraphNode, GraphNode> copiedNodes = new Dictionary<GraphNode, GraphNode>();
 
-        public GraphCopier(NodeFactory factory)
+        public GraphCopier(App.Diagram.NodeFactory factory)
         {
             nodeFactory = factory;
         }

@@ -9,9 +9,9 @@ namespace TerrainNodes
 {
     public sealed class GraphObjectReplacer
     {
-        private readonly NodeFactory factory;
+        private readonly App.Diagram.NodeFactory factory;
 
-        public GraphObjectReplacer(NodeFactory factory)
+        public GraphObjectReplacer(App.Diagram.NodeFactory factory)
         {
             this.factory = factory;
         }
@@ -64,7 +64,7 @@ namespace TerrainNodes
             }
         }
 
-        private ComponentEntryModel CloneEntry(ComponentEntryModel entry, NodeFactory nodeFactory, int id)
+        private ComponentEntryModel CloneEntry(ComponentEntryModel entry, App.Diagram.NodeFactory nodeFactory, int id)
         {
             // Color nodes need the terrain builder; all other entries use the generic clone.
             ColorNode colorNode = entry as ColorNode;
@@ -82,7 +82,7 @@ namespace TerrainNodes
             return result;
         }
 
-        private NodeDescriptor CreateDescriptor(ComponentEntryModel entry, NodeFactory nodeFactory)
+        private NodeDescriptor CreateDescriptor(ComponentEntryModel entry, App.Diagram.NodeFactory nodeFactory)
         {
             ColorNode colorNode = entry as ColorNode;
             NodeDescriptor result;
@@ -99,13 +99,13 @@ namespace TerrainNodes
             return result;
         }
 
-        private int ApplyCopyActions(ComponentEntryModel original, ComponentEntryModel copy, GraphContainer graph, NodeFactory nodeFactory, bool keepConnections)
+        private int ApplyCopyActions(ComponentEntryModel original, ComponentEntryModel copy, GraphContainer graph, App.Diagram.NodeFactory nodeFactory, bool keepConnections)
         {
             GraphCopier copier = new GraphCopier(nodeFactory);
             List<IAction> actions = copier.GenerateCopyActions(original, copy, graph, keepConnections).ToList<IAction>();
             foreach (IAction action in actions)
             {
-                action.Apply();
+                action.Execute();
                 // Actions are applied once and disposed, not kept for undo.
                 if (action is IDisposable)
                 {

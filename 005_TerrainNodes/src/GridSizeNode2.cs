@@ -28,7 +28,7 @@ namespace TerrainNodes
         {
 
             // Runs in the constructor, so a missing grid input fails when the node is created.
-            this.GridCell.GClass197_0 = base.GClass198_0;
+            this.GridCell.Node = base.GClass198_0;
             if (GridCell.IsVisible)
             {
                 this.Boolean_0 = false;
@@ -57,7 +57,7 @@ namespace TerrainNodes
         /// </summary>
         /// <param name="target">The entity you will be editing.</param>
         /// <param name="useCopy">Passed on to the created command.</param>
-        public override IDescribedCommand CreateRunner(IGraphNode target, bool useCopy = true)
+        public override IDescribedCommand CreateParameterCommand(IGraphNode target, bool useCopy = true)
         {
             if (target is FloatRangeSetting _connectorOfValue && _GridParameterId.Contains(_connectorOfValue.Connector))
             {
@@ -83,20 +83,20 @@ namespace TerrainNodes
                 // settings.
                 return new GridOverrideValue(_global, _global.GInterface61_0, _entity, useCopy);
             }
-            return base.CreateRunner(target, useCopy);
+            return base.CreateParameterCommand(target, useCopy);
         }
 
-        public override void RefreshGrid()
+        public override void UpdateState()
         {
-            base.RefreshGrid();
-            RefreshNodeValue();
+            base.UpdateState();
+            UpdateGridSettings();
         }
 
-        public override IEnumerable<NodeBase> GetInputsFor(GraphNode node)
+        public override IEnumerable<NodeBase> GetNodes(GraphNode node)
         {
             if (base.GClass198_0.IEnumerable_18.Any(_data => _data.GClass197_0 == node))
             {
-                NodeBase[] _ports = base.GetInputsFor(node).ToArray();
+                NodeBase[] _ports = base.GetNodes(node).ToArray();
                 // When the base finds no inputs for a node that is wired here, the grid input is
                 // returned instead.
                 if (_ports.Length != 0)
@@ -110,7 +110,7 @@ namespace TerrainNodes
             }
             else
             {
-                return base.GetInputsFor(node);
+                return base.GetNodes(node);
             }
 
         }

@@ -412,6 +412,19 @@ namespace TerrainNodes
         }
 
         [DisplayName("ManipulatorType")]
+        // The names the component builders and controllers give the members below.
+        public ManipulatorKind Kind => ManipulatorKind;
+
+        public ManipulatorKind GEnum112_0 { get => ManipulatorKind; set => ManipulatorKind = value; }
+
+        public float Single_0 { get => MinimumValue; set => MinimumValue = value; }
+
+        public float Single_1 { get => MaximumValue; set => MaximumValue = value; }
+
+        public float Single_2 { get => DefaultValue; set => DefaultValue = value; }
+
+        public int Int32_0 { get => DecimalPlaces; set => DecimalPlaces = value; }
+
         public ManipulatorKind ManipulatorKind
         {
             get

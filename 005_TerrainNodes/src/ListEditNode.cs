@@ -52,7 +52,7 @@ namespace TerrainNodes
         }
         public int GetSelectedIndex()
         {
-            bool isConnected = ((BaseNode)this.Node).IsInputConnected;
+            bool isConnected = this.Node.IsInputConnected;
             int result;
             if (isConnected)
             {

@@ -17,7 +17,7 @@ namespace TerrainNodes
 			this.Node.KeepGridsAlive = false;
 			foreach (NodeBase holder in this.NodesWithHolder)
 			{
-				((IConnectorLink)holder.Model).Node = node;
+				((IConnectorLink)holder.NodeData).Node = node;
 			}
 		}
 		public GridHandle FindChannelByIndex(int index)
@@ -59,7 +59,7 @@ namespace TerrainNodes
 			// Disabled tiles are left out, and an index shared by several manipulators appears
 			// only once.
 			return (from node in this.TileNodes
-			where ((BaseNode)node).IsEnabled
+			where ((Shape)node).IsEnabled
 			select this.GetManipulatorId(node)).Distinct<int>();
 		}
 		public ManipulatorKind GetFirstSlotRole()
@@ -76,12 +76,12 @@ namespace TerrainNodes
 			}
 			return manipulator.Kind;
 		}
-		public override void UpdateStatus()
+		public override void UpdateState()
 		{
 			// The node is enabled when at least one inner input is enabled in both its info and
 			// its base node.
-			bool enabled = this.AllInputs.Any((NodeBase node) => node.Info.IsEnabled && ((BaseNode)node).IsEnabled);
-			this.Node.Info.IsEnabled = enabled;
+			bool enabled = this.AllInputs.Any((NodeBase node) => node.Boolean_12 && ((Shape)node).IsEnabled);
+			this.Node.Boolean_12 = enabled;
 			// Any slot in state None forces the whole node to None and skips the rest; otherwise a
 			// None node becomes Pending, and Pending becomes Changed only once every slot is
 			// Changed.
@@ -99,7 +99,7 @@ namespace TerrainNodes
 				this.Node.State = NodeState.Changed;
 			}
 		}
-		public override ConnectorLink ResolveOutputLink(ConnectorId connectorId)
+		public override ConnectorLink ResolveLink(ConnectorId connectorId)
 		{
 			// A nonzero connector first checks its own slot; while that slot is not Changed, the
 			// link points at the slot's output 0.
@@ -124,34 +124,34 @@ namespace TerrainNodes
 			}
 			return new ConnectorLink(this.Node, (int)connectorId);
 		}
-		public override ITask CreateComponentTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateExportTaskFor(TaskKind kind, GridSubpart subpart)
 		{
 			return new ActionTask("Component node task", new Action(this.CompleteTask));
 		}
-		public override ITask CreateTaskFromRequest(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateLiveTaskFor(TaskKind kind, GridSubpart subpart)
 		{
-			return this.CreateComponentTask(kind, subpart);
+			return this.CreateExportTaskFor(kind, subpart);
 		}
-		public override IEnumerable<ConnectorLink> GetLinksForConnector(ConnectorId connectorId)
+		public override IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId)
 		{
 			// First throws when no connector node matches the id.
-			NodeBase node = this.ConnectorNodes.First((NodeBase candidate) => ((SecondaryNodeBase)candidate.Model).Connector == connectorId);
+			NodeBase node = this.ConnectorNodes.First((NodeBase candidate) => ((SecondaryNodeBase)candidate.NodeData).Connector == connectorId);
 			ConnectorLink[] links = new ConnectorLink[1];
 			int position = 0;
 			ConnectorLink link = new ConnectorLink(node, 0);
 			links[position] = link;
 			return links;
 		}
-		public override IEnumerable<ConnectorLink> GetLinksByConnectorId(ConnectorId connectorId)
+		public override IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId)
 		{
-			NodeBase node = this.ConnectorNodes.First((NodeBase candidate) => ((SecondaryNodeBase)candidate.Model).Connector == connectorId);
+			NodeBase node = this.ConnectorNodes.First((NodeBase candidate) => ((SecondaryNodeBase)candidate.NodeData).Connector == connectorId);
 			ConnectorLink[] links = new ConnectorLink[1];
 			int position = 0;
 			ConnectorLink link = new ConnectorLink(node, 0);
 			links[position] = link;
 			return links;
 		}
-		public override void RefreshNodeValue()
+		public override void UpdateGridSettings()
 		{
 			IEnumerable<GraphNode.CostEstimate> estimates = from node in this.AllInputs
 			select node.Estimate;
@@ -174,15 +174,15 @@ namespace TerrainNodes
 				ServiceLocator.Get<IMessageBus>().Publish(new NodeCommand(CommandKind.CostChanged, this.Node));
 			}
 		}
-		public override void RebuildTaskStates()
+		public override void BeginEdit()
 		{
 			// Snapshots are fresh copies of each editable model, so later edits to the live models
 			// leave these states unchanged.
 			this.taskStates.Clear();
 			foreach (NodeBase node in this.NodesWithTask)
 			{
-				INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.Model.GetType());
-				((ICopyable)copy).CopyFrom((ICopyable)node.Model);
+				INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.NodeData.GetType());
+				((ICopyable)copy).CopyFrom((ICopyable)node.NodeData);
 				this.taskStates.Add(node, copy);
 			}
 			this.Node.IsHighlighted = true;
@@ -203,7 +203,7 @@ namespace TerrainNodes
 				Editors = editors.ToArray<INodeEditor>()
 			});
 		}
-		public override IDescribedCommand CreateRunner(IGraphNode model, bool notify = true)
+		public override IDescribedCommand CreateParameterCommand(IGraphNode model, bool notify = true)
 		{
 			IDescribedCommand command;
 			// Only a call through SetInputs with more than one node passes a TaskBatch here;
@@ -221,25 +221,25 @@ namespace TerrainNodes
 				for (int i = 0; i < count; i++)
 				{
 					NodeBase node = this.pendingNodes[i];
-					INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.Model.GetType());
-					((ICopyable)copy).CopyFrom((ICopyable)node.Model);
+					INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.NodeData.GetType());
+					((ICopyable)copy).CopyFrom((ICopyable)node.NodeData);
 					INodeEditor value = batch.Editors[i];
 					oldStates.Add(node, copy);
 					newStates.Add(node, value);
 				}
-				command = new ColorMapBatchCommand(oldStates, newStates, this.Node.Info.Name, true);
+				command = new ColorMapBatchCommand(oldStates, newStates, this.Node.Model.Name, true);
 			}
 			else
 			{
 				NodeBase single = this.pendingNodes[0];
-				command = new SingleNodeRunner(single, single.Model, model, true);
+				command = new SingleNodeRunner(single, single.NodeData, model, true);
 			}
 			// Clearing pendingNodes means each SetSingleInput or SetInputs call produces exactly
 			// one command; a second CreateRunner without a new set call fails on the null array.
 			this.pendingNodes = null;
 			return command;
 		}
-		public override void ApplyAllChanges()
+		public override void EndEdit()
 		{
 			this.Node.IsHighlighted = false;
 			// With no recorded changes no command is built, so nothing unchanged enters the undo
@@ -252,17 +252,17 @@ namespace TerrainNodes
 			Dictionary<NodeBase, INodeEditor> newStates = new Dictionary<NodeBase, INodeEditor>();
 			foreach (NodeBase node in this.NodesWithTask)
 			{
-				INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.Model.GetType());
-				((ICopyable)copy).CopyFrom((ICopyable)node.Model);
+				INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.NodeData.GetType());
+				((ICopyable)copy).CopyFrom((ICopyable)node.NodeData);
 				newStates.Add(node, copy);
 			}
 			// The old states are the snapshots taken by RebuildTaskStates or AddTaskState, and the
 			// new states are copies taken now, so the command spans everything edited since the
 			// last snapshot.
-			IDescribedCommand command = new ColorMapBatchCommand(this.taskStates, newStates, this.Node.Info.Name, false);
+			IDescribedCommand command = new ColorMapBatchCommand(this.taskStates, newStates, this.Node.Model.Name, false);
 			this.ExecuteCommand(command);
 		}
-		public override void RunDeferred()
+		public override void CancelEdit()
 		{
 			this.Node.IsHighlighted = false;
 			if (!this.Changes.HasChanges())
@@ -274,27 +274,27 @@ namespace TerrainNodes
 			// Old and new states are the same snapshot dictionary, so doing this command puts the
 			// inner nodes back to their state at the last snapshot.
 			IDescribedCommand command = new ColorMapBatchCommand(this.taskStates, this.taskStates, null, true);
-			this.PrepareCommand(command).Do();
+			this.PrepareCommand(command).Execute();
 		}
 		public void AddTaskState(NodeBase node)
 		{
-			INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.Model.GetType());
-			((ICopyable)copy).CopyFrom((ICopyable)node.Model);
+			INodeEditor copy = (INodeEditor)Activator.CreateInstance(node.NodeData.GetType());
+			((ICopyable)copy).CopyFrom((ICopyable)node.NodeData);
 			this.taskStates.Add(node, copy);
 		}
 		public void RemoveTaskState(NodeBase node)
 		{
 			this.taskStates.Remove(node);
 		}
-		public override string GetDescription()
+		public override string BuildDescription()
 		{
 			// A None state or no outputs gives the base description alone; otherwise a summary of
 			// the first output is appended when its value is present.
 			if (this.Node.State == NodeState.None || !this.Node.OutputConnectors.Any<ConnectorDefinition>())
 			{
-				return base.GetDescription();
+				return base.BuildDescription();
 			}
-			StringBuilder stringBuilder = new StringBuilder(base.GetDescription());
+			StringBuilder stringBuilder = new StringBuilder(base.BuildDescription());
 			ConnectorId connectorId = ConnectorExtensions.GetConnectorId(this.Node.OutputConnectors.First<ConnectorDefinition>());
 			ConnectorKind kind = this.GetConnectorKind(connectorId);
 			switch (kind)
@@ -323,7 +323,7 @@ namespace TerrainNodes
 			}
 			return stringBuilder.ToString();
 		}
-		public override IEnumerable<NodeBase> GetInputsFor(GraphNode graphNode)
+		public override IEnumerable<NodeBase> GetNodes(GraphNode graphNode)
 		{
 			// Slot nodes get no inputs. A node linked into this node's inputs gets the connector
 			// nodes of those links, and any other node gets every connector node.
@@ -346,13 +346,13 @@ namespace TerrainNodes
 				{
 					return list;
 				}
-				Bounds bounds = ((BaseNode)list[0]).Bounds;
+				Bounds bounds = ((Shape)list[0]).Bounds;
 				list.ForEach(delegate(NodeBase node)
 				{
-					bounds = Bounds.Union(bounds, ((BaseNode)node).Bounds);
+					bounds = Bounds.Union(bounds, ((Shape)node).Bounds);
 				});
-				Comparison<NodeBase> compareByX = (NodeBase first, NodeBase second) => (((BaseNode)first).Position.X < ((BaseNode)second).Position.X) ? -1 : ((((BaseNode)first).Position.X != ((BaseNode)second).Position.X) ? 1 : 0);
-				Comparison<NodeBase> compareByY = (NodeBase first, NodeBase second) => (((BaseNode)first).Position.Y < ((BaseNode)second).Position.Y) ? -1 : ((((BaseNode)first).Position.Y != ((BaseNode)second).Position.Y) ? 1 : 0);
+				Comparison<NodeBase> compareByX = (NodeBase first, NodeBase second) => (((Shape)first).Position.X < ((Shape)second).Position.X) ? -1 : ((((Shape)first).Position.X != ((Shape)second).Position.X) ? 1 : 0);
+				Comparison<NodeBase> compareByY = (NodeBase first, NodeBase second) => (((Shape)first).Position.Y < ((Shape)second).Position.Y) ? -1 : ((((Shape)first).Position.Y != ((Shape)second).Position.Y) ? 1 : 0);
 				// Sorting runs along the longer side of the union of all bounds, and a square area
 				// sorts by X. For example, a 300 by 100 area orders nodes left to right.
 				Comparison<NodeBase> comparison = (bounds.Width >= bounds.Height) ? compareByX : compareByY;
@@ -364,35 +364,35 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.AllInputs.Where((NodeBase node) => node.Model is INodeEditor);
+				return this.AllInputs.Where((NodeBase node) => node.NodeData is INodeEditor);
 			}
 		}
 		public IEnumerable<NodeBase> NodesWithHolder
 		{
 			get
 			{
-				return this.AllInputs.Where((NodeBase node) => node.Model is IConnectorLink);
+				return this.AllInputs.Where((NodeBase node) => node.NodeData is IConnectorLink);
 			}
 		}
 		public IEnumerable<NodeBase> ConnectorNodes
 		{
 			get
 			{
-				return this.AllInputs.Where((NodeBase node) => node.Model is SecondaryNodeBase);
+				return this.AllInputs.Where((NodeBase node) => node.NodeData is SecondaryNodeBase);
 			}
 		}
 		public IEnumerable<NodeBase> SlotNodes
 		{
 			get
 			{
-				return this.AllInputs.Where((NodeBase node) => node.Model is TertiaryNode);
+				return this.AllInputs.Where((NodeBase node) => node.NodeData is TertiaryNode);
 			}
 		}
 		public IEnumerable<NodeBase> TileNodes
 		{
 			get
 			{
-				return this.AllInputs.Where((NodeBase node) => node.Model is Manipulator);
+				return this.AllInputs.Where((NodeBase node) => node.NodeData is Manipulator);
 			}
 		}
 		public IEnumerable<NodeBase> AllInputs
@@ -454,7 +454,7 @@ namespace TerrainNodes
 			List<ConnectorId> connectorIds = new List<ConnectorId>(from connector in this.Node.InputConnectors
 			where this.Node.GetInputLink(connector.Id).Node == graphNode
 			select ConnectorExtensions.GetConnectorId(connector));
-			return this.ConnectorNodes.Where((NodeBase node) => connectorIds.Contains(((SecondaryNodeBase)node.Model).Connector));
+			return this.ConnectorNodes.Where((NodeBase node) => connectorIds.Contains(((SecondaryNodeBase)node.NodeData).Connector));
 		}
 		private NodeBase FindSlotNode(ConnectorId connectorId)
 		{
@@ -462,7 +462,7 @@ namespace TerrainNodes
 		}
 		private TertiaryNode AsSlot(NodeBase node)
 		{
-			return (TertiaryNode)node.Model;
+			return (TertiaryNode)node.NodeData;
 		}
 		private float GetManipulatorValue(NodeBase node)
 		{
@@ -473,7 +473,7 @@ namespace TerrainNodes
 		}
 		private Manipulator AsManipulator(NodeBase node)
 		{
-			return (Manipulator)node.Model;
+			return (Manipulator)node.NodeData;
 		}
 		private int GetManipulatorId(NodeBase node)
 		{

@@ -307,6 +307,18 @@ namespace TerrainNodes
 
         public IGraphNode Data => this.NodeData;
 
+        public IGraphNode Editor => this.NodeData;
+
+        public IGraphNode Descriptor => this.NodeData;
+
+        /// <summary>
+        /// Whether the node is inside a component node (its settings name the component's node
+        /// and connector it stands for), so it takes its value from there.
+        /// </summary>
+        public bool IsInputConnected => this.NodeData is IConnectorLink link && link.Node != null;
+
+        public bool IsLinked => this.IsInputConnected;
+
         public NodeState GEnum125_0
         {
             get => this.State;

@@ -52,6 +52,15 @@ public class NodeBase3 : ParameterBase, IBatchInfo, ICopyable, IGraphNode, IConn
         set => this.Owner = value;
     }
 
+    /// <summary>
+    /// The node the connector belongs to.
+    /// </summary>
+    public NodeBase Node
+    {
+        get => this.Owner;
+        set => this.Owner = value;
+    }
+
     [CurveEditor]
     public NodeBase Owner
     {

@@ -102,12 +102,12 @@ namespace TerrainNodes
 
         private readonly Dictionary<ConnectorLink, List<ConnectorLink>> exitTargets = new Dictionary<ConnectorLink, List<ConnectorLink>>();
 
-        public NodeGraphBuilder(NodeFactory factory)
+        public NodeGraphBuilder(App.Diagram.NodeFactory factory)
             : base(factory)
         {
         }
 
-        public ComponentEntryModel CreateNode(NodeCategory category, int id, string title, IEnumerable<BaseNode> nodes)
+        public ComponentEntryModel CreateNode(NodeCategory category, int id, string title, IEnumerable<Shape> nodes)
         {
             // A fresh container per call; shared state from copying is cleared by ClearState
             // before returning so the builder can be reused.
@@ -167,7 +167,7 @@ namespace TerrainNodes
             };
         }
 
-        public IEnumerable<ConnectionCommand> ResolveLinks(GraphNode componentNode, IEnumerable<BaseNode> nodes)
+        public IEnumerable<ConnectionCommand> ResolveLinks(GraphNode componentNode, IEnumerable<Shape> nodes)
         {
             HashSet<GraphNode> innerNodes = new HashSet<GraphNode>(nodes.OfType<GraphNode>());
             innerNodes.ForEach(delegate (GraphNode node)

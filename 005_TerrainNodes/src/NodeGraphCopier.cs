@@ -14,7 +14,7 @@ namespace TerrainNodes
 	/// </summary>
 	public class NodeGraphCopier
 	{
-		protected readonly Graph.NodeFactory nodeFactory;
+		protected readonly App.Diagram.NodeFactory nodeFactory;
 
 		/// <summary>
 		/// Must be set before CopyNodes, which adds every copy to it.
@@ -37,13 +37,22 @@ namespace TerrainNodes
 		/// </summary>
 		protected readonly Dictionary<GraphNode, GraphNode> copiedNodes = new Dictionary<GraphNode, GraphNode>();
 
-		protected NodeGraphCopier(Graph.NodeFactory factory) => this.nodeFactory = factory;
+		protected NodeGraphCopier(App.Diagram.NodeFactory factory) => this.nodeFactory = factory;
 
-		protected void CopyNodes(IEnumerable<BaseNode> nodes)
+		// The names the builders give the registry and the graph being built.
+		protected App.Diagram.NodeFactory gclass211_0 => this.nodeFactory;
+
+		protected GraphContainer gclass206_0
 		{
-			foreach (BaseNode current in nodes)
+			get => this.targetGraph;
+			set => this.targetGraph = value;
+		}
+
+		protected void CopyNodes(IEnumerable<Shape> nodes)
+		{
+			foreach (Shape current in nodes)
 			{
-				BaseNode copy = this.CloneNode(current);
+				Shape copy = this.CloneNode(current);
 				this.targetGraph.Add(copy);
 				if (current is GraphNode)
 				{
@@ -125,9 +134,9 @@ namespace TerrainNodes
 		/// Only plain nodes take the ConcreteNode path, so any other non-graph node type fails the
 		/// cast.
 		/// </summary>
-		private BaseNode CloneNode(BaseNode node)
+		private Shape CloneNode(Shape node)
 		{
-			BaseNode copy;
+			Shape copy;
 			if (node is GraphNode)
 			{
 				copy = this.nodeFactory.CloneNode((GraphNode)node);
@@ -270,6 +279,16 @@ namespace TerrainNodes
 					this.source = value;
 				}
 			}
+
+			public ConnectorDefinition GClass65_0 => this.Definition;
+
+			public ConnectorLink GClass205_0
+			{
+				get => this.Source;
+				set => this.Source = value;
+			}
+
+			public ConnectorLink GClass205_1 => this.Target;
 
 			public ConnectorLink Target
 			{

@@ -109,7 +109,7 @@ namespace TerrainNodes
         {
             get
             {
-                return ((IConnectorLink)((IParameterized)this._node.GInterface61_0)).GClass198_0;
+                return ((IConnectorLink)((IParameterized)this._node.GInterface61_0)).Node;
             }
         }
     }

@@ -20,9 +20,9 @@ namespace TerrainNodes
             this.newName = newName;
         }
 
-        public void Apply()
+        public void Execute()
         {
-            ((Graph.BaseNode)node).Name = newName;
+            ((Shape)node).Name = newName;
             // The connector reached through the descriptor link is renamed as well, so both names
             // stay equal after Apply and after Undo.
             Link.Node.GetConnector(Link.Connector).Name = newName;
@@ -31,12 +31,12 @@ namespace TerrainNodes
 
         public void Redo()
         {
-            Apply();
+            Execute();
         }
 
         public void Undo()
         {
-            ((Graph.BaseNode)node).Name = oldName;
+            ((Shape)node).Name = oldName;
             Link.Node.GetConnector(Link.Connector).Name = oldName;
             NotifyChanged();
         }
@@ -55,9 +55,9 @@ namespace TerrainNodes
         /// </summary>
         private void NotifyChanged()
         {
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeUpdated, node));
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeRenamed, node));
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeUpdated, Link.Node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeUpdated, node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeRenamed, node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeUpdated, Link.Node));
         }
 
         private IConnectorLink Link

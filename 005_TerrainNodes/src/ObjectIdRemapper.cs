@@ -8,9 +8,18 @@ namespace TerrainNodes
 	/// Ids recorded here are translated before every lookup, so callers can keep using the ids they
 	/// knew before registration.
 	/// </summary>
-	public sealed class ObjectIdRemapper : NodeFactory
+	public sealed class ObjectIdRemapper : App.Diagram.NodeFactory
 	{
 		private Dictionary<int, int> IdMap { get; set; } = new Dictionary<int, int>();
+
+		/// <summary>
+		/// Starts with the node types of the given registry; with copy they are its entries at
+		/// this time, else none.
+		/// </summary>
+		public ObjectIdRemapper(App.Diagram.NodeFactory factory, bool copy)
+			: base(copy ? factory.Entries.ToList() : new List<NodeDescriptor>())
+		{
+		}
 
 		public void RecordMapping(NodeDescriptor descriptor, int id)
 		{
@@ -19,17 +28,17 @@ namespace TerrainNodes
 			this.IdMap[id] = descriptor.GClass187_0.Int32_0;
 		}
 
-		public override bool HasItem(int id)
+		public override bool Contains(int id)
 		{
-			return base.HasItem(this.MapId(id));
+			return base.Contains(this.MapId(id));
 		}
 
-		public override GraphNode GetItem(int id)
+		public override GraphNode CreatePort(int id)
 		{
-			return base.GetItem(this.MapId(id));
+			return base.CreatePort(this.MapId(id));
 		}
 
-		public override GraphNode FindByReference(GraphNode node)
+		public override GraphNode ClonePort(GraphNode node)
 		{
 			NodeDescriptor descriptor = this.list_0.Find((NodeDescriptor candidate) => candidate.GClass187_0.Int32_0 == this.MapId(node.GClass187_0.Int32_0));
 			if (descriptor == null)

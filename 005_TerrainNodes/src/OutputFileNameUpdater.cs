@@ -17,9 +17,9 @@ namespace TerrainNodes
             activatedNode = node;
         }
 
-        public override void ApplyOutputFileName()
+        public override void UpdateState()
         {
-            base.ApplyOutputFileName();
+            base.UpdateState();
             if (activatedNode.State == NodeState.None)
             {
                 return;
@@ -41,7 +41,7 @@ namespace TerrainNodes
         {
             // Linked nodes build the name from the linked node, connector and the settings' file
             // name. Unlinked ones fall back to the caption.
-            if (((BaseNode)activatedNode).IsLinked)
+            if (activatedNode.IsLinked)
             {
                 return base.BuildFileName(activatedNode.Instance.Node, activatedNode.Instance.Connector, settings.FileName);
             }

@@ -20,25 +20,25 @@ namespace TerrainNodes
             this.newName = newName;
         }
 
-        public void Apply()
+        public void Execute()
         {
             // The title, node and connector are changed in the same order in Apply and Undo, and
             // notification happens only after all three.
             Editor.Title = newName;
-            ((BaseNode)node).Name = newName;
+            ((Shape)node).Name = newName;
             ((IConnectorLink)Editor).Node.GetConnector(((IConnectorLink)Editor).Connector).Name = newName;
             NotifyChanged();
         }
 
         public void Redo()
         {
-            Apply();
+            Execute();
         }
 
         public void Undo()
         {
             Editor.Title = oldName;
-            ((BaseNode)node).Name = oldName;
+            ((Shape)node).Name = oldName;
             ((IConnectorLink)Editor).Node.GetConnector(((IConnectorLink)Editor).Connector).Name = oldName;
             NotifyChanged();
         }
@@ -53,11 +53,11 @@ namespace TerrainNodes
 
         private void NotifyChanged()
         {
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeUpdated, node));
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeRenamed, node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeUpdated, node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeRenamed, node));
             // The last message refers to the node that owns the renamed connector, not to this
             // node.
-            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new Graph.NodeCommand(Graph.CommandKind.NodeUpdated, ((IConnectorLink)Editor).Node));
+            Core.ServiceLocator.Resolve<IMessageBus>().Publish(new NodeCommand(CommandKind.NodeUpdated, ((IConnectorLink)Editor).Node));
         }
 
         private INodeEditor Editor

@@ -10,7 +10,7 @@ namespace TerrainNodes;
 public class ReferenceMapper : ParameterBase, IBatchInfo, ICopyable, IGraphNode
 {
     // Variables
-    private Dictionary<BaseNode, BaseNode> referenceMap = new Dictionary<BaseNode, BaseNode>();
+    private Dictionary<Shape, Shape> referenceMap = new Dictionary<Shape, Shape>();
 
     // Constructors
     public ReferenceMapper()
@@ -33,7 +33,7 @@ public class ReferenceMapper : ParameterBase, IBatchInfo, ICopyable, IGraphNode
 
     // Properties
     [Hidden, CurveEditor]
-    public Dictionary<BaseNode, BaseNode> ReferenceMap
+    public Dictionary<Shape, Shape> ReferenceMap
     {
         get => this.referenceMap;
         private set => this.referenceMap = value;

@@ -17,7 +17,7 @@ namespace TerrainNodes
 
 		private readonly string newName;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace TerrainNodes
 			this.newName = newName;
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			this.Editor.Title = this.newName;
 			this.node.Name = this.newName;
@@ -52,7 +52,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

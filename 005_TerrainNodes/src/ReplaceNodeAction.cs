@@ -5,17 +5,17 @@ namespace TerrainNodes
 {
     internal sealed class ReplaceNodeAction : IAction
     {
-        private readonly BaseNode oldValue;
+        private readonly Shape oldValue;
 
-        private readonly BaseNode newValue;
+        private readonly Shape newValue;
 
-        private readonly BaseNode oldKey;
+        private readonly Shape oldKey;
 
-        private readonly BaseNode newKey;
+        private readonly Shape newKey;
 
         private readonly NodeBase node;
 
-        public ReplaceNodeAction(BaseNode oldValue, BaseNode newValue, BaseNode oldKey, BaseNode newKey, NodeBase node)
+        public ReplaceNodeAction(Shape oldValue, Shape newValue, Shape oldKey, Shape newKey, NodeBase node)
         {
             this.oldValue = oldValue;
             this.newValue = newValue;
@@ -28,7 +28,7 @@ namespace TerrainNodes
         /// Removes the old key before adding the new one; Add would throw if newKey were already
         /// present.
         /// </summary>
-        public void Apply()
+        public void Execute()
         {
             Mapper.ReferenceMap.Remove(oldKey);
             Mapper.ReferenceMap.Add(newKey, newValue);
@@ -45,7 +45,7 @@ namespace TerrainNodes
 
         public void Redo()
         {
-            Apply();
+            Execute();
         }
 
         public string Description
@@ -63,7 +63,7 @@ namespace TerrainNodes
         {
             get
             {
-                return (ReferenceMapper)node.Owner;
+                return (ReferenceMapper)node.NodeData;
             }
         }
     }

@@ -8,10 +8,10 @@ namespace TerrainNodes
     public class SmallestFreeIdNode : CurveValueNode
     {
         public SmallestFreeIdNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
-        public override void Apply()
+        public override void UpdateState()
         {
             NodeState previousState = this.Node.State;
-            base.Apply();
+            base.UpdateState();
             // The id is assigned only on the first transition out of None, not on every apply.
             bool flag = previousState == NodeState.None && this.Node.State != NodeState.None;
             if (flag)

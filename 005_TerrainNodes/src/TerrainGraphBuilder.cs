@@ -8,7 +8,7 @@ namespace TerrainNodes
 {
     public sealed class TerrainGraphBuilder : NodeGraphCopier
     {
-        public TerrainGraphBuilder(NodeFactory factory)
+        public TerrainGraphBuilder(App.Diagram.NodeFactory factory)
             : base(factory)
         {
         }

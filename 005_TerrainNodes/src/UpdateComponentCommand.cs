@@ -11,7 +11,7 @@ namespace TerrainNodes
 	{
 		private readonly ComponentEntryModel entryModel;
 
-		public string DisplayName
+		public override string Description
 		{
 			get
 			{
@@ -48,11 +48,11 @@ namespace TerrainNodes
 			this.entryModel = entryModel;
 		}
 
-		public override void Do()
+		public override void Execute()
 		{
 			// The base restores the data first, so the title read next comes from the applied
 			// snapshot.
-			base.Do();
+			base.Execute();
 			this.node.Name = this.NewEditor.Title;
 			this.entryModel.Connectors.Find(new Predicate<ConnectorDefinition>(this.MatchesConnector)).Name = this.NewEditor.Title;
 			this.NotifyChanged();
@@ -60,7 +60,7 @@ namespace TerrainNodes
 
 		public override void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public override void Undo()

@@ -15,7 +15,7 @@ namespace TerrainNodes
         }
         protected override float ComputeValue()
         {
-            bool isConnected = ((BaseNode)this.Node).IsInputConnected;
+            bool isConnected = this.Node.IsInputConnected;
             float result;
             if (isConnected)
             {

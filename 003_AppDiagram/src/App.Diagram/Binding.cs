@@ -17,6 +17,10 @@ namespace App.Diagram
 
 		public IGraph GInterface30_0 => Graph;
 
+		public IGraph Content => Graph;
+
+		public IGraph Container => Graph;
+
 		public void Dispose()
 		{
 			Graph?.Dispose();

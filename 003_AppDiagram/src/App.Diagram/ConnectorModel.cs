@@ -60,7 +60,16 @@ namespace App.Diagram
 
 		public int Index => Id;
 
-		public int Int32_0 => Id;
+		public ElementKind Direction => Kind;
+
+		/// <summary>
+		/// A connector a node gained of its own (not from its type) is saved with the node.
+		/// </summary>
+		public bool IsPersisted => IsVisible;
+
+		public bool Boolean_3 => IsVisible;
+
+		public int Int32_0 { get => Id; set => Id = value; }
 
 		public int Int32_1 => Channel;
 
@@ -91,7 +100,7 @@ namespace App.Diagram
 		/// </summary>
 		public Direction GEnum20_0
 		{
-			get => side ?? (Kind == ElementKind.Input ? Direction.Left : Kind == ElementKind.Horizontal ? Direction.Down : Direction.Right);
+			get => side ?? (Kind == ElementKind.Input ? App.Diagram.Direction.Left : Kind == ElementKind.Horizontal ? App.Diagram.Direction.Down : App.Diagram.Direction.Right);
 			set => side = value;
 		}
 

@@ -18,6 +18,10 @@ namespace App.Diagram
 		Compact = Horizontal,
 		const_0 = Input,
 		const_1 = Horizontal,
-		Parameter = Horizontal
+		Parameter = Horizontal,
+		SocketInputTerrain = Input,
+		SocketInputParameter = Horizontal,
+		SocketOutputTerrain = Output,
+		Both = 3
 	}
 }

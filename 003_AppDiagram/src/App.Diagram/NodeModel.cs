@@ -32,6 +32,23 @@ namespace App.Diagram
 
 		public Link Category { get; }
 
+		public Link GClass186_0 => Category;
+
+		public int Id => Int32_0;
+
+		public int TypeId => Int32_0;
+
+		public int NodeTypeId => Int32_0;
+
+		public Guid UniqueId => Guid_0;
+
+		public IGraph InnerGraph => Graph;
+
+		/// <summary>
+		/// Whether nodes of this type can be enabled and disabled.
+		/// </summary>
+		public bool Boolean_0 { get => IsActive; set => IsActive = value; }
+
 		/// <summary>
 		/// The node type whose name a node's tooltip shows.
 		/// </summary>

@@ -17,6 +17,19 @@ namespace ns1
 			Description = description;
 		}
 
+		public CompositeAction(IEnumerable<ICommand> commands, string description)
+			: this(commands.ToList(), description)
+		{
+		}
+
+		/// <summary>
+		/// The steps, then the steps that follow from them (run after, undone before).
+		/// </summary>
+		public CompositeAction(List<ICommand> commands, List<ICommand> followingCommands, string description)
+			: this(commands.Concat(followingCommands).ToList(), description)
+		{
+		}
+
 		public string Description { get; }
 
 		public void Execute() => commands.ForEach(command => command.Execute());

@@ -20,5 +20,28 @@ namespace App.Diagram
 		public IEnumerable<ComponentNodeModel> ComponentEntries => ChildBoards.OfType<ComponentNodeModel>();
 
 		public bool Contains(WorldState node) => ContainsRegion(node);
+
+		public IEnumerable<WorldState> Nodes => Regions;
+
+		public IEnumerable<WorldState> GraphNodes => Regions;
+
+		/// <summary>
+		/// The nodes that hold a graph of their own: the component nodes.
+		/// </summary>
+		public IEnumerable<WorldState> ComponentNodes => Regions.Where(node => node.Binding != null);
+
+		public IEnumerable<ComponentNodeModel> Components => ComponentEntries;
+
+		public void Add(Shape item) => AddEntry(item);
+
+		public void method_4(WorldState node) => AddRegion(node);
+
+		public void method_7(IEnumerable<WorldState> nodes) => AddRegions(nodes);
+
+		public Bounds method_14() => ComputeBounds();
+
+		public void AddEntry(NodeModel model) => AddChildBoard(model);
+
+		public void RemoveEntry(NodeModel model) => RemoveChildBoard(model);
 	}
 }

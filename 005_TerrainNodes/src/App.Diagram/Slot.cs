@@ -8,5 +8,9 @@ namespace App.Diagram
 		public static bool AreDifferent(Slot left, Slot right) => left != right;
 
 		public static bool smethod_3(Slot left, Slot right) => left != right;
+
+		public int ConnectorIndex => Index;
+
+		public ConnectorModel Definition => Vertex;
 	}
 }

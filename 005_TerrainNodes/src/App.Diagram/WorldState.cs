@@ -24,6 +24,8 @@ namespace App.Diagram
 
 			public bool IsIndeterminate;
 
+			public bool IsUnknown { get => IsIndeterminate; set => IsIndeterminate = value; }
+
 			public float Time { get => GridCost; set => GridCost = value; }
 
 			public float Memory { get => MemoryCost; set => MemoryCost = value; }
@@ -105,6 +107,55 @@ namespace App.Diagram
 		public IEnumerable<Slot> IEnumerable_17 => AllLinks;
 
 		public void AddConnector(ConnectorModel connector) => AddNode(connector);
+
+		public void vmethod_1(ConnectorModel connector) => AddNode(connector);
+
+		/// <summary>
+		/// The graph a component node holds (its copy of its model's graph).
+		/// </summary>
+		public Binding SubGraph => Binding;
+
+		public Binding Host => Binding;
+
+		public Binding Graph => Binding;
+
+		/// <summary>
+		/// Whether a component node shows its inner graph.
+		/// </summary>
+		public bool IsExpanded { get; set; }
+
+		public string Comment
+		{
+			get => Title;
+			set => Title = value;
+		}
+
+		public IEnumerable<ConnectorModel> LinkedConnectors => NodesWithLinks;
+
+		public IEnumerable<ConnectorModel> IEnumerable_3 => ForwardNodes;
+
+		public IEnumerable<ConnectorModel> IEnumerable_7 => NodesWithLinks;
+
+		public IEnumerable<ConnectorModel> Definitions => AllNodes;
+
+		/// <summary>
+		/// The links into the node's inputs and parameters.
+		/// </summary>
+		public IEnumerable<Slot> InputLinks => AllNodes.Where(connector => connector.Kind != ElementKind.Output).SelectMany(connector => FindLinks(connector.Id) ?? Enumerable.Empty<Slot>());
+
+		public IEnumerable<Slot> SourceLinks => InputLinks;
+
+		public IEnumerable<Slot> IEnumerable_18 => InputLinks;
+
+		public ConnectorModel GetDefinition<T>(T id) where T : IConvertible => GetNode(id);
+
+		public Slot GetInputLink<T>(T id) where T : IConvertible => FindFirstLink(id);
+
+		public bool IsConnected<T>(T id) where T : IConvertible => ContainsLinks(id);
+
+		public bool HasLinks<T>(T id) where T : IConvertible => ContainsLinks(id);
+
+		public bool HasValue<T>(T id) where T : IConvertible => ContainsNode(id);
 
 		public bool HasConnector<T>(T id) where T : IConvertible => ContainsNode(id);
 

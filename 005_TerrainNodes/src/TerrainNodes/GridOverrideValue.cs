@@ -32,6 +32,10 @@ namespace TerrainNodes
 
 		protected IGraphNode storedValue => this.newData;
 
+		protected IGraphNode firstNode => this.oldData;
+
+		protected IGraphNode secondNode => this.newData;
+
 		public virtual void Execute()
 		{
 			this.Apply(this.newData);

@@ -20,8 +20,6 @@ namespace TerrainNodes
 
 		private object control;
 
-		private IGraphNode editStart;
-
 		private int lockCount;
 
 		/// <summary>
@@ -31,6 +29,20 @@ namespace TerrainNodes
 		protected bool IsRunning { get; set; }
 
 		protected bool IsCachingEnabled { get; set; } = true;
+
+		protected bool Boolean_0 { get => IsCachingEnabled; set => IsCachingEnabled = value; }
+
+		/// <summary>
+		/// A copy of the settings as they were when the edit began.
+		/// </summary>
+		protected IGraphNode storedData;
+
+		/// <summary>
+		/// The changes an edit has made so far.
+		/// </summary>
+		protected ChangeScope ChangeScope { get; } = new ChangeScope();
+
+		protected ChangeScope Changes => ChangeScope;
 
 		public JobBase(NodeBase node, NodeCallback callback)
 		{
@@ -288,26 +300,38 @@ namespace TerrainNodes
 
 		/// <summary>
 		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
-		/// command when the edit ends; CancelEdit puts the settings back.
+		/// command when the edit ends: the changes are taken back and the final settings applied
+		/// in one step. CancelEdit puts the settings back.
 		/// </summary>
-		public void BeginEdit()
+		public virtual void BeginEdit()
 		{
-			editStart = Copy(Node.NodeData);
+			storedData = Copy(Node.NodeData);
+			ChangeScope.Reset(0);
 		}
 
 		public void OnParameterChanged(IGraphNode parameters)
 		{
-			((IAction)CreateParameterCommand(parameters)).Execute();
+			IAction change = (IAction)CreateParameterCommand(parameters);
+			change.Execute();
+			ChangeScope.Add(change);
 		}
 
-		public void EndEdit()
+		public void ApplyEdit(IGraphNode parameters) => OnParameterChanged(parameters);
+
+		public void imethod_17(IGraphNode parameters) => OnParameterChanged(parameters);
+
+		public virtual void EndEdit()
 		{
-			if (editStart != null)
+			if (ChangeScope.HasChanges())
 			{
-				GridOverrideValue command = new GridOverrideValue(Node, editStart, Node.NodeData, true);
-				editStart = null;
-				ExecuteCommand(command);
+				IGraphNode final = Copy(Node.NodeData);
+				while (ChangeScope.HasChanges())
+				{
+					ChangeScope.RevertLast();
+				}
+				ExecuteCommand(CreateParameterCommand(final));
 			}
+			storedData = null;
 		}
 
 		/// <summary>
@@ -316,17 +340,30 @@ namespace TerrainNodes
 		/// </summary>
 		public void ExecuteCommand(IDescribedCommand command)
 		{
-			IAction action = CommandRequested?.Invoke(command, Node) ?? (IAction)command;
-			History.Execute(action);
+			History.Execute(PrepareCommand(command));
 		}
 
-		public void CancelEdit()
+		public IAction PrepareCommand(IDescribedCommand command)
 		{
-			if (editStart != null)
+			return CommandRequested?.Invoke(command, Node) ?? (IAction)command;
+		}
+
+		public virtual void CancelEdit()
+		{
+			if (ChangeScope.HasChanges())
 			{
-				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();
-				editStart = null;
+				ChangeScope.Reset(0);
+				((IAction)CreateBindingFromOwner()).Execute();
 			}
+			storedData = null;
+		}
+
+		/// <summary>
+		/// The command that puts the settings back as they were when the edit began.
+		/// </summary>
+		public virtual IDescribedCommand CreateBindingFromOwner()
+		{
+			return new GridOverrideValue(Node, Node.NodeData, storedData, true);
 		}
 
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
@@ -379,7 +416,7 @@ namespace TerrainNodes
 		/// <summary>
 		/// The value the connector holds where it is one of T (a linked number, a grid), else value.
 		/// </summary>
-		public T ResolveInput<T>(ConnectorId connectorId, T value)
+		public virtual T ResolveInput<T>(ConnectorId connectorId, T value)
 		{
 			object input = Node.HasConnector(connectorId) ? Node.GetValue(connectorId) : null;
 			return input is T linked ? linked : value;
