@@ -401,7 +401,7 @@ namespace TerrainNodes
           return;
         }
         this.tokenStack.Pop();
-        float prefixResult = prefixOperator.Delegate23_0(value);
+        float prefixResult = prefixOperator.Handler(value);
         // The result is pushed back through PushOperand so it can reduce further with any operator
         // still waiting below it.
         this.PushOperand(new WeightedToken(prefixResult, prefixOperator.Description), index, new UnaryExpression(prefixOperator, step));
@@ -418,7 +418,7 @@ namespace TerrainNodes
       // For "2+3*4" this point is first reached only after 3*4 has become 12, giving 2+12 = 14.
       IDescribed leftOperand = this.PopOperand(binaryOperator);
       IEvalContext leftStep = this.stepStack.Pop();
-      float binaryResult = binaryOperator.Delegate24_0(this.GetValue(leftOperand), value);
+      float binaryResult = binaryOperator.Operation(this.GetValue(leftOperand), value);
       this.PushOperand(new WeightedToken(binaryResult, leftOperand.Description), index, new BinaryExpression(binaryOperator, leftStep, step));
     }
 
@@ -471,7 +471,7 @@ namespace TerrainNodes
         if (arguments.Count > function.Maximum) {
           throw new TooManyArgumentsException(function.Name);
         }
-        float result = function.Delegate25_0(arguments, argumentSteps);
+        float result = function.Body(arguments, argumentSteps);
         this.PushOperand(new WeightedToken(result, function.Description), index, new FunctionExpression(function, argumentSteps));
       }
     }
@@ -510,7 +510,7 @@ namespace TerrainNodes
       if (arguments.Count > function.Maximum) {
         throw new TooManyArgumentsException(function.Name);
       }
-      float result = function.Delegate26_0(arguments);
+      float result = function.Body(arguments);
       this.PushOperand(new WeightedToken(result, function.Description), index, new SampleExpression(function, argumentSteps));
     }
 

@@ -60,6 +60,32 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
+		/// The range a generated shader clamps a height output to (ShaderGenerator, BoundsKind.Height).
+		/// </summary>
+		float Single_2
+		{
+			get;
+		}
+
+		float Single_3
+		{
+			get;
+		}
+
+		/// <summary>
+		/// The range a generated shader clamps a mask output to (ShaderGenerator, BoundsKind.Mask).
+		/// </summary>
+		float Single_4
+		{
+			get;
+		}
+
+		float Single_5
+		{
+			get;
+		}
+
+		/// <summary>
 		/// Raised without arguments, so handlers must re-read whichever properties they need.
 		/// </summary>
 		event Action Changed;

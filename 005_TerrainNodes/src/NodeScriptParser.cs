@@ -146,7 +146,7 @@ namespace TerrainNodes
                 exception.Column = lineIndex;
                 throw exception;
             }
-            var compiledExpression = evaluator.CompiledExpression;
+            var compiledExpression = evaluator.EvaluationTree;
             var target = parts[0].Trim();
             // Output and local lookups ignore case, so "Height" and "height" name the same target.
             var outputIndex = FindOutputIndex(target);
