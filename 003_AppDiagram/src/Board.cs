@@ -12,7 +12,7 @@ namespace App.Diagram
     /// Regions and markers are each kept in a list and a hash set. The list gives draw order (last
     /// is topmost) and the set gives fast containment. Every add and remove must update both.
     /// </summary>
-    public class Board : IDisposable, IGraph
+    public partial class Board : IDisposable, IGraph
     {
         private string name;
         private readonly Guid guid;
@@ -325,6 +325,12 @@ namespace App.Diagram
                 return edges.AsReadOnly();
             }
         }
+
+        public ReadOnlyCollection<WorldState> ReadOnlyCollection_0 => Regions;
+
+        public ReadOnlyCollection<ColoredShape> ReadOnlyCollection_1 => Markers;
+
+        public List<Shape> method_21(Bounds area) => EntriesIn(area);
 
         public ReadOnlyCollection<ColoredShape> Markers
         {

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -53,6 +54,8 @@ namespace App.Diagram
             }
         }
 
+        public override bool IsEditable => !IsReadOnly;
+
         public virtual bool IsSingleTarget
         {
             get
@@ -85,6 +88,7 @@ namespace App.Diagram
         {
             Single,
             Multiple,
+            SwitchWithWires,
         }
     }
 }

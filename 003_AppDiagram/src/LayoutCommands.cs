@@ -52,8 +52,15 @@ namespace App.Diagram
                 this.MoveGroupTo(this.editorContext.Selection as ColoredShape, position);
         }
 
+        /// <summary>
+        /// Asks the program to show a node's editor, owned by the given window (the canvas does on
+        /// a double-click).
+        /// </summary>
+        public event Action<WorldState, Control> ShowNodeEditor;
+
         public virtual void AttachControl(WorldState node, Control control)
         {
+            this.ShowNodeEditor?.Invoke(node, control);
         }
 
         public virtual void RemoveNode(WorldState node)
@@ -149,6 +156,31 @@ namespace App.Diagram
             this.ExecuteCommand(command, (Shape)node);
             // Always Success; failures inside the executor are not reported through this value.
             return LayoutCommands.CommandResult.Success;
+        }
+
+        /// <summary>
+        /// Renames a node and sets its comment; a name that another node of the board already has
+        /// is refused (an empty name is no name and never clashes).
+        /// </summary>
+        public virtual LayoutCommands.RenameResult RenameNode(WorldState node, string name, string comment)
+        {
+            if (!string.IsNullOrEmpty(name) && this.CurrentBoard.Regions.Any(other => other != node && other.Label == name))
+                return LayoutCommands.RenameResult.AlreadyExists;
+            this.SetNodeText(node, name, comment);
+            return LayoutCommands.RenameResult.Success;
+        }
+
+        /// <summary>
+        /// Places a copy of the node on top of it, with the node's incoming wires, and selects the
+        /// copy; the move that follows (a Ctrl-drag) joins the copy as one undo step.
+        /// </summary>
+        public virtual void CopyNode(WorldState node)
+        {
+            WorldState copy = (WorldState)this.CloneItem(node);
+            List<SlotPair> links = node.BackwardLinkedNodes.Select(connector => new SlotPair(node.FindFirstLink(connector.Id), new Slot(copy, connector.Id))).ToList();
+            this.Executor.Execute(new NodeRemovalCommand(this.CurrentBoard, copy, links));
+            this.Selection = copy;
+            this.PendingRefresh = true;
         }
 
         /// <summary>
@@ -363,6 +395,25 @@ namespace App.Diagram
             ColoredShape copy = new ColoredShape();
             copy.CopyFrom(item);
             return (Shape)copy;
+        }
+
+        /// <summary>
+        /// Whether the document may be changed through the canvas.
+        /// </summary>
+        public virtual bool IsEditable => true;
+
+        public InteractionMode Mode => IsEditable ? InteractionMode.Edit : InteractionMode.ReadOnly;
+
+        public enum RenameResult
+        {
+            Success,
+            AlreadyExists,
+        }
+
+        public enum InteractionMode
+        {
+            Edit,
+            ReadOnly,
         }
 
         /// <summary>

@@ -43,6 +43,8 @@ namespace App.Diagram
 			return null;
 		}
 
+		public WorldState CreateNode(int id) => CreatePort(id);
+
 		public virtual WorldState ClonePort(WorldState port)
 		{
 			NodeFactoryEntry entry = entries.Find(candidate => candidate.Node.Int32_0 == port.GClass187_0.Int32_0);

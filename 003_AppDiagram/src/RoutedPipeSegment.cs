@@ -75,7 +75,7 @@ namespace App.Diagram
     /// Identifies a connection point by the owning region, compared by reference, and a connector
     /// index. Two Slot instances for the same point are equal.
     /// </summary>
-    public class Slot : ISelection
+    public partial class Slot : ISelection
     {
         private WorldState edge;
         private int vertexId;
@@ -179,6 +179,28 @@ namespace App.Diagram
             }
         }
 
+        public WorldState State => Edge;
+
+        public WorldState Owner => Edge;
+
+        public WorldState Region => Edge;
+
+        public WorldState GClass197_0 => Edge;
+
+        public ConnectorModel GClass65_0 => Vertex;
+
+        public WorldState Node => Edge;
+
+        public ConnectorModel Pin => Vertex;
+
+        public int Int32_0 => Index;
+
+        public bool Boolean_0 => IsFilled;
+
+        public bool IsConnected => IsFilled;
+
+        public static bool smethod_2(Slot left, Slot right) => left == right;
+
         public bool IsFilled
         {
             get
@@ -236,6 +258,8 @@ namespace App.Diagram
             PipeSegment1.Edge.AddLink(PipeSegment1.Index, PipeSegment2);
             PipeSegment2.Edge.AddLink(PipeSegment2.Index, PipeSegment1);
         }
+
+        public void Execute() => Connect();
 
         public void Disconnect()
         {
@@ -318,5 +342,21 @@ namespace App.Diagram
                 pipeSegment2 = value;
             }
         }
+
+        public Slot First => PipeSegment1;
+
+        public Slot GClass205_0 => PipeSegment1;
+
+        public Slot GClass205_1 => PipeSegment2;
+
+        public Slot method_0(Slot endpoint) => GetOther(endpoint);
+
+        public void method_1() => Connect();
+
+        public void method_2() => Disconnect();
+
+        public static bool smethod_0(SlotPair left, SlotPair right) => left == right;
+
+        public static bool smethod_1(SlotPair left, SlotPair right) => left != right;
     }
 }

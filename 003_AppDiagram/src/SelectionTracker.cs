@@ -12,7 +12,7 @@ namespace App.Diagram
 
 		public SelectionTracker()
 		{
-			selectionHolder = ns1.ServiceLocator.Resolve<ns1.SelectionHolder>();
+			selectionHolder = ServiceLocator.Resolve<ns1.SelectionHolder>();
 			selectionHolder.SelectionChanged += OnSelectionChanged;
 		}
 
@@ -221,6 +221,10 @@ namespace App.Diagram
 				selectionHolder.Selection = value;
 			}
 		}
+
+		public ns1.ISelection SelectedItem { get => Selection; set => Selection = value; }
+
+		public ns1.ISelection GInterface6_0 { get => Selection; set => Selection = value; }
 
 		public List<WorldState> SelectedLeaves
 		{

@@ -7,35 +7,36 @@ using Graph;
 namespace TerrainNodes
 {
 	/// <summary>
-	/// Per-node subpart computation: full and preview variants for compute, refine, cache test and
-	/// task creation.
+	/// Per-node subpart computation: export variants for an enabled node and live ones for a
+	/// disabled node's pass-through, for the region to compute, its refinement, the inputs' regions,
+	/// the check that a task can run and task creation.
 	/// </summary>
 	public interface IGraphNodeOps : IExportExecution, IDisposable
 	{
 		/// <summary>
-		/// Primary and secondary task kinds let one node serve both full and preview work.
+		/// The export and live task kinds let one node serve both its own work and its pass-through.
 		/// </summary>
-		TaskKind GetPrimaryTaskKind();
+		TaskKind GetExportTaskKind();
 
-		TaskKind GetSecondaryTaskKind();
+		TaskKind GetLiveTaskKind();
 
-		GridNative.GridSubpart ComputeSubpart(TaskKind taskKind, GridNative.GridRequest request);
+		GridNative.GridSubpart CreateExportSubpart(TaskKind taskKind, GridNative.GridRequest request);
 
-		GridNative.GridSubpart ComputeSubpartPreview(TaskKind taskKind, GridNative.GridRequest request);
+		GridNative.GridSubpart CreateLiveSubpart(TaskKind taskKind, GridNative.GridRequest request);
 
-		GridNative.GridSubpart RefineSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
+		GridNative.GridSubpart TransformExportSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		GridNative.GridSubpart RefineSubpartPreview(TaskKind taskKind, GridNative.GridSubpart subpart);
+		GridNative.GridSubpart TransformLiveSubpart(TaskKind taskKind, GridNative.GridSubpart subpart);
 
 		/// <summary>
 		/// taskKind is passed by ref, so the callee may change the kind the caller continues with.
 		/// </summary>
-		GridNative.GridSubpart GetInputSubpart(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
+		GridNative.GridSubpart MapExportInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
-		/// Preview counterpart of GetInputSubpart; it may also rewrite taskKind.
+		/// Live counterpart of MapExportInput; it may also rewrite taskKind.
 		/// </summary>
-		GridNative.GridSubpart GetInputSubpartPreview(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
+		GridNative.GridSubpart MapLiveInput(ref TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
 		/// Maps a subpart from sourceKind to targetKind for one connector.
@@ -45,19 +46,18 @@ namespace TerrainNodes
 		GridNative.GridSubpart GetOutputSubpart(TaskKind taskKind, GridNative.GridSubpart subpart, ConnectorId connectorId);
 
 		/// <summary>
-		/// Check this before CreateSubpartTask to avoid recomputing a cached subpart.
+		/// Check this before CreateExportTaskFor: whether the inputs the subpart needs are ready.
 		/// </summary>
-		bool IsSubpartCached(TaskKind taskKind, GridNative.GridSubpart subpart);
+		bool CanRunExportOn(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		bool IsSubpartPreviewCached(TaskKind taskKind, GridNative.GridSubpart subpart);
+		bool CanRunLiveOn(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		ITask CreateSubpartTask(TaskKind taskKind, GridNative.GridSubpart subpart);
+		ITask CreateExportTaskFor(TaskKind taskKind, GridNative.GridSubpart subpart);
 
-		ITask CreateSubpartPreviewTask(TaskKind taskKind, GridNative.GridSubpart subpart);
+		ITask CreateLiveTaskFor(TaskKind taskKind, GridNative.GridSubpart subpart);
 
 		/// <summary>
-		/// Drops cached subparts, so later IsSubpartCached calls return false until they are
-		/// recomputed.
+		/// Drops the subparts the node kept, after its grids were freed.
 		/// </summary>
 		void ClearCache();
 		IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId);

@@ -1,3 +1,9 @@
+using System;
+using Xunit;
+
+// The tests share the program's one main window, controller and services.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TerrainApp.Tests
 {
 	/// <summary>
@@ -5,8 +11,8 @@ namespace TerrainApp.Tests
 	/// </summary>
 	internal static class TestApp
 	{
-		private static MainForm mainForm;
+		private static readonly Lazy<MainForm> mainForm = new Lazy<MainForm>(Program.Start);
 
-		public static MainForm Start() => mainForm ?? (mainForm = Program.Start());
+		public static MainForm Start() => mainForm.Value;
 	}
 }

@@ -1,15 +1,12 @@
-using System;
-
 namespace Core
 {
 	/// <summary>
-	/// How a section is read: an optional one may be missing from the stream.
+	/// How DataReader treats a section that is not next in the stream (003 calls it Flag).
 	/// </summary>
-	[Flags]
 	public enum ReadFlags
 	{
-		None = 0,
-		Optional = 1,
+		None,
+		Optional,
 		const_1 = Optional
 	}
 }

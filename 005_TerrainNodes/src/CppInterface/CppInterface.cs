@@ -1,2 +1,4 @@
-// A namespace that 005's files import but that holds no type of its own.
-namespace CppInterface { }
+// 005's files import the namespace CppInterface and use nothing from it; the declaration lets them compile.
+namespace CppInterface
+{
+}
