@@ -281,11 +281,14 @@ namespace App.Diagram
 			}
 		}
 
+		/// <summary>
+		/// The links out of the node's outputs, the way a graph walk goes on to the nodes fed.
+		/// </summary>
 		public IEnumerable<Slot> ForwardLinks
 		{
 			get
 			{
-				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Output));
+				return new NeighborEnumerable(this, ElementKind.Output, default(ElementKind?));
 			}
 		}
 

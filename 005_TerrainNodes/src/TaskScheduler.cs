@@ -39,6 +39,13 @@ namespace TerrainNodes
 
 		private readonly TimeSpan reclaimInterval = new TimeSpan(0, 0, 1);
 
+		/// <summary>
+		/// Nodes whose finished task left them still to compute (a formula with an error, a grid
+		/// size without a grid) and the nodes that wait for them: they wait for the next refresh of
+		/// the node states, so the nodes after them in the graph go on computing.
+		/// </summary>
+		private readonly HashSet<GraphNode> stalled = new HashSet<GraphNode>();
+
 		[DllImport("Kernel32.dll")]
 		private static extern bool QueryPerformanceCounter(out long counter);
 
@@ -190,6 +197,10 @@ namespace TerrainNodes
 					{
 						this.FinalizeTask(finishedTask);
 					}
+					if (finishedTask.Node.State == NodeState.Outdated)
+					{
+						this.stalled.Add(finishedTask.Node);
+					}
 					// Downstream links are invalidated after Finish, so dependents see the
 					// finished result as the new change.
 					finishedTask.Node.OutputLinks.ForEach(new Action<ConnectorLink>(this.InvalidateDownstream));
@@ -284,6 +295,7 @@ namespace TerrainNodes
 		/// </summary>
 		private void RefreshNodeStates()
 		{
+			this.stalled.Clear();
 			List<GraphNode> list = new List<GraphNode>();
 			foreach (NodeBase node in NodeSequenceExtensions.ToNodesFromSecondEnumerable(this.graph))
 			{
@@ -356,10 +368,16 @@ namespace TerrainNodes
 					return TaskResult.None;
 				}
 				Tuple<NodeBase, SubpartTarget> tuple = this.ResolveTarget(node, null, node.Request, ConnectorId.None);
+				// A node that waits for a stalled one waits with it.
+				bool waits = this.stalled.Contains(tuple.Item1);
+				if (waits)
+				{
+					this.stalled.Add(node);
+				}
 				node = tuple.Item1;
 				target = tuple.Item2;
 				IExportExecution execution = this.GetExecution(node);
-				bool canRun = this.CanRun(execution, node, target);
+				bool canRun = !waits && this.CanRun(execution, node, target);
 				if (!this.statesRefreshed)
 				{
 					canRun = false;
@@ -408,7 +426,7 @@ namespace TerrainNodes
 
 		private bool IsCandidate(NodeBase node)
 		{
-			return node.State == NodeState.Outdated || node.State == NodeState.Pending;
+			return (node.State == NodeState.Outdated || node.State == NodeState.Pending) && !this.stalled.Contains(node);
 		}
 
 		/// <summary>
