@@ -276,10 +276,14 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
-		/// every change the node takes at once.
+		/// every change the node takes at once (the formula node's is its own).
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
+			if (nodeController is FormulaNode formula)
+			{
+				return new FormulaEditor(formula) { Visible = show };
+			}
 			IGraphNode settings = (IGraphNode)Activator.CreateInstance(nodeController.Node.NodeData.GetType());
 			settings.CopyFrom(nodeController.Node.NodeData);
 			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Visible = show };

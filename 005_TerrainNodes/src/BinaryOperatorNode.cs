@@ -11,16 +11,16 @@ namespace TerrainNodes
 	/// Node that combines two float inputs with the configured operator, clamps the result and
 	/// passes the first input through when the node is disabled.
 	/// </summary>
-	public sealed class BinaryOperatorNode : global::NodeBase
+	public sealed class BinaryOperatorNode : FloatValueNode2
 	{
 		public BinaryOperatorNode(ActivatedNode<OperatorSettings> activatedNode, NodeCallback callback) : base(activatedNode, callback)
 		{
 			this.activatedNode = activatedNode;
 		}
 
-		public override void UpdateOutputs()
+		public override void UpdateState()
 		{
-			base.UpdateOutputs();
+			base.UpdateState();
 			NodeState state = this.activatedNode.State;
 			// Invalid and already-Changed nodes are skipped, so an output is computed at most once
 			// per pass.
@@ -31,17 +31,17 @@ namespace TerrainNodes
 			}
 		}
 
-		public override ITask CreateHistoryItem()
+		public override ITask CreateExportTask()
 		{
 			return new ActionTask("Operator", new Action(this.OnHistoryStep));
 		}
 
-		public override ITask CreateSnapshot()
+		public override ITask CreateLiveTask()
 		{
 			return new JobBase.ExportStatusCommand(this.Node);
 		}
 
-		protected override IEnumerable<ConnectorDefinition> Inputs
+		protected override IEnumerable<ConnectorDefinition> ConnectorInputs
 		{
 			get
 			{
@@ -57,13 +57,13 @@ namespace TerrainNodes
 				}
 				else
 				{
-					result = base.Inputs;
+					result = base.ConnectorInputs;
 				}
 				return result;
 			}
 		}
 
-		protected override IEnumerable<ConnectorLink> Dependencies
+		protected override IEnumerable<ConnectorLink> MappedOutputs
 		{
 			get
 			{
@@ -71,13 +71,13 @@ namespace TerrainNodes
 				IEnumerable<ConnectorLink> result;
 				if (flag)
 				{
-					result = base.Dependencies;
+					result = base.MappedOutputs;
 				}
 				else
 				{
 					// When disabled, only the first input's link matters; with no link the node
 					// depends on nothing.
-					bool flag2 = !this.Node.HasLink<ConnectorId>(ConnectorId.InputFloatValue0);
+					bool flag2 = !this.Node.ContainsLinks<ConnectorId>(ConnectorId.InputFloatValue0);
 					if (flag2)
 					{
 						result = Enumerable.Empty<ConnectorLink>();
@@ -96,7 +96,7 @@ namespace TerrainNodes
 
 		private void UpdateOutput()
 		{
-			float? previous = this.OutputValue;
+			float? previous = this.OutputFloatValue;
 			float num = this.CalculateResult();
 			this.Node.SetValue<ConnectorId>(ConnectorId.OutputFloatValue0, num);
 			// All() is true for a node with no incoming links, so an unconnected node becomes
@@ -114,7 +114,8 @@ namespace TerrainNodes
 
 		private float CalculateResult()
 		{
-			float num = (float)this.activatedNode.GetValue<ConnectorId>(ConnectorId.InputFloatValue0);
+			// An input without a value counts as 0, as in formulas (a new node's inputs are unlinked).
+			float num = this.activatedNode.GetFloatValue<ConnectorId>(ConnectorId.InputFloatValue0) ?? 0f;
 			bool flag = !this.Node.IsEnabled;
 			float result;
 			if (flag)
@@ -123,9 +124,9 @@ namespace TerrainNodes
 			}
 			else
 			{
-				float num2 = (float)this.activatedNode.GetValue<ConnectorId>(ConnectorId.InputFloatValue1);
+				float num2 = this.activatedNode.GetFloatValue<ConnectorId>(ConnectorId.InputFloatValue1) ?? 0f;
 				float num4;
-				switch (this.activatedNode.Instance.OperatorKind)
+				switch (this.activatedNode.Instance.Operator)
 				{
 				case OperatorKind.Add:
 				{

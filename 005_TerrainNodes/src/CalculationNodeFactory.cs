@@ -41,7 +41,7 @@ namespace TerrainNodes
                 new ConnectorDefinition(string.Format(ConnectorNames.OutputN, 1), 8011, ConnectorDirection.Output, 4, new Point2(), ConnectorFlags.Dynamic)
             };
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.Formula,  ColorNodeDisplayNames.Formula, default(Color), connectors);
-            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(this.CreateFormulaGraphNode), new CloneNodeHandler(this.CloneFormulaGraphNode));
+            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(type => this.CreateFormulaGraphNode((NodeModel)type)), new CloneNodeHandler(this.CloneFormulaGraphNode));
             // Both the editor and the node factory expect ActivatedNode<StringListData>. If the
             // node is any other type, the "as" cast passes null to the editor.
             BindingCallback createEditor = (NodeBase node) => new FormulaNode(node as ActivatedNode<StringListData>, callback);
@@ -85,7 +85,7 @@ namespace TerrainNodes
         {
             List<ConnectorDefinition> connectors = this.CreateOperatorConnectors();
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.PlusOperator, ColorNodeDisplayNames.Plus, default(Color), connectors);
-            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(CalculationNodeFactory.CreatePlusGraphNode), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
+            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(type => CalculationNodeFactory.CreatePlusGraphNode((NodeModel)type)), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
             BindingCallback createEditor = (NodeBase node) => new BinaryOperatorNode(node as ActivatedNode<OperatorSettings>, callback);
             NodeBinding binding = new NodeBinding(model, createEditor);
             return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -95,7 +95,7 @@ namespace TerrainNodes
         {
             List<ConnectorDefinition> connectors = this.CreateOperatorConnectors();
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.MinusOperator, ColorNodeDisplayNames.Minus, default(Color), connectors);
-            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(CalculationNodeFactory.CreateMinusGraphNode), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
+            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(type => CalculationNodeFactory.CreateMinusGraphNode((NodeModel)type)), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
             BindingCallback createEditor = (NodeBase node) => new BinaryOperatorNode(node as ActivatedNode<OperatorSettings>, callback);
             NodeBinding binding = new NodeBinding(model, createEditor);
             return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -105,7 +105,7 @@ namespace TerrainNodes
         {
             List<ConnectorDefinition> connectors = this.CreateOperatorConnectors();
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.MultiplyOperator, ColorNodeDisplayNames.Multiply, default(Color), connectors);
-            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(CalculationNodeFactory.CreateMultiplyGraphNode), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
+            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(type => CalculationNodeFactory.CreateMultiplyGraphNode((NodeModel)type)), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
             BindingCallback createEditor = (NodeBase node) => new BinaryOperatorNode(node as ActivatedNode<OperatorSettings>, callback);
             NodeBinding binding = new NodeBinding(model, createEditor);
             return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -115,7 +115,7 @@ namespace TerrainNodes
         {
             List<ConnectorDefinition> connectors = this.CreateOperatorConnectors();
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.DivideOperator, ColorNodeDisplayNames.Divide, default(Color), connectors);
-            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(CalculationNodeFactory.CreateDivideGraphNode), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
+            NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(type => CalculationNodeFactory.CreateDivideGraphNode((NodeModel)type)), new CloneNodeHandler(this.CloneNodeWrapper<OperatorSettings>));
             BindingCallback createEditor = (NodeBase node) => new BinaryOperatorNode(node as ActivatedNode<OperatorSettings>, callback);
             NodeBinding binding = new NodeBinding(model, createEditor);
             return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -154,7 +154,7 @@ namespace TerrainNodes
                 new ConnectorDefinition(ConnectorNames.FileName, 13001, ConnectorDirection.Output, 8, new Point2(), ConnectorFlags.None)
             };
             NodeModel model = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.FileName,  ColorNodeDisplayNames.FileName, default(Color), connectors);
-            model.Boolean_0 = false;
+            model.IsActive = false;
             NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(this.WrapParameterNode<FileSettings>), new CloneNodeHandler(this.CloneNodeWrapper<FileSettings>));
             // A direct cast, unlike the "as" casts in the other bindings. A node of any other type
             // throws here instead of passing null.
@@ -197,12 +197,12 @@ namespace TerrainNodes
             ActivatedNode<StringListData> node = this.CloneNodeWrapper<StringListData>(source);
             // Runs before the copy loop so the clone holds only the source's connectors, not the
             // model defaults followed by a second set.
-            node.vmethod_3();
+            node.Clear();
             foreach (ConnectorDefinition connector in source.IEnumerable_0)
             {
                 // Each connector is copied with the copy constructor, so clone and source hold
                 // separate definitions.
-                node.vmethod_1(new ConnectorDefinition(connector));
+                node.AddConnector(new ConnectorDefinition(connector));
             }
             // The editor is built with a null callback only to apply the copied values to the
             // clone. It is not kept.
@@ -220,7 +220,7 @@ namespace TerrainNodes
             {
                 Instance = 
                 {
-                    GEnum120_0 = OperatorKind.Plus
+                    Operator = OperatorKind.Plus
                 }
             };
         }
@@ -231,7 +231,7 @@ namespace TerrainNodes
             {
                 Instance = 
                 {
-                    GEnum120_0 = OperatorKind.Minus
+                    Operator = OperatorKind.Minus
                 }
             };
         }
@@ -242,7 +242,7 @@ namespace TerrainNodes
             {
                 Instance = 
                 {
-                    GEnum120_0 = OperatorKind.Multiply
+                    Operator = OperatorKind.Multiply
                 }
             };
         }
@@ -253,7 +253,7 @@ namespace TerrainNodes
             {
                 Instance = 
                 {
-                    GEnum120_0 = OperatorKind.Divide
+                    Operator = OperatorKind.Divide
                 }
             };
         }

@@ -17,11 +17,11 @@ namespace TerrainNodes
         {
         }
 
-        public override void UpdateOutputValue()
+        public override void UpdateState()
         {
             float? previousValue = OutputFloatValue;
             // A disabled node outputs 0 rather than its configured value.
-            float num = (((Graph.BaseNode)Node).IsEnabled ? Constant.Value : 0f);
+            float num = (Node.IsEnabled ? Constant.Value : 0f);
             Node.SetValue(ConnectorId.OutputFloatValue0, num);
             Node.State = NodeState.Changed;
             // A message is sent on the first value or on any change, but the state is marked
@@ -32,12 +32,12 @@ namespace TerrainNodes
             }
         }
 
-        public override ITask CreateResult()
+        public override ITask CreateExportTask()
         {
 			return new ExportStatusCommand(Node);
         }
 
-        public override ITask CreateOutputResult()
+        public override ITask CreateLiveTask()
         {
 			return new ExportStatusCommand(Node);
 		}

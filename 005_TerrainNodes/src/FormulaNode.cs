@@ -10,7 +10,7 @@ namespace TerrainNodes
 	/// <summary>
 	/// Node that evaluates one user-edited formula per output over the named input values.
 	/// </summary>
-	public sealed class FormulaNode : global::NodeBase
+	public sealed class FormulaNode : JobBase
 	{
 		public FormulaNode(ActivatedNode<StringListData> activatedNode, NodeCallback callback) : base(activatedNode, callback)
 		{
@@ -24,21 +24,21 @@ namespace TerrainNodes
 
 		public void ApplyValues()
 		{
-			IConnectorLayout layout = this.activatedNode.View.ConnectorLayout;
+			IConnectorLayout layout = this.activatedNode.Entry.Layout;
 			layout.Arrange(this.activatedNode.Connectors);
 			this.activatedNode.Size = layout.Size;
-			bool flag = this.activatedNode.View.Frame != null;
+			bool flag = this.activatedNode.Entry.Header != null;
 			if (flag)
 			{
-				this.activatedNode.View.Frame.TopAnchor = layout.TopAnchor;
-				this.activatedNode.View.Frame.MiddleAnchor = layout.MiddleAnchor;
-				this.activatedNode.View.Frame.BottomAnchor = layout.BottomAnchor;
+				this.activatedNode.Entry.Header.TopAnchor = layout.TopRegion;
+				this.activatedNode.Entry.Header.MiddleAnchor = layout.BottomRegion;
+				this.activatedNode.Entry.Header.BottomAnchor = layout.PreviewRegion;
 			}
 		}
 
-		public override void UpdateOutputs()
+		public override void UpdateState()
 		{
-			base.UpdateOutputs();
+			base.UpdateState();
 			NodeState state = this.activatedNode.State;
 			bool flag = state != NodeState.Invalid && state != NodeState.Changed;
 			if (flag)
@@ -47,7 +47,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override void Begin()
+		public override void BeginEdit()
 		{
 			// Captures the connector state before an edit, so Commit can build a single undo step
 			// from it.
@@ -57,7 +57,7 @@ namespace TerrainNodes
 		public void RecordConnectorAdd(ConnectionCommand command)
 		{
 			// The connector index belongs to whichever end of the connection lies on this node.
-			int index = (command.Source.Node == this.Node) ? command.Source.Index : command.Target.Index;
+			int index = (command.PipeSegment1.Node == this.Node) ? command.PipeSegment1.Index : command.PipeSegment2.Index;
 			GraphNode graphNode = this.Node;
 			ConnectorLink link = command.GetOther(new ConnectorLink(graphNode, index));
 			this.pendingState.AddConnection(this.Node.GetConnector<int>(index).Id, link);
@@ -65,13 +65,13 @@ namespace TerrainNodes
 
 		public void RecordConnectorRemove(ConnectionCommand command)
 		{
-			int index = (command.Source.Node == this.Node) ? command.Source.Index : command.Target.Index;
+			int index = (command.PipeSegment1.Node == this.Node) ? command.PipeSegment1.Index : command.PipeSegment2.Index;
 			GraphNode graphNode = this.Node;
 			ConnectorLink link = command.GetOther(new ConnectorLink(graphNode, index));
 			this.pendingState.RemoveConnection(this.Node.GetConnector<int>(index).Id, link);
 		}
 
-		public override void Commit()
+		public override void EndEdit()
 		{
 			// An edit with no changes leaves no undo entry.
 			bool flag = this.ChangeScope.GetChanges().Count == 0;
@@ -92,12 +92,12 @@ namespace TerrainNodes
 				{
 					CommandKind = CommandKind.Tracked
 				};
-				this.PushCommand(command);
+				this.ExecuteCommand(command);
 				this.pendingState = null;
 			}
 		}
 
-		public override void Cancel()
+		public override void CancelEdit()
 		{
 			while (this.ChangeScope.HasChanges())
 			{
@@ -106,12 +106,12 @@ namespace TerrainNodes
 			this.pendingState = null;
 		}
 
-		public override ITask CreateHistoryItem()
+		public override ITask CreateExportTask()
 		{
 			return new ActionTask("Formula", new Action(this.OnHistoryStep));
 		}
 
-		public override ITask CreateSnapshot()
+		public override ITask CreateLiveTask()
 		{
 			return new JobBase.ExportStatusCommand(this.Node);
 		}
@@ -224,7 +224,7 @@ namespace TerrainNodes
 			((new AppendEntryCommand(this.activatedNode, ChangeKind.Internal)
 			{
 				CommandKind = CommandKind.Tracked
-			}) as IAction).Apply();
+			}) as IAction).Execute();
 		}
 
 		public void SetInputName(int index, string name)

@@ -17,9 +17,9 @@ namespace TerrainNodes
         {
         }
 
-        public override void UpdateGridDimensions()
+        public override void UpdateState()
         {
-            base.UpdateGridDimensions();
+            base.UpdateState();
             if (Node.State == NodeState.Invalid)
             {
                 return;
@@ -34,7 +34,7 @@ namespace TerrainNodes
             int width;
             int height;
             float cellSize;
-            if (((Graph.BaseNode)Node).IsEnabled)
+            if (Node.IsEnabled)
             {
                 // An enabled node with no grid on its first input becomes Invalid and returns
                 // early. Its outputs stay unchanged and no messages are sent.
@@ -53,7 +53,7 @@ namespace TerrainNodes
             else
             {
                 // A disabled node reports the default tile dimensions instead of its input.
-                TileInfo info = NodeDefaults.DefaultTileInfo;
+                TileInfo info = NodeDefaults.DefaultTile;
                 width = info.Columns;
                 height = info.Rows;
                 cellSize = info.CellSize;
@@ -92,14 +92,18 @@ namespace TerrainNodes
             }
         }
 
-        public override ITask CreateEmptyResult()
+        /// <summary>
+        /// The scheduler starts the task it is given, so the node measures its input in it (a
+        /// disabled node gives the default tile), as the operator and formula nodes compute theirs.
+        /// </summary>
+        public override ITask CreateExportTask()
         {
-            return null;
+            return new ActionTask("Grid size", UpdateState);
         }
 
-        public override ITask CreateEmptyOutput()
+        public override ITask CreateLiveTask()
         {
-            return null;
+            return new ActionTask("Grid size", UpdateState);
         }
 
         protected float? GridWidthVertices

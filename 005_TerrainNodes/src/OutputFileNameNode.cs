@@ -15,7 +15,7 @@ namespace TerrainNodes
 			node = activatedNode;
 		}
 
-		public override void RefreshFileName()
+		public override void UpdateState()
 		{
 			// A missing or non-string value counts as empty, so the first name set is compared
 			// against "".
@@ -36,14 +36,17 @@ namespace TerrainNodes
 			return fileName != "";
 		}
 
-		public override ITask CreateEditor()
+		/// <summary>
+		/// The scheduler starts the task it is given, so the node puts its file name out in it.
+		/// </summary>
+		public override ITask CreateExportTask()
 		{
-			return null;
+			return new ActionTask("File name", UpdateState);
 		}
 
-		public override ITask CreateEditorView()
+		public override ITask CreateLiveTask()
 		{
-			return null;
+			return new ActionTask("File name", UpdateState);
 		}
 
 		private IMessageBus MessageBus => ServiceLocator.smethod_1<IMessageBus>();

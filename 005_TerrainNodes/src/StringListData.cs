@@ -78,6 +78,7 @@ namespace TerrainNodes
         #region Public
 
         /// <summary>The current list of strings.</summary>
+        [CurveEditor]
         public List<string> Items
         {
             get

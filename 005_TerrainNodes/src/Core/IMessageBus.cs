@@ -14,6 +14,8 @@ namespace Core
 
 		void imethod_0(ICommand command);
 
+		void Send(ICommand command);
+
 		void Execute(ICommand command);
 	}
 }

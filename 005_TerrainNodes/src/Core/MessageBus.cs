@@ -13,6 +13,8 @@ namespace Core
 
 		public void imethod_0(ICommand command) => Publish(command);
 
+		public void Send(ICommand command) => Publish(command);
+
 		public void Execute(ICommand command) => Publish(command);
 	}
 }

@@ -288,20 +288,23 @@ namespace TerrainNodes
 
 		/// <summary>
 		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
-		/// command when the edit ends; CancelEdit puts the settings back.
+		/// command when the edit ends; CancelEdit puts the settings back. The changes made during
+		/// the edit are kept in ChangeScope, so a node that edits more than its settings (the
+		/// formula's lines and connectors) can take them back and make its own undo step of them.
 		/// </summary>
-		public void BeginEdit()
+		public virtual void BeginEdit()
 		{
 			editStart = Copy(Node.NodeData);
 		}
 
 		public void OnParameterChanged(IGraphNode parameters)
 		{
-			((IAction)CreateParameterCommand(parameters)).Execute();
+			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
 
-		public void EndEdit()
+		public virtual void EndEdit()
 		{
+			ChangeScope.Clear();
 			if (editStart != null)
 			{
 				GridOverrideValue command = new GridOverrideValue(Node, editStart, Node.NodeData, true);
@@ -320,8 +323,19 @@ namespace TerrainNodes
 			History.Execute(action);
 		}
 
-		public void CancelEdit()
+		/// <summary>
+		/// Runs a command as one of the changes of the edit under way.
+		/// </summary>
+		protected void RunCommand(IDescribedCommand command)
 		{
+			ChangeScope.Run((IAction)command);
+		}
+
+		protected ChangeScope ChangeScope { get; } = new ChangeScope();
+
+		public virtual void CancelEdit()
+		{
+			ChangeScope.Clear();
 			if (editStart != null)
 			{
 				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();

@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Diagram;
+using Core;
+using ns1;
+using TerrainNodes;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+using NodeAssembly.Data.Nodes;
+using Xunit;
+
+namespace TerrainApp.Tests.Calculation
+{
+	/// <summary>
+	/// The calculation nodes, as the start registers them and the main window's scheduler computes
+	/// them through the engine's stand-in.
+	/// </summary>
+	public class CalculationTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		public CalculationTests()
+		{
+			app.SetDocument(new Board(), null);
+		}
+
+		private static void Compute()
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
+
+		private NodeBase Drop(NodeModelId type)
+		{
+			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		private void Connect(NodeBase source, int output, NodeBase target, int input)
+		{
+			app.Controller.SelectPort(new SlotPair(new Slot(source, output), new Slot(target, input)));
+		}
+
+		private IExportExecution Controller(NodeBase node) => app.GraphEditor.GetExecution(node);
+
+		/// <summary>
+		/// An edit in the node editor: its changes are one undo step.
+		/// </summary>
+		private void Edit(NodeBase node, System.Action<IExportExecution> edit)
+		{
+			Controller(node).BeginEdit();
+			edit(Controller(node));
+			Controller(node).EndEdit();
+		}
+
+		private void SetFormulas(NodeBase formula, params string[] lines)
+		{
+			Edit(formula, controller => controller.OnParameterChanged(new StringListData { Items = lines.ToList() }));
+		}
+
+		private NodeBase Constant(float value)
+		{
+			NodeBase constant = Drop(NodeModelId.Constant);
+			Edit(constant, controller => controller.OnParameterChanged(new ConstantValue { Value = value }));
+			return constant;
+		}
+
+		private static List<string> Lines(NodeBase formula) => ((StringListData)formula.NodeData).Items;
+
+		[Fact]
+		public void FormulaComputesFromConstantParameterAndGridSizeWhenTheyChange()
+		{
+			// Each node type of the palette computes on its own (or waits for its inputs) without failing.
+			var types = app.NodeTypesByCategory().Single(category => category.Key.Name == "Calculation").Value;
+			Assert.Equal(9, types.Count);
+			types.ForEach(entry => Drop((NodeModelId)entry.Node.Int32_0));
+			Compute();
+			NodeBase constant = Constant(2f);
+			NodeBase parameter = Drop(NodeModelId.Parameter);
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator);
+			NodeBase size = Drop(NodeModelId.GridSize);
+			NodeBase formula = Drop(NodeModelId.Formula);
+			FormulaNode node = (FormulaNode)Controller(formula);
+			Edit(formula, controller =>
+			{
+				node.AddEntry();
+				node.AddEntry();
+				node.ReplaceInput(0, "Input 1", "c");
+				node.ReplaceInput(1, "Input 2", "p");
+				node.ReplaceInput(2, "Input 3", "w");
+			});
+			SetFormulas(formula, "c + p * w");
+			Connect(constant, 8011, formula, 8001);
+			Connect(parameter, 8011, formula, 8002);
+			Connect(perlin, perlin.OutputConnectors.First().Id, size, 9001);
+			Connect(size, 7078, formula, 8003);
+			Compute();
+			Assert.Equal(new object[] { 1024f, 1024f, 1f, 1023f, 1023f }, new[] { 7078, 7079, 7080, 7081, 7082 }.Select(id => size.GetValue(id)));
+			Assert.Equal(2f, formula.GetValue(8011));
+			Edit(parameter, controller => controller.OnParameterChanged(new NumericRange { Value = 3f }));
+			Compute();
+			Assert.Equal(3074f, formula.GetValue(8011));
+			History.Undo();
+			Compute();
+			Assert.Equal(2f, formula.GetValue(8011));
+			History.Redo();
+			Compute();
+			Assert.Equal(3074f, formula.GetValue(8011));
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			NodeBase loaded = opened.Regions.Cast<NodeBase>().Last(n => n.Model.Int32_0 == (int)NodeModelId.Formula);
+			Assert.Equal(new[] { "c + p * w" }, Lines(loaded));
+			Assert.Equal(new[] { "c", "Output 1", "p", "w" }, loaded.Connectors.Select(c => c.Name).OrderBy(n => n));
+			Assert.Equal(3f, ((NumericRange)opened.Regions.Cast<NodeBase>().Last(n => n.Model.Int32_0 == (int)NodeModelId.Parameter).NodeData).Value);
+		}
+
+		[Theory]
+		[InlineData("Input 1 +", "Syntax error: +")]
+		[InlineData("Foo(1)", "Syntax error: Foo(1)")]
+		[InlineData("Min(1)", "Too few arguments: Min")]
+		[InlineData("(1 + 2", "Missing right parenthesis: (")]
+		public void FormulaWithAnErrorShowsItAndDoesNotCompute(string line, string error)
+		{
+			NodeBase formula = Drop(NodeModelId.Formula);
+			NodeBase plus = Drop(NodeModelId.PlusOperator);
+			Connect(Constant(1f), 8011, formula, 8001);
+			Connect(formula, 8011, plus, 8001);
+			SetFormulas(formula, line);
+			Compute();
+			Assert.Null(formula.GetValue(8011));
+			Assert.NotEqual(NodeState.Changed, formula.State);
+			Assert.NotEqual(NodeState.Changed, plus.State);
+			FormulaEditor editor = (FormulaEditor)Controller(formula).CreateControl(null, false);
+			Assert.Equal("Output 1 = " + line + ": " + error, editor.DescribeLine(0));
+		}
+
+		[Fact]
+		public void FormulaLinesAreAddedShiftedRenamedAndRemovedAsOneUndoStep()
+		{
+			NodeBase formula = Drop(NodeModelId.Formula);
+			NodeBase plus = Drop(NodeModelId.PlusOperator);
+			FormulaNode node = (FormulaNode)Controller(formula);
+			SetFormulas(formula, "1");
+			Connect(formula, 8011, plus, 8001);
+			Edit(formula, controller =>
+			{
+				node.AppendEntry();
+				node.AppendEntry();
+				node.ReplaceOutput(0, "Output 1", "one");
+				node.ShiftEntry(0);
+				node.RemoveEntry(2);
+			});
+			Assert.Equal(new[] { "", "1" }, Lines(formula));
+			Assert.Equal(new[] { "Output 2", "one" }, new[] { node.GetOutputName(0), node.GetOutputName(1) });
+			Assert.Equal(8012, plus.FindFirstLink(8001).Index);
+			History.Undo();
+			Assert.Equal(new[] { "1" }, Lines(formula));
+			Assert.Equal(new[] { 8011 }, formula.Connectors.Where(c => c.Kind == ElementKind.Output).Select(c => c.Id));
+			Assert.Equal("Output 1", node.GetOutputName(0));
+			Assert.Equal(8011, plus.FindFirstLink(8001).Index);
+			History.Redo();
+			Assert.Equal(new[] { "", "1" }, Lines(formula));
+			Assert.Equal(8012, plus.FindFirstLink(8001).Index);
+			// An edit taken back leaves nothing to undo.
+			Controller(formula).BeginEdit();
+			node.AppendEntry();
+			Controller(formula).CancelEdit();
+			Assert.Equal(2, Lines(formula).Count);
+			Assert.Equal(2, node.OutputCount);
+		}
+
+		[Theory]
+		[InlineData(NodeModelId.PlusOperator, 5e12f, 1f, 1e12f)]
+		[InlineData(NodeModelId.MinusOperator, 2f, 5f, -3f)]
+		[InlineData(NodeModelId.MultiplyOperator, -1e12f, 10f, -1e12f)]
+		[InlineData(NodeModelId.DivideOperator, 1f, 0f, 1e12f)]
+		[InlineData(NodeModelId.DivideOperator, 0f, 0f, 0f)]
+		[InlineData(NodeModelId.MinusOperator, 2f, float.NaN, 2f)]
+		public void OperatorsClampTheirResult(NodeModelId type, float a, float b, float expected)
+		{
+			NodeBase node = Drop(type);
+			Connect(Constant(a), 8011, node, 8001);
+			// An unlinked input counts as 0.
+			if (!float.IsNaN(b))
+			{
+				Connect(Constant(b), 8011, node, 8002);
+			}
+			Compute();
+			Assert.Equal(expected, node.GetValue(8011));
+		}
+
+		[Fact]
+		public void FileNameNodePutsOutItsFileName()
+		{
+			NodeBase fileName = Drop(NodeModelId.FileName);
+			List<FileNameChangedCommand> notices = new List<FileNameChangedCommand>();
+			System.Action<Core.ICommand> listen = command => { if (command is FileNameChangedCommand notice) notices.Add(notice); };
+			ServiceLocator.Resolve<IMessageBus>().CommandPublished += listen;
+			Edit(fileName, controller => controller.OnParameterChanged(new FileSettings { FileName = "terrain.raw" }));
+			Compute();
+			ServiceLocator.Resolve<IMessageBus>().CommandPublished -= listen;
+			Assert.Equal("terrain.raw", fileName.GetValue(13001));
+			Assert.Equal(NodeState.Changed, fileName.State);
+			Assert.Equal("terrain.raw", notices.Last().SecondaryLabel);
+		}
+	}
+}
