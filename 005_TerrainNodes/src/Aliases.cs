@@ -60,3 +60,7 @@ global using CommandBase = App.Diagram.CommandBase;
 global using ConnectorChangeItem = TerrainNodes.ConnectorBounds;
 global using DisconnectAction = App.Diagram.DeleteComponentNode;
 global using ActionGroup = ns1.CompositeAction;
+global using ParameterEditor = TerrainNodes.CommandHandler;
+global using ConstantEditor = TerrainNodes.CommandHandler;
+global using GridSizeEditor = TerrainNodes.GridDimensionsNode;
+global using MaskHolder = Core.ParameterBase;

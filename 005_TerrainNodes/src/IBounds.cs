@@ -60,8 +60,31 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// Raised without arguments, so handlers must re-read whichever properties they need.
+		/// The range a generated shader clamps a height output to (ShaderGenerator, BoundsKind.Height).
 		/// </summary>
+		float Single_2
+		{
+			get;
+		}
+
+		float Single_3
+		{
+			get;
+		}
+
+		/// <summary>
+		/// The range a generated shader clamps a mask output to (ShaderGenerator, BoundsKind.Mask).
+		/// </summary>
+		float Single_4
+		{
+			get;
+		}
+
+		float Single_5
+		{
+			get;
+		}
+
 		/// <summary>
 		/// The range of a grid's width and height in cells, and of its cell size in metres.
 		/// </summary>
@@ -85,6 +108,9 @@ namespace TerrainNodes
 			get;
 		}
 
+		/// <summary>
+		/// Raised without arguments, so handlers must re-read whichever properties they need.
+		/// </summary>
 		event Action Changed;
 	}
 }

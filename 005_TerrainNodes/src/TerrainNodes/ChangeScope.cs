@@ -3,38 +3,34 @@ using System.Collections.Generic;
 namespace TerrainNodes
 {
 	/// <summary>
-	/// The commands an edit of a node has run so far, newest last: the edit's end makes one
-	/// undoable step of them, a cancel takes them back.
+	/// The changes made while a node is being edited, in the order they were made; each is done
+	/// when it is added and can be taken back, the last first.
 	/// </summary>
 	public sealed class ChangeScope
 	{
 		private readonly List<IAction> changes = new List<IAction>();
 
-		public void Add(IAction change)
-		{
-			changes.Add(change);
-		}
-
 		public List<IAction> GetChanges() => changes;
 
 		public bool HasChanges() => changes.Count > 0;
 
-		/// <summary>
-		/// Takes the newest change back and forgets it.
-		/// </summary>
+		public void Run(IAction change)
+		{
+			change.Execute();
+			changes.Add(change);
+		}
+
 		public void RevertLast()
 		{
-			IAction change = changes[changes.Count - 1];
+			changes[changes.Count - 1].Undo();
 			changes.RemoveAt(changes.Count - 1);
-			change.Undo();
 		}
+
+		public void Clear() => changes.Clear();
 
 		/// <summary>
 		/// Forgets the changes after the first count, leaving them in place.
 		/// </summary>
-		public void Reset(int count)
-		{
-			changes.RemoveRange(count, changes.Count - count);
-		}
+		public void Reset(int count) => changes.RemoveRange(count, changes.Count - count);
 	}
 }

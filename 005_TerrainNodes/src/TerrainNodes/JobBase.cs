@@ -301,19 +301,19 @@ namespace TerrainNodes
 		/// <summary>
 		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
 		/// command when the edit ends: the changes are taken back and the final settings applied
-		/// in one step. CancelEdit puts the settings back.
+		/// in one step. CancelEdit puts the settings back. The changes made during the edit are
+		/// kept in ChangeScope, so a node that edits more than its settings (the formula's lines
+		/// and connectors) can take them back and make its own undo step of them.
 		/// </summary>
 		public virtual void BeginEdit()
 		{
 			storedData = Copy(Node.NodeData);
-			ChangeScope.Reset(0);
+			ChangeScope.Clear();
 		}
 
 		public void OnParameterChanged(IGraphNode parameters)
 		{
-			IAction change = (IAction)CreateParameterCommand(parameters);
-			change.Execute();
-			ChangeScope.Add(change);
+			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
 
 		public void ApplyEdit(IGraphNode parameters) => OnParameterChanged(parameters);
@@ -343,6 +343,14 @@ namespace TerrainNodes
 			History.Execute(PrepareCommand(command));
 		}
 
+		/// <summary>
+		/// Runs a command as one of the changes of the edit under way.
+		/// </summary>
+		protected void RunCommand(IDescribedCommand command)
+		{
+			ChangeScope.Run((IAction)command);
+		}
+
 		public IAction PrepareCommand(IDescribedCommand command)
 		{
 			return CommandRequested?.Invoke(command, Node) ?? (IAction)command;
@@ -352,7 +360,7 @@ namespace TerrainNodes
 		{
 			if (ChangeScope.HasChanges())
 			{
-				ChangeScope.Reset(0);
+				ChangeScope.Clear();
 				((IAction)CreateBindingFromOwner()).Execute();
 			}
 			storedData = null;
