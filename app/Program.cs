@@ -41,6 +41,7 @@ namespace TerrainApp
 			ServiceLocator.Register<IEventBus>(new SessionEvents());
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
+			ServiceLocator.Register(new PythonTaskService());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -62,6 +63,8 @@ namespace TerrainApp
 		/// </summary>
 		private static IEnumerable<object> NodeFactories()
 		{
+			yield return new CustomNodeFactory();
+			yield return new ComponentGraphBuilder();
 			yield return new TerrainGeneratorFactory();
 			yield return new CalculationNodeFactory();
 		}

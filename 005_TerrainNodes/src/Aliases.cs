@@ -64,3 +64,4 @@ global using ParameterEditor = TerrainNodes.CommandHandler;
 global using ConstantEditor = TerrainNodes.CommandHandler;
 global using GridSizeEditor = TerrainNodes.GridDimensionsNode;
 global using MaskHolder = Core.ParameterBase;
+global using ValueRange = ns1.ValueRange;

@@ -25,9 +25,9 @@ namespace TerrainNodes
 		/// Binding returns the inner command's action, so the returned action publishes none of
 		/// this wrapper's messages.
 		/// </summary>
-		public IAction Bind(object target)
+		public IAction Rebind(object target)
 		{
-			return inner.Bind(target);
+			return inner.Rebind(target);
 		}
 
 		public void Execute()

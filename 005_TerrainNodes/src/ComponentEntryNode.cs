@@ -184,12 +184,12 @@ namespace TerrainNodes
 		/// </summary>
 		protected float GetClampedFloatInput(NodeBase host, ConnectorId connector, float value, float min, float max)
 		{
-			return MathUtil.Clamp(host.GetFloatValue(connector) ?? value, min, max);
+			return GetClampedValue(host, connector, value, min, max);
 		}
 
 		protected int GetClampedIntInput(NodeBase host, ConnectorId connector, int value, int min, int max)
 		{
-			return (int)MathUtil.Clamp(host.GetFloatValue(connector) ?? value, min, max);
+			return (int)GetClampedValue(host, connector, value, min, max);
 		}
 
 		protected SecondaryNodeBase Host => (SecondaryNodeBase)base.Node.NodeData;

@@ -34,9 +34,9 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Changes
         //---------------------------------------------------------------------------
-        public override void OnInputsChanged()
+        public override void RefreshRanges()
         {
-            base.OnInputsChanged();
+            base.RefreshRanges();
 
             ResetShader();
         }
@@ -44,9 +44,9 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Changes
         //---------------------------------------------------------------------------
-        public override void OnOutputsChanged()
+        public override void ReapplyConnectors()
         {
-            base.OnOutputsChanged();
+            base.ReapplyConnectors();
 
             ResetShader();
         }
@@ -69,7 +69,7 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Overrides
         //---------------------------------------------------------------------------
-        public override void UpdateLayout()
+        public override void Refresh()
         {
             ApplyLayout();
         }
@@ -77,12 +77,12 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Overrides
         //---------------------------------------------------------------------------
-        public override IDescribedCommand CreateUpdateCommand(IGraphNode previous, Boolean isInitial = true)
+        public override IDescribedCommand CreateParameterCommand(IGraphNode previous, Boolean isInitial = true)
         {
             // The initial update records no log entries; later updates pair the base command with
             // script-change log entries so undo and redo restore the logged script text.
             var flag = !isInitial;
-            var command = base.CreateUpdateCommand(previous, isInitial);
+            var command = base.CreateParameterCommand(previous, isInitial);
             if (flag)
             {
                 // The previous settings are assumed to be a NeighborhoodScriptNode; any other type
@@ -192,7 +192,7 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Execution
         //---------------------------------------------------------------------------
-        public override void Prepare()
+        public override void PrepareExport()
         {
             // These flags are copied from the script settings before base.Prepare runs, which may
             // depend on them.
@@ -202,9 +202,9 @@ namespace TerrainNodes
             // CreateTask.
             UseUnlimitedNeighborhood = scriptNode.Instance.UnlimitedNeighborhood && FitsOnGpu;
             IsActive = scriptNode.Instance.UseMinMax;
-            OutputsHeight = ProducesHeight;
+            UseColorMap = HasPrimaryTerrain;
 
-            base.Prepare();
+            base.PrepareExport();
 
             // The shader is only loaded or compiled when the node has at least one input and every
             // input is connected; otherwise ranges are refreshed and the node goes idle without
@@ -256,7 +256,7 @@ namespace TerrainNodes
             // is built would disagree about which path runs.
             if (scriptNode.Instance.UnlimitedNeighborhood && !FitsOnGpu)
             {
-                return base.CanApplyFallbackSubpart(kind, subpart);
+                return base.IsSubpartUpToDate(kind, subpart);
             }
             else
             {
@@ -273,7 +273,7 @@ namespace TerrainNodes
             // the base class fallback task.
             if (scriptNode.Instance.UnlimitedNeighborhood && !FitsOnGpu)
             {
-                return base.CreateFallbackTask(kind, subpart);
+                return base.CombineInputTasks(kind, subpart);
             }
             else
             {
@@ -287,7 +287,7 @@ namespace TerrainNodes
                 // parameter node and passed to the shader as a float, in the same order that
                 // CompileShader uses for parameter names.
                 var parameters = ParameterNodes.Select(parameterNode => (Single)parameterNode.GetValue<int>(parameterNode.InputConnectors.First().Id)).ToArray();
-                var cellSize = Tile.CellSize;
+                var cellSize = OutputTileInfo.CellSize;
                 var useNeighborhood = scriptNode.Instance.UseNeighborhood;
                 var unlimitedNeighborhood = scriptNode.Instance.UnlimitedNeighborhood;
 
@@ -365,7 +365,7 @@ namespace TerrainNodes
         {
             get
             {
-                var tile = Tile;
+                var tile = OutputTileInfo;
                 // The product of columns and rows is compared with MaxGpuCells, so an 8192 by 8192
                 // tile (67108864 cells) still fits, while 8193 by 8192 does not.
                 return tile.Columns * tile.Rows <= MaxGpuCells;
@@ -387,58 +387,58 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override Boolean ProducesHeight { get { return HasInputs && FirstInput.KindValue == 0; } }
+        public override Boolean HasPrimaryTerrain { get { return HasInputs && FirstInput.KindValue == 0; } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override Boolean ProducesMask { get { return HasInputs && FirstInput.KindValue == 1; } }
+        public override Boolean HasPrimaryMask { get { return HasInputs && FirstInput.KindValue == 1; } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override Boolean ProducesColor { get { return HasInputs && FirstInput.KindValue == 3; } }
+        public override Boolean HasPrimaryColorMap { get { return HasInputs && FirstInput.KindValue == 3; } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override Boolean ProducesVector { get { return HasInputs && FirstInput.KindValue == 5; } }
+        public override Boolean HasPrimaryVectorMap { get { return HasInputs && FirstInput.KindValue == 5; } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override GridHandle HeightGrid { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
+        public override GridHandle PrimaryTerrain { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override GridHandle MaskGrid { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
+        public override GridHandle PrimaryMask { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override GridHandle ColorGrid { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
+        public override GridHandle PrimaryColorMap { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        public override GridHandle VectorGrid { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
+        public override GridHandle PrimaryVectorMap { get { return GetGrid(ConnectorExtensions.GetConnectorId(FirstInput)); } protected set { SetGrid(ConnectorExtensions.GetConnectorId(FirstInput), value); } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        protected override ConnectorId FlowConnectorId { get { return ConnectorExtensions.GetConnectorId(Node.OutputDefinitions.First(connector => ConnectorExtensions.IsFlowKind(connector))); } }
+        protected override ConnectorId PrimaryOutputConnector { get { return ConnectorExtensions.GetConnectorId(Node.OutputDefinitions.First(connector => ConnectorExtensions.IsFlowKind(connector))); } }
 
         //---------------------------------------------------------------------------
         // Overridden properties
         //---------------------------------------------------------------------------
-        protected override ConnectorId PrimaryConnectorId { get { return ConnectorExtensions.GetConnectorId(FirstInput); } }
+        protected override ConnectorId PrimaryInputConnector { get { return ConnectorExtensions.GetConnectorId(FirstInput); } }
         #endregion
         #region *** Tile ***
         //---------------------------------------------------------------------------
         // Tile
         //---------------------------------------------------------------------------
-        public override TileInfo Tile
+        public override TileInfo OutputTileInfo
         {
             get
             {
@@ -458,7 +458,7 @@ namespace TerrainNodes
         //---------------------------------------------------------------------------
         // Readiness
         //---------------------------------------------------------------------------
-        protected override Boolean IsFirstInputLinked { get { return HasInputs && IsConnectorLinked(FirstInput); } }
+        protected override Boolean IsConnectorPresent { get { return HasInputs && IsConnectorLinked(FirstInput); } }
         #endregion
 
         /// <summary>
@@ -479,8 +479,8 @@ namespace TerrainNodes
         /// </summary>
         private CompileResult CompileShader(NeighborhoodScriptNode settings, out FormulaException error)
         {
-            var depositionNames = DepositionNodes.Select(depositionNode => ((Graph.BaseNode) depositionNode).Name).ToArray();
-            var parameterNames = ParameterNodes.Select(parameterNode => ((Graph.BaseNode) parameterNode).Name).ToArray();
+            var depositionNames = DepositionNodes.Select(depositionNode => ((Shape) depositionNode).Name).ToArray();
+            var parameterNames = ParameterNodes.Select(parameterNode => ((Shape) parameterNode).Name).ToArray();
             var textures = ScatterNodes.Select(CreateOutputTexture).ToArray();
             var options = new ParserOptions
             {
@@ -542,13 +542,13 @@ namespace TerrainNodes
         {
             var layout = Node.Entry.Layout;
             layout.Arrange(Node.Connectors);
-            ((Graph.BaseNode)Node).Size = layout.Size;
+            ((Shape)Node).Size = layout.Size;
 
-            if (Node.Entry.Visual != null)
+            if (Node.Entry.Header != null)
             {
-                Node.Entry.Visual.InputAnchor = layout.InputAnchor;
-                Node.Entry.Visual.OutputAnchor = layout.OutputAnchor;
-                Node.Entry.Visual.ParameterAnchor = layout.ParameterAnchor;
+                Node.Entry.Header.TopAnchor = layout.TopRegion;
+                Node.Entry.Header.MiddleAnchor = layout.BottomRegion;
+                Node.Entry.Header.BottomAnchor = layout.PreviewRegion;
             }
         }
 
@@ -597,7 +597,7 @@ namespace TerrainNodes
             {
                 // Parameter connectors whose linked node's model is not IPreviewable are left out
                 // of both names and values.
-                return Node.ParameterConnectors.OrderBy(connector => connector.Id).Select(GetParameterNode).Where(parameterNode => parameterNode.Model is IPreviewable);
+                return Node.ParameterConnectors.OrderBy(connector => connector.Id).Select(GetParameterNode).Where(parameterNode => parameterNode.NodeData is IPreviewable);
             }
         }
         private IEnumerable<ActivatedNode<ScatterNode>> ScatterNodes
@@ -635,7 +635,7 @@ namespace TerrainNodes
 
         private ValueRange GetOutputRange(ConnectorId connectorId)
         {
-            return new ValueRange(GetConnectorGrid(TaskKind.Default, TaskKind.Default, connectorId).GetRange());
+            return new ValueRange(GridOperations.GetGridMinValue(GetGrid(connectorId)), GridOperations.GetGridMaxValue(GetGrid(connectorId)), 0f);
         }
 
         private GridHandle GetInputGrid(ConnectorId connectorId)
@@ -650,7 +650,7 @@ namespace TerrainNodes
 
         private OutputTexture CreateOutputTexture(ActivatedNode<ScatterNode> scatterNode)
         {
-            return new OutputTexture(GetBoundsKind(scatterNode), ((Graph.BaseNode) scatterNode).Name);
+            return new OutputTexture(GetBoundsKind(scatterNode), ((Shape) scatterNode).Name);
         }
 
         private GraphNode GetLinkedNode(ConnectorDefinition connector)

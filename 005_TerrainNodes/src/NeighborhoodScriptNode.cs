@@ -85,6 +85,11 @@ public sealed class NeighborhoodScriptNode : GridModifierBase, IBatchInfo, ICopy
     }
 
     [CurveEditor]
+    /// <summary>
+    /// The custom node the script runs in.
+    /// </summary>
+    public GraphNode GraphNode => this.TargetNode;
+
     public GraphNode TargetNode
     {
         get => this.targetNode;

@@ -149,6 +149,17 @@ namespace TerrainNodes
 
         public GridHandle TargetGrid => PrimaryOutput;
 
+        protected GridHandle GetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        protected void ClearOutputs() => DeleteAllGridContent(null);
+
+        protected void SetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId, GridHandle grid) => SetConnectorGrid(connectorId, grid);
+
+        /// <summary>
+        /// The tile of the first grid input, or null where it holds none.
+        /// </summary>
+        protected TileInfo GetInputTile() => CreateGridSettings();
+
         public GridHandle imethod_33(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
         public virtual bool HasPrimaryTerrain

@@ -33,7 +33,7 @@ namespace TerrainNodes
 		/// The stored snapshots are copied again for the new target, so the clone never shares data
 		/// with this action.
 		/// </summary>
-		public virtual IAction CloneFor(object target)
+		public virtual IAction Rebind(object target)
 		{
 			return new NodeToggle((NodeBase)target, this.oldData, this.newData);
 		}

@@ -19,7 +19,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return (GridModifierBase)this.Node.Model;
+				return (GridModifierBase)this.Node.NodeData;
 			}
 		}
 
@@ -37,26 +37,26 @@ namespace TerrainNodes
 			this.UpdateBounds();
 			// The handler is removed in Dispose so the shared bounds service does not keep this
 			// node alive.
-			this.Bounds.BoundsChanged += this.UpdateBounds;
+			this.Bounds.Changed += this.UpdateBounds;
 			// Results are not cached, so every run executes the script again.
 			this.CachesResult = false;
 		}
 
 		public override void Dispose()
 		{
-			this.Bounds.BoundsChanged -= this.UpdateBounds;
+			this.Bounds.Changed -= this.UpdateBounds;
 			base.Dispose();
 		}
 
-		public override void ResetState()
+		public override void ResetResults()
 		{
-			base.ResetState();
+			base.ResetResults();
 			this.CurrentRunState = RunState.Idle;
 		}
 
-		public override void ClearState()
+		public override void ClearGridContent()
 		{
-			base.ClearState();
+			base.ClearGridContent();
 			this.CurrentRunState = RunState.Idle;
 		}
 
@@ -205,13 +205,13 @@ namespace TerrainNodes
 			this.scriptNode.Instance.Column = width;
 		}
 
-		public override IDescribedCommand GetConnection(IGraphNode node, bool allowToggle = true)
+		public override IDescribedCommand CreateParameterCommand(IGraphNode node, bool allowToggle = true)
 		{
 			// Without toggling, the base command is paired with script-changed log entries for the
 			// new and old script, so undo and redo each log their script.
 			if (!allowToggle)
 			{
-				IDescribedCommand command = base.GetConnection(node, allowToggle);
+				IDescribedCommand command = base.CreateParameterCommand(node, allowToggle);
 				ICommand newScriptMessage = new NodeLogEntry(NodeLogEvent.ScriptChanged, this.NodeId, ((ScriptNode)node).Script);
 				ICommand oldScriptMessage = new NodeLogEntry(NodeLogEvent.ScriptChanged, this.NodeId, this.scriptNode.Instance.Script);
 				return new CommandPair(command, newScriptMessage, oldScriptMessage);
@@ -223,7 +223,7 @@ namespace TerrainNodes
 			{
 				return new NodeToggle(this.scriptNode, this.scriptNode.Instance, node);
 			}
-			return base.GetConnection(node, allowToggle);
+			return base.CreateParameterCommand(node, allowToggle);
 		}
 
 		public NodeResult SetScript(string nodeId, string script)
@@ -243,14 +243,14 @@ namespace TerrainNodes
 			return NodeResult.NotHandled;
 		}
 
-		public override void SyncFromSource()
+		public override void Refresh()
 		{
 			this.SyncLayout();
 		}
 
-		public override void RefreshOutputs()
+		public override void UpdateGridSettings()
 		{
-			base.RefreshOutputs();
+			base.UpdateGridSettings();
 			// If any output connector has no value yet, the outputs are cleared and the node waits
 			// as Pending instead of compiling.
 			if (this.Node.OutputConnectors.Any(this.IsOutputMissing))
@@ -334,7 +334,7 @@ namespace TerrainNodes
 			return NodeResult.NotHandled;
 		}
 
-		public override bool CanRun()
+		public override bool CanRunExport()
 		{
 			if (!this.PythonService.IsAvailable)
 			{
@@ -347,29 +347,29 @@ namespace TerrainNodes
 			return GridTaskRunner.CanStartPythonTask(array, array.Length);
 		}
 
-		public override ITask CreateTask()
+		public override ITask CreateExportTask()
 		{
 			string script = this.scriptNode.Instance.Script;
 			GridHandle[] copyGrids = (from outputNode in this.CopyOutputNodes
 			select (GridHandle)outputNode.GetValue<int>(outputNode.InputConnectors.First<ConnectorDefinition>().Id)).ToArray<GridHandle>();
 			string[] copyNames = (from outputNode in this.CopyOutputNodes
-			select ((BaseNode)outputNode).Name).ToArray<string>();
+			select ((Shape)outputNode).Name).ToArray<string>();
 			GridHandle[] inputGrids = (from inputNode in this.GridInputNodes
 			select (GridHandle)inputNode.GetValue<int>(inputNode.OutputConnectors.First<ConnectorDefinition>().Id)).ToArray<GridHandle>();
 			string[] inputNames = (from inputNode in this.GridInputNodes
-			select ((BaseNode)inputNode).Name).ToArray<string>();
+			select ((Shape)inputNode).Name).ToArray<string>();
 			string[] floatOutputNames = (from outputNode in this.FloatOutputNodes
-			select ((BaseNode)outputNode).Name).ToArray<string>();
+			select ((Shape)outputNode).Name).ToArray<string>();
 			float[] customValues = (from inputNode in this.CustomInputNodes
 			select (float)inputNode.GetValue<int>(inputNode.OutputConnectors.First<ConnectorDefinition>().Id)).ToArray<float>();
 			string[] customNames = (from inputNode in this.CustomInputNodes
-			select ((BaseNode)inputNode).Name).ToArray<string>();
+			select ((Shape)inputNode).Name).ToArray<string>();
 			string[] fileOutputNames = (from outputNode in this.FileNameOutputNodes
-			select ((BaseNode)outputNode).Name).ToArray<string>();
+			select ((Shape)outputNode).Name).ToArray<string>();
 			string[] constantValues = (from inputNode in this.ConstantInputNodes
 			select (string)inputNode.GetValue<int>(inputNode.OutputConnectors.First<ConnectorDefinition>().Id)).ToArray<string>();
 			string[] constantNames = (from inputNode in this.ConstantInputNodes
-			select ((BaseNode)inputNode).Name).ToArray<string>();
+			select ((Shape)inputNode).Name).ToArray<string>();
 			// Each name array is passed alongside its values and its length, so each values array
 			// and its names array must be built from the same node sequence.
 			FullLoadTask task = new FullLoadTask(GridTaskRunner.CreateCustomPythonTask(script, copyGrids, copyNames, copyGrids.Length, inputGrids, inputNames, inputGrids.Length, floatOutputNames, floatOutputNames.Length, customValues, customNames, customValues.Length, fileOutputNames, fileOutputNames.Length, constantValues, constantNames, constantValues.Length));
@@ -377,11 +377,11 @@ namespace TerrainNodes
 			// when it finishes.
 			task.Started += this.OnTaskStarted;
 			task.Completed += this.OnTaskCompleted;
-			task.Aborted += this.OnTaskAborted;
+			task.Cancelled += this.OnTaskAborted;
 			return task;
 		}
 
-		public override bool CanStartCopyTask()
+		public override bool CanRunLive()
 		{
 			List<GridHandle> list = new List<GridHandle>();
 			foreach (NodeBase outputNode in this.CopyOutputNodes)
@@ -396,7 +396,7 @@ namespace TerrainNodes
 			return GridTaskRunner.CanStartPythonTask(list.ToArray(), list.Count);
 		}
 
-		public override ITask CreateGridTaskBatch()
+		public override ITask CreateLiveTask()
 		{
 			List<ITask> list = new List<ITask>();
 			foreach (NodeBase outputNode in this.CopyOutputNodes)
@@ -421,7 +421,7 @@ namespace TerrainNodes
 			CombinedInputTask batch = new CombinedInputTask(list);
 			batch.Started += this.OnBatchStarted;
 			batch.Completed += this.OnBatchCompleted;
-			batch.Aborted += this.OnBatchAborted;
+			batch.Cancelled += this.OnBatchAborted;
 			return batch;
 		}
 
@@ -504,7 +504,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override TileInfo GridTile
+		public override TileInfo OutputTileInfo
 		{
 			get
 			{
@@ -663,10 +663,10 @@ namespace TerrainNodes
 
 		private void UpdateBounds()
 		{
-			this.MinGridWidth = this.Bounds.MinSize;
+			this.MinGridWidth = this.Bounds.MinGridSize;
 			// MinGridHeight takes the upper size bound, which GetWidth and GetHeight use as their
 			// maximum.
-			this.MinGridHeight = this.Bounds.MaxSize;
+			this.MinGridHeight = this.Bounds.MaxGridSize;
 			this.MinCellSize = this.Bounds.MinCellSize;
 			this.MaxCellSize = this.Bounds.MaxCellSize;
 		}
@@ -675,12 +675,12 @@ namespace TerrainNodes
 		{
 			IConnectorLayout layout = this.Node.Entry.Layout;
 			layout.Arrange(this.Node.Connectors);
-			((BaseNode)this.Node).Size = layout.Size;
-			if (this.Node.Entry.Frame != null)
+			((Shape)this.Node).Size = layout.Size;
+			if (this.Node.Entry.Header != null)
 			{
-				this.Node.Entry.Frame.HeaderAnchor = layout.HeaderAnchor;
-				this.Node.Entry.Frame.InputAnchor = layout.InputAnchor;
-				this.Node.Entry.Frame.OutputAnchor = layout.OutputAnchor;
+				this.Node.Entry.Header.TopAnchor = layout.TopRegion;
+				this.Node.Entry.Header.MiddleAnchor = layout.BottomRegion;
+				this.Node.Entry.Header.BottomAnchor = layout.PreviewRegion;
 			}
 		}
 
@@ -692,7 +692,7 @@ namespace TerrainNodes
 		private void ResetFloatOutput(NodeBase outputNode, int index)
 		{
 			int key = outputNode.IncomingLinks.First<ConnectorLink>().ConnectorId;
-			if (this.Node.GetValue<int>(key) == null || !((BaseNode)this.Node).PreserveOutputs)
+			if (this.Node.GetValue<int>(key) == null || !this.Node.PreserveOutputs)
 			{
 				this.Node.SetValue<int>(key, 0f);
 			}
@@ -701,7 +701,7 @@ namespace TerrainNodes
 		private void ResetFileNameOutput(NodeBase outputNode, int index)
 		{
 			int key = outputNode.IncomingLinks.First<ConnectorLink>().ConnectorId;
-			if (this.Node.GetValue<int>(key) == null || !((BaseNode)this.Node).PreserveOutputs)
+			if (this.Node.GetValue<int>(key) == null || !this.Node.PreserveOutputs)
 			{
 				this.Node.SetValue<int>(key, "");
 			}

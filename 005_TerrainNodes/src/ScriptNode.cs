@@ -55,6 +55,17 @@ public sealed class ScriptNode : GridModifierBase, IBatchInfo, ICopyable, IGraph
         set => this.targetNode = value;
     }
 
+    GraphNode IGridCell.Node
+    {
+        get => this.TargetNode;
+        set => this.TargetNode = value;
+    }
+
+    /// <summary>
+    /// The custom node the script runs in.
+    /// </summary>
+    public GraphNode HostNode => this.TargetNode;
+
     [Hidden, CurveEditor]
     public bool IsVisible => true;
 }

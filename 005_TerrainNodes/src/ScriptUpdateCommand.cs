@@ -31,7 +31,7 @@ namespace TerrainNodes
 		/// <summary>
 		/// Produces a copy aimed at another node instance that keeps the same old and new values.
 		/// </summary>
-		public IAction Bind(object target)
+		public IAction Rebind(object target)
 		{
 			return new ScriptUpdateCommand((ActivatedNode<NeighborhoodScriptNode>)target, oldScript, newScript, oldColumn, newColumn);
 		}

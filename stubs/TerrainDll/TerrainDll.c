@@ -569,6 +569,10 @@ void *CreateCustomGpuTask(void *shader, void **inputs, int inputCount, void **ou
 
 /* ---- Python scripts: they compile and run without error ---- */
 
+void PythonInit(BOOL value) { }
+void PythonClose(void) { }
+void PythonWorkerThreadStart(void) { }
+
 char *CompilePythonScript(const char *script) { return copyText(""); }
 BOOL CanStartPythonTask(void **grids, int count) { return count >= 0; }
 void *CreateCopyGridTaskForPython(void *output, void *input) { return copyTask(output, input, NULL); }

@@ -62,6 +62,8 @@ namespace App.Diagram
 
 		public ElementKind Direction => Kind;
 
+		public int KindValue => Channel;
+
 		/// <summary>
 		/// A connector a node gained of its own (not from its type) is saved with the node.
 		/// </summary>

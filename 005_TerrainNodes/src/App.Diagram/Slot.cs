@@ -12,5 +12,11 @@ namespace App.Diagram
 		public int ConnectorIndex => Index;
 
 		public ConnectorModel Definition => Vertex;
+
+		public WorldState SourceNode => Edge;
+
+		public WorldState OtherNode => Edge;
+
+		public int ConnectorId => Index;
 	}
 }

@@ -24,6 +24,11 @@ namespace App.Diagram
 
 			public bool IsIndeterminate;
 
+			/// <summary>
+			/// What Progress counts up to (100 for a percentage).
+			/// </summary>
+			public float Total;
+
 			public bool IsUnknown { get => IsIndeterminate; set => IsIndeterminate = value; }
 
 			public float Time { get => GridCost; set => GridCost = value; }
@@ -137,6 +142,24 @@ namespace App.Diagram
 		public IEnumerable<ConnectorModel> IEnumerable_7 => NodesWithLinks;
 
 		public IEnumerable<ConnectorModel> Definitions => AllNodes;
+
+		/// <summary>
+		/// Nodes of a type marked so (the Python script node) keep the values of their outputs
+		/// between runs.
+		/// </summary>
+		public bool PreserveOutputs => Model.Boolean_1;
+
+		public IEnumerable<ConnectorModel> ConnectedInputs => ForwardNodes.Where(connector => ContainsLinks(connector.Id));
+
+		public IEnumerable<ConnectorModel> OutputDefinitions => ForwardNodesKind1;
+
+		/// <summary>
+		/// A script node's connectors: its inputs (values and parameters it reads) and its outputs
+		/// (textures it writes).
+		/// </summary>
+		public IEnumerable<ConnectorModel> ParameterConnectors => ForwardNodes;
+
+		public IEnumerable<ConnectorModel> TextureConnectors => ForwardNodesKind1;
 
 		/// <summary>
 		/// The links into the node's inputs and parameters.

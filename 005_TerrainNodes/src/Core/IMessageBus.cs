@@ -17,5 +17,7 @@ namespace Core
 		void Send(ICommand command);
 
 		void Execute(ICommand command);
+
+		void Dispatch(ICommand command);
 	}
 }

@@ -16,5 +16,7 @@ namespace Core
 		public void Send(ICommand command) => Publish(command);
 
 		public void Execute(ICommand command) => Publish(command);
+
+		public void Dispatch(ICommand command) => Publish(command);
 	}
 }

@@ -32,6 +32,8 @@ namespace TerrainNodes
 
 		protected bool Boolean_0 { get => IsCachingEnabled; set => IsCachingEnabled = value; }
 
+		protected bool CachesResult { get => IsCachingEnabled; set => IsCachingEnabled = value; }
+
 		/// <summary>
 		/// A copy of the settings as they were when the edit began.
 		/// </summary>
@@ -72,6 +74,11 @@ namespace TerrainNodes
 		public ns1.CommandExecutor Context => ServiceLocator.Get<ns1.CommandExecutor>();
 
 		public ns1.CommandExecutor History => Context;
+
+		/// <summary>
+		/// Where the node's notices go.
+		/// </summary>
+		protected IMessageBus Dispatcher => ServiceLocator.Get<IMessageBus>();
 
 		/// <summary>
 		/// The connectors whose links the scheduler follows upstream: the linked inputs.
@@ -401,6 +408,19 @@ namespace TerrainNodes
 		}
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+		/// <summary>
+		/// The value linked to another node's connector (a component or custom node's), or value
+		/// where none is linked or the node has no such connector, within [min, max].
+		/// </summary>
+		public float GetClampedValue(NodeBase node, ConnectorId connectorId, float value, float min, float max)
+		{
+			return MathUtil.Clamp((node.HasConnector(connectorId) ? node.GetFloatValue(connectorId) : null) ?? value, min, max);
+		}
+
+		public float ResolveConnectorValue(NodeBase node, ConnectorId connectorId, float value, float min, float max) => GetClampedValue(node, connectorId, value, min, max);
+
+		protected bool IsConnectorLinked(ConnectorDefinition connector) => Node.ContainsLinks(connector.Id);
 
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
