@@ -34,9 +34,13 @@ namespace TerrainApp
 
 		private ToolStripMenuItem deleteItem;
 
+		private ToolStripMenuItem openComponentItem;
+
+		private ToolStripMenuItem closeComponentItem;
+
 		private string fileName;
 
-		public MainForm(NodeFactory nodeFactory, ConfigurableLayoutCommands controller, GraphEditor graphEditor)
+		public MainForm(NodeFactory nodeFactory, GraphController controller, GraphEditor graphEditor)
 		{
 			NodeFactory = nodeFactory;
 			Controller = controller;
@@ -91,7 +95,7 @@ namespace TerrainApp
 		/// <summary>
 		/// The graph editor's controller; its CurrentBoard is the open document.
 		/// </summary>
-		public ConfigurableLayoutCommands Controller { get; }
+		public GraphController Controller { get; }
 
 		public GraphView GraphView => graphView;
 
@@ -128,7 +132,7 @@ namespace TerrainApp
 			ToolStripMenuItem file = new ToolStripMenuItem("&File");
 			file.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				Item("&New", Keys.Control | Keys.N, delegate { SetDocument(new Board(), null); }),
+				Item("&New", Keys.Control | Keys.N, delegate { CloseComponents(); Controller.ForgetComponentTypes(); SetDocument(new Board(), null); }),
 				Item("&Open...", Keys.Control | Keys.O, delegate { OpenFile(); }),
 				Item("&Save", Keys.Control | Keys.S, delegate { SaveFile(fileName); }),
 				Item("Save &As...", Keys.None, delegate { SaveFile(null); }),
@@ -146,10 +150,16 @@ namespace TerrainApp
 				// inside the view) and ResetView deletes the selection.
 				copyItem = Item("&Copy", Keys.Control | Keys.C, delegate { graphView.RunAutoLayout(); }),
 				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
-				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); })
+				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); }),
+				new ToolStripSeparator(),
+				Item("New c&ustom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2)))); graphView.Invalidate(); })
 			});
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add(Item("&Reset", Keys.Control | Keys.D0, delegate { graphView.ResetSelection(); }));
+			// A component or custom node's graph is opened for editing in the view; closing it
+			// puts the edited graph in place of the old.
+			view.DropDownItems.Add(openComponentItem = Item("&Open component", Keys.Control | Keys.E, delegate { OpenComponent(); }));
+			view.DropDownItems.Add(closeComponentItem = Item("&Close component", Keys.Control | Keys.W, delegate { CloseComponent(); }));
 			MenuStrip menu = new MenuStrip();
 			menu.Items.AddRange(new ToolStripItem[] { file, edit, view });
 			return menu;
@@ -168,6 +178,8 @@ namespace TerrainApp
 			copyItem.Enabled = graphView.CanCopy;
 			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
+			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
+			closeComponentItem.Enabled = Controller.OpenComponent != null;
 		}
 
 		private static CommandExecutor Executor => ServiceLocator.Resolve<CommandExecutor>();
@@ -304,6 +316,33 @@ namespace TerrainApp
 			}
 		}
 
+		internal void OpenComponent()
+		{
+			if (Controller.Selection is WorldState node && node.Source is ComponentNodeModel)
+			{
+				graphView.SetDocument(Controller.OpenComponentOf(node));
+			}
+		}
+
+		internal void CloseComponent()
+		{
+			if (Controller.OpenComponent != null)
+			{
+				graphView.SetDocument(Controller.CloseComponent());
+			}
+		}
+
+		/// <summary>
+		/// A document is saved, or left, with its components' edits in place.
+		/// </summary>
+		private void CloseComponents()
+		{
+			while (Controller.OpenComponent != null)
+			{
+				CloseComponent();
+			}
+		}
+
 		/// <summary>
 		/// A new or opened document starts with an empty undo history.
 		/// </summary>
@@ -326,6 +365,7 @@ namespace TerrainApp
 			{
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
+					CloseComponents();
 					try
 					{
 						SetDocument(Load(dialog.FileName), dialog.FileName);
@@ -358,6 +398,7 @@ namespace TerrainApp
 
 		internal void Save(string path)
 		{
+			CloseComponents();
 			using (FileStream stream = File.Create(path))
 			{
 				new GraphSerializer().Attach(Controller.CurrentBoard, new DataWriter(stream));
@@ -365,16 +406,14 @@ namespace TerrainApp
 		}
 
 		/// <summary>
-		/// Component models are read as plain or custom models; their nodes hold their own graph.
+		/// Component models are read as components or custom nodes, each a node type of the
+		/// registry; their nodes hold their own copy of the component's graph.
 		/// </summary>
 		internal Board Load(string path)
 		{
-			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
-				? new ComponentNodeModel(null, id, name, connectors, graph, size, guid)
-				: new NodeModel(null, id, name, connectors, graph, size, guid);
 			using (FileStream stream = File.OpenRead(path))
 			{
-				return new GraphSerializer().Build(new DataReader(stream), NodeFactory, createModel, model => new NodeFactoryEntry(model, type => new WorldState((NodeModel)type, new Board()), node => new WorldState((NodeModel)node.Source, new Board())));
+				return Controller.Read(stream);
 			}
 		}
 	}

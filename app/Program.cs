@@ -50,7 +50,7 @@ namespace TerrainApp
 			}
 			GraphEditor graphEditor = new GraphEditor(bindings);
 			ServiceLocator.Register<IGraphEditor>(graphEditor);
-			ConfigurableLayoutCommands controller = new ConfigurableLayoutCommands(nodeFactory) { CurrentBoard = new Board() };
+			GraphController controller = new GraphController(nodeFactory, graphEditor, MainForm.CreateNodeControl) { CurrentBoard = new Board() };
 			MainForm mainForm = new MainForm(nodeFactory, controller, graphEditor);
 			ServiceLocator.Register<IMainWindow>(mainForm);
 			ServiceLocator.Register<IMessageBoxService>(new MessageBoxService());

@@ -77,9 +77,9 @@ namespace App.Diagram
 					writer.method_15(node.Guid_0);
 				}
 
-				// Only custom node models (ComponentNodeModel) write the optional block. It opens with
-				// a leading true, which the reader passes on as isCustomNodeModel.
-				if (node is ComponentNodeModel)
+				// Only custom node models (005's ColorNode) write the optional block. It opens with a
+				// leading true, which the reader passes on as isCustomNodeModel.
+				if (node is Graph.ColorNode)
 				{
 					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10014))
 					{

@@ -110,6 +110,8 @@ namespace TerrainNodes
 
 		internal static string CropTerrain => ResourceManager.GetString("CropTerrain", Culture);
 
+		internal static string CustomNode => ResourceManager.GetString("CustomNode", Culture);
+
 		internal static string CustomNodeBoolParameter => ResourceManager.GetString("CustomNodeBoolParameter", Culture);
 
 		internal static string CustomNodeEnumParameter => ResourceManager.GetString("CustomNodeEnumParameter", Culture);

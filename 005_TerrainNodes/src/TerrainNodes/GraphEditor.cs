@@ -25,6 +25,15 @@ namespace TerrainNodes
 			ServiceLocator.Get<IMessageBus>().CommandPublished += OnCommand;
 		}
 
+		/// <summary>
+		/// The controllers of a node type added later (a component of the document), in place of
+		/// an older binding of the same type.
+		/// </summary>
+		public void AddBinding(NodeBinding binding)
+		{
+			this.bindings[binding.Model.Int32_0] = binding;
+		}
+
 		public IExportExecution GetExecution(GraphNode graphNode)
 		{
 			if (!controllers.TryGetValue(graphNode, out IExportExecution controller))

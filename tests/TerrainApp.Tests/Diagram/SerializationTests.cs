@@ -36,7 +36,7 @@ namespace TerrainApp.Tests.Diagram
 		private static Board Load(byte[] bytes, NodeFactory factory, GraphSerializer serializer = null)
 		{
 			NodeSerializer.NodeCreator create = (id, name, connectors, graph, size, guid, custom) => custom
-				? new ComponentNodeModel(null, id, name, connectors, graph, size, guid)
+				? new Graph.ColorNode(null, id, name, connectors, graph, size, guid)
 				: new NodeModel(null, id, name, connectors, graph, size, guid);
 			return (serializer ?? new GraphSerializer()).Build(new DataReader(new MemoryStream(bytes)), factory, create, ComponentEntry);
 		}
@@ -50,7 +50,7 @@ namespace TerrainApp.Tests.Diagram
 			Board inner = new Board(), innermost = new Board(), board = new Board();
 			WorldState deep = Node(factory, 1, 5, 5, innermost);
 			NodeModel leaf = new NodeModel(null, 50, "Leaf", DiagramTests.NodeType(50, 0).Connectors, innermost, new Point2(80, 40));
-			ComponentNodeModel custom = new ComponentNodeModel(null, 51, "Custom", DiagramTests.NodeType(51, 0).Connectors, inner, new Point2(90, 40)) { Boolean_1 = true, String_2 = "caption", Color_0 = Color.Red };
+			Graph.ColorNode custom = new Graph.ColorNode(null, 51, "Custom", DiagramTests.NodeType(51, 0).Connectors, inner, new Point2(90, 40), null) { Boolean_1 = true, String_2 = "caption", Color_0 = Color.Red };
 			factory.Add(ComponentEntry(leaf));
 			factory.Add(ComponentEntry(custom));
 			WorldState nested = Node(factory, 50, 10, 10, inner), first = Node(factory, 1, 0, 0, board), second = Node(factory, 51, 200, 0, board);
@@ -68,7 +68,7 @@ namespace TerrainApp.Tests.Diagram
 			Board loaded = Load(saved, Registry());
 			Assert.Equal(saved, Save(loaded));
 			Assert.Equal(new[] { "Leaf", "Custom" }, loaded.ChildBoards.Select(model => model.Name));
-			Assert.IsType<ComponentNodeModel>(loaded.ChildBoards[1]);
+			Assert.IsType<Graph.ColorNode>(loaded.ChildBoards[1]);
 			Assert.True(loaded.ChildBoards[1].Boolean_1);
 			Assert.Equal(50, ((Board)loaded.ChildBoards[1].Graph).Regions.Single().GClass187_0.Int32_0);
 			Assert.Single(((Board)loaded.ChildBoards[0].Graph).Regions);
