@@ -117,15 +117,19 @@ namespace TerrainNodes
 		protected void AddEntry(ConnectorDefinition definition, ConnectorLink source, ConnectorLink target)
 		{
 			ConnectionEntry entry = new ConnectionEntry(definition, source, target);
-			// Connectors with direction Both fall through and are recorded nowhere; callers map
-			// Both to Output first.
+			// A link into the selection (an input or a parameter) becomes one of the regular
+			// entries (the component's inputs, listed first), a link out of it one of the input
+			// entries (its outputs, taken from the nodes' inputs outside). Connectors with
+			// direction Both fall through and are recorded nowhere; callers map Both to Output
+			// first.
 			switch (definition.Direction)
 			{
 			case ConnectorDirection.Input:
-				this.inputEntries.Add(entry);
+			case ConnectorDirection.Parameter:
+				this.regularEntries.Add(entry);
 				break;
 			case ConnectorDirection.Output:
-				this.regularEntries.Add(entry);
+				this.inputEntries.Add(entry);
 				break;
 			}
 		}
@@ -229,7 +233,7 @@ namespace TerrainNodes
 			}
 			else
 			{
-				result = (from entry in this.inputEntries
+				result = (from entry in this.regularEntries
 						  where entry.Target.Node == node
 						  where entry.Target.ConnectorIndex == definition.Index
 						  select entry).Any();

@@ -137,7 +137,9 @@ namespace TerrainNodes
 			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
 				? new TerrainGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), id, name, connectors, graph, size, guid)
 				: (NodeModel)new NodeGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.ComponentLibrary), id, name, connectors, graph, size, guid);
-			return new GraphSerializer().Build(new DataReader(stream), nodeFactory, createModel, ComponentType);
+			Board board = new GraphSerializer().Build(new DataReader(stream), nodeFactory, createModel, ComponentType);
+			TieComponentNodes(board.Regions);
+			return board;
 		}
 
 		/// <summary>
@@ -197,17 +199,31 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A component model added to a board (on creation, undo or redo) is a node type again.
+		/// A component model added to a board (on creation, undo or redo) is a node type again. A
+		/// component node added to a board gets its controller at once: it ties the nodes of its
+		/// graph to it, which their controllers need before they compute.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeReference reference && reference.Action == ComponentAction.Added && reference.Node is ComponentEntryModel)
+			if (command is GraphObjectReference added && (added.Kind == CommandKind.Added || added.Kind == CommandKind.AddedMany))
+			{
+				TieComponentNodes(added.Target as IEnumerable<WorldState> ?? new[] { added.Target }.OfType<WorldState>());
+			}
+			else if (command is NodeReference reference && reference.Action == ComponentAction.Added && reference.Node is ComponentEntryModel)
 			{
 				nodeFactory.Add(ComponentType(reference.Node));
 			}
 			else if (command is ComponentNodeReference customReference && customReference.Phase == Phase.const_0)
 			{
 				nodeFactory.Add(ComponentType(customReference.Node));
+			}
+		}
+
+		private void TieComponentNodes(IEnumerable<WorldState> nodes)
+		{
+			foreach (WorldState node in nodes.Where(candidate => candidate.Binding != null && candidate.Source is ComponentNodeModel))
+			{
+				graphEditor.GetExecution(node);
 			}
 		}
 

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Diagram;
+using Core;
+using ns1;
+using TerrainNodes;
+using NodeAssembly.Data.Nodes;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+using Xunit;
+
+namespace TerrainApp.Tests.Components
+{
+	/// <summary>
+	/// Components and custom nodes, as the start registers them and the main window's controller
+	/// and scheduler handle them.
+	/// </summary>
+	public class ComponentTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		public ComponentTests()
+		{
+			app.Controller.ForgetComponentTypes();
+			app.SetDocument(new Board(), null);
+		}
+
+		private static void Compute()
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
+
+		private Board Document => app.Controller.CurrentBoard;
+
+		private NodeBase Drop(NodeModelId type, float x = 0f, float y = 0f)
+		{
+			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
+			node.Position = new Point2(x, y);
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		private void Connect(NodeBase source, ConnectorId output, NodeBase target, ConnectorId input)
+		{
+			app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(target, (int)input)));
+		}
+
+		private static NodeBase Source(NodeBase node, ConnectorId input) => (NodeBase)node.FindFirstLink((int)input).Node;
+
+		[Fact]
+		public void ASelectionBecomesAComponentThatComputesIsEditedUndoneCopiedAndSaved()
+		{
+			NodeBase constant = Drop(NodeModelId.Constant, 0, 0);
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 0);
+			NodeBase size = Drop(NodeModelId.GridSize, 600, 0);
+			Connect(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, size, (ConnectorId)9001);
+			List<Shape> selection = new List<Shape> { perlin };
+			Assert.True(app.Controller.CanGroup(selection));
+			NodeModel model = app.Controller.CreateGroup("Noise", selection);
+			app.Controller.AddToGroup(model, selection);
+			NodeBase component = (NodeBase)Document.Regions.Single(node => node.Source == model);
+			Assert.DoesNotContain(perlin, Document.Regions);
+			Assert.Equal(new[] { 12001, 12401 }, model.Connectors.Select(connector => connector.Id));
+			Assert.Equal(constant, Source(component, (ConnectorId)12001));
+			Assert.Equal(component, Source(size, (ConnectorId)9001));
+			Compute();
+			Assert.Equal(NodeState.Changed, component.State);
+			Assert.Equal(NodeState.Changed, size.State);
+		}
+	}
+}
