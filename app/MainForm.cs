@@ -132,7 +132,7 @@ namespace TerrainApp
 			ToolStripMenuItem file = new ToolStripMenuItem("&File");
 			file.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				Item("&New", Keys.Control | Keys.N, delegate { CloseComponents(); Controller.ForgetComponentTypes(); SetDocument(new Board(), null); }),
+				Item("&New", Keys.Control | Keys.N, delegate { CloseComponents(); SetDocument(new Board(), null); }),
 				Item("&Open...", Keys.Control | Keys.O, delegate { OpenFile(); }),
 				Item("&Save", Keys.Control | Keys.S, delegate { SaveFile(fileName); }),
 				Item("Save &As...", Keys.None, delegate { SaveFile(null); }),
@@ -352,6 +352,7 @@ namespace TerrainApp
 			ServiceLocator.Register(new CommandExecutor());
 			Scheduler.Dispose();
 			GraphEditor.Clear();
+			Controller.UseComponentTypes(board);
 			graphView.SetDocument(board);
 			old.Dispose();
 			Scheduler = new TaskScheduler(board, GraphEditor);

@@ -128,12 +128,10 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// Reads a document; its component models become node types (the previous document's are
-		/// forgotten).
+		/// Reads a document; its component models become node types.
 		/// </summary>
 		public Board Read(Stream stream)
 		{
-			ForgetComponentTypes();
 			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
 				? new TerrainGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), id, name, connectors, graph, size, guid)
 				: (NodeModel)new NodeGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.ComponentLibrary), id, name, connectors, graph, size, guid);
@@ -143,13 +141,18 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node types of a document's components leave the registry with the document.
+		/// The node types of a document's components leave the registry with the document, and
+		/// those of the document opened come in.
 		/// </summary>
-		public void ForgetComponentTypes()
+		public void UseComponentTypes(Board document)
 		{
 			foreach (int id in ComponentIds.ToList())
 			{
 				nodeFactory.RemoveById(id);
+			}
+			foreach (NodeModel model in document.ChildBoards)
+			{
+				nodeFactory.Add(ComponentType(model));
 			}
 		}
 

@@ -22,7 +22,6 @@ namespace TerrainApp.Tests.Components
 
 		public ComponentTests()
 		{
-			app.Controller.ForgetComponentTypes();
 			app.SetDocument(new Board(), null);
 		}
 
