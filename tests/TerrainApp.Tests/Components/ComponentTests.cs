@@ -72,6 +72,34 @@ namespace TerrainApp.Tests.Components
 			Compute();
 			Assert.Equal(NodeState.Changed, component.State);
 			Assert.Equal(NodeState.Changed, size.State);
+			// Back: undone, the selection's node and wires return; redone, the component again.
+			History.Undo();
+			Assert.Contains(perlin, Document.Regions);
+			Assert.Empty(Document.ChildBoards);
+			Assert.Equal(perlin, Source(size, (ConnectorId)9001));
+			History.Redo();
+			Assert.Equal(component, Source(size, (ConnectorId)9001));
+			// A copy pasted is a node of the same component, with its own graph.
+			app.Controller.Selection = component;
+			app.Controller.ResetSelection();
+			app.Controller.MoveSelection(new Point2(300, 300));
+			NodeBase pasted = (NodeBase)Document.Regions.Single(node => node.Source == model && node != component);
+			Assert.NotSame(component.Binding.Graph, pasted.Binding.Graph);
+			Connect(constant, ConnectorId.OutputFloatValue0, pasted, (ConnectorId)12001);
+			Compute();
+			Assert.Equal(NodeState.Changed, pasted.State);
+			// Saved and opened, the document has its component and the component's nodes.
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			app.SetDocument(opened, path);
+			ComponentNodeModel openedModel = Assert.IsType<ComponentNodeModel>(opened.ChildBoards.Single());
+			Assert.Equal("Noise", openedModel.Name);
+			Assert.Equal(2, opened.Regions.Count(node => node.Source == openedModel));
+			NodeBase openedSize = (NodeBase)opened.Regions.Single(node => node.Source.Int32_0 == (int)NodeModelId.GridSize);
+			Compute();
+			Assert.Equal(NodeState.Changed, openedSize.State);
 		}
 	}
 }
