@@ -62,8 +62,9 @@ namespace TerrainNodes
 			base.Node.SetValue(Connector, value);
 			if (IsPrimaryOutput)
 			{
-				GridHandle previousGrid = (GridHandle)previousValue;
-				GridHandle grid = (GridHandle)value;
+				// A cleared output holds no grid: it counts as the empty one.
+				GridHandle previousGrid = previousValue is GridHandle previous ? previous : GridHandle.Empty;
+				GridHandle grid = value is GridHandle current ? current : GridHandle.Empty;
 				// Notifies only when a real previous grid gets replaced by a different one.
 				if (GridHandle.AreDifferent(previousGrid, GridHandle.Empty) && GridHandle.AreDifferent(grid, previousGrid))
 				{

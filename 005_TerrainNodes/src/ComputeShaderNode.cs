@@ -283,10 +283,10 @@ namespace TerrainNodes
                 var outputRanges = OutputIds.Select(GetOutputRange).ToArray();
                 var inputGrids = InputIds.Select(GetInputGrid).ToArray();
                 var outputGrids = OutputIds.Select(GetOutputGrid).ToArray();
-                // Each parameter is read as an integer from the first input connector of its
-                // parameter node and passed to the shader as a float, in the same order that
-                // CompileShader uses for parameter names.
-                var parameters = ParameterNodes.Select(parameterNode => (Single)parameterNode.GetValue<int>(parameterNode.InputConnectors.First().Id)).ToArray();
+                // Each parameter is read from the connector of its parameter node and passed to
+                // the shader as a float, in the same order that CompileShader uses for parameter
+                // names.
+                var parameters = ParameterNodes.Select(parameterNode => (Single)parameterNode.GetValue<int>(parameterNode.OutputConnectors.First().Id)).ToArray();
                 var cellSize = OutputTileInfo.CellSize;
                 var useNeighborhood = scriptNode.Instance.UseNeighborhood;
                 var unlimitedNeighborhood = scriptNode.Instance.UnlimitedNeighborhood;
@@ -519,7 +519,7 @@ namespace TerrainNodes
 
         private BoundsKind GetBoundsKind(ActivatedNode<ScatterNode> scatterNode)
         {
-            var kind = ConnectorExtensions.GetConnectorKind(scatterNode.OutputDefinitions.First());
+            var kind = ConnectorExtensions.GetConnectorKind(scatterNode.AllConnectors.First());
 
             // Throws when the scatter output kind is not one of the four mapped kinds.
             return boundsKinds[kind];
@@ -572,7 +572,8 @@ namespace TerrainNodes
         {
             get
             {
-                return Node.InputConnectors.Select(connector => (ConnectorId)connector.Id).OrderBy(x => x);
+                // Only grid inputs are the shader's input grids; the parameters come apart.
+                return Node.InputConnectors.Where(ConnectorExtensions.IsFlowKind).Select(connector => (ConnectorId)connector.Id).OrderBy(x => x);
             }
         }
 

@@ -154,7 +154,7 @@ namespace TerrainNodes
             CopyNodes(container.ReadOnlyCollection_1);
             ReplayConnections();
             // The identifier is kept only when asked; otherwise null is passed in its place.
-            return new ComponentEntryModel(original.GClass186_0, id, original.String_1, original.List_0, gclass206_0, original.GStruct26_0, keepIdentifier ? new Guid?(original.Guid_0) : null)
+            return new ComponentEntryModel(original.GClass186_0, id, original.String_1, original.List_0.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, original.GStruct26_0, keepIdentifier ? new Guid?(original.Guid_0) : null)
             {
                 Boolean_0 = original.Boolean_0,
                 Int32_1 = original.Int32_1,

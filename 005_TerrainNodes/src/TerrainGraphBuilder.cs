@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using NodeAssembly.Data.Nodes;
 using Core;
 using Graph;
@@ -52,7 +53,7 @@ namespace TerrainNodes
             ReplayConnections();
             // With keepIdentifier false the copy gets a null Guid instead of the source's, so the
             // two nodes do not share an identifier.
-            return new ColorNode(source.GClass186_0, id, source.String_1, source.List_0, gclass206_0, source.GStruct26_0, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
+            return new ColorNode(source.GClass186_0, id, source.String_1, source.List_0.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, source.GStruct26_0, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
             {
                 Boolean_0 = source.Boolean_0,
                 Int32_1 = source.Int32_1,

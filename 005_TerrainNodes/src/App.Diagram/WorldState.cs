@@ -188,7 +188,7 @@ namespace App.Diagram
 
 		public Slot GetLink<T>(T id) where T : IConvertible => FindFirstLink(id);
 
-		public IEnumerable<Slot> GetLinks<T>(T id) where T : IConvertible => FindLinks(id);
+		public IEnumerable<Slot> GetLinks<T>(T id) where T : IConvertible => FindLinks(id) ?? Enumerable.Empty<Slot>();
 
 		public bool method_0<T>(T id) where T : IConvertible => ContainsNode(id);
 

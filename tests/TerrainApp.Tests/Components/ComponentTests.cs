@@ -101,5 +101,54 @@ namespace TerrainApp.Tests.Components
 			Compute();
 			Assert.Equal(NodeState.Changed, openedSize.State);
 		}
+
+		[Fact]
+		public void ACustomNodeIsCreatedOpenedGivenEntriesExitsAndParametersAndUsed()
+		{
+			app.Controller.CreateCustomNode(new Point2(300, 0));
+			NodeBase custom = (NodeBase)Document.Regions.Single();
+			ComponentNodeModel model = Assert.IsType<Graph.ColorNode>(custom.Source);
+			Assert.Equal(new[] { 12001, 12201, 12401 }, model.Connectors.Select(connector => connector.Id));
+			// Opened, its graph is given a terrain entry wired to a terrain exit and a float
+			// parameter.
+			Board inner = app.Controller.OpenComponentOf(custom);
+			app.GraphView.SetDocument(inner);
+			NodeBase input = Drop(NodeModelId.CustomNodeTerrainEntry, 0, 100);
+			NodeBase output = Drop(NodeModelId.CustomNodeTerrainExit, 400, 100);
+			Connect(input, ConnectorId.PrimaryOutputTerrain, output, ConnectorId.PrimaryInputTerrain);
+			Drop(NodeModelId.CustomNodeFloatParameter, 0, 300);
+			// A parameter of the component is renamed with its connector, with undo.
+			NodeBase strength = (NodeBase)inner.Regions.Single(node => ((NodeBase)node).NodeData is FractalNode fractal && fractal.Connector != ConnectorId.None);
+			app.Controller.RenameNode(strength, "Height", "");
+			Assert.Equal("Height", app.Controller.OpenComponent.Connectors.Single(connector => connector.Id == 12201).Name);
+			History.Undo();
+			Assert.Equal(strength.Label, app.Controller.OpenComponent.Connectors.Single(connector => connector.Id == 12201).Name);
+			History.Redo();
+			app.GraphView.SetDocument(app.Controller.CloseComponent());
+			// Closed, the custom node has a connector for each of them and is used in the graph.
+			NodeBase used = (NodeBase)Document.Regions.Single();
+			ComponentNodeModel changed = (ComponentNodeModel)used.Source;
+			Assert.Equal(new[] { 12001, 12002, 12201, 12202, 12401, 12402 }, changed.Connectors.Select(connector => connector.Id).OrderBy(id => id));
+			Assert.Equal("Height", changed.Connectors.Single(connector => connector.Id == 12201).Name);
+			// The edit is undone as one step: the custom node of the old model returns.
+			History.Undo();
+			Assert.Equal(new[] { custom }, Document.Regions);
+			Assert.Equal(new[] { 12001, 12201, 12401 }, model.Connectors.Select(connector => connector.Id));
+			History.Redo();
+			Assert.Equal(new[] { used }, Document.Regions);
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 0, 0);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, used, (ConnectorId)12002);
+			// Its graph is the edited one: the new exit takes the new entry's terrain.
+			WorldState innerExit = ((Board)used.Binding.Graph).Regions.Single(node => ((NodeBase)node).NodeData is ScatterNode exit && exit.Connector == (ConnectorId)12402);
+			Assert.Equal((ConnectorId)12002, ((IConnectorLink)Source((NodeBase)innerExit, ConnectorId.PrimaryInputTerrain).NodeData).Connector);
+			// Saved and opened, the document has the custom node with its graph.
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			Graph.ColorNode openedModel = Assert.IsType<Graph.ColorNode>(opened.ChildBoards.Single());
+			Assert.Equal("Height", openedModel.Connectors.Single(connector => connector.Id == 12201).Name);
+			Assert.Equal(perlin.Source.Int32_0, Source((NodeBase)opened.Regions.Single(node => node.Source == openedModel), (ConnectorId)12002).Source.Int32_0);
+		}
 	}
 }
