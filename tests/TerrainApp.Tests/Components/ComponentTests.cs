@@ -150,5 +150,23 @@ namespace TerrainApp.Tests.Components
 			Assert.Equal("Height", openedModel.Connectors.Single(connector => connector.Id == 12201).Name);
 			Assert.Equal(perlin.Source.Int32_0, Source((NodeBase)opened.Regions.Single(node => node.Source == openedModel), (ConnectorId)12002).Source.Int32_0);
 		}
+
+		/// <summary>
+		/// The warp nodes' components are stored as the serializer writes them; read back with the
+		/// program's node types, each has its entry, exit and three parameters.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void TheWarpComponentsReadBack(bool terrain)
+		{
+			ComponentNodeModel model;
+			using (MemoryStream stream = new MemoryStream(terrain ? WarpResources.TerrainWarp : WarpResources.MaskWarp))
+			{
+				model = new ComponentReader().Read(new DataReader(stream), (ComponentReader.ComponentCreator)((id, name, connectors, graph, size, guid, custom) => new ComponentNodeModel(null, id, name, connectors, graph, size, guid)), app.NodeFactory, new GraphSerializer());
+			}
+			Assert.Equal(new[] { 12001, 12201, 12202, 12203, 12401 }, ((Board)model.Content).Regions.Select(node => (int)((IConnectorLink)((NodeBase)node).NodeData).Connector).OrderBy(id => id));
+			Assert.Equal(terrain ? NodeModelId.ComponentTerrainEntry : NodeModelId.ComponentMaskEntry, (NodeModelId)((Board)model.Content).Regions.First().Source.Int32_0);
+		}
 	}
 }
