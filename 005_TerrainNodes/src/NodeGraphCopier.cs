@@ -193,8 +193,8 @@ namespace TerrainNodes
 			{
 				ConnectorLink outside = target;
 				ConnectorDefinition definition = source.Definition;
-				// An input already backed by an input entry for this copy is not mapped a second
-				// time.
+				// An output already backed by an input entry (an exit) for this copy is not mapped
+				// a second time: one output feeding many outside inputs is one exit.
 				if (!this.IsInputAlreadyMapped(definition, copiedSource))
 				{
 					List<ConnectorLink> list;
@@ -227,13 +227,13 @@ namespace TerrainNodes
 		private bool IsInputAlreadyMapped(ConnectorDefinition definition, GraphNode node)
 		{
 			bool result;
-			if (definition.Direction != ConnectorDirection.Input)
+			if (definition.Direction != ConnectorDirection.Output)
 			{
 				result = false;
 			}
 			else
 			{
-				result = (from entry in this.regularEntries
+				result = (from entry in this.inputEntries
 						  where entry.Target.Node == node
 						  where entry.Target.ConnectorIndex == definition.Index
 						  select entry).Any();

@@ -224,7 +224,7 @@ namespace TerrainNodes
 
 		private void TieComponentNodes(IEnumerable<WorldState> nodes)
 		{
-			foreach (WorldState node in nodes.Where(candidate => candidate.Binding != null && candidate.Source is ComponentNodeModel))
+			foreach (WorldState node in nodes.Where(candidate => candidate.Binding != null && candidate.Source is ComponentNodeModel && graphEditor.HasBinding(candidate)))
 			{
 				graphEditor.GetExecution(node);
 			}

@@ -34,6 +34,8 @@ namespace TerrainNodes
 			this.bindings[binding.Model.Int32_0] = binding;
 		}
 
+		public bool HasBinding(GraphNode graphNode) => bindings.ContainsKey(graphNode.Model.Int32_0);
+
 		public IExportExecution GetExecution(GraphNode graphNode)
 		{
 			if (!controllers.TryGetValue(graphNode, out IExportExecution controller))

@@ -168,5 +168,57 @@ namespace TerrainApp.Tests.Components
 			Assert.Equal(new[] { 12001, 12201, 12202, 12203, 12401 }, ((Board)model.Content).Regions.Select(node => (int)((IConnectorLink)((NodeBase)node).NodeData).Connector).OrderBy(id => id));
 			Assert.Equal(terrain ? NodeModelId.ComponentTerrainEntry : NodeModelId.ComponentMaskEntry, (NodeModelId)((Board)model.Content).Regions.First().Source.Int32_0);
 		}
+
+		/// <summary>
+		/// A component's entries are numbered from 12001 and its exits from 12401, each in the
+		/// order of the nodes they link to along the selection's longer side.
+		/// </summary>
+		[Fact]
+		public void AComponentsConnectorsTakeTheirBandsInOrder()
+		{
+			NodeBase upper = Drop(NodeModelId.Constant, 0, 0);
+			NodeBase lower = Drop(NodeModelId.Constant, 0, 400);
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 200);
+			NodeBase right = Drop(NodeModelId.GridSize, 600, 100);
+			NodeBase below = Drop(NodeModelId.GridSize, 600, 500);
+			Connect(lower, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainHeight);
+			Connect(upper, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, below, (ConnectorId)9001);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, right, (ConnectorId)9001);
+			List<Shape> selection = new List<Shape> { perlin };
+			NodeModel model = app.Controller.CreateGroup("Noise", selection);
+			app.Controller.AddToGroup(model, selection);
+			NodeBase component = (NodeBase)Document.Regions.Single(node => node.Source == model);
+			Assert.Equal(new[] { 12001, 12002, 12401 }, model.Connectors.Select(connector => connector.Id));
+			Assert.Equal(upper, Source(component, (ConnectorId)12001));
+			Assert.Equal(lower, Source(component, (ConnectorId)12002));
+			Assert.Equal(component, Source(right, (ConnectorId)9001));
+			Assert.Equal(component, Source(below, (ConnectorId)9001));
+		}
+
+		/// <summary>
+		/// When a graph's components are merged with another's, a component whose id the other
+		/// graph uses gets the first id from 1000000 that neither uses, and its nodes follow it.
+		/// </summary>
+		[Fact]
+		public void MergedComponentsWithTakenIdsGetFreeOnes()
+		{
+			Board target = new Board(), source = new Board();
+			ComponentNodeModel Model(Board board, int id)
+			{
+				ComponentNodeModel model = new NodeGraphBuilder(app.NodeFactory).CreateNodeWithId(null, id, "C" + id, new List<ConnectorModel>(), new Board(), new Point2(), System.Guid.NewGuid());
+				board.AddChildBoard(model);
+				return model;
+			}
+			ComponentNodeModel clashing = Model(target, 1000000);
+			Model(target, 1000005);
+			Model(source, 1000000);
+			Model(source, 1000001);
+			app.NodeFactory.Add(app.Controller.ComponentType(clashing));
+			target.AddRegion(app.NodeFactory.CreatePort(1000000));
+			new GraphObjectReplacer(app.NodeFactory).ReplaceAll(target, source);
+			Assert.Equal(new[] { 1000002, 1000005 }, target.ChildBoards.Select(model => model.Int32_0).OrderBy(id => id));
+			Assert.Equal(1000002, target.Regions.Single().Source.Int32_0);
+		}
 	}
 }
