@@ -9,6 +9,7 @@ using Core;
 using LightingControls;
 using ns1;
 using TerrainNodes;
+using NodeAssembly.Data.Nodes;
 using NodeFactory = App.Diagram.NodeFactory;
 using TaskScheduler = TerrainNodes.TaskScheduler;
 
@@ -35,6 +36,8 @@ namespace TerrainApp
 		private ToolStripMenuItem deleteItem;
 
 		private ToolStripMenuItem openComponentItem;
+
+		private readonly TreeView palette = new TreeView { Dock = DockStyle.Left, Width = 200 };
 
 		private ToolStripMenuItem closeComponentItem;
 
@@ -80,7 +83,15 @@ namespace TerrainApp
 			controller.ShowNodeEditor += (node, owner) => ShowNodeEditor(node);
 			Application.Idle += UpdateMenu;
 			Controls.Add(graphView);
-			Controls.Add(BuildPalette());
+			palette.ItemDrag += (sender, e) =>
+			{
+				if (((TreeNode)e.Item).Tag is int type)
+				{
+					palette.DoDragDrop(NewNodeData(type), DragDropEffects.Copy);
+				}
+			};
+			Controls.Add(palette);
+			FillPalette();
 			MainMenuStrip = BuildMenu();
 			Controls.Add(MainMenuStrip);
 			graphView.SetDocument(controller.CurrentBoard);
@@ -109,7 +120,7 @@ namespace TerrainApp
 		/// </summary>
 		public TaskScheduler Scheduler { get; private set; }
 
-		public Board GraphContainer => Controller.CurrentBoard;
+		public Board GraphContainer => Controller.Document;
 
 		Form IMainWindow.MainForm => this;
 
@@ -210,12 +221,14 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The node types in the palette's categories, in the catalog's order; empty categories
-		/// are left out.
+		/// are left out, and so are the nodes of a component's or custom node's graph (its
+		/// entries, exits, parameters and scripts) while none is open for editing.
 		/// </summary>
 		internal List<KeyValuePair<Link, List<NodeFactoryEntry>>> NodeTypesByCategory()
 		{
 			INodeCategoryProvider catalog = ServiceLocator.Resolve<INodeCategoryProvider>();
 			return (from category in catalog.Categories
+				where Controller.OpenComponent != null || (category.Id != (int)NodeModelCategoryId.Component && category.Id != (int)NodeModelCategoryId.CustomNode)
 				let entries = NodeFactory.Entries.Where(entry => entry.Node is NodeModel model && catalog.GetCategoryForModel(model) == category).ToList()
 				where entries.Count > 0
 				select new KeyValuePair<Link, List<NodeFactoryEntry>>(category, entries)).ToList();
@@ -225,9 +238,9 @@ namespace TerrainApp
 		/// The palette lists the node types by category; one dragged onto the canvas is added
 		/// where it is dropped.
 		/// </summary>
-		private Control BuildPalette()
+		private void FillPalette()
 		{
-			TreeView palette = new TreeView { Dock = DockStyle.Left, Width = 200 };
+			palette.Nodes.Clear();
 			foreach (KeyValuePair<Link, List<NodeFactoryEntry>> category in NodeTypesByCategory())
 			{
 				TreeNode categoryNode = palette.Nodes.Add(category.Key.Name);
@@ -237,14 +250,6 @@ namespace TerrainApp
 				}
 			}
 			palette.ExpandAll();
-			palette.ItemDrag += (sender, e) =>
-			{
-				if (((TreeNode)e.Item).Tag is int type)
-				{
-					palette.DoDragDrop(NewNodeData(type), DragDropEffects.Copy);
-				}
-			};
-			return palette;
 		}
 
 		/// <summary>
@@ -321,6 +326,7 @@ namespace TerrainApp
 			if (Controller.Selection is WorldState node && node.Source is ComponentNodeModel)
 			{
 				graphView.SetDocument(Controller.OpenComponentOf(node));
+				FillPalette();
 			}
 		}
 
@@ -329,6 +335,7 @@ namespace TerrainApp
 			if (Controller.OpenComponent != null)
 			{
 				graphView.SetDocument(Controller.CloseComponent());
+				FillPalette();
 			}
 		}
 

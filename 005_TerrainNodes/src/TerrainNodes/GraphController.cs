@@ -43,6 +43,11 @@ namespace TerrainNodes
 		public ComponentEntryModel OpenComponent => openComponents.Count > 0 ? openComponents.Peek().Item3 : null;
 
 		/// <summary>
+		/// The open document, also while one of its components is open for editing.
+		/// </summary>
+		public Board Document => openComponents.Count > 0 ? openComponents.Last().Item1 : CurrentBoard;
+
+		/// <summary>
 		/// New components go to the component library category.
 		/// </summary>
 		public override int MaxItems => (int)NodeModelCategoryId.ComponentLibrary;
