@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -41,6 +42,10 @@ namespace TerrainApp
 			ServiceLocator.Register<IEventBus>(new SessionEvents());
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
+			// The import nodes' disk cache of grids: on, in the user's own data, up to 4 GB.
+			ServiceLocator.Register<IStorageSession>(new GridCacheStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TerrainGraphEditor", "GridCache")));
+			GridCacheManager.CacheEnabled = true;
+			GridCacheManager.MaxSizeBytes = 4L << 30;
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -63,6 +68,8 @@ namespace TerrainApp
 		private static IEnumerable<object> NodeFactories()
 		{
 			yield return new TerrainGeneratorFactory();
+			yield return new ImportNodeFactory();
+			yield return new ExportNodeFactory();
 		}
 
 		/// <summary>

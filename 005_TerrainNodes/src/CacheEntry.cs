@@ -67,6 +67,10 @@ namespace TerrainNodes
 			}
 		}
 
+		public void Serialize(DataWriter writer) => Write(writer);
+
+		public void Deserialize(DataReader reader) => Read(reader);
+
 		public void Write(DataWriter writer)
 		{
 			int count = this.files.Count;

@@ -7,7 +7,7 @@ namespace TerrainNodes
 {
     using GridNative;
 
-    sealed class CacheLoadTask : global::GridTask
+    sealed class CacheLoadTask : GridTaskBase
     {
         /// <summary>
         /// One native task paired with its result slot. Being a struct, copies share the same task

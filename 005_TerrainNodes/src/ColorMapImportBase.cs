@@ -76,26 +76,26 @@ namespace TerrainNodes
 		/// An inactive node reports the default tiling, so its cell-count limits do not affect the
 		/// layout.
 		/// </summary>
-		public override TileInfo Tiling
+		public override TileInfo OutputTileInfo
 		{
 			get
 			{
-				if (!((BaseNode)base.Node).IsActive)
+				if (!((GraphNode)base.Node).IsActive)
 				{
-					return NodeDefaults.DefaultTiling;
+					return NodeDefaults.DefaultTile;
 				}
 				return new TileInfo(this.MinCellCount, this.MaxCellCount, 1f);
 			}
 		}
 		public event Action LoadCompleted;
-		public override string ErrorMessage
+		public override string ValidationMessage
 		{
 			get
 			{
 				string text = PathUtility.NormalizePath(this.FileName);
 				// An empty name is only an error while the source node is active; an inactive node
 				// with no file stays quiet.
-				if (string.IsNullOrEmpty(text) && ((BaseNode)this.SourceNode).IsActive)
+				if (string.IsNullOrEmpty(text) && ((GraphNode)this.SourceNode).IsActive)
 				{
 					return string.Format(ErrorMessages.ColorMapImportFileNameIsEmpty, text);
 				}
@@ -103,7 +103,7 @@ namespace TerrainNodes
 				{
 					return string.Format(ErrorMessages.ColorMapImportFileDoesNotExist, text);
 				}
-				return base.ErrorMessage;
+				return base.ValidationMessage;
 			}
 		}
 		public string FileName
@@ -124,16 +124,16 @@ namespace TerrainNodes
 		{
 			this.SourceNode = node;
 		}
-		public override void ResetLoadState()
+		public override void Invalidate()
 		{
 			this.isLoaded = false;
-			base.ResetLoadState();
+			base.Invalidate();
 		}
 		public void Load()
 		{
 			this.LoadFromFile();
 		}
-		public override void ValidateInput()
+		public override void ValidateAndLoad()
 		{
 			string text = PathUtility.NormalizePath(this.FileName);
 			if (!string.IsNullOrEmpty(text))
@@ -147,7 +147,7 @@ namespace TerrainNodes
 					this.ValidateDimensions();
 				}
 			}
-			base.ValidateInput();
+			base.ValidateAndLoad();
 		}
 		/// <summary>
 		/// Order matters: the base update runs first, invalid or changed states stop early, and
@@ -157,7 +157,7 @@ namespace TerrainNodes
 		{
 			NodeState previousState = base.Node.State;
 			base.UpdateState();
-			if (!((BaseNode)base.Node).IsActive && base.Node.State != NodeState.Changed)
+			if (!((GraphNode)base.Node).IsActive && base.Node.State != NodeState.Changed)
 			{
 				base.Node.State = NodeState.Valid;
 				return;
@@ -176,30 +176,30 @@ namespace TerrainNodes
 			this.LoadFromFile();
 			this.isLoaded = true;
 		}
-		public override GridSubpart CreateSubpart(TaskKind taskKind, GridRequest request)
+		public override GridSubpart CreateSubpartToUpdate(TaskKind taskKind, GridRequest request)
 		{
-			return GridOperations.CreateSubpartCoveringEntireGrid(base.CoverageGrid);
+			return GridOperations.CreateSubpartCoveringEntireGrid(base.PrimaryOutput);
 		}
-		public override bool HasValidDimensions(TaskKind taskKind, GridSubpart subpart)
+		public override bool CanApplySubpart(TaskKind taskKind, GridSubpart subpart)
 		{
 			return this.ColorMapWidth > 0 && this.ColorMapHeight > 0;
 		}
-		public override ITask CreateColorMapTask(TaskKind taskKind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart)
 		{
 			string[] files = this.GetColorMapSources(this.SourceNode.Instance).Select((TileCell cell) => cell.ToString()).ToArray<string>();
-			GridTask task = GridTaskRunner.CreateLoadColorMapTask(base.ColorMapGrid, files, files.Length, this.SourceNode.Instance.IsInverted);
-			FullLoadTask loadTask = base.CreateFullLoadTask(taskKind, task);
+			GridTask task = GridTaskRunner.CreateLoadColorMapTask(base.PrimaryColorMap, files, files.Length, this.SourceNode.Instance.IsInverted);
+			FullLoadTask loadTask = base.CreateHandlerWithStruct(taskKind, task);
 			// The wait cursor is restored on both Finished and Failed; leaving out either handler
 			// would leave the busy cursor showing after that outcome.
 			loadTask.Started += delegate(ITask runningTask)
 			{
 				Cursor.Current = Cursors.WaitCursor;
 			};
-			loadTask.Finished += delegate(ITask runningTask)
+			loadTask.Completed += delegate(ITask runningTask)
 			{
 				Cursor.Current = Cursors.Default;
 			};
-			loadTask.Failed += delegate(ITask runningTask)
+			loadTask.Cancelled += delegate(ITask runningTask)
 			{
 				Cursor.Current = Cursors.Default;
 			};
@@ -207,7 +207,7 @@ namespace TerrainNodes
 		}
 		public string GetFileName(RawImportSettings settings)
 		{
-			return base.ReadConnectorString(ConnectorId.FileName, settings.FileName);
+			return base.ResolveInput(ConnectorId.FileName, settings.FileName);
 		}
 		protected void LoadFromPath(string path)
 		{
@@ -242,8 +242,8 @@ namespace TerrainNodes
 		protected void ValidateDimensions()
 		{
 			IBounds bounds = ServiceLocator.Resolve<IBounds>();
-			bool tooSmall = this.MinCellCount < bounds.MinTextureSize || this.MaxCellCount < bounds.MinTextureSize;
-			bool tooLarge = this.MinCellCount > bounds.MaxTextureSize || this.MaxCellCount > bounds.MaxTextureSize;
+			bool tooSmall = this.MinCellCount < bounds.MinGridSize || this.MaxCellCount < bounds.MinGridSize;
+			bool tooLarge = this.MinCellCount > bounds.MaxGridSize || this.MaxCellCount > bounds.MaxGridSize;
 			if (tooSmall || tooLarge)
 			{
 				this.RaiseError(new BoundsException
@@ -280,7 +280,7 @@ namespace TerrainNodes
 			this.ColorMapWidth = 0;
 			this.ColorMapHeight = 0;
 			this.ColorMapDepth = 0;
-			this.ColorMapGrid = GridHandle.Empty;
+			this.PrimaryColorMap = GridHandle.Empty;
 		}
 		protected void RaiseError(System.Exception exception)
 		{

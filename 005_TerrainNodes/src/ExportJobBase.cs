@@ -151,20 +151,20 @@ namespace TerrainNodes
             IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
             // The handler is removed in Dispose with a new delegate of the same method, which
             // matches because delegates compare by target and method.
-            eventBus.Event_0 += new Action(this.OnSettingsChanged);
-            this.exportFlags = eventBus.imethod_0(2u);
+            eventBus.EventRaised += new Action(this.OnSettingsChanged);
+            this.exportFlags = eventBus.GetEventId(2);
         }
         public override void Dispose()
         {
-            ServiceLocator.smethod_1<IEventBus>().Event_0 -= new Action(this.OnSettingsChanged);
+            ServiceLocator.smethod_1<IEventBus>().EventRaised -= new Action(this.OnSettingsChanged);
             base.Dispose();
         }
         private void OnSettingsChanged()
         {
             IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
-            this.exportFlags = eventBus.imethod_0(2u);
+            this.exportFlags = eventBus.GetEventId(2);
         }
-        public override ITask CreateExportCommand()
+        public override ITask CreateExportTask()
         {
             return new ActionTask("Export data", new Action(this.MarkChanged));
         }
@@ -172,7 +172,7 @@ namespace TerrainNodes
         {
             base.GClass198_0.GEnum125_0 = NodeState.Changed;
         }
-        public override ITask CreateStatusCommand()
+        public override ITask CreateLiveTask()
         {
             return new JobBase.ExportStatusCommand(base.GClass198_0);
         }
@@ -182,7 +182,7 @@ namespace TerrainNodes
         public virtual void OnExportStopped()
         {
         }
-        public override void UpdateSessionState()
+        public override void OnModeChanged()
         {
             // Moves this node from Changed to Pending once the source node is no longer Changed;
             // SourceNode must not be null here.
@@ -397,7 +397,7 @@ namespace TerrainNodes
         }
         public string ResolveOutputPath(IFileSettings settings)
         {
-            return this.method_16(ConnectorId.FileName, ConnectorId.FilePattern, settings.FileName);
+            return this.ResolveString(ConnectorId.FileName, ConnectorId.FilePattern, settings.FileName);
         }
         protected void StartWorker(Func<bool> predicate, Action fallback)
         {

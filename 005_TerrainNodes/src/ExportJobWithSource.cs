@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using NodeAssembly.Data.Nodes;
-using NodeAssembly.Properties;
 using GridNative;
 
 namespace TerrainNodes
@@ -15,11 +14,11 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return base.Node.IsConnected<ConnectorId>(ConnectorId.PrimaryInputTerrain);
+				return base.Node.ContainsLinks(ConnectorId.PrimaryInputTerrain);
 			}
 		}
 
-		public override ConnectorKind Kind
+		public override ConnectorKind SourceKind
 		{
 			get
 			{
@@ -42,6 +41,8 @@ namespace TerrainNodes
 				return GridOperations.GetGridCompletionRate(this.InputGrid);
 			}
 		}
+
+		protected GridHandle Grid => InputGrid;
 
 		protected GridHandle InputGrid
 		{

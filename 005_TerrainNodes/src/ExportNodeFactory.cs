@@ -187,7 +187,7 @@ namespace TerrainNodes
 		/// New nodes start paused. This is set right after wrapping so that no export runs before
 		/// the user unpauses the node.
 		/// </summary>
-		private ActivatedNode<T> CreateNode<T>(NodeModel model) where T : IGraphNode, new()
+		private ActivatedNode<T> CreateNode<T>(App.Diagram.NodeBase model) where T : IGraphNode, new()
 		{
 			ActivatedNode<T> node = base.WrapParameterNode<T>(model);
 			node.IsPaused = true;

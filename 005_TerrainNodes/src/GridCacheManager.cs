@@ -147,7 +147,7 @@ namespace TerrainNodes
         /// Returns null if any Update gives const_1. Callers must handle null. Keys updated before
         /// that point are locked again before returning.
         /// </summary>
-        public static global::GridTask CreateCacheLoadTask(string baseKey, GridSubpart subpart, List<GridHandle> grids, float valueA, float valueB, bool flagA, bool flagB, int option)
+        public static GridTaskBase CreateCacheLoadTask(string baseKey, GridSubpart subpart, List<GridHandle> grids, float valueA, float valueB, bool flagA, bool flagB, int option)
         {
 
             var session = Storage;
@@ -190,8 +190,8 @@ namespace TerrainNodes
 					loadedParts.ForEach(part => GridOperations.DeleteGridCacheFile(part));
 				}
 			};
-			loadTask.Event_2 += action;
-			loadTask.Event_3 += action;
+			loadTask.Completed += action;
+			loadTask.Cancelled += action;
 
             return loadTask;
         }

@@ -1,5 +1,4 @@
 using NodeAssembly.Data.Nodes;
-using NodeAssembly.FallOffmaps;
 using GridNative;
 using Core;
 using System;
@@ -136,12 +135,12 @@ namespace TerrainNodes
 		/// </summary>
 		public float GetMinHeight(HeightmapExportSettings settings)
 		{
-			return GetInputValue(ConnectorId.MinHeight, settings.MinimumHeight, Weight, UpperBound);
+			return GetConnectorValue(ConnectorId.MinHeight, settings.MinimumHeight, Weight, UpperBound);
 		}
 
 		public float GetMaxHeight(HeightmapExportSettings settings)
 		{
-			return GetInputValue(ConnectorId.MaxHeight, settings.MaximumHeight, Weight, UpperBound);
+			return GetConnectorValue(ConnectorId.MaxHeight, settings.MaximumHeight, Weight, UpperBound);
 		}
 
 		private string GetExtension(ChannelKind channel)
@@ -153,7 +152,7 @@ namespace TerrainNodes
 		{
 			GridHandle grid = Grid;
 			string outputPath = PathUtility.NormalizePath(ResolveOutputPath(Settings));
-			string formatName = EnumNames.GetName<ChannelKind>(Settings.Format);
+			string formatName = EnumNames.GetName<ChannelKind>(Settings.FileFormat);
 			bool flag = true;
 			bool useMinAndMax;
 			float minHeight;

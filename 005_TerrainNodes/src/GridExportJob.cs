@@ -50,7 +50,7 @@ namespace TerrainNodes
         {
             get
             {
-                return PathUtility.smethod_3(this.ResolveOutputPath(this.GClass75_0));
+                return PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
             }
         }
         public override string OutputPath
@@ -99,7 +99,7 @@ namespace TerrainNodes
         }
         public Tuple<int, int> ComputeTileCounts(TiledHeightmapExportSettings settings)
         {
-            GridHandle grid = this.GStruct0_0;
+            GridHandle grid = this.InputGrid;
             int gridWidth = GridOperations.GetGridWidth(grid);
             int gridHeight = GridOperations.GetGridHeight(grid);
             int overlap = settings.Overlapping;
@@ -115,20 +115,20 @@ namespace TerrainNodes
         }
         private bool ExportTiles()
         {
-            GridHandle grid = this.GStruct0_0;
-            string tileFilePath = PathUtility.smethod_3(this.ResolveOutputPath(this.GClass75_0));
-            string channelName = EnumNames.smethod_0<ChannelKind>(this.GClass75_0.GEnum106_0);
+            GridHandle grid = this.InputGrid;
+            string tileFilePath = PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
+            string channelName = EnumNames.smethod_0<ChannelKind>(this.SettingsNode.Instance.FileFormat);
             bool enabled = true;
             float minValue;
             float maxValue;
             // When Boolean_4 is false the values are written with a fixed 0..1 range; otherwise
             // the range comes from the settings or from the grid itself.
-            if (this.Boolean_4)
+            if (this.HasPrimaryInputTerrain)
             {
-                if (this.GClass75_0.UseMinAndMaxHeights)
+                if (this.SettingsNode.Instance.UseMinAndMaxHeights)
                 {
-                    minValue = this.method_34(this.GClass75_0);
-                    maxValue = this.method_35(this.GClass75_0);
+                    minValue = this.GetMinHeight(this.SettingsNode.Instance);
+                    maxValue = this.GetMaxHeight(this.SettingsNode.Instance);
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace TerrainNodes
                         return false;
                     }
                     Tuple<int, int> tuple2 = GridLayout.smethod_6(j, i, this.SettingsNode.Instance);
-                    Tuple<int, int> tuple3 = GridLayout.smethod_7(j, i, this.SourceNode, this.GStruct0_0, this.SettingsNode.Instance);
+                    Tuple<int, int> tuple3 = GridLayout.smethod_7(j, i, this.SourceNode, this.InputGrid, this.SettingsNode.Instance);
                     if (!GridOperations.ExportPartOfGrid(grid, tuple2.Item1, tuple2.Item2, tuple3.Item1, tuple3.Item2, text, channelName, enabled, minValue, maxValue, ref this.doneUnits, ref this.stopRequested, this.exportFlags))
                     {
                         return false;

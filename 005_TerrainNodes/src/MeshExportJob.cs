@@ -70,7 +70,7 @@ namespace TerrainNodes
         }
         private bool RunMeshExport()
         {
-            GridHandle grid = this.GStruct0_0;
+            GridHandle grid = this.InputGrid;
             string path = this.OutputPath;
             bool split = this.SettingsNode.Instance.SplitIntoSeveralMeshes;
             int meshSize = this.SettingsNode.Instance.MeshSize;
@@ -84,12 +84,12 @@ namespace TerrainNodes
             base.OnExportStarting();
             // The grid is locked for the export and unlocked in OnExportStopped, so these two must
             // stay paired.
-            GridOperations.LockGrid(this.GStruct0_0);
+            GridOperations.LockGrid(this.InputGrid);
         }
         public override void OnExportStopped()
         {
             base.OnExportStopped();
-            GridOperations.UnlockGrid(this.GStruct0_0);
+            GridOperations.UnlockGrid(this.InputGrid);
         }
     }
 }

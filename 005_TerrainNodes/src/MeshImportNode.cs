@@ -127,7 +127,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return (ProjectionExportSettings)base.Node.Parameters;
+				return (ProjectionExportSettings)base.Node.NodeData;
 			}
 		}
 		public override int GridColumns
@@ -251,7 +251,7 @@ namespace TerrainNodes
 			string fileName = cells.Select((TileCell cell) => cell.Text).ToArray<string>()[0];
 			float fillingValue = this.FillingValue;
 			float cellSize = this.CellSize;
-			return GridTaskRunner.CreateLoadFromMeshTask(base.PrimaryGrid, cellSize, fileName, direction, fillingValue);
+			return GridTaskRunner.CreateLoadFromMeshTask(base.PrimaryOutput, cellSize, fileName, direction, fillingValue);
 		}
 		protected override void RunImport()
 		{
@@ -288,25 +288,25 @@ namespace TerrainNodes
 		}
 		public int GetWidth(GridModifierBase modifier)
 		{
-			return (int)base.ReadConnectorValue(ConnectorId.TerrainWidth, (float)modifier.Column, (float)this.MinCellCount, (float)this.MaxCellCount);
+			return (int)base.GetConnectorValue(ConnectorId.TerrainWidth, (float)modifier.Column, (float)this.MinCellCount, (float)this.MaxCellCount);
 		}
 		public int GetHeight(GridModifierBase modifier)
 		{
-			return (int)base.ReadConnectorValue(ConnectorId.TerrainHeight, (float)modifier.Row, (float)this.MinCellCount, (float)this.MaxCellCount);
+			return (int)base.GetConnectorValue(ConnectorId.TerrainHeight, (float)modifier.Row, (float)this.MinCellCount, (float)this.MaxCellCount);
 		}
 		public float GetScale(GridModifierBase modifier)
 		{
-			return base.ReadConnectorValue(ConnectorId.TerrainCellSize, modifier.Weight, this.MinCellSize, this.MaxCellSize);
+			return base.GetConnectorValue(ConnectorId.TerrainCellSize, modifier.Weight, this.MinCellSize, this.MaxCellSize);
 		}
 		public int ReadDirection(ProjectionExportSettings settings)
 		{
 			// Clamps to 0..5 so the cast in Direction always lands on a defined
 			// ProjectionDirection member.
-			return base.ReadConnectorInt(ConnectorId.ProjectionDirectionEnum, settings.Column, 0, 5);
+			return base.method_11(ConnectorId.ProjectionDirectionEnum, settings.Column, 0, 5);
 		}
 		public float ReadFillingValue(ProjectionExportSettings settings)
 		{
-			return base.ReadConnectorValue(ConnectorId.FillingValue, settings.Weight, -1000f, 1000f);
+			return base.GetConnectorValue(ConnectorId.FillingValue, settings.Weight, -1000f, 1000f);
 		}
 		/// <summary>
 		/// Every input that affects the projected result is part of this key, so changing any of
@@ -331,8 +331,8 @@ namespace TerrainNodes
 		}
 		private void UpdateBounds()
 		{
-			this.MinCellCount = this.Bounds.MinCellCount;
-			this.MaxCellCount = this.Bounds.MaxCellCount;
+			this.MinCellCount = this.Bounds.MinGridSize;
+			this.MaxCellCount = this.Bounds.MaxGridSize;
 			this.MinCellSize = this.Bounds.MinCellSize;
 			this.MaxCellSize = this.Bounds.MaxCellSize;
 		}

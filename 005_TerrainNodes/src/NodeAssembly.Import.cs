@@ -54,9 +54,9 @@ namespace TerrainNodes
             base.Dispose();
         }
 
-        public override void ResetLoadState()
+        public override void Invalidate()
         {
-            base.ResetLoadState();
+            base.Invalidate();
             // Runs after the base reset so the watcher picks up the file name as it stands once
             // the reset has run.
             watcher.UpdatePath(FileName);
@@ -131,9 +131,9 @@ namespace TerrainNodes
             base.Dispose();
         }
 
-        public override void Reset()
+        public override void Invalidate()
         {
-            base.Reset();
+            base.Invalidate();
             watcher.UpdatePath(FileName);
         }
 
@@ -337,15 +337,15 @@ namespace TerrainNodes
         /// The watcher is updated and the cache flag cleared before the base reset, so any parse it
         /// triggers scans the files again instead of keeping the old range.
         /// </summary>
-        public override void Reset()
+        public override void Invalidate()
         {
             watcher.UpdatePath(FileName);
             IsCacheEnabledProperty = false;
-            base.Reset();
+            base.Invalidate();
             loadComplete = false;
         }
 
-        public override void AssignItem(IGraphNode item)
+        public override void OnParameterChanged(IGraphNode item)
         {
             // If the new settings point to no usable file, the node is made inactive and its
             // output cleared before the base class takes the item.
@@ -355,7 +355,7 @@ namespace TerrainNodes
                 Node.State = NodeState.Inactive;
                 ResetDimensions();
             }
-            base.AssignItem(item);
+            base.OnParameterChanged(item);
         }
 
         public override int GridColumns

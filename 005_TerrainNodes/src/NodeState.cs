@@ -6,7 +6,9 @@ namespace TerrainNodes
 	/// output grids are emptied when it goes there); 2 one whose computation is wanted and being
 	/// set up (Pending); 3 one whose computation is all scheduled or done, so the nodes after it
 	/// may go on (Changed, NodeBase.IsRunning); 1 one the scheduler need not compute (UpToDate:
-	/// a task still running for it is stale).
+	/// a task still running for it is stale; also a node whose settings fail, Error, Invalid,
+	/// Inactive, which waits for them to change). A node an import found valid, or a disabled
+	/// one, must still be computed (Valid, Disabled: 0).
 	/// </summary>
 	public enum NodeState
 	{
@@ -15,15 +17,15 @@ namespace TerrainNodes
 		Pending,
 		Changed,
 		None = Idle,
-		Invalid = Idle,
-		Error = Idle,
-		Inactive = Idle,
+		Invalid = Computed,
+		Error = Computed,
+		Inactive = Computed,
 		Unchanged = Idle,
 		NotComputed = Idle,
 		Outdated = Idle,
 		const_0 = Idle,
-		Valid = Computed,
-		Disabled = Computed,
+		Valid = Idle,
+		Disabled = Idle,
 		UpToDate = Computed
 	}
 }

@@ -1,6 +1,4 @@
-using NodeAssembly.Bakery;
 using NodeAssembly.Data.Nodes;
-using NodeAssembly.Extensions;
 using GridNative;
 using Core;
 using System;
@@ -15,14 +13,14 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return ((JobBase)this).Node.IsConnected(ConnectorId.PrimaryInputColorMap);
+				return ((JobBase)this).Node.ContainsLinks(ConnectorId.PrimaryInputColorMap);
 			}
 		}
 
 		/// <summary>
 		/// With no colour map connected, the job reports Unconnected instead of ColorMap.
 		/// </summary>
-		public override ConnectorKind OutputKind
+		public override ConnectorKind SourceKind
 		{
 			get
 			{
@@ -145,7 +143,7 @@ namespace TerrainNodes
 		{
 			GridHandle grid = Grid;
 			string outputPath = OutputPath;
-			string formatName = EnumNames.GetName<ChannelKind>(Settings.Format);
+			string formatName = EnumNames.GetName<ChannelKind>(Settings.FileFormat);
 			bool flag = true;
 			return GridOperations.ExportRgbGrid(grid, outputPath, formatName, flag, ref doneUnits, ref stopRequested);
 		}

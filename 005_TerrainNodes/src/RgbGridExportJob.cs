@@ -47,7 +47,7 @@ namespace TerrainNodes
         {
             get
             {
-                return PathUtility.smethod_3(this.ResolveOutputPath(this.GClass72_0));
+                return PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
             }
         }
         public override string OutputPath
@@ -94,7 +94,7 @@ namespace TerrainNodes
         }
         public Tuple<int, int> ComputeTileCounts(TiledExportSettings settings)
         {
-            GridHandle grid = this.GStruct0_0;
+            GridHandle grid = this.Grid;
             int gridWidth = GridOperations.GetGridWidth(grid);
             int gridHeight = GridOperations.GetGridHeight(grid);
             int overlap = settings.Overlapping;
@@ -111,8 +111,8 @@ namespace TerrainNodes
         }
         private bool ExportTiles()
         {
-            GridHandle grid = this.GStruct0_0;
-            string channelName = EnumNames.smethod_0<ChannelKind>(this.GClass72_0.GEnum106_0);
+            GridHandle grid = this.Grid;
+            string channelName = EnumNames.smethod_0<ChannelKind>(this.SettingsNode.Instance.FileFormat);
             bool enabled = true;
             Tuple<int, int> tuple = this.TileCounts;
             // tileX and tileY must be set before OutputPath is read for each tile.
@@ -132,7 +132,7 @@ namespace TerrainNodes
                         return false;
                     }
                     Tuple<int, int> tuple2 = GridLayout.smethod_6(j, i, this.SettingsNode.Instance);
-                    Tuple<int, int> tuple3 = GridLayout.smethod_7(j, i, this.SourceNode, this.GStruct0_0, this.SettingsNode.Instance);
+                    Tuple<int, int> tuple3 = GridLayout.smethod_7(j, i, this.SourceNode, this.Grid, this.SettingsNode.Instance);
                     if (!GridOperations.ExportPartOfRgbGrid(grid, tuple2.Item1, tuple2.Item2, tuple3.Item1, tuple3.Item2, text, channelName, enabled, ref this.doneUnits, ref this.stopRequested))
                     {
                         return false;

@@ -27,10 +27,10 @@ namespace TerrainNodes
 
 		protected abstract List<TileCell> GetFileEntries(IImportParameters parameters);
 
-		public override void Reset()
+		public override void Invalidate()
 		{
 			importStarted = false;
-			base.Reset();
+			base.Invalidate();
 		}
 
 		public override void ValidateAndLoad()
@@ -58,7 +58,7 @@ namespace TerrainNodes
 			base.UpdateState();
 			// A disabled node shows Disabled unless it has pending changes, which keep Changed so
 			// they are still processed.
-			if (!((BaseNode)Node).IsEnabled && Node.State != NodeState.Changed)
+			if (!((GraphNode)Node).IsEnabled && Node.State != NodeState.Changed)
 			{
 				Node.State = NodeState.Disabled;
 			}
@@ -90,18 +90,18 @@ namespace TerrainNodes
 			RunImport();
 		}
 
-		public override GridSubpart CreateTask(TaskKind kind, GridRequest request)
+		public override GridSubpart CreateSubpartToUpdate(TaskKind kind, GridRequest request)
 		{
 			// Only a fully cached load is split into subparts; every other mode works on one
 			// subpart covering the whole grid.
 			if (IsFeatureEnabled && GetLoadMode() == LoadMode2.Cached)
 			{
-				return base.CreateTask(kind, request);
+				return base.CreateSubpartToUpdate(kind, request);
 			}
-			return GridOperations.CreateSubpartCoveringEntireGrid(MainGrid);
+			return GridOperations.CreateSubpartCoveringEntireGrid(PrimaryOutput);
 		}
 
-		public override ITask CreateTaskForSubpart(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
 		{
 			// With the cache feature off the mode is always None (load all from the files), whatever the service would
 			// report.
@@ -121,12 +121,12 @@ namespace TerrainNodes
 
 		public float ComputeCellSize(IImportParameters parameters)
 		{
-			return ResolveFloatFromEither(ConnectorId.TerrainCellSize, ConnectorId.MaskCellSize, parameters.Weight, MinCellSize, MaxCellSize);
+			return GetSizeValue(ConnectorId.TerrainCellSize, ConnectorId.MaskCellSize, parameters.Weight, MinCellSize, MaxCellSize);
 		}
 
 		public float ComputeMinHeight(IImportParameters parameters)
 		{
-			return ResolveFloat(ConnectorId.MinHeight, parameters.MinHeight, MinHeightLimit, MaxHeightLimit);
+			return GetConnectorValue(ConnectorId.MinHeight, parameters.MinHeight, MinHeightLimit, MaxHeightLimit);
 		}
 
 		public float ComputeMaxHeight(IImportParameters parameters)
@@ -134,7 +134,7 @@ namespace TerrainNodes
 			float minimumHeight = MinimumHeight;
 			// The lower clamp keeps the top of the range at least one UnitScale above the resolved
 			// minimum height, so the span stays positive.
-			return ResolveFloat(ConnectorId.MaxHeight, parameters.MinHeight + parameters.HeightSpan, minimumHeight + UnitScale, MaxHeightLimit);
+			return GetConnectorValue(ConnectorId.MaxHeight, parameters.MinHeight + parameters.HeightSpan, minimumHeight + UnitScale, MaxHeightLimit);
 		}
 
 		public string ComputeFileName(IImportParameters parameters)
@@ -153,7 +153,7 @@ namespace TerrainNodes
 			double num2 = Math.Floor(num);
 			// Accepts only a whole-number side (within 1E-05) inside the service bounds; only then
 			// are Columns and Rows written, so a false result leaves the parameters untouched.
-			if (Math.Abs(num - num2) < 1E-05 && num2 >= ServiceLocator.Get<IBounds>().MinSize && num2 <= (double)ServiceLocator.Get<IBounds>().MaxSize)
+			if (Math.Abs(num - num2) < 1E-05 && num2 >= ServiceLocator.Get<IBounds>().MinGridSize && num2 <= (double)ServiceLocator.Get<IBounds>().MaxGridSize)
 			{
 				ImportParameters.Columns = (uint)num2;
 				ImportParameters.Rows = (uint)num2;
@@ -161,6 +161,24 @@ namespace TerrainNodes
 			}
 			return false;
 		}
+
+		public IImportParameters Parameters => ImportParameters;
+
+		protected bool IsTerrainNode => HasPrimaryTerrain;
+
+		protected bool IsMaskNode => HasPrimaryMask;
+
+		protected bool IsColorMapNode => HasPrimaryColorMap;
+
+		protected bool IsTerrainOutput => HasPrimaryTerrain;
+
+		protected GridHandle GetTerrainOutput(ConnectorId connectorId) => GetPrimaryTerrain(connectorId);
+
+		protected GridHandle GetMaskOutput(ConnectorId connectorId) => GetPrimaryMask(connectorId);
+
+		protected void SetTerrainOutput(ConnectorId connectorId, GridHandle grid) => SetPrimaryTerrain(connectorId, grid);
+
+		protected void SetMaskOutput(ConnectorId connectorId, GridHandle grid) => SetPrimaryMask(connectorId, grid);
 
 		public IImportParameters ImportParameters
 		{
@@ -174,7 +192,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return TerrainImportService.IsCacheEnabled;
+				return TerrainImportService.CacheEnabled;
 			}
 		}
 
@@ -202,15 +220,15 @@ namespace TerrainNodes
 			}
 		}
 
-		public override TileInfo TileLayout
+		public override TileInfo OutputTileInfo
 		{
 			get
 			{
-				bool flag = !((BaseNode)Node).IsEnabled;
+				bool flag = !((GraphNode)Node).IsEnabled;
 				TileInfo result;
 				if (flag)
 				{
-					result = NodeDefaults.DefaultTileInfo;
+					result = NodeDefaults.DefaultTile;
 				}
 				else
 				{
@@ -297,7 +315,7 @@ namespace TerrainNodes
 			get
 			{
 				string text = FileNameResolved;
-				if (string.IsNullOrEmpty(text) && ((BaseNode)Node).IsEnabled)
+				if (string.IsNullOrEmpty(text) && ((GraphNode)Node).IsEnabled)
 				{
 					if (IsTerrainNode)
 					{
@@ -359,7 +377,7 @@ namespace TerrainNodes
 		{
 			GridLoader loader = new GridLoader();
 			Action<Exception> onError = OnLoadError;
-			bool loaded = loader.Load(fileName, onError, IsRawImport) == GridLoadResult.Status.Success;
+			bool loaded = loader.Load(fileName, onError, IsRawImport) == GridLoadResult.Success;
 			// For raw files the declared layout must match the file exactly: Rows * Columns *
 			// BitDepth / 8 + HeaderOffset bytes. Widening to ulong first keeps large grids from
 			// overflowing uint, e.g. 4096 * 4096 * 32 / 8 + 0 = 67,108,864 bytes.
@@ -494,14 +512,14 @@ namespace TerrainNodes
 			return result;
 		}
 
-		protected override void OnTaskCompleted(ITask task)
+		protected override void OnHandlerCompleted(ITask task)
 		{
-			base.OnTaskCompleted(task);
+			base.OnHandlerCompleted(task);
 			if (!IsFeatureEnabled)
 			{
 				return;
 			}
-			if (!((BaseNode)Node).IsEnabled)
+			if (!((GraphNode)Node).IsEnabled)
 			{
 				return;
 			}
@@ -512,7 +530,7 @@ namespace TerrainNodes
 			List<TileCell> source = GetFileEntries(ImportParameters);
 			List<GridHandle> list = new List<GridHandle>(GridParts);
 			string fileName = GetFileNameForLoad();
-			TerrainImportService.SaveToCache(fileName, source, list);
+			TerrainImportService.SyncGridCaches(fileName, source, list);
 			if (!IsCacheEnabledProperty)
 			{
 				return;
@@ -531,10 +549,10 @@ namespace TerrainNodes
 					bool forceReload = ImportParameters.ForceReload;
 					int rows = SubpartRows;
 					GridSubpart subpart = GridOperations.CreateAccurateSubpartCoveringEntireGrid(list[0]);
-					TerrainImportService.LoadFromCache(fileName, subpart, list, PartCoverageOffset, PartCoverageSize, invert, forceReload, rows);
+					TerrainImportService.LoadGridCaches(fileName, subpart, list, PartCoverageOffset, PartCoverageSize, invert, forceReload, rows);
 					GridOperations.DeleteSubpart(subpart);
 					Node.State = NodeState.Pending;
-					RequestUpdate();
+					UpdateControl();
 				}
 				else
 				{
@@ -559,7 +577,7 @@ namespace TerrainNodes
 
 		protected virtual LoadMode2 GetLoadMode()
 		{
-			return TerrainImportService.GetLoadMode(GetFileNameForLoad(), GetFileEntries(ImportParameters), GridParts.Count());
+			return TerrainImportService.GetCacheState(GetFileNameForLoad(), GetFileEntries(ImportParameters), GridParts.Count());
 		}
 
 		protected virtual string GetFileNameForLoad()
@@ -570,8 +588,8 @@ namespace TerrainNodes
 		protected void ValidateBounds()
 		{
 			IBounds bounds = ServiceLocator.Get<IBounds>();
-			bool flag = GridColumns < bounds.MinSize || GridRows < bounds.MinSize;
-			bool flag2 = GridColumns > bounds.MaxSize || GridRows > bounds.MaxSize;
+			bool flag = GridColumns < bounds.MinGridSize || GridRows < bounds.MinGridSize;
+			bool flag2 = GridColumns > bounds.MaxGridSize || GridRows > bounds.MaxGridSize;
 			if (flag || flag2)
 			{
 				RaiseFailure(new BoundsException
@@ -650,18 +668,18 @@ namespace TerrainNodes
 			}
 		}
 
-		private GridTask CreateFullTask()
+		private GridTaskBase CreateFullTask()
 		{
 			List<TileCell> source = GetFileEntries(ImportParameters);
 			GridNative.GridTask gridTask = CreateLoadTask(source, IsFeatureEnabled);
-			FullLoadTask fullLoadTask = CreateGridTask(TaskKind.Load, gridTask);
+			FullLoadTask fullLoadTask = CreateHandlerWithStruct(TaskKind.Load, gridTask);
 			fullLoadTask.Started += task => Cursor.Current = Cursors.WaitCursor;
 			fullLoadTask.Completed += task => Cursor.Current = Cursors.Default;
-			fullLoadTask.Failed += task => Cursor.Current = Cursors.Default;
+			fullLoadTask.Cancelled += task => Cursor.Current = Cursors.Default;
 			return fullLoadTask;
 		}
 
-		private GridTask CreateCachedTask(GridSubpart subpart)
+		private GridTaskBase CreateCachedTask(GridSubpart subpart)
 		{
 			// The cached read is inverted only when the parameters are not inverted and the cache
 			// property is on.
@@ -673,9 +691,9 @@ namespace TerrainNodes
 			bool forceReload = ImportParameters.ForceReload;
 			int rows = SubpartRows;
 			string fileName = GetFileNameForLoad();
-			GridTask task = null;
+			GridTaskBase task = null;
 			task = TerrainImportService.CreateCacheLoadTask(fileName, subpart, new List<GridHandle>(GridParts), ScaleOffset, ScaleSize, flag, forceReload, rows);
-			GridTask result;
+			GridTaskBase result;
 			// When the service cannot build a cache task, this falls back to a full load from the
 			// files.
 			if (task == null)
@@ -684,13 +702,13 @@ namespace TerrainNodes
 			}
 			else
 			{
-				RegisterTask(task);
+				SubscribeHandlerEvents(task);
 				result = task;
 			}
 			return result;
 		}
 
-		private GridTask CreatePartialCacheTask(GridSubpart subpart)
+		private GridTaskBase CreatePartialCacheTask(GridSubpart subpart)
 		{
 			// The subpart is duplicated because the action runs later; the copy is deleted on both
 			// Completed and Failed so it never leaks.
@@ -703,16 +721,16 @@ namespace TerrainNodes
 				List<TileCell> source = GetFileEntries(parameters);
 				List<GridHandle> list = new List<GridHandle>(GridParts);
 				string fileName = GetFileNameForLoad();
-				TerrainImportService.LoadFromCache(fileName, subpartCopy, list, 0f, 1f, false, false, 0);
+				TerrainImportService.LoadGridCaches(fileName, subpartCopy, list, 0f, 1f, false, false, 0);
 				// Only files missing from the cache are loaded from disk; the subparts they cover
 				// are first filled from what the cache holds.
 				List<TileCell> source2 = (from x in source
-										  where !TerrainImportService.IsCached(fileName, x, list.Count)
+										  where !TerrainImportService.IsCacheCurrent(fileName, x, list.Count)
 										  select x).ToList();
 				List<GridSubpart> list3 = GetCoveredSubparts(source2);
 				foreach (GridSubpart item in list3)
 				{
-					TerrainImportService.LoadFromCache(fileName, item, list, 0f, 1f, false, false, 0);
+					TerrainImportService.LoadGridCaches(fileName, item, list, 0f, 1f, false, false, 0);
 				}
 				GridNative.GridTask gridTask = CreateLoadTask(source2, IsFeatureEnabled);
 				GridTaskRunner.StartTask(gridTask);
@@ -723,7 +741,7 @@ namespace TerrainNodes
 				GridTaskRunner.DeleteTask(gridTask);
 				// The freshly loaded parts are written back to the cache before any rescaling
 				// reload, which reads from that cache.
-				TerrainImportService.SavePartsToCache(fileName, list3, source2, list);
+				TerrainImportService.WriteGridCaches(fileName, list3, source2, list);
 				if ((IsTerrainNode && (MinimumHeight != 0f || !(HeightSpan == 1f))) || (!ImportParameters.IsInverted || ImportParameters.ForceReload))
 				{
 					list.ForEach(GridOperations.DeleteGridContent);
@@ -731,7 +749,7 @@ namespace TerrainNodes
 					bool forceReload = ImportParameters.ForceReload;
 					int rows = SubpartRows;
 					GridSubpart wholeGrid = GridOperations.CreateSubpartCoveringEntireGrid(list[0]);
-					TerrainImportService.LoadFromCache(fileName, wholeGrid, list, ScaleOffset, ScaleSize, invert, forceReload, rows);
+					TerrainImportService.LoadGridCaches(fileName, wholeGrid, list, ScaleOffset, ScaleSize, invert, forceReload, rows);
 					GridOperations.DeleteSubpart(wholeGrid);
 				}
 				// Subparts from GetCoveredSubparts are owned here and deleted after use.
@@ -740,12 +758,12 @@ namespace TerrainNodes
 					GridOperations.DeleteSubpart(item2);
 				}
 			};
-			ActionTask actionTask = CreateActionTask(TaskKind.Load, "Load partly from cache", action);
+			ActionTask actionTask = CreateHandlerWithAction(TaskKind.Load, "Load partly from cache", action);
 			actionTask.Completed += delegate
 			{
 				GridOperations.DeleteSubpart(subpartCopy);
 			};
-			actionTask.Failed += delegate
+			actionTask.Cancelled += delegate
 			{
 				GridOperations.DeleteSubpart(subpartCopy);
 			};
@@ -755,7 +773,7 @@ namespace TerrainNodes
 		private List<GridSubpart> GetCoveredSubparts(IEnumerable<TileCell> cells)
 		{
 			List<GridSubpart> list = new List<GridSubpart>();
-			GridHandle grid = MainGrid;
+			GridHandle grid = PrimaryOutput;
 			foreach (TileCell item in cells)
 			{
 				bool nonCoveredParts = false;

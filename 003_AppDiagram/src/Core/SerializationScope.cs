@@ -21,6 +21,16 @@ namespace Core
 			this.key = key;
 		}
 
+		public SerializationScope(DataWriter writer, int key)
+		{
+			this = BeginWrite(writer, key);
+		}
+
+		public SerializationScope(DataReader reader, int key)
+		{
+			this = BeginRead(reader, key);
+		}
+
 		public static SerializationScope BeginWrite<T>(DataWriter writer, T key) where T : IConvertible
 		{
 			writer.BeginSection(key);

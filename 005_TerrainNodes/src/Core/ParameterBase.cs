@@ -16,6 +16,8 @@ namespace Core
 	/// </summary>
 	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
 	{
+		public void imethod_2(ICopyable source) => CopyFrom(source);
+
 		public virtual void CopyFrom(ICopyable source)
 		{
 			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))

@@ -295,7 +295,7 @@ namespace TerrainNodes
 			editStart = Copy(Node.NodeData);
 		}
 
-		public void OnParameterChanged(IGraphNode parameters)
+		public virtual void OnParameterChanged(IGraphNode parameters)
 		{
 			((IAction)CreateParameterCommand(parameters)).Execute();
 		}
@@ -327,6 +327,20 @@ namespace TerrainNodes
 				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();
 				editStart = null;
 			}
+		}
+
+		/// <summary>
+		/// What is wrong with the node's settings (an import's missing file), shown with the node;
+		/// null where nothing is.
+		/// </summary>
+		public virtual string ValidationMessage => null;
+
+		/// <summary>
+		/// Reports again what is wrong with the node (an import's missing file or bad size) to
+		/// those listening, when its editor opens.
+		/// </summary>
+		public virtual void ValidateAndLoad()
+		{
 		}
 
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
@@ -371,6 +385,15 @@ namespace TerrainNodes
 			return GetConnectorValue(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value, min, max);
 		}
 
+		/// <summary>
+		/// The text the first connector the node has of the two (a file name and a file pattern
+		/// input) is given, or value where none is linked.
+		/// </summary>
+		public string ResolveString(ConnectorId connectorId, ConnectorId otherConnectorId, string value)
+		{
+			return ResolveInput(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value);
+		}
+
 		public uint method_9(ConnectorId connectorId, uint value, uint min, uint max)
 		{
 			return (uint)Math.Min(Math.Max(ResolveInput<float>(connectorId, value), min), max);
@@ -411,11 +434,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it computes again.
+		/// The node's settings changed, or what it reads did: it computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
 				Invalidate();
 				Refresh();
