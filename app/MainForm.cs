@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using App.Diagram;
 using Core;
@@ -276,15 +277,88 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
-		/// every change the node takes at once.
+		/// every change the node takes at once. Under it stands what is wrong with the node: its
+		/// settings' message and what its import reports (asked again as the control opens). An
+		/// export node's control exports its input, with the progress.
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
+			JobBase job = (JobBase)nodeController;
 			IGraphNode settings = (IGraphNode)Activator.CreateInstance(nodeController.Node.NodeData.GetType());
 			settings.CopyFrom(nodeController.Node.NodeData);
-			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Visible = show };
-			grid.PropertyValueChanged += (sender, e) => nodeController.OnParameterChanged(settings);
-			return grid;
+			Panel control = new Panel { Visible = show };
+			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Dock = DockStyle.Fill };
+			Label problems = new Label { Name = "Problems", Dock = DockStyle.Bottom, Height = 48, ForeColor = Color.DarkRed, Text = job.ValidationMessage };
+			grid.PropertyValueChanged += (sender, e) =>
+			{
+				nodeController.OnParameterChanged(settings);
+				problems.Text = job.ValidationMessage;
+			};
+			control.Controls.Add(grid);
+			control.Controls.Add(problems);
+			Action<Exception> report = exception => problems.Text = exception.Message;
+			if (job is TerrainImportOperation import)
+			{
+				import.Failed += report;
+				control.Disposed += (sender, e) => import.Failed -= report;
+			}
+			if (job is ColorMapImportBase colorMapImport)
+			{
+				colorMapImport.ErrorRaised += report;
+				control.Disposed += (sender, e) => colorMapImport.ErrorRaised -= report;
+			}
+			if (job is ExportJobBase export)
+			{
+				ProgressBar progress = new ProgressBar { Name = "Progress", Dock = DockStyle.Bottom };
+				Button button = new Button { Text = "Export", Dock = DockStyle.Bottom };
+				button.Click += (sender, e) => problems.Text = Export(export, value => progress.Value = (int)(Math.Min(value, 1f) * 100));
+				control.Controls.Add(progress);
+				control.Controls.Add(button);
+			}
+			job.ValidateAndLoad();
+			return control;
+		}
+
+		/// <summary>
+		/// Writes an export node's input to its file (or its tiles) on the export's worker thread,
+		/// telling its progress, and says why where it can't: an input not computed, a file name that
+		/// is no file's, a folder that can't be made, an extension the export doesn't write, a tile
+		/// pattern without $x and $y.
+		/// </summary>
+		internal static string Export(ExportJobBase job, Action<float> progress)
+		{
+			string path = job.ResolveOutputPath((IFileSettings)job.Node.NodeData);
+			Tuple<ExportJobBase.PathKind, ExportJobBase.PathStatus, ChannelKind?> file = job.ResolveFileInfo(path);
+			string problem = !job.IsExporting ? "The input to export is not computed."
+				: file.Item1 == ExportJobBase.PathKind.Invalid ? "{0} is no file name."
+				: file.Item1 == ExportJobBase.PathKind.MissingDirectory ? "The folder of {0} does not exist."
+				: file.Item2 == ExportJobBase.PathStatus.Directory ? "{0} names a folder, not a file."
+				: file.Item2 == ExportJobBase.PathStatus.UnknownExtension ? "The export writes no files of the type of {0}."
+				: (job as GridExportJob)?.IsValidPath(path) == false || (job as RgbGridExportJob)?.IsValidPath(path) == false ? "The file pattern {0} needs an x and a y placeholder ($x and $y)."
+				: null;
+			if (problem != null)
+			{
+				return string.Format(problem, path);
+			}
+			try
+			{
+				job.EnsureDirectory(job.OutputPath);
+			}
+			catch (IOException e)
+			{
+				return e.Message;
+			}
+			bool failed = false;
+			job.OnExportStarting();
+			job.StartExport(() => failed = true);
+			while (!job.IsWorkerFinished)
+			{
+				progress(job.Progress);
+				Thread.Sleep(10);
+			}
+			job.OnExportStopped();
+			progress(job.Progress);
+			return failed ? string.Format("The export to {0} failed.", path) : null;
 		}
 
 		internal void AddNode(int type, Point2 position, Slot wireEnd)

@@ -164,6 +164,13 @@ namespace TerrainNodes
             IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
             this.exportFlags = eventBus.GetEventId(2);
         }
+        /// <summary>
+        /// An export node computes once its input is linked and being computed (HasSession).
+        /// </summary>
+        public override bool CanRunExport()
+        {
+            return this.HasSession && base.CanRunExport();
+        }
         public override ITask CreateExportTask()
         {
             return new ActionTask("Export data", new Action(this.MarkChanged));

@@ -187,7 +187,7 @@ namespace TerrainNodes
 			{
 				FileInfo fileInfo = new FileInfo(cachedFile.FilePath);
 				cachedFile.Timestamp = fileInfo.LastWriteTimeUtc;
-				cachedFile.Length = fileInfo.Length;
+				cachedFile.Length = fileInfo.Exists ? fileInfo.Length : 0L;
 			}
 			entry.Entry.Touch();
 			SaveInfo(entry);
@@ -208,7 +208,7 @@ namespace TerrainNodes
 					CachedFile cachedFile = entry.Entry.Files.First((CachedFile file) => file.FilePath == changedFile);
 					FileInfo fileInfo = new FileInfo(changedFile);
 					cachedFile.Timestamp = fileInfo.LastWriteTimeUtc;
-					cachedFile.Length = fileInfo.Length;
+					cachedFile.Length = fileInfo.Exists ? fileInfo.Length : 0L;
 				}
 			}
 			SaveInfo(entry);
@@ -315,7 +315,7 @@ namespace TerrainNodes
 			string fileName = filePath;
 			FileInfo fileInfo = new FileInfo(fileName);
 			DateTime dateTime = fileInfo.LastWriteTimeUtc;
-			long length = fileInfo.Length;
+			long length = fileInfo.Exists ? fileInfo.Length : 0L;
 			CachedFile cachedFile = (from file in this.entries[key].Entry.Files
 					where file.FilePath == filePath
 					select file).FirstOrDefault<CachedFile>();
@@ -395,11 +395,13 @@ namespace TerrainNodes
 		private EntryHandle? CreateEntry(string basePath, string key, int width, int height, IEnumerable<string> sourceFiles)
 		{
 			CacheEntry cacheEntry = new CacheEntry(basePath, key, width, height);
+			// A source that is missing (a tile a tiled import bridges over) is recorded with length
+			// 0, so it turns stale when it appears.
 			foreach (string text in sourceFiles)
 			{
 				FileInfo fileInfo = new FileInfo(text);
 				DateTime dateTime = fileInfo.LastWriteTimeUtc;
-				long length = fileInfo.Length;
+				long length = fileInfo.Exists ? fileInfo.Length : 0L;
 				CachedFile cachedFile = new CachedFile(text, dateTime, length);
 				cacheEntry.AddFile(cachedFile);
 			}

@@ -791,17 +791,19 @@ namespace TerrainNodes
                         PathUtility.ResolvePath(ComputeFileName(Parameters)), j, i);
                     if (loader.Load(text, exception, false) == OpResult.Success)
                     {
+                        // The check stops at the first mismatch, and the last sizes still fall
+                        // back below, so GridColumns and GridRows have a value for the size check.
                         if (CheckWidth(text, j, i, bounds,
                             loader.Width) == ValidationResult.Invalid)
                         {
                             Node.State = NodeState.Inactive;
-                            return;
+                            i = bounds.MaxY; break;
                         }
                         if (CheckHeight(text, j, i, bounds,
                             loader.Height) == ValidationResult.Invalid)
                         {
                             Node.State = NodeState.Inactive;
-                            return;
+                            i = bounds.MaxY; break;
                         }
                     }
                 }

@@ -104,11 +104,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The outputs follow the settings, and the node's control is told.
+		/// The node's control is told. The outputs follow the settings when the scheduler prepares
+		/// the node (PrepareExport), after its state is updated: an import's size is known only
+		/// once it has read its file.
 		/// </summary>
 		public virtual void Refresh()
 		{
-			UpdateGridSettings();
 			UpdateControl();
 		}
 
