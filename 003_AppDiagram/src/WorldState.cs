@@ -281,11 +281,15 @@ namespace App.Diagram
 			}
 		}
 
+		/// <summary>
+		/// The links into the node's inputs and parameters: the walk of the graph (GraphWalker)
+		/// reaches a node's sources through them, so they come before it.
+		/// </summary>
 		public IEnumerable<Slot> ForwardLinks
 		{
 			get
 			{
-				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Output));
+				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Horizontal));
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace App.Diagram
 		/// <summary>
 		/// A disabled node computes its pass-through: the scheduler takes its live (bypass) tasks.
 		/// </summary>
-		public bool IsLiveMode => !IsVisible;
+		public bool IsLiveMode => !((Shape)this).IsVisible;
 
 		public bool IsActive => SourceIsActive;
 
