@@ -105,7 +105,7 @@ namespace TerrainNodes
 		{
 			// With the cache feature off the mode is always None (load all from the files), whatever the service would
 			// report.
-			LoadMode2 mode = IsFeatureEnabled ? GetLoadMode() : LoadMode2.None
+			LoadMode2 mode = IsFeatureEnabled ? GetLoadMode() : LoadMode2.None;
 			bool flag = mode == LoadMode2.Cached;
 			bool flag2 = mode == LoadMode2.PartlyCached;
 			if (flag)
