@@ -1128,6 +1128,15 @@ namespace TerrainNodes
                 fillingValue = value;
             }
         }
+
+        /// <summary>
+        /// To the import the weight is the cell size (the base class's), as RawImportSettings' is.
+        /// </summary>
+        float IImportParameters.Weight
+        {
+            get => base.Weight;
+            set => base.Weight = value;
+        }
     }
 
     public sealed class RawImportSettings : ParameterBase, IBatchInfo, ICopyable, IGraphNode, IImportParameters

@@ -435,11 +435,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed, or what it reads did: it computes again.
+		/// The node's settings changed: it computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
 			{
 				Invalidate();
 				Refresh();

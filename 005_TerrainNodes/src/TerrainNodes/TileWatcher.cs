@@ -7,7 +7,7 @@ namespace TerrainNodes
 	/// <summary>
 	/// Watches the file an import node reads (or every tile of its file pattern, in the pattern's
 	/// folder and the folders below): when one is written, created, deleted or renamed, the node
-	/// is told on the UI thread's next expiry poll (CommandKind.Invalidate), so it imports again.
+	/// is told on the UI thread's next expiry poll, as when its settings change, so it imports again.
 	/// </summary>
 	public sealed class TileWatcher : IExpiring, IDisposable
 	{
@@ -66,7 +66,7 @@ namespace TerrainNodes
 		public void RemoveExpired()
 		{
 			changed = false;
-			ServiceLocator.Get<IMessageBus>().Publish(new NodeCommand(CommandKind.Invalidate, node));
+			ServiceLocator.Get<IMessageBus>().Publish(new NodeCommand(CommandKind.ParameterChanged, node));
 		}
 
 		public void Dispose()
