@@ -164,13 +164,6 @@ namespace TerrainNodes
             IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
             this.exportFlags = eventBus.GetEventId(2);
         }
-        /// <summary>
-        /// An export node computes once its input is linked and being computed (HasSession).
-        /// </summary>
-        public override bool CanRunExport()
-        {
-            return this.HasSession && base.CanRunExport();
-        }
         public override ITask CreateExportTask()
         {
             return new ActionTask("Export data", new Action(this.MarkChanged));
@@ -192,8 +185,8 @@ namespace TerrainNodes
         public override void OnModeChanged()
         {
             // Moves this node from Changed to Pending once the source node is no longer Changed;
-            // SourceNode must not be null here.
-            if (base.GClass198_0.GEnum125_0 == NodeState.Changed && this.SourceNode.GEnum125_0 != NodeState.Changed)
+            // a node without a source stays as it is.
+            if (base.GClass198_0.GEnum125_0 == NodeState.Changed && this.SourceNode != null && this.SourceNode.GEnum125_0 != NodeState.Changed)
             {
                 base.GClass198_0.GEnum125_0 = NodeState.Pending;
             }

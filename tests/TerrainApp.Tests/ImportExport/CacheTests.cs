@@ -39,7 +39,7 @@ namespace TerrainApp.Tests.ImportExport
 			}
 		}
 
-		private readonly IStorageSession programCache = ServiceLocator.Resolve<IStorageSession>();
+		private IStorageSession programCache;
 
 		private GridCacheStore testCache;
 
@@ -48,6 +48,7 @@ namespace TerrainApp.Tests.ImportExport
 		/// </summary>
 		private GridCacheStore UseCache(TimeSpan expiry)
 		{
+			programCache = ServiceLocator.Resolve<IStorageSession>();
 			testCache = new GridCacheStore(At("cache"), expiry) { Offset = long.MaxValue };
 			testCache.Begin();
 			ServiceLocator.Register<IStorageSession>(testCache);
@@ -56,8 +57,11 @@ namespace TerrainApp.Tests.ImportExport
 
 		public override void Dispose()
 		{
-			testCache?.Dispose();
-			ServiceLocator.Register(programCache);
+			if (testCache != null)
+			{
+				testCache.Dispose();
+				ServiceLocator.Register(programCache);
+			}
 			base.Dispose();
 		}
 

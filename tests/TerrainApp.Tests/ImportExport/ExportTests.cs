@@ -40,6 +40,39 @@ namespace TerrainApp.Tests.ImportExport
 			Assert.Equal(1f, progress.Last());
 		}
 
+		[Fact]
+		public void EveryImportAndExportNodeOfThePaletteComputesAndIsSavedWithItsFile()
+		{
+			Image("tile_0_0.png", 64, 64);
+			File.WriteAllText(At("mesh.obj"), "v 0 0 0");
+			NodeBase[] imports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Input").Value.Select(entry => Drop((NodeModelId)entry.Node.Int32_0)).ToArray();
+			// Terrain exports are fed by a generator, mask and colour map exports by the imports.
+			NodeBase mask = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportMask);
+			NodeBase colorMap = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportColorMap);
+			NodeBase[] exports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Output").Value.Select(entry => DropFedByGenerator((NodeModelId)entry.Node.Int32_0)).ToArray();
+			foreach (NodeBase export in exports)
+			{
+				Link(mask, ConnectorId.PrimaryOutputMask, export, ConnectorId.PrimaryInputMask);
+				Link(colorMap, ConnectorId.PrimaryOutputColorMap, export, ConnectorId.PrimaryInputColorMap);
+			}
+			Assert.Equal(10, imports.Length);
+			Assert.Equal(9, exports.Length);
+			foreach (NodeBase node in imports.Concat(exports))
+			{
+				string name = node.Model.Name;
+				SetFileName(node, At(name.Contains("mesh") ? "mesh.obj" : name.Contains("multi") ? "tile_$x_$y.png" : "tile_0_0.png"));
+			}
+			Poll();
+			Assert.All(imports.Concat(exports), node => Assert.Equal(NodeState.Changed, node.State));
+			Assert.All(exports.Where(node => !node.Model.Name.Contains("vector")), node => Assert.True(((ExportJobBase)app.GraphEditor.GetExecution(node)).IsExporting));
+			string document = At("document.graph");
+			app.Save(document);
+			app.SetDocument(app.Load(document), document);
+			Poll();
+			Assert.Equal(10 + 9 * 2, app.Controller.CurrentBoard.Regions.Count);
+			Assert.All(app.Controller.CurrentBoard.Regions.Cast<NodeBase>(), node => Assert.Equal(NodeState.Changed, node.State));
+		}
+
 		// The export refuses a name that is no file's, a folder it can't make or find, an extension
 		// it doesn't write and a tile pattern without placeholders.
 		[Theory]
@@ -53,11 +86,7 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			File.WriteAllText(At("a file"), "");
 			NodeBase node = DropFedByGenerator(type);
-			string path = file.StartsWith("/") || file == ".." ? file : At(file);
-			IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
-			settings.CopyFrom(node.NodeData);
-			((IFileSettings)settings).FileName = path;
-			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+			SetFileName(node, file.StartsWith("/") || file == ".." ? file : At(file));
 			Poll();
 			Assert.Contains(problem, MainForm.Export((ExportJobBase)app.GraphEditor.GetExecution(node), value => { }));
 		}

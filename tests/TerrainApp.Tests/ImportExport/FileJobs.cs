@@ -57,8 +57,13 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			NodeBase node = Drop(type);
 			NodeBase generator = Drop(NodeModelId.PerlinNoiseGenerator);
-			app.Controller.SelectPort(new SlotPair(new Slot(generator, (int)ConnectorId.PrimaryOutputTerrain), new Slot(node, (int)ConnectorId.PrimaryInputTerrain)));
+			Link(generator, ConnectorId.PrimaryOutputTerrain, node, ConnectorId.PrimaryInputTerrain);
 			return node;
+		}
+
+		protected void Link(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
+		{
+			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
 		}
 
 		/// <summary>
@@ -73,6 +78,24 @@ namespace TerrainApp.Tests.ImportExport
 			controller.BeginEdit();
 			controller.OnParameterChanged(settings);
 			controller.EndEdit();
+		}
+
+		/// <summary>
+		/// The node's file name typed in its editor.
+		/// </summary>
+		protected void SetFileName(NodeBase node, string path)
+		{
+			IGraphNode settings = (IGraphNode)Activator.CreateInstance(node.NodeData.GetType());
+			settings.CopyFrom(node.NodeData);
+			if (settings is IImportParameters import)
+			{
+				import.FileName = path;
+			}
+			else
+			{
+				((IFileSettings)settings).FileName = path;
+			}
+			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
 		}
 
 		protected string At(string name) => Path.Combine(folder, name);

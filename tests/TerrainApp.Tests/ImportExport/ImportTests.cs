@@ -80,10 +80,7 @@ namespace TerrainApp.Tests.ImportExport
 			Control editor = OpenEditor(node);
 			if (file != null)
 			{
-				IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
-				settings.CopyFrom(node.NodeData);
-				((IImportParameters)settings).FileName = At(file);
-				app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+				SetFileName(node, At(file));
 			}
 			Poll();
 			Assert.EndsWith(problem, Problems(editor));
