@@ -336,7 +336,7 @@ namespace TerrainNodes
                 var grid = GetConnectorGrid(connectorId);
                 if (!(grid.IsValid && (GridOperations.GetGridWidth(grid) == tileInfo.Columns) &&
                       (GridOperations.GetGridHeight(grid) == tileInfo.Rows) &&
-                      IsGridOfType(grid, (ConnectorKind)connector.Kind)))
+                      IsGridOfType(grid, (ConnectorKind)connector.Channel)))
                 {
                     if (flag)
                     {
