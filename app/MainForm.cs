@@ -276,7 +276,7 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
-		/// every change the node takes at once.
+		/// every change the node takes at once; a simulation's also suspends and resumes it.
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
@@ -284,7 +284,27 @@ namespace TerrainApp
 			settings.CopyFrom(nodeController.Node.NodeData);
 			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Visible = show };
 			grid.PropertyValueChanged += (sender, e) => nodeController.OnParameterChanged(settings);
-			return grid;
+			if (!(nodeController is ErosionNodeBase simulation))
+			{
+				return grid;
+			}
+			CheckBox suspended = new CheckBox { Text = "Suspended", Checked = simulation.Suspended, Dock = DockStyle.Top };
+			suspended.CheckedChanged += delegate
+			{
+				if (suspended.Checked)
+				{
+					simulation.Suspend();
+				}
+				else
+				{
+					simulation.Resume();
+				}
+			};
+			grid.Dock = DockStyle.Fill;
+			Panel panel = new Panel { Visible = show };
+			panel.Controls.Add(grid);
+			panel.Controls.Add(suspended);
+			return panel;
 		}
 
 		internal void AddNode(int type, Point2 position, Slot wireEnd)

@@ -114,9 +114,10 @@ namespace App.Diagram
 		public bool Boolean_2 => this.HasToggleButton;
 
 		/// <summary>
-		/// The node's task state as the canvas shows it: running (with its progress) and valid.
+		/// The node's task state as the canvas shows it: whether it shows its progress (GStruct29_0),
+		/// as the nodes of the types marked so (NodeModel.Boolean_1, the simulations) do, and valid.
 		/// </summary>
-		public bool Boolean_3 { get; set; }
+		public bool Boolean_3 => (this.Source as NodeModel)?.Boolean_1 == true;
 
 		public TaskProgress GStruct29_0 { get; set; }
 

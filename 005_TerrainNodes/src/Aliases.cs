@@ -38,3 +38,4 @@ global using IConnectorLayout = App.Diagram.IScale;
 global using ConnectorSide = App.Diagram.Direction;
 global using NodeHeader = App.Diagram.ElementVisual;
 global using ConnectionCommand = App.Diagram.SlotPair;
+global using SimulationNodeBase = TerrainNodes.ErosionNodeBase;

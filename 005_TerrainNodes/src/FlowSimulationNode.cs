@@ -40,25 +40,25 @@ namespace TerrainNodes
         }
         public void EnqueueFlowTask(IGraphNode graphNode)
         {
-            IAction cmd = new NodeToggle(this.OwnerNode, this.OwnerNode.GraphNode, graphNode);
+            IAction cmd = new NodeToggle(this.OwnerNode, this.OwnerNode.NodeData, graphNode);
             this.CommandQueue.Execute(cmd);
         }
 
-        public override void RefreshRanges()
+        public override void Invalidate()
         {
-            base.RefreshRanges();
-            // Changed ranges invalidate the native simulation, so it is rebuilt on the next
-            // CreateTask.
+            base.Invalidate();
+            // A node that must compute again drops its native simulation, so it is rebuilt on the
+            // next CreateTask.
             this.DeleteSimulation();
         }
 
-        public override void ReapplyConnectors()
+        public override void ApplyColorMapAvailability()
         {
-            base.ReapplyConnectors();
+            base.ApplyColorMapAvailability();
             if (this.NeedsReset)
             {
-                // A pending reset re-marks the node Changed because re-applying connectors can
-                // reset its state.
+                // A pending reset re-marks the node Changed because preparing the node can reset
+                // its state.
                 this.NodeData.State = NodeState.Changed;
             }
             // Clears the flow map's color map so no stale colors stay after reconnecting.
@@ -142,7 +142,7 @@ namespace TerrainNodes
             }
             return loadTask;
         }
-        public override void Refresh()
+        public override void RefreshSimulation()
         {
             if (HandleValidity.IsValid(this.flowSimulation))
             {
@@ -198,6 +198,16 @@ namespace TerrainNodes
                 this.MarkNeedsReset();
             }
         }
+        public override bool NeedsMoreIterations() => this.HasReachedIterationTarget();
+
+        public override void Suspend() => this.MarkNeedsReset();
+
+        public override void Resume() => this.ClearReset();
+
+        public override bool Suspended => this.NeedsReset;
+
+        public override void RunCoarsePass() => this.RunPendingReset();
+
         public List<GridPiece> GetSubpartPieces()
         {
             return this.subpartPieces;
@@ -343,7 +353,7 @@ namespace TerrainNodes
                 base.SetConnectorGrid(NodeAssembly.Data.Nodes.ConnectorId.FlowMap, value);
             }
         }
-        protected override Graph.GraphNode.CostEstimate BuildStepParameters()
+        protected override GraphNode.CostEstimate ComputeStateSpan()
         {
             // The raw cost is per-cell cost times cell count; the adjusted cost weighs progress
             // and layer opacity between 0.1 and 0.9.
@@ -354,7 +364,7 @@ namespace TerrainNodes
             int val = (int)GridOperations.GetGridAverageFutureIterationCount(base.TargetGrid);
             int iterationCount = this.ComputeIterationCount(this.NodeData.Instance);
             float num2 = WeightedScaler.Scale(totalCost, val, iterationCount, pxLayerOpacity, 0.1f, 0.9f);
-            return new Graph.GraphNode.CostEstimate
+            return new GraphNode.CostEstimate
             {
                 Cost = sQT_Cell * num,
                 AdjustedCost = num2

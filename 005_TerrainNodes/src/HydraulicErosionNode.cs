@@ -43,17 +43,17 @@ namespace TerrainNodes
 			base.GClass48_0.method_0(action);
 		}
 
-		public override void Reset()
+		public override void Invalidate()
 		{
-			base.Reset();
+			base.Invalidate();
 			// Deleting here makes the next BeginTask rebuild the simulation with the current
 			// settings and inputs.
 			this.DeleteSimulation();
 		}
 
-		public override void Update()
+		public override void ApplyColorMapAvailability()
 		{
-			base.Update();
+			base.ApplyColorMapAvailability();
 			// While suspended the settings node is pushed back to Changed after every update, so
 			// it is never left Pending.
 			if (this.IsSuspended)
@@ -67,13 +67,13 @@ namespace TerrainNodes
 			GridOperations.SetGridColorMap(this.method_25(ConnectorId.WaterAccumulation), GridHandle.GStruct0_0);
 		}
 
-		public override GridSubpart ResolveInputGrid(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
+		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
 		{
 			// Only default tasks get erosion subparts. Any other kind is resolved by the base
 			// class.
 			if (kind != TaskKind.Default)
 			{
-				return base.ResolveInputGrid(ref kind, subpart, connectorId);
+				return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
 			}
 			GridHandle inputGrid = this.imethod_33(connectorId);
 			GridHandle targetGrid = this.GStruct0_4;
@@ -92,7 +92,7 @@ namespace TerrainNodes
 			return result;
 		}
 
-		public override bool CanRun(TaskKind kind, GridSubpart subpart)
+		public override bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
 		{
 			GridHandle targetGrid = this.GStruct0_4;
 			// Checks the primary terrain before the optional inputs. Any single input that cannot
@@ -118,7 +118,7 @@ namespace TerrainNodes
 			return true;
 		}
 
-		public override ITask BeginTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
 		{
 			GridHandle primaryInput = this.PrimaryInputTerrain;
 			GridOperations.GetGridWidth(primaryInput);
@@ -154,7 +154,7 @@ namespace TerrainNodes
 			return fullLoadTask;
 		}
 
-		public override void Refresh()
+		public override void RefreshSimulation()
 		{
 			if (HandleValidity.smethod_0(this.simulation))
 			{
@@ -162,20 +162,20 @@ namespace TerrainNodes
 			}
 		}
 
-		public bool NeedsMoreIterations()
+		public override bool NeedsMoreIterations()
 		{
 			// The average is truncated, so with a target of 10, an average of 9.7 becomes 9 and
 			// still needs more iterations.
 			return (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4) < this.GetIterationCount(this.SettingsNode.Instance);
 		}
 
-		public void Suspend()
+		public override void Suspend()
 		{
 			this.IsSuspended = true;
 			this.SettingsNode.GEnum125_0 = NodeState.Changed;
 		}
 
-		public void Resume()
+		public override void Resume()
 		{
 			this.IsSuspended = false;
 			this.SettingsNode.GEnum125_0 = NodeState.Pending;
@@ -191,7 +191,7 @@ namespace TerrainNodes
 		/// While suspended, runs one blocking pass over a coarse subpart covering the whole grid,
 		/// then suspends again.
 		/// </summary>
-		public void RunCoarsePass()
+		public override void RunCoarsePass()
 		{
 			this.imethod_17(this.SettingsNode.Instance);
 			if (this.IsSuspended)
@@ -213,6 +213,8 @@ namespace TerrainNodes
 				this.Suspend();
 			}
 		}
+
+		public override bool Suspended => this.IsSuspended;
 
 		public List<GridPiece> GetSubpartPieces()
 		{
@@ -375,7 +377,7 @@ namespace TerrainNodes
 			}
 		}
 
-		protected override GraphNode.CostEstimate ComputeCostEstimate()
+		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
 			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.GClass198_0);
 			float gridArea = GridKinds.smethod_0(this.GStruct0_4) * GridKinds.smethod_1(this.GStruct0_4);

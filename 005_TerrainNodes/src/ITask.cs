@@ -21,6 +21,15 @@ namespace TerrainNodes
 		/// </summary>
 		void Finish();
 
+		void Complete();
+
+		// The simulation nodes' names for Start, IsComplete and Finish.
+		void imethod_1();
+
+		bool imethod_2();
+
+		void imethod_3();
+
 		/// <summary>
 		/// The TaskKind the task runs for.
 		/// </summary>

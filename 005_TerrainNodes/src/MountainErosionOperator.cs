@@ -12,7 +12,7 @@ namespace TerrainNodes
 	/// coarse-pass and deferred-completion lifecycle of RockErosionOperator, but writes only the
 	/// regular output terrain.
 	/// </summary>
-	public sealed class MountainErosionOperator : NeighborhoodNodeBase, IFlowSimulationNode
+	public sealed class MountainErosionOperator : ErosionNodeBase, IFlowSimulationNode
 	{
 		private bool isCoarsePass;
 
@@ -155,12 +155,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// Queues a toggle between this node and targetNode on the action queue, to run later
-		/// instead of immediately.
+		/// Swaps the node's settings for targetNode's through the undo history, as one undoable
+		/// step.
 		/// </summary>
 		public void QueueErosionTask(IGraphNode targetNode)
 		{
-			IAction commandTask = new NodeToggle(this.Node, this.Node.GraphNode, targetNode);
+			IAction commandTask = new NodeToggle(this.Node, this.Node.NodeData, targetNode);
 			this.ActionQueue.Enqueue(commandTask);
 		}
 
@@ -170,9 +170,9 @@ namespace TerrainNodes
 			this.DeleteSimulation();
 		}
 
-		public override void UpdateDisplay()
+		public override void ApplyColorMapAvailability()
 		{
-			base.UpdateDisplay();
+			base.ApplyColorMapAvailability();
 			if (this.IsCoarsePass)
 			{
 				this.ActiveNode.State = NodeState.Changed;
@@ -195,7 +195,7 @@ namespace TerrainNodes
 				// connectors are sampled directly.
 				if (taskKind == TaskKind.Default && this.OptionalInputs.Contains(connectorId))
 				{
-					GridTransform geometry = this.GetInputPlacement(taskKind, taskKind, connectorId, null).GetTransform(null);
+					GridTransform geometry = this.ComputeGridTransform(taskKind, taskKind, connectorId).Inverse();
 					inputSubpart = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(grid, input, geometry, subpart);
 				}
 				else
@@ -207,7 +207,7 @@ namespace TerrainNodes
 			return result;
 		}
 
-		public override bool CanCreateTask(TaskKind taskKind, GridSubpart subpart)
+		public override bool CanApplySubpart(TaskKind taskKind, GridSubpart subpart)
 		{
 			GridHandle grid = this.WorkGrid;
 			bool result;
@@ -228,7 +228,7 @@ namespace TerrainNodes
 							GridHandle grid2 = this.GetInputGrid(connectorId);
 							// Placement is always resolved for TaskKind.Default here, whatever
 							// task kind was requested.
-							GridTransform geometry = this.GetInputPlacement(TaskKind.Default, TaskKind.Default, connectorId, null).GetTransform(null);
+							GridTransform geometry = this.ComputeGridTransform(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 							if (!GridTaskRunner.CanCreateIterativeSimulationTaskForOptionalInput(grid, grid2, geometry, subpart))
 							{
 								result = false;
@@ -285,7 +285,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public bool NeedsMoreIterations()
+		public override bool NeedsMoreIterations()
 		{
 			int iterationCount = this.GetIterationCount(this.ActiveNode.Instance);
 			// The float average is truncated before the comparison, so 9.99 against a target of 10
@@ -315,7 +315,7 @@ namespace TerrainNodes
 		/// Synchronous whole-grid coarse pass. State is cleared before the task is created and set
 		/// to pending again afterwards so the fine passes continue.
 		/// </summary>
-		public void RunCoarsePass()
+		public override void RunCoarsePass()
 		{
 			this.ApplySettings(this.ActiveNode.Instance);
 			if (this.IsCoarsePass)
@@ -336,6 +336,12 @@ namespace TerrainNodes
 				this.MarkIterationPending();
 			}
 		}
+
+		public override void Suspend() => this.MarkIterationPending();
+
+		public override void Resume() => this.MarkIterationDone();
+
+		public override bool Suspended => this.IsCoarsePass;
 
 		public List<GridPiece> GetSubpartPieces()
 		{
@@ -371,7 +377,7 @@ namespace TerrainNodes
 		/// Cost is per-cell cost multiplied by grid area, for example 1.5 × 256 × 256 = 98304. The
 		/// output count blends progress with weights 0.1 and 0.9.
 		/// </summary>
-		protected override GraphNode.CostEstimate ComputeErosionEstimate()
+		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
 			float gridCellCount = ErosionCosts.GetErosionCost(this.Node);
 			float area = GridKinds.GetWidth(this.WorkGrid) * GridKinds.GetHeight(this.WorkGrid);

@@ -151,6 +151,10 @@ namespace TerrainNodes
 
         public GridHandle imethod_33(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
+        public GridHandle GetInputGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle OutputTerrain => PrimaryTerrain;
+
         public virtual bool HasPrimaryTerrain
         {
             get

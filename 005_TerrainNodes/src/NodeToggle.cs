@@ -38,6 +38,8 @@ namespace TerrainNodes
 			return new NodeToggle((NodeBase)target, this.oldData, this.newData);
 		}
 
+		public virtual IAction Rebind(object target) => CloneFor(target);
+
 		public virtual void Execute()
 		{
 			((ICopyable)this.node.Data).CopyFrom((ICopyable)this.newData);

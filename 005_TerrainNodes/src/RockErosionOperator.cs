@@ -157,9 +157,9 @@ namespace TerrainNodes
 			this.DeleteSimulation();
 		}
 
-		public override void UpdateDisplay()
+		public override void ApplyColorMapAvailability()
 		{
-			base.UpdateDisplay();
+			base.ApplyColorMapAvailability();
 			// While a coarse pass is pending, the node is kept in the Changed state so each
 			// display refresh asks for another pass.
 			if (this.IsCoarsePass)
@@ -186,7 +186,7 @@ namespace TerrainNodes
 				// through that placement instead of cell-for-cell like the primary terrain.
 				if (taskKind == TaskKind.Default && this.OptionalInputs.Contains(connectorId))
 				{
-					GridTransform geometry = this.GetInputPlacement(taskKind, taskKind, connectorId, null).GetTransform(null);
+					GridTransform geometry = this.ComputeGridTransform(taskKind, taskKind, connectorId).Inverse();
 					inputSubpart = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(grid, input, geometry, subpart);
 				}
 				else
@@ -202,7 +202,7 @@ namespace TerrainNodes
 		/// A task may run only when the primary input and every connected optional map can supply
 		/// the requested subpart. Unconnected optional inputs are skipped.
 		/// </summary>
-		public override bool CanCreateTask(TaskKind taskKind, GridSubpart subpart)
+		public override bool CanApplySubpart(TaskKind taskKind, GridSubpart subpart)
 		{
 			GridHandle grid = this.WorkGrid;
 			bool result;
@@ -221,7 +221,7 @@ namespace TerrainNodes
 						if (this.IsInputConnected(connectorId))
 						{
 							GridHandle grid2 = this.GetInputGrid(connectorId);
-							GridTransform geometry = this.GetInputPlacement(taskKind, taskKind, connectorId, null).GetTransform(null);
+							GridTransform geometry = this.ComputeGridTransform(taskKind, taskKind, connectorId).Inverse();
 							if (!GridTaskRunner.CanCreateIterativeSimulationTaskForOptionalInput(grid, grid2, geometry, subpart))
 							{
 								result = false;
@@ -281,7 +281,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public bool NeedsMoreIterations()
+		public override bool NeedsMoreIterations()
 		{
 			int iterationCount = this.GetIterationCount(this.ActiveNode.Instance);
 			// More iterations are needed while the grid's average future iteration count,
@@ -313,7 +313,7 @@ namespace TerrainNodes
 		/// first so that CreateTask and UpdateDisplay do not queue a second pass during this one,
 		/// and it is restored afterwards so that the fine passes still follow.
 		/// </summary>
-		public void RunCoarsePass()
+		public override void RunCoarsePass()
 		{
 			this.ApplySettings(this.ActiveNode.Instance);
 			if (this.IsCoarsePass)
@@ -334,6 +334,12 @@ namespace TerrainNodes
 				this.MarkIterationPending();
 			}
 		}
+
+		public override void Suspend() => this.MarkIterationPending();
+
+		public override void Resume() => this.MarkIterationDone();
+
+		public override bool Suspended => this.IsCoarsePass;
 
 		public List<GridPiece> GetSubpartPieces()
 		{
@@ -370,7 +376,7 @@ namespace TerrainNodes
 		/// OutputGridCount weights that cost between 0.1 and 0.9 according to progress toward the
 		/// iteration count.
 		/// </summary>
-		protected override GraphNode.CostEstimate ComputeErosionEstimate()
+		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
 			float gridCellCount = ErosionCosts.GetErosionCost(this.Node);
 			float area = GridKinds.GetWidth(this.WorkGrid) * GridKinds.GetHeight(this.WorkGrid);

@@ -10,7 +10,7 @@ namespace TerrainNodes
 	/// Smoothing node that owns one native sedimental smoothing simulation, created lazily on the
 	/// first task and deleted on Reset and Dispose.
 	/// </summary>
-	public sealed class SmoothingNode : NeighborhoodNodeBase, IFlowSimulationNode
+	public sealed class SmoothingNode : ErosionNodeBase, IFlowSimulationNode
 	{
 		public SmoothingNode(ActivatedNode<DiffusionSettings> activatedNode, NodeCallback callback) : base(activatedNode, callback)
 		{
@@ -35,17 +35,17 @@ namespace TerrainNodes
 			base.GClass48_0.method_0(action);
 		}
 
-		public override void Reset()
+		public override void Invalidate()
 		{
-			base.Reset();
+			base.Invalidate();
 			// Deleting here makes the next BeginTask rebuild the simulation with the current
 			// settings and inputs.
 			this.DeleteSimulation();
 		}
 
-		public override void Update()
+		public override void ApplyColorMapAvailability()
 		{
-			base.Update();
+			base.ApplyColorMapAvailability();
 			// While suspended the settings node is pushed back to Changed after every update, so
 			// it is never left Pending.
 			if (this.IsSuspended)
@@ -79,7 +79,7 @@ namespace TerrainNodes
 			return result;
 		}
 
-		public override bool CanRun(TaskKind kind, GridSubpart subpart)
+		public override bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
 		{
 			GridHandle targetGrid = this.GStruct0_4;
 			// Checks the primary terrain before the optional inputs. Any single input that cannot
@@ -105,7 +105,7 @@ namespace TerrainNodes
 			return true;
 		}
 
-		public override ITask BeginTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
 		{
 			GridHandle primaryInput = this.PrimaryInputTerrain;
 			GridOperations.GetGridWidth(primaryInput);
@@ -139,7 +139,7 @@ namespace TerrainNodes
 			return fullLoadTask;
 		}
 
-		public override void Refresh()
+		public override void RefreshSimulation()
 		{
 			if (HandleValidity.smethod_0(this.simulation))
 			{
@@ -147,20 +147,20 @@ namespace TerrainNodes
 			}
 		}
 
-		public bool NeedsMoreIterations()
+		public override bool NeedsMoreIterations()
 		{
 			// The average is truncated, so with a target of 10, an average of 9.7 becomes 9 and
 			// still needs more iterations.
 			return (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4) < this.GetIterationCount(this.SettingsNode.Instance);
 		}
 
-		public void Suspend()
+		public override void Suspend()
 		{
 			this.IsSuspended = true;
 			this.SettingsNode.GEnum125_0 = NodeState.Changed;
 		}
 
-		public void Resume()
+		public override void Resume()
 		{
 			this.IsSuspended = false;
 			this.SettingsNode.GEnum125_0 = NodeState.Pending;
@@ -176,7 +176,7 @@ namespace TerrainNodes
 		/// While suspended, runs one blocking pass over a coarse subpart covering the whole grid,
 		/// then suspends again.
 		/// </summary>
-		public void RunCoarsePass()
+		public override void RunCoarsePass()
 		{
 			this.imethod_17(this.SettingsNode.Instance);
 			if (this.IsSuspended)
@@ -198,6 +198,8 @@ namespace TerrainNodes
 				this.Suspend();
 			}
 		}
+
+		public override bool Suspended => this.IsSuspended;
 
 		public List<GridPiece> GetSubpartPieces()
 		{
@@ -310,7 +312,7 @@ namespace TerrainNodes
 			}
 		}
 
-		protected override GraphNode.CostEstimate ComputeCostEstimate()
+		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
 			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.GClass198_0);
 			float gridArea = GridKinds.smethod_0(this.GStruct0_4) * GridKinds.smethod_1(this.GStruct0_4);

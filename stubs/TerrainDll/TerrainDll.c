@@ -12,6 +12,9 @@
  * its min/max start at 0 and follow what is set (fills, constants, copies). It is complete once
  * a task writing it has run, and empty again when its content is deleted. Every handle passed in
  * is looked up among the live objects, so a deleted or foreign handle counts as none.
+ *
+ * A simulation's task gives its outputs the task's iteration count; a task over a coarse subpart
+ * gives them a coarse result only (complete, but with no iterations and still to be updated).
  */
 #include <stdlib.h>
 #include <string.h>
@@ -27,7 +30,7 @@ enum { TERRAIN = 1, MASK, COLORMAP, VECTORMAP };
 typedef struct Obj {
 	struct Obj *next;
 	int type, kind, width, height, state, locks, refs;
-	int empty, erosion, started, histogram, willHistogram, available, willBeAvailable, hasValue;
+	int empty, erosion, coarse, started, histogram, willHistogram, available, willBeAvailable, hasValue;
 	float cell, min, max, done, future, iterations, value;
 	struct Obj *grid, *colorMap, *ramp, *source, *out[7];
 	int *slot;
@@ -122,7 +125,7 @@ void DeleteGridContent(void *grid)
 	Obj *g = get(grid, GRID);
 	if (!g) return;
 	g->done = g->future = g->iterations = g->min = g->max = 0.0f;
-	g->histogram = g->willHistogram = 0;
+	g->histogram = g->willHistogram = g->coarse = 0;
 }
 
 void *GetGridColorMap(void *grid) { Obj *g = get(grid, GRID); return g ? get(g->colorMap, GRID) : NULL; }
@@ -214,27 +217,33 @@ static Obj *newSubpart(Obj *grid, int empty)
 static Obj *copySubpart(void *subpart)
 {
 	Obj *s = get(subpart, SUBPART), *c = s ? newSubpart(s->grid, s->empty) : NULL;
-	if (c) c->erosion = s->erosion;
+	if (c) { c->erosion = s->erosion; c->coarse = s->coarse; }
 	return c;
 }
 
 static void *inputSubpart(void *grid, void *subpart)
 {
-	Obj *s = get(subpart, SUBPART);
-	return s ? newSubpart(get(grid, GRID), s->empty) : NULL;
+	Obj *s = get(subpart, SUBPART), *c = s ? newSubpart(get(grid, GRID), s->empty) : NULL;
+	if (c) c->coarse = s->coarse;
+	return c;
 }
 
 void *CreateEmptySubpart(void) { return newSubpart(NULL, 1); }
 void *CreateSubpartCoveringEntireGrid(void *grid) { Obj *g = get(grid, GRID); return g ? newSubpart(g, 0) : NULL; }
 void *CreateAccurateSubpartCoveringEntireGrid(void *grid) { return CreateSubpartCoveringEntireGrid(grid); }
-void *CreateCoarseSubpartCoveringEntireGrid(void *grid) { return CreateSubpartCoveringEntireGrid(grid); }
+void *CreateCoarseSubpartCoveringEntireGrid(void *grid)
+{
+	Obj *s = CreateSubpartCoveringEntireGrid(grid);
+	if (s) s->coarse = 1;
+	return s;
+}
 void *CreateAccurateSubpart(void *subpart) { return copySubpart(subpart); }
 void *DuplicateSubpart(void *subpart) { return copySubpart(subpart); }
 void DeleteSubpart(void *subpart) { drop(get(subpart, SUBPART)); }
 BOOL IsSubpartEmpty(void *subpart) { Obj *s = get(subpart, SUBPART); return !s || s->empty; }
 
 /* What of the grid is neither computed nor about to be. */
-void *CreateSubpartToUpdate(void *grid, void *camera) { Obj *g = get(grid, GRID); return g ? newSubpart(g, g->future >= 1.0f) : NULL; }
+void *CreateSubpartToUpdate(void *grid, void *camera) { Obj *g = get(grid, GRID); return g ? newSubpart(g, g->future >= 1.0f && !g->coarse) : NULL; }
 void *CreateAccurateSubpartToUpdateWithGrid(void *grid, void *matchingColorMap) { return CreateSubpartToUpdate(grid, NULL); }
 void *CreateSubpartWithNoFutureHistogram(void *grid) { Obj *g = get(grid, GRID); return g ? newSubpart(g, g->willHistogram) : NULL; }
 
@@ -315,7 +324,8 @@ void StartTask(void *task)
 	{
 		if (!(g = get(t->out[i], GRID))) continue;
 		g->done = g->future = 1.0f;
-		if (t->iterations > g->iterations) g->iterations = t->iterations;
+		g->coarse = t->coarse;
+		if (t->iterations > g->iterations && !t->coarse) g->iterations = t->iterations;
 		if (t->histogram) g->histogram = 1;
 		if (t->hasValue) setValue(g, t->value);
 		if (get(t->source, GRID)) { g->min = t->source->min; g->max = t->source->max; }
@@ -411,10 +421,11 @@ static void *newSim(void *input, void **outputs, int count, int width, int heigh
 
 static void *simTask(void *sim, void *subpart, int iterationCount)
 {
-	Obj *s = get(sim, SIM), *t;
+	Obj *s = get(sim, SIM), *p = get(subpart, SUBPART), *t;
 	int i;
-	if (!s || iterationCount < 0 || (subpart && !get(subpart, SUBPART)) || !(t = make(TASK))) return NULL;
+	if (!s || iterationCount < 0 || (subpart && !p) || !(t = make(TASK))) return NULL;
 	t->iterations = (float)iterationCount;
+	t->coarse = p && p->coarse;
 	for (i = 0; i < 7; i++)
 		if ((t->out[i] = get(s->out[i], GRID))) t->out[i]->future = 1.0f;
 	return t;
@@ -459,13 +470,23 @@ void DeleteHydraulicErosionSimulation(void *sim) { drop(get(sim, SIM)); }
 void DeleteMountainErosionSimulation(void *sim) { drop(get(sim, SIM)); }
 void DeleteRockErosionSimulation(void *sim) { drop(get(sim, SIM)); }
 void DeleteSedimentalSmoothingSimulation(void *sim) { drop(get(sim, SIM)); }
-void RefreshFlowSimulationSimulation(void *sim) { }
-void RefreshHydraulicErosionSimulation(void *sim) { }
-void RefreshMountainErosionSimulation(void *sim) { }
-void RefreshRockErosionSimulation(void *sim) { }
-void RefreshSedimentalSmoothingSimulation(void *sim) { }
+/* A refreshed simulation reads its input again: its outputs' iterations start over. */
+static void refreshSim(void *sim)
+{
+	Obj *s = get(sim, SIM), *g;
+	int i;
+	for (i = 0; s && i < 7; i++)
+		if ((g = get(s->out[i], GRID))) g->iterations = 0.0f;
+}
 
-static BOOL canSim(void *input, void *sim) { return get(input, GRID) && get(sim, SIM); }
+void RefreshFlowSimulationSimulation(void *sim) { refreshSim(sim); }
+void RefreshHydraulicErosionSimulation(void *sim) { refreshSim(sim); }
+void RefreshMountainErosionSimulation(void *sim) { refreshSim(sim); }
+void RefreshRockErosionSimulation(void *sim) { refreshSim(sim); }
+void RefreshSedimentalSmoothingSimulation(void *sim) { refreshSim(sim); }
+
+/* The simulation is made with the first task, so none yet is no obstacle. */
+static BOOL canSim(void *input, void *sim) { return get(input, GRID) && (!sim || get(sim, SIM)); }
 BOOL CanCreateFlowSimulationTaskForInput(void *input, void *subpart, void *sim) { return canSim(input, sim); }
 BOOL CanCreateHydraulicErosionTaskForInput(void *input, void *subpart, void *sim) { return canSim(input, sim); }
 BOOL CanCreateMountainErosionTaskForInput(void *input, void *subpart, void *sim) { return canSim(input, sim); }

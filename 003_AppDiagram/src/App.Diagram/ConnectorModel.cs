@@ -70,7 +70,7 @@ namespace App.Diagram
 
 		public Point2 Offset => Position;
 
-		public bool Boolean_0 => IsActive;
+		public bool Boolean_0 { get => IsActive; set => IsActive = value; }
 
 		public bool IsEnabled => IsActive;
 

@@ -57,6 +57,9 @@ namespace App.Diagram
 
 		public int Int32_1 { get; set; }
 
+		/// <summary>
+		/// The nodes of this type show their progress on the canvas (the simulations).
+		/// </summary>
 		public bool Boolean_1 { get; set; }
 
 		public bool Boolean_2 { get; set; }

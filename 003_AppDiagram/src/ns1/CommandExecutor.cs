@@ -29,6 +29,8 @@ namespace ns1
 
 		public void method_0(ICommand command) => Execute(command);
 
+		public void Enqueue(ICommand command) => Execute(command);
+
 		public void Undo()
 		{
 			ICommand command = undoSteps[undoSteps.Count - 1];

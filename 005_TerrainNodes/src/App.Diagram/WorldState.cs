@@ -28,6 +28,19 @@ namespace App.Diagram
 
 			public float Memory { get => MemoryCost; set => MemoryCost = value; }
 
+			// The simulation nodes' names: the cost of the whole computation, and the part of it done.
+			public float Single_0 { get => GridCost; set => GridCost = value; }
+
+			public float Single_1 { get => MemoryCost; set => MemoryCost = value; }
+
+			public float Cost { get => GridCost; set => GridCost = value; }
+
+			public float AdjustedCost { get => MemoryCost; set => MemoryCost = value; }
+
+			public float TimeCost { get => GridCost; set => GridCost = value; }
+
+			public float OutputGridCount { get => MemoryCost; set => MemoryCost = value; }
+
 			public static bool AreEqual(CostEstimate first, CostEstimate second)
 			{
 				return first.GridCost == second.GridCost && first.MemoryCost == second.MemoryCost && first.Progress == second.Progress && first.IsIndeterminate == second.IsIndeterminate;
@@ -46,7 +59,20 @@ namespace App.Diagram
 			public override int GetHashCode() => GridCost.GetHashCode() ^ MemoryCost.GetHashCode();
 		}
 
-		public CostEstimate Cost { get; set; }
+		private CostEstimate cost;
+
+		/// <summary>
+		/// The canvas shows a cost as the node's progress bar (GStruct29_0): the part done of it.
+		/// </summary>
+		public CostEstimate Cost
+		{
+			get => cost;
+			set
+			{
+				cost = value;
+				GStruct29_0 = new TaskProgress { Single_0 = value.GridCost, Single_1 = value.MemoryCost, Boolean_0 = value.IsIndeterminate };
+			}
+		}
 
 		public CostEstimate Estimate { get => Cost; set => Cost = value; }
 

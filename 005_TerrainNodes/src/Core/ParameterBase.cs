@@ -33,6 +33,10 @@ namespace Core
 			}
 		}
 
+		public void Attach(ICopyable source) => CopyFrom(source);
+
+		public void imethod_2(ICopyable source) => CopyFrom(source);
+
 		public virtual void Serialize(DataWriter writer) => WriteData(writer);
 
 		public virtual void Deserialize(DataReader reader) => ReadData(reader);

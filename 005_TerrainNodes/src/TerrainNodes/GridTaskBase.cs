@@ -55,6 +55,14 @@ namespace TerrainNodes
 
 		public void Finish() => FinalizeTasks();
 
+		public void Complete() => FinalizeTasks();
+
+		public void imethod_1() => StartTasks();
+
+		public bool imethod_2() => AreTasksFinished();
+
+		public void imethod_3() => FinalizeTasks();
+
 		public void Cancel() => CancelTasks();
 
 		public void Wait()

@@ -329,6 +329,17 @@ namespace TerrainNodes
 			}
 		}
 
+		/// <summary>
+		/// The node takes the settings it holds: it computes again with them.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
+		{
+			Invalidate();
+			Refresh();
+		}
+
+		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
+
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
 		{
 			return new GridOverrideValue(Node, Node.NodeData, parameters, notify);
@@ -356,6 +367,13 @@ namespace TerrainNodes
 		}
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+		public float ResolveValue(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+		/// <summary>
+		/// The least value a setting that must stay above zero takes.
+		/// </summary>
+		protected readonly float baseValue = 0.001f;
 
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
@@ -392,6 +410,8 @@ namespace TerrainNodes
 		/// </summary>
 		protected bool method_17(ConnectorId connectorId) => Node.HasConnector(connectorId) && Node.IsGridValue(connectorId);
 
+		protected bool IsConnectorLinked(ConnectorId connectorId) => method_17(connectorId);
+
 		/// <summary>
 		/// An angle in degrees brought into [0, 360).
 		/// </summary>
@@ -411,14 +431,13 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it computes again.
+		/// The node's settings changed: it takes them.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
 			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
 			{
-				Invalidate();
-				Refresh();
+				ApplySettings(Node.NodeData);
 			}
 		}
 
