@@ -16,6 +16,8 @@ namespace Core
 	/// </summary>
 	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
 	{
+		public void imethod_2(ICopyable source) => CopyFrom(source);
+
 		public virtual void CopyFrom(ICopyable source)
 		{
 			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))
@@ -34,8 +36,6 @@ namespace Core
 		}
 
 		public void Attach(ICopyable source) => CopyFrom(source);
-
-		public void imethod_2(ICopyable source) => CopyFrom(source);
 
 		public virtual void Serialize(DataWriter writer) => WriteData(writer);
 

@@ -104,11 +104,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The outputs follow the settings, and the node's control is told.
+		/// The node's control is told. The outputs follow the settings when the scheduler prepares
+		/// the node (PrepareExport), after its state is updated: an import's size is known only
+		/// once it has read its file.
 		/// </summary>
 		public virtual void Refresh()
 		{
-			UpdateGridSettings();
 			UpdateControl();
 		}
 
@@ -295,7 +296,7 @@ namespace TerrainNodes
 			editStart = Copy(Node.NodeData);
 		}
 
-		public void OnParameterChanged(IGraphNode parameters)
+		public virtual void OnParameterChanged(IGraphNode parameters)
 		{
 			((IAction)CreateParameterCommand(parameters)).Execute();
 		}
@@ -339,6 +340,20 @@ namespace TerrainNodes
 		}
 
 		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
+
+		/// <summary>
+		/// What is wrong with the node's settings (an import's missing file), shown with the node;
+		/// null where nothing is.
+		/// </summary>
+		public virtual string ValidationMessage => null;
+
+		/// <summary>
+		/// Reports again what is wrong with the node (an import's missing file or bad size) to
+		/// those listening, when its editor opens.
+		/// </summary>
+		public virtual void ValidateAndLoad()
+		{
+		}
 
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
 		{
@@ -389,6 +404,15 @@ namespace TerrainNodes
 			return GetConnectorValue(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value, min, max);
 		}
 
+		/// <summary>
+		/// The text the first connector the node has of the two (a file name and a file pattern
+		/// input) is given, or value where none is linked.
+		/// </summary>
+		public string ResolveString(ConnectorId connectorId, ConnectorId otherConnectorId, string value)
+		{
+			return ResolveInput(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value);
+		}
+
 		public uint method_9(ConnectorId connectorId, uint value, uint min, uint max)
 		{
 			return (uint)Math.Min(Math.Max(ResolveInput<float>(connectorId, value), min), max);
@@ -431,11 +455,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it takes them.
+		/// The node's settings changed, or what it reads did: it takes them.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
 				ApplySettings(Node.NodeData);
 			}
