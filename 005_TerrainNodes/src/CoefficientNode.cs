@@ -46,10 +46,10 @@ namespace TerrainNodes
 		{
 			return this.ResolveCoefficient( ConnectorId.CoefficientForSecondTerrain, ConnectorId.CoefficientForSecondMask, settings.Coefficient1, MinValue, MaxValue );
 		}
-		public override bool AreConnectorsValid => this.HasValidInput( this.FirstConnector ) && this.HasValidInput( this.SecondConnector );
+		public override bool SupportsColorMap => this.HasValidInput( this.FirstConnector ) && this.HasValidInput( this.SecondConnector );
 		public float FirstCoefficient => this.GetFirstCoefficient( this._node.Instance );
 		public float SecondCoefficient => this.GetSecondCoefficient( this._node.Instance );
-		protected override bool CheckConditions()
+		protected override bool AllowsColorMapping()
 		{
 			// Nothing is computed unless color map blending is turned on in the settings.
 			if ( !this._node.Instance.BlendColorMap )
@@ -63,6 +63,19 @@ namespace TerrainNodes
 			var colorMap = GridOperations.GetGridColorMap( this.OutputGrid );
 			return this.CreateTransform( colorMap, inputGrid );
 		}
+		// The names the compose nodes give the members below.
+		protected ActivatedNode<TransformSettings> gclass199_0 => this._node;
+		protected ConnectorId ConnectorId_0 => this.SourceConnector;
+		protected bool Boolean_2 { get => this.TransformFlagOne; set => this.TransformFlagOne = value; }
+		protected bool Boolean_3 { get => this.TransformFlagTwo; set => this.TransformFlagTwo = value; }
+		protected GridHandle method_26( ConnectorId connector ) => this.GetConnectorGridOrDefault( connector );
+		protected GridHandle method_65( ConnectorId connector ) => this.GetColorMapFor( connector );
+		protected GridTransform method_66( GridHandle source, GridHandle target ) => this.CreateSizeConversion( source, target );
+		protected GridTransform CreateTransform( GridHandle source, GridHandle target ) => this.CreateSizeConversion( source, target );
+		protected GridTransform ResolveInputTask( TaskKind kind, TaskKind inputKind, ConnectorId connector ) => this.ComputeGridTransform( kind, inputKind, connector );
+		protected void RegisterInput( ConnectorId connector ) => this.RegisterConnector( connector );
+		protected float ResolveCoefficient( ConnectorId connector, ConnectorId otherConnector, float value, float min, float max ) => this.GetSizeValue( connector, otherConnector, value, min, max );
+		protected bool HasValidInput( ConnectorId connector ) => this.HasColorMapValue( connector );
 		protected ConnectorId FirstConnector
 		{
 			get => this._firstConnector;

@@ -43,7 +43,7 @@ namespace TerrainNodes {
             return this.method_42(taskKind, task);
         }
 
-        protected override System.Collections.Generic.IEnumerable<ConnectorId> DependencyConnectors {
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> InputConnectorIds {
             get {
                 return new ConnectorId[] {
                     this.ConnectorId_0
@@ -51,7 +51,7 @@ namespace TerrainNodes {
             }
         }
 
-        protected override System.Collections.Generic.IEnumerable<ConnectorId> InputConnectors {
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> ColorInputConnectorIds {
             get {
                 return new ConnectorId[] {
                     this.FirstConnector,

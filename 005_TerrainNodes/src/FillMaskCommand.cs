@@ -39,7 +39,7 @@ namespace TerrainNodes
             // owns it; after Revert the node holds it and it must not be deleted here.
             if (_issuccess) { GridOperations.DeleteGrid(_gridBefore); }
         }
-        public IAction CreateFor(object target)
+        public IAction Rebind(object target)
         {
             // The copy keeps the settings, size and fill value but snapshots the new target's own
             // bounds in its constructor.
@@ -47,7 +47,7 @@ namespace TerrainNodes
         }
 
         //execution event
-        public void Apply()
+        public void Execute()
         {
             //keep origin grid
             _gridBefore = _before.Instance.GStruct0_0;
@@ -68,7 +68,7 @@ namespace TerrainNodes
             _issuccess = true;
         }
         //canceling event
-        public void Revert()
+        public void Undo()
         {
             //canceling action
             GridOperations.DeleteGrid(_before.Instance.GStruct0_0);
@@ -80,11 +80,11 @@ namespace TerrainNodes
 
         }
         //refresh action
-        public void Reapply()
+        public void Redo()
         {
             // Builds a fresh grid each time, so a new _gridBefore is captured from the current
             // node state.
-            Apply();
+            Execute();
         }
         //name of command as it appears in the GUI
         public string Description

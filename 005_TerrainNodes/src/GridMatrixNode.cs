@@ -41,12 +41,12 @@ namespace TerrainNodes
 			}
 		}
 
-		protected override bool UsesSourceGrid()
+		protected override bool AllowsColorMapping()
 		{
 			return true;
 		}
 
-		protected override GridTransform CreateSourceMatrix(TaskKind kind, TaskKind sourceKind, ConnectorId connector)
+		protected override GridTransform ComputeGridTransform(TaskKind kind, TaskKind sourceKind, ConnectorId connector)
 		{
 			GridHandle input = base.GetStageInput(sourceKind, this.inputConnector);
 			Point2 size = new Point2((float)GridOperations.GetGridWidth(input), (float)GridOperations.GetGridHeight(input));

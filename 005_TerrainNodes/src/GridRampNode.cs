@@ -16,7 +16,7 @@ namespace TerrainNodes
 			this.StartedAsTerrain = this.IsTerrain;
 		}
 
-		public override void PrepareState()
+		public override void UpdateState()
 		{
 			// A changed node whose histogram will not be ready is held as Pending, so it does not
 			// run with missing data.
@@ -24,15 +24,15 @@ namespace TerrainNodes
 			{
 				this.rampNode.State = NodeState.Pending;
 			}
-			base.PrepareState();
+			base.UpdateState();
 		}
 
-		public override GridSubpart ProvideSubpart(TaskKind kind, GridRequest request)
+		public override GridSubpart CreateSubpartToUpdate(TaskKind kind, GridRequest request)
 		{
 			// The histogram is needed when the user enables it or while the node is highlighted.
 			// The flag is refreshed before each subpart request.
 			this.HistogramEnabled = (this.rampNode.Instance.UseHistogram || this.rampNode.IsHighlighted);
-			return base.ProvideSubpart(kind, request);
+			return base.CreateSubpartToUpdate(kind, request);
 		}
 
 		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connector)
@@ -41,37 +41,37 @@ namespace TerrainNodes
 			return base.ResolveNeighborhoodSubpart(ref kind, subpart, connector);
 		}
 
-		public override TaskKind GetCompletionStage()
+		public override TaskKind GetUpdateKind()
 		{
 			// Terrain can finish at the primary stage only if the node was terrain from
 			// construction and both the grid and its color map are fully computed.
 			if (this.StartedAsTerrain && this.IsTerrain)
 			{
-				GridHandle grid = this.InputGrid;
+				GridHandle grid = this.GetInputGrid(this.InputConnectorId);
 				GridHandle gridColorMap = GridOperations.GetGridColorMap(grid);
 				if (gridColorMap.IsValid && GridOperations.GetGridFutureCompletionRate(grid) == 1f && GridOperations.GetGridFutureCompletionRate(gridColorMap) == 1f)
 				{
 					return TaskKind.Primary;
 				}
-				return base.GetCompletionStage();
+				return base.GetUpdateKind();
 			}
 			else
 			{
-				return base.GetCompletionStage();
+				return base.GetUpdateKind();
 			}
 		}
 
-		public override IDescribedCommand CreateRampTask(IGraphNode other, bool immediate)
+		public override IDescribedCommand CreateParameterCommand(IGraphNode other, bool immediate)
 		{
 			HistogramNode2 otherNode = (HistogramNode2)other;
 			if (otherNode.Curve.Data is FloatSeries && this.rampNode.Instance.Curve.Data is FloatSeries)
 			{
 				return new CurveStepPair<HistogramNode2>(this.rampNode, otherNode, immediate);
 			}
-			return base.CreateRampTask(other, immediate);
+			return base.CreateParameterCommand(other, immediate);
 		}
 
-		public override ITask CreateHistogramTask(TaskKind kind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
 		{
 			// Applies the ramp directly unless a histogram is required but not yet available for
 			// this subpart.
@@ -102,7 +102,7 @@ namespace TerrainNodes
 				}
 				return base.WrapTask(kind, task);
 			}
-			return base.CreateHistogramTask(kind, subpart);
+			return base.CreateTask(kind, subpart);
 		}
 
 		public ICompatibilityCheck CreateDefaultRampSource()
@@ -131,5 +131,7 @@ namespace TerrainNodes
 		}
 
 		protected ActivatedNode<HistogramNode2> rampNode;
+
+		private bool StartedAsTerrain { get; }
 	}
 }

@@ -411,8 +411,8 @@ namespace TerrainNodes
 		/// </summary>
 		private void UpdateBounds()
 		{
-			this.SourceWidth = this.Bounds.MinSize;
-			this.SourceHeight = this.Bounds.MaxSize;
+			this.SourceWidth = this.Bounds.MinGridSize;
+			this.SourceHeight = this.Bounds.MaxGridSize;
 			this.SourceCellSize = this.Bounds.MinCellSize;
 			this.SourceAspectValue = this.Bounds.MaxCellSize;
 		}
@@ -421,7 +421,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.Model.GetLink(this.WidthConnector) != null || this.Model.GetLink(this.HeightConnector) != null;
+				return this.Node.GetLink(this.WidthConnector) != null || this.Node.GetLink(this.HeightConnector) != null;
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace TerrainNodes
 		{
 			this.node = (ActivatedNode<RectangleNode>)node;
 			this.RegisterConnector(this.InputConnector);
-			this.minSize = ServiceLocator.Resolve<IBounds>().MinSize;
+			this.minSize = ServiceLocator.Resolve<IBounds>().MinGridSize;
 		}
 
 		public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
@@ -48,12 +48,12 @@ namespace TerrainNodes
 
 		public float ResolveWidthScale(RectangleNode rectangle)
 		{
-			return base.ResolveValue((base.GridEnabled ? ConnectorId.ScaleX : ConnectorId.OutputScaleX), rectangle.Width, this.WidthPercent, this.FullWidthPercent);
+			return base.ResolveValue((base.GridEnabled ? ConnectorId.TerrainWidth : ConnectorId.MaskWidth), rectangle.Width, this.WidthPercent, this.FullWidthPercent);
 		}
 
 		public float ResolveHeightScale(RectangleNode rectangle)
 		{
-			return base.ResolveValue((base.GridEnabled ? ConnectorId.ScaleY : ConnectorId.OutputScaleY), rectangle.Height, this.HeightPercent, this.FullHeightPercent);
+			return base.ResolveValue((base.GridEnabled ? ConnectorId.TerrainHeight : ConnectorId.MaskHeight), rectangle.Height, this.HeightPercent, this.FullHeightPercent);
 		}
 
 		public float ResolveTranslationX(RectangleNode rectangle)
@@ -82,7 +82,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override bool RequiresTask
+		public override bool SupportsColorMap
 		{
 			get
 			{
@@ -166,17 +166,17 @@ namespace TerrainNodes
 			}
 		}
 
-		protected override bool UsesSourceGrid()
+		protected override bool AllowsColorMapping()
 		{
 			return true;
 		}
 
-		protected override GridTransform CreateSourceMatrix(TaskKind kind, TaskKind sourceKind, ConnectorId connector)
+		protected override GridTransform ComputeGridTransform(TaskKind kind, TaskKind sourceKind, ConnectorId connector)
 		{
 			return GridTransform.CreateTranslation(this.ComputeTranslation(kind, sourceKind));
 		}
 
-		private Core.Point2 ComputeTranslation(TaskKind kind, TaskKind sourceKind)
+		private Point2 ComputeTranslation(TaskKind kind, TaskKind sourceKind)
 		{
 			GridHandle input = base.GetStageInput(sourceKind, this.InputConnector);
 			int gridWidth = GridOperations.GetGridWidth(input);
@@ -189,10 +189,10 @@ namespace TerrainNodes
 			// A translation of 0 aligns the input to the origin and 100 to the far edge of the
 			// output; 50 centers it. Example: output 1000, input 600, X at 50 gives 50 * 400 / 100
 			// = 200.
-			return new Core.Point2(this.ResolveTranslationX(node.Instance) * (outputWidth - gridWidth) / 100f, this.ResolveTranslationY(node.Instance) * (outputHeight - gridHeight) / 100f);
+			return new Point2(this.ResolveTranslationX(node.Instance) * (outputWidth - gridWidth) / 100f, this.ResolveTranslationY(node.Instance) * (outputHeight - gridHeight) / 100f);
 		}
 
-		private Core.Point2 ComputeColorMapTranslation(GridHandle colorMap)
+		private Point2 ComputeColorMapTranslation(GridHandle colorMap)
 		{
 			int gridWidth = GridOperations.GetGridWidth(colorMap);
 			int gridHeight = GridOperations.GetGridHeight(colorMap);

@@ -1230,6 +1230,12 @@ namespace TerrainNodes
                 grid = value;
             }
         }
+        // The names the mask-edit commands give the grid and CopyFrom.
+        public GridHandle GStruct0_0 { get => Grid; set => Grid = value; }
+
+        public GridHandle Mask { get => Grid; set => Grid = value; }
+
+        public void imethod_2(ICopyable source) => CopyFrom(source);
     }
     public sealed class GradientNoise : OctaveNoise, IBatchInfo, ICopyable, IGraphNode, IToggleable
     {

@@ -16,13 +16,13 @@ namespace TerrainNodes
         public HeightRangeNode(ActivatedNode<HeightClampNode> nodeData, NodeCallback callback, NodeAssembly.Data.Nodes.ConnectorId inputConnectorId, NodeAssembly.Data.Nodes.ConnectorId outputConnectorId) : base(nodeData, callback, inputConnectorId, outputConnectorId)
         {
             this.nodeData = nodeData;
-            this.PreviewEnabled = this.SupportsPreview;
+            this.UseColorMap = this.SupportsColorMap;
         }
         public override void RefreshRanges()
         {
             // Only Linear mode reads MinValue and MaxValue, so only that mode marks the node
             // active.
-            this.IsActive = (this.nodeData.Instance.HeightMode == HeightMode.Linear);
+            this.IsActive = (this.nodeData.Instance.TransformationType == HeightMode.Linear);
             base.RefreshRanges();
         }
         public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
@@ -32,7 +32,7 @@ namespace TerrainNodes
             float minHeight = this.MinHeight;
             float maxHeight = this.MaxHeight;
             GridTask task;
-            if (this.nodeData.Instance.HeightMode == HeightMode.Linear)
+            if (this.nodeData.Instance.TransformationType == HeightMode.Linear)
             {
                 float minValue = this.MinValue;
                 // The input span stands in for the source range and the target span for the

@@ -31,7 +31,7 @@ namespace TerrainNodes
       base.RefreshRanges();
     }
 
-    public override GridSubpart ProvideSubpart(TaskKind kind, GridRequest request)
+    public override GridSubpart CreateSubpartToUpdate(TaskKind kind, GridRequest request)
     {
       // Only full tasks on an enabled histogram with none coming need this path; otherwise the
       // base subpart is used.
@@ -46,7 +46,7 @@ namespace TerrainNodes
           return GridTaskRunner.CreateSubpartWithNoFutureHistogram(grid);
         }
       }
-      return base.ProvideSubpart(kind, request);
+      return base.CreateSubpartToUpdate(kind, request);
     }
 
     public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
@@ -65,9 +65,9 @@ namespace TerrainNodes
       return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
     }
 
-    public override ITask CreateHistogramTask(TaskKind kind, GridSubpart subpart)
+    public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
     {
-      bool flag = ConnectorExtensions.IsPrimaryKind(this.Node.GetConnectorType<ConnectorId>(this.InputConnectorId));
+      bool flag = ConnectorExtensions.IsPrimaryKind(this.Node.GetConnector<ConnectorId>(this.InputConnectorId));
       GridHandle grid = this.GetGrid(this.InputConnectorId);
       // The span is floored at 1E-05 so a flat input (min equal to max) still gives a non-empty
       // histogram range. Example: min 0, max 10 gives span 10 and bins from -1 to 11.
@@ -77,9 +77,9 @@ namespace TerrainNodes
       float startValue = flag ? this.MinValue - range * RangeMargin : 0.0f;
       float endValue = flag ? this.MaxValue + range * RangeMargin : 1f;
       var task = GridTaskRunner.CreateComputeHistogramTask(grid, subpart, HistogramSize, startValue, endValue);
-      var loadTask = this.CreateTask(kind, task);
+      var loadTask = this.WrapTask(kind, task);
       loadTask.Completed += new Action<ITask>(this.OnTaskCompleted);
-      loadTask.Applied += new Action<ITask>(this.OnTaskApplied);
+      loadTask.Completed += new Action<ITask>(this.OnTaskApplied);
       return loadTask;
     }
 

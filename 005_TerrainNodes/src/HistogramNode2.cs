@@ -106,4 +106,6 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
         get => this.curve;
         private set => this.curve = value;
     }
+
+    public CurveHolder CurveData => this.Curve;
 }

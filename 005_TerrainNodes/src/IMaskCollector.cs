@@ -16,7 +16,7 @@ namespace TerrainNodes
 		/// </summary>
 		void DeleteStaleMasks(string path);
 
-		SaveMode SaveMode
+		SaveMode Mode
 		{
 			get;
 			set;

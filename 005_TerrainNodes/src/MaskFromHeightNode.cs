@@ -98,7 +98,7 @@ namespace TerrainNodes
 				// Falls back to default tile info when there is no upstream input.
 				if ((result = base.OutputTileInfo) == null)
 				{
-					result = NodeDefaults.DefaultTileInfo;
+					result = NodeDefaults.DefaultTile;
 				}
 				return result;
 			}

@@ -55,7 +55,7 @@ namespace TerrainNodes
 				TileInfo result;
 				if ((result = base.OutputTileInfo) == null)
 				{
-					result = NodeDefaults.DefaultTileInfo;
+					result = NodeDefaults.DefaultTile;
 				}
 				return result;
 			}

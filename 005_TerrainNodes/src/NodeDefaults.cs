@@ -147,9 +147,39 @@ namespace TerrainNodes
 
         public GridHandle OutputGrid => PrimaryOutput;
 
+        /// <summary>
+        /// Whether the output grid holds a result (ITransformNode).
+        /// </summary>
+        public bool HasOutput => HasAnyPrimaryOutput && PrimaryOutput.IsValid;
+
         public GridHandle TargetGrid => PrimaryOutput;
 
         public GridHandle imethod_33(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle GetInputGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle GetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle GetInput(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle GetConnectorHandle(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle TargetHandle => PrimaryOutput;
+
+        public GridHandle MaskGrid => PrimaryMask;
+
+        public bool IsTerrain => HasPrimaryTerrain;
+
+        public TileInfo TargetTileInfo => OutputTileInfo;
+
+        public float ResolveValue(NodeAssembly.Data.Nodes.ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+        public float ResolveRangeValue(NodeAssembly.Data.Nodes.ConnectorId connectorId, NodeAssembly.Data.Nodes.ConnectorId otherConnectorId, float value, float min, float max) => GetSizeValue(connectorId, otherConnectorId, value, min, max);
+
+        /// <summary>
+        /// Whether a link enters the connector.
+        /// </summary>
+        public bool IsConnected(NodeAssembly.Data.Nodes.ConnectorId connectorId) => Node.ContainsLinks(connectorId);
 
         public virtual bool HasPrimaryTerrain
         {

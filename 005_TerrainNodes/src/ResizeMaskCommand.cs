@@ -31,12 +31,12 @@ namespace TerrainNodes
             // after a successful Apply.
             if (_isSuccess) { GridOperations.DeleteGrid(_gridBefore); }
         }
-        public IAction CreateFor(object target)
+        public IAction Rebind(object target)
         {
             return new ResizeMaskCommand((ActivatedNode<MaskReference>)target, _newSettings, _newSize);
         }
 
-        public void Apply()
+        public void Execute()
         {
             // Must be read before the new grid is attached, because ResizeGrid copies content from
             // it.
@@ -52,7 +52,7 @@ namespace TerrainNodes
             ClearCache();
             _isSuccess = true;
         }
-        public void Revert()
+        public void Undo()
         {
             // Deletes the resized grid; the grid saved in _gridBefore is put back below.
             GridOperations.DeleteGrid(_mask.Instance.GStruct0_0);
@@ -61,9 +61,9 @@ namespace TerrainNodes
             ClearCache();
             _isSuccess = false;
         }
-        public void Reapply()
+        public void Redo()
         {
-            Apply();
+            Execute();
         }
         public string Description
         {

@@ -26,7 +26,7 @@ namespace TerrainNodes
 				GridOperations.DeleteGrid(this.mask);
 			}
 		}
-		public IAction CreateCopy(object target)
+		public IAction Rebind(object target)
 		{
 			ActivatedNode<MaskReference> instance = (ActivatedNode<MaskReference>)target;
 			// The copy is locked and owned by the new action, so each copy frees its own grid.
@@ -34,19 +34,19 @@ namespace TerrainNodes
 			GridOperations.LockGrid(copy);
 			return new RestoreMaskAction(instance, copy, true);
 		}
-		public void DeleteMask()
+		public void Execute()
 		{
-			// Deletes the node's current mask, not the one held here; it must run before
-			// RestoreMask, which replaces it.
+			// Deletes the node's current mask, not the one held here; it runs before
+			// Undo, which replaces it.
 			GridOperations.DeleteGrid(this.node.Instance.Mask);
 		}
-		public void RestoreMask()
+		public void Undo()
 		{
 			// After this the node holds the grid, so Dispose no longer frees it.
 			this.node.Instance.Mask = this.mask;
 			this.restored = true;
 		}
-		public void Commit()
+		public void Redo()
 		{
 		}
 		public string Description

@@ -9,6 +9,7 @@ namespace TerrainNodes
     public sealed class ScaleOffsetNode : ConnectedNodeBase
     {
         private ActivatedNode<ScaleNode> nodeData;
+        private readonly float baseValue;
         public ScaleOffsetNode(ActivatedNode<ScaleNode> nodeData, NodeCallback callback, NodeAssembly.Data.Nodes.ConnectorId inputConnectorId, NodeAssembly.Data.Nodes.ConnectorId outputConnectorId) : base(nodeData, callback, inputConnectorId, outputConnectorId)
         {
             this.nodeData = nodeData;
@@ -19,7 +20,7 @@ namespace TerrainNodes
         {
             // The node is active only in Relative offset mode, and that mode needs MinValue from
             // the refreshed ranges.
-            this.IsActive = (this.nodeData.Instance.OffsetMode == OffsetMode.Relative);
+            this.IsActive = (this.nodeData.Instance.ScaleOrigin == OffsetMode.Relative);
             base.RefreshRanges();
         }
         public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
@@ -38,7 +39,7 @@ namespace TerrainNodes
             GridHandle mask2;
             Core.GridTransform t2;
             ConnectorGridNode.GridStatus scaleStatus = base.ResolveGridTransform(NodeAssembly.Data.Nodes.ConnectorId.Scale, num2, out a2, out mask2, out t2);
-            if (this.nodeData.Instance.OffsetMode == OffsetMode.Relative)
+            if (this.nodeData.Instance.ScaleOrigin == OffsetMode.Relative)
             {
                 // Relative mode keeps the lowest height fixed while scaling, e.g. MinValue 10 and
                 // scale 3 give an extra offset of 10 - 30 = -20, so 10 maps back to 10.

@@ -37,26 +37,26 @@ namespace TerrainNodes
             // _reverse here means this instance owns the stencil; copies never delete it.
             if (_reverse) GridOperations.DeleteGrid(_stencil);
         }
-        public IAction CreateFor(object target)
+        public IAction Rebind(object target)
         {
-            // A copy runs at once through Initialize and does not own the stencil.
+            // A copy runs at once through Execute and does not own the stencil.
             bool _isExecute = true;
             bool _reverse = false;
             return new StencilMaskCommand((ActivatedNode<MaskReference>)target, _stencil, _rangeMin, _rangeMax, _isExecute, _reverse);
         }
 
 
-        public void Initialize()
+        public void Execute()
         {
             if (_isExecute)
             {
-                Apply();
+                Redo();
             }
         }
         /// <summary>
         /// emulate erase
         /// </summary>
-        public void Revert()
+        public void Undo()
         {
             // Same stencil call with the minimum negated, which undoes the paint.
             GridTaskRunner.ApplyStencilOnMask(_gMask.Instance.GStruct0_0, _stencil, -_rangeMin, _rangeMax);
@@ -65,7 +65,7 @@ namespace TerrainNodes
         /// <summary>
         /// emulate painting
         /// </summary>
-        public void Apply()
+        public void Redo()
         {
             GridTaskRunner.ApplyStencilOnMask(_gMask.Instance.GStruct0_0, _stencil, _rangeMin, _rangeMax);
             ClearCache();

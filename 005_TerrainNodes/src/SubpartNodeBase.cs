@@ -160,6 +160,8 @@ namespace TerrainNodes
 
         protected GridHandle method_48(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
 
+        protected GridHandle GetStageInput(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
+
         protected FullLoadTask CreateHandlerWithStruct(TaskKind kind, GridNative.GridTask gridTask)
         {
             var task = new FullLoadTask(gridTask)

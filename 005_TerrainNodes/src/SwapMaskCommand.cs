@@ -26,7 +26,7 @@ namespace TerrainNodes
             this._paint = _paint;
             this._reverse = false;
         }
-        public IAction CreateFor(object target)
+        public IAction Rebind(object target)
         {
             ActivatedNode<MaskReference> _target = (ActivatedNode<MaskReference>)target;
             int _column = _target.Instance.Column;
@@ -56,7 +56,7 @@ namespace TerrainNodes
                 GridOperations.DeleteGrid(_mask1.GStruct0_0);
             }
         }
-        public void Apply()
+        public void Execute()
         {
             // On the first Apply the cache is cleared only for painting; Revert and Reapply always
             // clear it.
@@ -67,7 +67,7 @@ namespace TerrainNodes
             }
             this._reverse = true;
         }
-        public void Revert()
+        public void Undo()
         {
             // Saves the node's current state into _mask1 before restoring _mask0, so edits made
             // after Apply survive a later Reapply.
@@ -76,7 +76,7 @@ namespace TerrainNodes
             ClearCache();
             this._reverse = false;
         }
-        public void Reapply()
+        public void Redo()
         {
             // Mirror of Revert: keeps the current state in _mask0 before switching back to _mask1.
             _mask0.imethod_2(_node.Instance);

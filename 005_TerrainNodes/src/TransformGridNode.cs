@@ -49,11 +49,11 @@ namespace TerrainNodes {
         /// <summary>
         /// Tiling flags must be copied before the base update so it sees current values.
         /// </summary>
-        public override void UpdateFlags() {
+        public override void UpdateGridSettings() {
             this.Boolean_2 = this.gclass199_0.Instance.TileX;
             this.Boolean_3 = this.gclass199_0.Instance.TileY;
 
-            base.UpdateFlags();
+            base.UpdateGridSettings();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace TerrainNodes {
         /// Only the second connector is intercepted; grid inputs get the live matrix, other kinds
         /// the inverted color-map matrix.
         /// </summary>
-        protected override Core.GridTransform ResolveInputTask(TaskKind taskKind, TaskKind inputKind, ConnectorId connectorId) {
+        protected override Core.GridTransform ComputeGridTransform(TaskKind taskKind, TaskKind inputKind, ConnectorId connectorId) {
             if (connectorId ==
                 this.SecondConnector) {
                 return inputKind == TaskKind.Grid
@@ -84,7 +84,7 @@ namespace TerrainNodes {
                     : BuildGridColorMap().method_10();
             }
 
-            return base.ResolveInputTask(taskKind, inputKind, connectorId);
+            return base.ComputeGridTransform(taskKind, inputKind, connectorId);
         }
 
         /// <summary>

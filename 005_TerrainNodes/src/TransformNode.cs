@@ -16,7 +16,7 @@ namespace TerrainNodes
             this.nodeData = nodeData;
             this.TargetConnector = targetConnector;
             base.RegisterConnector(targetConnector);
-            this.PreviewEnabled = this.SupportsPreview;
+            this.UseColorMap = this.SupportsColorMap;
             // Clamps the stored size at construction so the node never holds more than
             // MaxGridSize.
             this.ClampGridSize();
@@ -97,11 +97,11 @@ namespace TerrainNodes
                 this.targetConnector = value;
             }
         }
-        public override bool IsConnectorMasked
+        public override bool SupportsColorMap
         {
             get
             {
-                return base.IsMaskConnected(this.TargetConnector);
+                return base.GetConnectorKind(this.TargetConnector) == ConnectorKind.Terrain;
             }
         }
         public float MinTranslation
@@ -230,7 +230,7 @@ namespace TerrainNodes
             return GridTransform.BuildTransformMatrix(sourceSize, dstSize, t);
         }
 
-        protected override bool UsesMask()
+        protected override bool AllowsColorMapping()
         {
             return true;
         }
@@ -281,8 +281,8 @@ namespace TerrainNodes
         }
         private void ClampGridSize()
         {
-            this.nodeData.Instance.Width = Math.Min(this.nodeData.Instance.Width, this.MaxGridSize);
-            this.nodeData.Instance.Height = Math.Min(this.nodeData.Instance.Height, this.MaxGridSize);
+            this.nodeData.Instance.Column = Math.Min(this.nodeData.Instance.Column, this.MaxGridSize);
+            this.nodeData.Instance.Row = Math.Min(this.nodeData.Instance.Row, this.MaxGridSize);
         }
     }
 }

@@ -29,11 +29,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The copy takes every value through Attach instead of the defaults.
+		/// The copy takes every value through CopyFrom instead of the defaults.
 		/// </summary>
 		public TransformSettings(TransformSettings other)
 		{
-			this.Attach(other);
+			this.CopyFrom(other);
 		}
 
 		[DisplayName("Coefficient0")]

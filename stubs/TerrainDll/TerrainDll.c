@@ -360,6 +360,8 @@ void *CreateHalfSphereWithMaskTask(void *output, void *subpart, float a, void *m
 
 void *CreateMaskFromHeightTask(void *output, void *input, BOOL invert, float min, float max, void *subpart) { return task1(output, subpart); }
 void *CreateMaskFromSlopeTask(void *output, void *input, BOOL invert, float min, float max, void *subpart) { return task1(output, subpart); }
+void *CreateMaskFromAngleTask(void *output, void *input, BOOL invert, ValueRange direction, float min, float max, void *subpart) { return task1(output, subpart); }
+void *CreateMaskFromCurvatureTask(void *output, void *input, BOOL invert, float min, float max, void *subpart) { return task1(output, subpart); }
 void *CreateInvertMaskTask(void *output, void *input, void *subpart) { return task1(output, subpart); }
 void *CreateReduceMaskTask(void *output, void *input, void *subpart, float amount) { return task1(output, subpart); }
 void *CreateConstantColorMapTask(void *output, void *subpart, ClearValue color) { return task1(output, subpart); }
@@ -375,6 +377,7 @@ void *CreateSmoothGridTask(void *output, void *input, void *subpart, int radius,
 void *CreateApplyScaleAndOffsetGridTask(void *output, void *input, void *subpart, float scale, float offset) { return task1(output, subpart); }
 void *CreateApplyMaskDrivenScaleAndOffsetGridTask(void *output, void *input, void *subpart, float s, void *ms, void *ls, float o, void *mo, void *lo) { return task1(output, subpart); }
 void *CreateTransformGridTask(void *output, void *input, void *subpart, void *layer, float defaultValue, float offset) { return task1(output, subpart); }
+void *CreateComposeSelectHigherTask(void *output, void *a, void *b, void *subpart, void *lb) { return task1(output, subpart); }
 void *CreateCopyGridTask(void *output, void *input, void *subpart) { return copyTask(output, input, subpart); }
 void *CreateCopyRgbGridTask(void *output, void *input, void *subpart) { return copyTask(output, input, subpart); }
 

@@ -137,6 +137,13 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// The node's settings changed: what the controller derives from them follows.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
+		{
+		}
+
 		public virtual void UpdateGridSettings()
 		{
 		}
@@ -417,6 +424,7 @@ namespace TerrainNodes
 		{
 			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
 			{
+				ApplySettings(Node.NodeData);
 				Invalidate();
 				Refresh();
 			}
