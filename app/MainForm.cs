@@ -132,6 +132,7 @@ namespace TerrainApp
 				Item("&Open...", Keys.Control | Keys.O, delegate { OpenFile(); }),
 				Item("&Save", Keys.Control | Keys.S, delegate { SaveFile(fileName); }),
 				Item("Save &As...", Keys.None, delegate { SaveFile(null); }),
+				masksInFiles = new ToolStripMenuItem("&Masks in Separate Files") { CheckOnClick = true, ToolTipText = "Painted masks are saved beside the document as <name>_Mask_NNN files" },
 				new ToolStripSeparator(),
 				Item("E&xit", Keys.None, delegate { Close(); })
 			});
@@ -154,6 +155,17 @@ namespace TerrainApp
 			menu.Items.AddRange(new ToolStripItem[] { file, edit, view });
 			return menu;
 		}
+
+		/// <summary>
+		/// Whether Save writes the painted masks beside the document rather than into it.
+		/// </summary>
+		internal bool MasksInFiles
+		{
+			get => masksInFiles?.Checked ?? false;
+			set => masksInFiles.Checked = value;
+		}
+
+		private ToolStripMenuItem masksInFiles;
 
 		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler click) => new ToolStripMenuItem(text, null, click) { ShortcutKeys = keys };
 
@@ -352,13 +364,32 @@ namespace TerrainApp
 			Text = "Terrain Graph Editor - " + Path.GetFileName(path);
 		}
 
+		/// <summary>
+		/// The painted masks go into the document, or beside it as files named after it (the
+		/// collector writes those and deletes the document's mask files no node holds any more).
+		/// Which of the two is written first in the document.
+		/// </summary>
 		internal void Save(string path)
 		{
+			IMaskCollector masks = ServiceLocator.Resolve<IMaskCollector>();
+			masks.ClearPending();
+			masks.Mode = MasksInFiles ? SaveMode.External : SaveMode.Immediate;
+			ServiceLocator.Resolve<IMaskNamer>().MaskPath = MaskPath(path);
 			using (FileStream stream = File.Create(path))
 			{
-				new GraphSerializer().Attach(Controller.CurrentBoard, new DataWriter(stream));
+				DataWriter writer = new DataWriter(stream);
+				using (SerializationScope.BeginWrite(writer, MaskFilesKey))
+				{
+					writer.WriteBoolean(MasksInFiles);
+				}
+				new GraphSerializer().Attach(Controller.CurrentBoard, writer);
 			}
+			masks.DeleteStaleMasks(Path.GetDirectoryName(MaskPath(path)));
 		}
+
+		private static int MaskFilesKey => KeyRegistry.GetKey("MaskFiles");
+
+		private static string MaskPath(string path) => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetFileNameWithoutExtension(path));
 
 		/// <summary>
 		/// Component models are read as plain or custom models; their nodes hold their own graph.
@@ -368,10 +399,39 @@ namespace TerrainApp
 			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
 				? new ComponentNodeModel(null, id, name, connectors, graph, size, guid)
 				: new NodeModel(null, id, name, connectors, graph, size, guid);
-			using (FileStream stream = File.OpenRead(path))
+			// The painted masks are read with the nodes (from the document, where they keep no slot
+			// of their own, or from the files their slots name) and handed to them at the end.
+			IMaskLoader masks = ServiceLocator.Resolve<IMaskLoader>();
+			ServiceLocator.Resolve<IMaskNamer>().MaskPath = MaskPath(path);
+			masks.Reset();
+			Board board;
+			bool inFiles = false;
+			masks.IsReady = true;
+			try
 			{
-				return new GraphSerializer().Build(new DataReader(stream), NodeFactory, createModel, model => new NodeFactoryEntry(model, type => new WorldState((NodeModel)type, new Board()), node => new WorldState((NodeModel)node.Source, new Board())));
+				using (FileStream stream = File.OpenRead(path))
+				{
+					DataReader reader = new DataReader(stream);
+					if (reader.TryEnterSection(MaskFilesKey, ReadFlags.Optional))
+					{
+						inFiles = reader.ReadBoolean();
+						reader.ExitSection(MaskFilesKey);
+					}
+					masks.Mode = inFiles ? LoadMode.Open : LoadMode.Import;
+					board = new GraphSerializer().Build(reader, NodeFactory, createModel, model => new NodeFactoryEntry(model, type => new WorldState((NodeModel)type, new Board()), node => new WorldState((NodeModel)node.Source, new Board())));
+				}
+				string[] errors = masks.LoadAll().ToArray();
+				if (errors.Length > 0)
+				{
+					ServiceLocator.Resolve<IMessageBoxService>().Show(this, string.Join(Environment.NewLine, errors), Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				}
 			}
+			finally
+			{
+				masks.IsReady = false;
+			}
+			MasksInFiles = inFiles;
+			return board;
 		}
 	}
 }

@@ -41,6 +41,11 @@ namespace TerrainApp
 			ServiceLocator.Register<IEventBus>(new SessionEvents());
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
+			// Painted masks: their slot ids, and how they are saved with a document and read back.
+			ServiceLocator.Register<IMaskCache>(new SlotAllocator());
+			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
+			ServiceLocator.Register<IMaskCollector>(new MaskCollector());
+			ServiceLocator.Register<IMaskLoader>(new MaskLoader());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -63,6 +68,7 @@ namespace TerrainApp
 		private static IEnumerable<object> NodeFactories()
 		{
 			yield return new TerrainGeneratorFactory();
+			yield return new MaskNodeFactory();
 		}
 
 		/// <summary>

@@ -285,7 +285,9 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Output));
+				// The links entering the node (inputs and parameters): the graph walker yields the
+				// nodes they come from first.
+				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Horizontal));
 			}
 		}
 

@@ -60,10 +60,11 @@ namespace TerrainNodes
                 pendingMasks.ForEach(SavePending);
                 pendingMasks.Clear();
                 string searchPattern = namer.GetSearchPattern();
-                // Any matching file whose path contains none of the names just saved is deleted;
-                // does nothing outside External mode.
+                // Any matching file whose path ends in none of the names just saved is deleted
+                // (so a kept _Mask_100 does not keep a stale _Mask_1000); does nothing outside
+                // External mode.
                 System.IO.Directory.EnumerateFiles(directory, searchPattern)
-                    .Where((string file) => !keptNames.Any(file.Contains))
+                    .Where((string file) => !keptNames.Any(file.EndsWith))
                     .ForEach(System.IO.File.Delete);
             }
         }

@@ -1,0 +1,147 @@
+using System.IO;
+using System.Linq;
+using App.Diagram;
+using Core;
+using NodeAssembly.Data.Nodes;
+using GridNative;
+using ns1;
+using TerrainNodes;
+using Xunit;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+
+namespace TerrainApp.Tests.Masks
+{
+	/// <summary>
+	/// The mask generators and painted masks, as the start registers them and the main window's
+	/// scheduler computes them through the engine's stand-in.
+	/// </summary>
+	public class MaskTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		public MaskTests()
+		{
+			app.SetDocument(new Board(), null);
+		}
+
+		private static void Compute()
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private NodeBase Drop(int type)
+		{
+			NodeBase node = (NodeBase)app.NewNodeData(type).GetData(typeof(WorldState).ToString());
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		private void Wire(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
+		{
+			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
+		}
+
+		[Fact]
+		public void MaskGeneratorsAreComputedFromTheirTerrainsEditedUndoneAndSaved()
+		{
+			var generators = app.NodeTypesByCategory().Single(category => category.Key.Name == "Mask generation").Value;
+			Assert.Equal(9, generators.Count);
+			NodeBase first = Drop((int)NodeModelId.PerlinNoiseGenerator);
+			NodeBase second = Drop((int)NodeModelId.ConeGenerator);
+			NodeBase[] masks = generators.Select(entry => Drop(entry.Node.Int32_0)).ToArray();
+			foreach (NodeBase mask in masks)
+			{
+				if (mask.HasConnector(ConnectorId.PrimaryInputTerrain))
+				{
+					Wire(first, ConnectorId.PrimaryOutputTerrain, mask, ConnectorId.PrimaryInputTerrain);
+				}
+				if (mask.HasConnector(ConnectorId.SecondaryInputTerrain))
+				{
+					Wire(second, ConnectorId.PrimaryOutputTerrain, mask, ConnectorId.SecondaryInputTerrain);
+				}
+			}
+			Compute();
+			Assert.All(masks, mask => Assert.Equal(NodeState.Changed, mask.State));
+			Assert.All(masks, mask => Assert.Contains("Mask: 1024 x 1024", mask.Tooltip));
+			// An edit of the angle mask is one undoable step.
+			NodeBase angle = masks.Single(mask => mask.NodeData is AngleLimits);
+			IExportExecution controller = app.GraphEditor.GetExecution(angle);
+			AngleLimits settings = new AngleLimits();
+			settings.CopyFrom(angle.NodeData);
+			controller.BeginEdit();
+			settings.MinimumAngle = 0.5f;
+			controller.OnParameterChanged(settings);
+			Assert.Equal(NodeState.Outdated, angle.State);
+			controller.EndEdit();
+			Compute();
+			Assert.Equal(NodeState.Changed, angle.State);
+			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			Assert.Equal(0f, ((AngleLimits)angle.NodeData).MinimumAngle);
+			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			Assert.Equal(11, opened.Regions.Count);
+			Assert.Equal(0.5f, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<AngleLimits>().Single().MinimumAngle);
+		}
+		private static MaskReference Painted(Board board) => board.Regions.Select(node => ((NodeBase)node).NodeData).OfType<MaskReference>().Single();
+
+		[Fact]
+		public void PaintedMasksAreSavedInTheDocumentOrBesideItAndOpenedAgain()
+		{
+			NodeBase painted = Drop((int)NodeModelId.PaintedMask);
+			Compute();
+			Assert.Equal(NodeState.Changed, painted.State);
+			MaskReference mask = (MaskReference)painted.NodeData;
+			Assert.True(mask.Grid.IsValid);
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			string path = Path.Combine(folder, "terrain.graph");
+			// In the document: no files beside it, and the mask comes back from it.
+			app.Save(path);
+			Assert.Empty(Directory.GetFiles(folder, "terrain_Mask_*"));
+			MaskReference inDocument = Painted(app.Load(path));
+			Assert.Equal(1024, GridOperations.GetGridWidth(inDocument.Grid));
+			Assert.False(app.MasksInFiles);
+			// Beside it: the files of the document's masks stay, its other mask files go, another
+			// document's stay.
+			string kept = Path.Combine(folder, "terrain_Mask_" + mask.Column.ToString("000"));
+			string[] stale = { kept + "0", Path.Combine(folder, "terrain_Mask_999") };
+			string other = Path.Combine(folder, "other_Mask_001");
+			foreach (string file in stale.Concat(new[] { kept, other }))
+			{
+				File.WriteAllText(file, "");
+			}
+			app.MasksInFiles = true;
+			app.Save(path);
+			Assert.True(File.Exists(kept));
+			Assert.True(File.Exists(other));
+			Assert.DoesNotContain(stale, File.Exists);
+			app.MasksInFiles = false;
+			MaskReference inFiles = Painted(app.Load(path));
+			Assert.True(app.MasksInFiles);
+			Assert.Equal(mask.Column, inFiles.Column);
+			Assert.True(inFiles.Grid.IsValid);
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void MaskSlotsAreTheLowestFreeOnesAndNameTheirFiles()
+		{
+			SlotAllocator slots = new SlotAllocator();
+			slots.Reserve(2);
+			Assert.Equal(new[] { 0, 1, 3 }, new[] { slots.Acquire(), slots.Acquire(), slots.Acquire() });
+			slots.Release(1);
+			Assert.Equal(1, slots.Acquire());
+			MaskNameFormatter names = new MaskNameFormatter { MaskPath = Path.Combine("maps", "terrain") };
+			Assert.Equal(Path.Combine("maps", "terrain_Mask_007"), names.GetMaskName(7));
+			Assert.Equal("terrain_Mask_*", names.GetSearchPattern());
+			Assert.Equal(1234, names.GetMaskIndex(names.GetMaskName(1234)));
+		}
+	}
+}
