@@ -138,6 +138,13 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// The node's settings changed: what the controller derives from them follows.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
+		{
+		}
+
 		public virtual void UpdateGridSettings()
 		{
 		}
@@ -330,15 +337,6 @@ namespace TerrainNodes
 			}
 		}
 
-		/// <summary>
-		/// The node takes the settings it holds: it computes again with them.
-		/// </summary>
-		public virtual void ApplySettings(IGraphNode settings)
-		{
-			Invalidate();
-			Refresh();
-		}
-
 		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
 
 		/// <summary>
@@ -382,8 +380,6 @@ namespace TerrainNodes
 		}
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
-
-		public float ResolveValue(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
 
 		/// <summary>
 		/// The least value a setting that must stay above zero takes.
@@ -455,13 +451,15 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed, or what it reads did: it takes them.
+		/// The node's settings changed, or what it reads did: it takes them and computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
 			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
 				ApplySettings(Node.NodeData);
+				Invalidate();
+				Refresh();
 			}
 		}
 

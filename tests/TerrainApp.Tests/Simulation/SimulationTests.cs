@@ -179,7 +179,7 @@ namespace TerrainApp.Tests.Simulation
 			Assert.Equal((1f, 0f), restart);
 			Assert.Equal(250f, Iterations(node));
 			// New settings recreate it: the results go and the node computes anew.
-			Simulation(node).ApplySettings(node.NodeData);
+			app.GraphEditor.GetExecution(node).OnParameterChanged(new WrinkleFilterSettings { Strength = 0.2f });
 			Assert.Equal(NodeState.Outdated, node.State);
 			Assert.Equal(0f, Completion(node));
 		}
