@@ -190,10 +190,10 @@ namespace TerrainApp.Tests.Simulation
 		public void ParameterGivenAsGridIsComputedBeforeTheSimulationElseTheConstantServes(bool grid)
 		{
 			NodeBase node = AfterGenerator(NodeModelId.HydraulicErosion);
-			NodeBase evaporation = Add(NodeModelId.ConstantElevationGenerator);
+			NodeBase evaporation = Add(NodeModelId.DiskGenerator);
 			if (grid)
 			{
-				Link(evaporation, node, ConnectorId.EvaporationRate);
+				app.Controller.SelectPort(new SlotPair(new Slot(evaporation, (int)ConnectorId.PrimaryOutputMask), new Slot(node, (int)ConnectorId.EvaporationRate)));
 			}
 			bool gridFirst = false;
 			app.Scheduler.TaskStarted = (task, started, kind, subpart) => gridFirst |= started == node && evaporation.State == NodeState.Changed;
