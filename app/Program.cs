@@ -46,6 +46,11 @@ namespace TerrainApp
 			ServiceLocator.Register<IStorageSession>(new GridCacheStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TerrainGraphEditor", "GridCache")));
 			GridCacheManager.CacheEnabled = true;
 			GridCacheManager.MaxSizeBytes = 4L << 30;
+			// Painted masks: their slot ids, and how they are saved with a document and read back.
+			ServiceLocator.Register<IMaskCache>(new SlotAllocator());
+			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
+			ServiceLocator.Register<IMaskCollector>(new MaskCollector());
+			ServiceLocator.Register<IMaskLoader>(new MaskLoader());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -68,8 +73,10 @@ namespace TerrainApp
 		private static IEnumerable<object> NodeFactories()
 		{
 			yield return new TerrainGeneratorFactory();
+			yield return new MaskNodeFactory();
 			yield return new ImportNodeFactory();
 			yield return new ExportNodeFactory();
+			yield return new SimulationNodeFactory();
 		}
 
 		/// <summary>

@@ -38,6 +38,7 @@ global using IConnectorLayout = App.Diagram.IScale;
 global using ConnectorSide = App.Diagram.Direction;
 global using NodeHeader = App.Diagram.ElementVisual;
 global using ConnectionCommand = App.Diagram.SlotPair;
+global using SimulationNodeBase = TerrainNodes.ErosionNodeBase;
 global using EmptyFileNameException = TerrainNodes.EmptyPathException;
 global using FileUnreadableException = TerrainNodes.FileAccessException;
 global using GridLoadResult = TerrainNodes.ModelLoaderBase.LoadResult;

@@ -35,6 +35,8 @@ namespace Core
 			}
 		}
 
+		public void Attach(ICopyable source) => CopyFrom(source);
+
 		public virtual void Serialize(DataWriter writer) => WriteData(writer);
 
 		public virtual void Deserialize(DataReader reader) => ReadData(reader);

@@ -138,6 +138,13 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// The node's settings changed: what the controller derives from them follows.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
+		{
+		}
+
 		public virtual void UpdateGridSettings()
 		{
 		}
@@ -330,6 +337,8 @@ namespace TerrainNodes
 			}
 		}
 
+		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
+
 		/// <summary>
 		/// What is wrong with the node's settings (an import's missing file), shown with the node;
 		/// null where nothing is.
@@ -371,6 +380,11 @@ namespace TerrainNodes
 		}
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
+
+		/// <summary>
+		/// The least value a setting that must stay above zero takes.
+		/// </summary>
+		protected readonly float baseValue = 0.001f;
 
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
@@ -416,6 +430,8 @@ namespace TerrainNodes
 		/// </summary>
 		protected bool method_17(ConnectorId connectorId) => Node.HasConnector(connectorId) && Node.IsGridValue(connectorId);
 
+		protected bool IsConnectorLinked(ConnectorId connectorId) => method_17(connectorId);
+
 		/// <summary>
 		/// An angle in degrees brought into [0, 360).
 		/// </summary>
@@ -435,12 +451,13 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it computes again.
+		/// The node's settings changed, or what it reads did: it takes them and computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
+				ApplySettings(Node.NodeData);
 				Invalidate();
 				Refresh();
 			}
