@@ -63,6 +63,7 @@ namespace TerrainApp
 		private static IEnumerable<object> NodeFactories()
 		{
 			yield return new TerrainGeneratorFactory();
+			yield return new ColorNodeFactory();
 		}
 
 		/// <summary>

@@ -281,11 +281,15 @@ namespace App.Diagram
 			}
 		}
 
+		/// <summary>
+		/// The links into the node's inputs and parameters: the nodes it is computed from, which the
+		/// graph walk yields before it (following the outputs too made every wire a cycle).
+		/// </summary>
 		public IEnumerable<Slot> ForwardLinks
 		{
 			get
 			{
-				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Output));
+				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Parameter));
 			}
 		}
 

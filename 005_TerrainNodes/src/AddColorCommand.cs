@@ -10,7 +10,7 @@ namespace TerrainNodes
 
 		private float position;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -29,7 +29,7 @@ namespace TerrainNodes
 			return new AddColorCommand((ActivatedNode<ColorRamp>)node, this.color, this.position);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			// Stops are keyed by position; Undo removes by that key, so it also removes any stop
 			// later placed there.
@@ -39,7 +39,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

@@ -19,10 +19,10 @@ namespace TerrainNodes
 
 		public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart)
 		{
-			GridHandle pPrimaryInputColorMap = this.GetColorMapInput(ConnectorId.PrimaryInputColorMap);
-			GridHandle pSecondaryInputColorMap = this.GetColorMapInput(ConnectorId.SecondaryInputColorMap);
-			GridHandle pPrimaryInputGrayscaleMask = this.GetMaskInput(ConnectorId.PrimaryInputMask);
-			GridHandle pDest = this.DestinationHandle;
+			GridHandle pPrimaryInputColorMap = this.GetPrimaryColorMap(ConnectorId.PrimaryInputColorMap);
+			GridHandle pSecondaryInputColorMap = this.GetPrimaryColorMap(ConnectorId.SecondaryInputColorMap);
+			GridHandle pPrimaryInputGrayscaleMask = this.GetPrimaryMask(ConnectorId.PrimaryInputMask);
+			GridHandle pDest = this.TargetGrid;
 			// Transforms are inverted so the task maps destination cells back to each input grid.
 			GridTransform colorMapTransform = this.ComputeGridTransform(TaskKind.Default, TaskKind.Default, ConnectorId.SecondaryInputColorMap).Invert();
 			GridTransform maskTransform = this.ComputeGridTransform(TaskKind.Default, TaskKind.Default, ConnectorId.PrimaryInputMask).Invert();

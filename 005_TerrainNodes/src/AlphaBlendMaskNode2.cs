@@ -29,7 +29,7 @@ namespace TerrainNodes {
             var structInSurface = this.GStruct0_4;
             var structInSurface2 = this.imethod_33(this.ImageConnector);
             var structInSurface3 = this.imethod_33(this.MaskConnector);
-            var structInSurface4 = this.method_26(this.ConnectorId_0);
+            var structInSurface4 = this.GetPrimaryMask(this.SourceConnector);
 
             if (taskKind == TaskKind.ColorMap)
             {
@@ -38,8 +38,8 @@ namespace TerrainNodes {
 
             // Both the mask and output transforms are inverted via method_10 before being passed
             // to the blend task.
-            var maskTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.MaskConnector).method_10();
-            var outputTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.ConnectorId_0).method_10();
+            var maskTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.MaskConnector).method_10();
+            var outputTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.SourceConnector).method_10();
 
             var task = GridTaskRunner.CreateAlphaBlendUsingMaskTask(structInSurface, structInSurface2,
                 structInSurface3, structInSurface4, subpart, maskTransform, outputTransform);
@@ -51,9 +51,9 @@ namespace TerrainNodes {
         /// Non-short-circuit AND: both connector checks always run, and the node counts as
         /// connected only when image and mask both are.
         /// </summary>
-        protected override bool AreInputsConnected() {
-            var flag = this.method_64(this.ImageConnector);
-            var flag2 = this.method_64(this.MaskConnector);
+        protected override bool AllowsColorMapping() {
+            var flag = this.Node.ContainsLinks(this.ImageConnector);
+            var flag2 = this.Node.ContainsLinks(this.MaskConnector);
 
             return flag & flag2;
         }
@@ -65,13 +65,13 @@ namespace TerrainNodes {
         protected ITask CreateColorMapTask(GridSubpart subpart) {
             var structInSurface = this.imethod_33(this.ImageConnector);
             var structInSurface2 = this.imethod_33(this.MaskConnector);
-            var structInSurface3 = this.imethod_33(this.ConnectorId_0);
+            var structInSurface3 = this.imethod_33(this.SourceConnector);
             var structInSurface4 = this.GStruct0_4;
             var structInSurface5 = GridOperations.GetGridColorMap(structInSurface);
             var structInSurface6 = GridOperations.GetGridColorMap(structInSurface2);
             var structInSurface7 = GridOperations.GetGridColorMap(structInSurface4);
-            var outputTransform = this.method_66(structInSurface7, structInSurface3);
-            var maskTransform = this.method_66(structInSurface7, structInSurface6);
+            var outputTransform = this.CreateSizeConversion(structInSurface7, structInSurface3);
+            var maskTransform = this.CreateSizeConversion(structInSurface7, structInSurface6);
             // Fixed full-strength blend; tiling is off in both directions for this node.
             var blendCoefficient = 1f;
 
@@ -104,15 +104,15 @@ namespace TerrainNodes {
         /// Only the output connector is a dependency; image and mask are listed separately as
         /// inputs.
         /// </summary>
-        protected override System.Collections.Generic.IEnumerable<ConnectorId> DependencyConnectors {
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> InputConnectorIds {
             get {
                 return new ConnectorId[] {
-                    this.ConnectorId_0
+                    this.SourceConnector
                 };
             }
         }
 
-        protected override System.Collections.Generic.IEnumerable<ConnectorId> InputConnectors {
+        protected override System.Collections.Generic.IEnumerable<ConnectorId> ColorInputConnectorIds {
             get {
                 return new ConnectorId[] {
                     this.ImageConnector,

@@ -12,7 +12,7 @@ namespace TerrainNodes
 
 		private float position;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace TerrainNodes
 			return new ChangeColorCommand((ActivatedNode<ColorRamp>)node, this.position, this.newColor);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			base.Ramp.Stops[this.position] = this.newColor;
 			this.ApplyRamp();
@@ -43,7 +43,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

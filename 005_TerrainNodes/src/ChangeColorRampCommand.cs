@@ -12,7 +12,7 @@ namespace TerrainNodes
 
 		private bool refreshOnDo;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -33,7 +33,7 @@ namespace TerrainNodes
 			return new ChangeColorRampCommand((ActivatedNode<ColorRamp>)node, this.oldRamp, this.newRamp, true);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			base.Ramp.CopyFrom(this.newRamp);
 			// Without refreshOnDo Do only copies data; Undo and Redo always apply the ramp.

@@ -10,7 +10,7 @@ namespace TerrainNodes
 
 		private RampInterpolation newInterpolation;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -32,7 +32,7 @@ namespace TerrainNodes
 			return new ChangeColorRampTypeCommand((ActivatedNode<ColorRamp>)node, this.newInterpolation);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			base.Ramp.Interpolation = this.newInterpolation;
 			this.ApplyRamp();
@@ -40,7 +40,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

@@ -10,7 +10,7 @@ namespace TerrainNodes
 
 		private float newPosition;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -29,7 +29,7 @@ namespace TerrainNodes
 			return new ChangeColorValueCommand((ActivatedNode<ColorRamp>)node, this.oldPosition, this.newPosition);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			// The entry is read before removal because removing the key discards it.
 			ColorRampEntry item = base.Ramp.Stops[this.oldPosition];
@@ -41,7 +41,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

@@ -10,7 +10,7 @@ namespace TerrainNodes
 
 		private float newValue;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -30,7 +30,7 @@ namespace TerrainNodes
 			return new ChangeMaxHeightCommand((ActivatedNode<ColorRamp>)node, this.newValue);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			base.Ramp.MaxValue = this.newValue;
 			this.ApplyRamp();
@@ -38,7 +38,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

@@ -17,7 +17,7 @@ namespace TerrainNodes
 
 		private readonly bool refreshOnDo;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -55,7 +55,7 @@ namespace TerrainNodes
 			return new ColorMapBatchCommand(reboundOld, reboundNew, this.name, true);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			this.newParameters.ForEach(delegate(KeyValuePair<NodeBase, INodeEditor> pair)
 			{

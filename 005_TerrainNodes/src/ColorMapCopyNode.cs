@@ -37,7 +37,7 @@ namespace TerrainNodes
             }
         }
 
-        public override GridSubpart ResolveInputSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connector)
+        public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connector)
         {
             // Only preview requests for the colour-map connector are short-circuited. Every other
             // kind or connector goes to the base.
@@ -45,26 +45,26 @@ namespace TerrainNodes
             {
                 return GridOperations.CreateEmptySubpart();
             }
-            return base.ResolveInputSubpart(ref kind, subpart, connector);
+            return base.ResolveNeighborhoodSubpart(ref kind, subpart, connector);
         }
 
-        public override GridSubpart CreateInputSubpart(TaskKind kind, TaskKind inputKind, GridSubpart subpart, ConnectorId connector)
+        public override GridSubpart ResolveInputSubpartPair(TaskKind kind, TaskKind inputKind, GridSubpart subpart, ConnectorId connector)
         {
             if (kind == TaskKind.Preview && connector == ConnectorId.PrimaryInputColorMap)
             {
                 return GridOperations.CreateEmptySubpart();
             }
-            return base.CreateInputSubpart(kind, inputKind, subpart, connector);
+            return base.ResolveInputSubpartPair(kind, inputKind, subpart, connector);
         }
 
-        public override bool AreInputsUpToDate(TaskKind kind, GridSubpart subpart)
+        public override bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
         {
             // Only the terrain input counts here, so a stale colour map never marks the inputs out
             // of date.
             return GridOperations.IsSubpartUpToDate(GetConnectorGrid(ConnectorId.PrimaryInputTerrain), subpart);
         }
 
-        public override ITask CreateCopyTask(TaskKind kind, GridSubpart subpart)
+        public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
         {
             GridHandle destination = OutputGrid;
             GridHandle source = GetPrimaryTerrain(ConnectorId.PrimaryInputTerrain);
@@ -72,11 +72,11 @@ namespace TerrainNodes
             return WrapTask(kind, task);
         }
 
-        public override TileInfo GridInfo
+        public override TileInfo OutputTileInfo
         {
             get
             {
-                TileInfo info = base.GridInfo;
+                TileInfo info = base.OutputTileInfo;
                 info.ColorMap = (GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorMap);
                 return info;
             }

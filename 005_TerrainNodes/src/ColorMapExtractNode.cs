@@ -22,16 +22,16 @@ namespace TerrainNodes
 			Node = activatedNode;
 		}
 
-		public override void ValidateColorMap()
+		public override void ApplyColorMapAvailability()
 		{
 			// Only an existing output handle needs checking.
-			GridHandle handle = GStruct0_2;
+			GridHandle handle = PrimaryColorMap;
 			if (handle.Boolean_0)
 			{
 				if (!HasInputColorMap(ConnectorId.PrimaryInputTerrain))
 				{
 					// Without an input color map the output is reset to the empty handle.
-					GStruct0_2 = GridHandle.GStruct0_0;
+					PrimaryColorMap = GridHandle.GStruct0_0;
 				}
 				else if (!GridHandle.smethod_0(handle, GetInputColorMap(ConnectorId.PrimaryInputTerrain)))
 				{
@@ -43,20 +43,20 @@ namespace TerrainNodes
 			}
 		}
 
-		public override void SyncWithGrid()
+		public override void UpdateState()
 		{
-			base.SyncWithGrid();
+			base.UpdateState();
 			// Falls back to const_0 when the input terrain has no color map.
-			if (Node.GEnum125_0 != NodeState.const_0 && ((BaseNode)Node).Boolean_1 && !GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain)).Boolean_0)
+			if (Node.GEnum125_0 != NodeState.const_0 && Node.IsVisible && !GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain)).Boolean_0)
 			{
 				Node.GEnum125_0 = NodeState.const_0;
 			}
 		}
 
-		public override void UpdateProgress()
+		public override void ReapplyConnectors()
 		{
 			GridHandle gridColorMap = GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain));
-			method_35(ConnectorId.PrimaryOutputColorMap, gridColorMap);
+			SetConnectorGrid(ConnectorId.PrimaryOutputColorMap, gridColorMap);
 			// Exact comparison with 1 means the map is changed only once fully complete.
 			if (GridOperations.GetGridFutureCompletionRate(gridColorMap).Equals(1f))
 			{
@@ -64,59 +64,59 @@ namespace TerrainNodes
 			}
 		}
 
-		public override void RefreshOutput()
+		public override void UpdateGridSettings()
 		{
-			GridHandle input = method_29(ConnectorId.PrimaryInputTerrain);
+			GridHandle input = GetConnectorGrid(ConnectorId.PrimaryInputTerrain);
 			GridHandle inputColorMap = (input.Boolean_0 ? GridOperations.GetGridColorMap(input) : GridHandle.GStruct0_0);
-			GridHandle output = GStruct0_2;
-			TileInfo tileInfo = NodeDefaults.gclass547_0;
+			GridHandle output = PrimaryColorMap;
+			TileInfo tileInfo = NodeDefaults.DefaultTile;
 			// A fresh color map of the default tile size is created when the output is missing or
 			// matches the input's color map.
 			if ((inputColorMap.Boolean_0 && GridHandle.smethod_0(inputColorMap, output)) || !output.Boolean_0)
 			{
-				method_35(ConnectorId.PrimaryOutputColorMap, GridOperations.CreateColorMap(tileInfo.Columns, tileInfo.Rows));
+				SetConnectorGrid(ConnectorId.PrimaryOutputColorMap, GridOperations.CreateColorMap(tileInfo.Columns, tileInfo.Rows));
 			}
 		}
 
-		public override GridSubpart PassThroughSettings(TaskKind taskKind, GridSubpart subpart)
+		public override GridSubpart UpdateSubpart(TaskKind taskKind, GridSubpart subpart)
 		{
 			return subpart;
 		}
 
-		public override GridSubpart ResolveOutputType(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId)
+		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId)
 		{
 			// The output task kind is always const_1, whatever the caller passed.
 			taskKind = TaskKind.const_1;
-			return base.ResolveOutputType(ref taskKind, subpart, connectorId);
+			return base.ResolveNeighborhoodSubpart(ref taskKind, subpart, connectorId);
 		}
 
-		public override ITask CreateExtractAction(TaskKind taskKind, GridSubpart subpart)
+		public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart)
 		{
-			return method_43(TaskKind.const_0, "Extract color map", delegate
+			return CreateHandlerWithAction(TaskKind.const_0, "Extract color map", delegate
 			{
 			});
 		}
 
-		public override IEnumerable<ConnectorLink> GetCompletedOutputs(ConnectorId connectorId)
+		public override IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId)
 		{
-			GridHandle output = GStruct0_2;
+			GridHandle output = PrimaryColorMap;
 			if (output.Boolean_0 && GridOperations.GetGridFutureCompletionRate(output).Equals(1f))
 			{
 				GClass198_0.GEnum125_0 = NodeState.Changed;
 				return GClass198_0.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
-			return base.GetCompletedOutputs(connectorId);
+			return base.PropagateChange(connectorId);
 		}
 
-		public override IEnumerable<ConnectorLink> GetPendingOutputs(ConnectorId connectorId)
+		public override IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId)
 		{
 			// A changed state with an unfinished color map is moved back to pending.
-			if (GClass198_0.GEnum125_0 == NodeState.Changed && GridOperations.GetGridFutureCompletionRate(GStruct0_2) < 1f)
+			if (GClass198_0.GEnum125_0 == NodeState.Changed && GridOperations.GetGridFutureCompletionRate(PrimaryColorMap) < 1f)
 			{
 				GClass198_0.GEnum125_0 = NodeState.Pending;
 				return GClass198_0.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
-			return base.GetPendingOutputs(connectorId);
+			return base.GetOutputLinks(connectorId);
 		}
 
 		public ActivatedNode<EmptyListener> Node
@@ -131,7 +131,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public override TileInfo GClass547_1
+		public override TileInfo OutputTileInfo
 		{
 			get
 			{

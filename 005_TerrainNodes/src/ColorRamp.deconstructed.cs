@@ -166,6 +166,7 @@ namespace TerrainNodes
 			}
 		}
 
+		[System.ComponentModel.TypeConverter(typeof(ColorStopsConverter))]
 		public SortedList<float, ColorRampEntry> Stops
 		{
 			get

@@ -15,7 +15,7 @@ namespace TerrainNodes
         {
         }
 
-        public override ITask CreateColorRampTask(TaskKind kind, GridSubpart subpart)
+        public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
         {
             GridHandle @as = OutputGrid;
             ColorRampResult colorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
@@ -27,11 +27,11 @@ namespace TerrainNodes
             return WrapTask(kind, task);
         }
 
-        public override TileInfo GridInfo
+        public override TileInfo OutputTileInfo
         {
             get
             {
-                TileInfo info = base.GridInfo;
+                TileInfo info = base.OutputTileInfo;
                 info.ColorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
                 return info;
             }

@@ -34,14 +34,14 @@ namespace TerrainNodes
 			Node = activatedNode;
 		}
 
-		public override GInterface6 GetColorRampOutput()
+		public override ns1.ISelection GetSettings()
 		{
 			IEnumerable<ConnectorLink> enumerable = Node.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
 			if (enumerable != null)
 			{
 				return enumerable.First().GClass197_0;
 			}
-			return base.GetColorRampOutput();
+			return base.GetSettings();
 		}
 
 		public override void Refresh()
@@ -50,12 +50,12 @@ namespace TerrainNodes
 			UpdateRampOutput();
 		}
 
-		public override ITask CreateEditor()
+		public override ITask CreateExportTask()
 		{
 			return new ExportStatusCommand(Node);
 		}
 
-		public override ITask CreateEditorView()
+		public override ITask CreateLiveTask()
 		{
 			return new ExportStatusCommand(Node);
 		}
@@ -65,11 +65,11 @@ namespace TerrainNodes
 			IDescribedCommand command = new AddColorCommand(Node, color, height);
 			if (mode == ApplyMode.Immediate)
 			{
-				method_18(command);
+				ExecuteCommand(command);
 			}
 			else
 			{
-				method_20(command).imethod_0();
+				((IAction)command).Execute();
 			}
 		}
 
@@ -78,11 +78,11 @@ namespace TerrainNodes
 			IDescribedCommand command = new RemoveColorCommand(Node, height);
 			if (mode == ApplyMode.Immediate)
 			{
-				method_18(command);
+				ExecuteCommand(command);
 			}
 			else
 			{
-				method_20(command).imethod_0();
+				((IAction)command).Execute();
 			}
 		}
 
@@ -91,11 +91,11 @@ namespace TerrainNodes
 			IDescribedCommand command = new ChangeColorCommand(Node, height, color);
 			if (mode == ApplyMode.Immediate)
 			{
-				method_18(command);
+				ExecuteCommand(command);
 			}
 			else
 			{
-				method_20(command).imethod_0();
+				((IAction)command).Execute();
 			}
 		}
 
@@ -130,33 +130,36 @@ namespace TerrainNodes
 				Ramp.Stops.Add(heights[j], colors[j]);
 			}
 			ChangeColorRampCommand command = new ChangeColorRampCommand(Node, previous, Ramp, true);
-			method_18(command);
+			ExecuteCommand(command);
 		}
 
 		public void SetRange(float height, float value)
 		{
-			method_18(new ChangeColorValueCommand(Node, height, value));
+			ExecuteCommand(new ChangeColorValueCommand(Node, height, value));
 		}
 
 		public void SetMaxHeight(float height)
 		{
-			method_18(new ChangeMinHeightCommand(Node, height));
+			ExecuteCommand(new ChangeMaxHeightCommand(Node, height));
 		}
 
+		/// <summary>
+		/// The base of the ramp is its minimum height.
+		/// </summary>
 		public void SetBaseHeight(float height)
 		{
-			method_18(new ChangeMaxHeightCommand(Node, height));
+			ExecuteCommand(new ChangeMinHeightCommand(Node, height));
 		}
 
 		public void SetFalloffMode(RampInterpolation interpolation)
 		{
-			method_18(new ChangeColorRampTypeCommand(Node, interpolation));
+			ExecuteCommand(new ChangeColorRampTypeCommand(Node, interpolation));
 		}
 
 		public void ApplySettings(ColorRamp ramp)
 		{
 			ChangeColorRampCommand command = new ChangeColorRampCommand(Node, Ramp, ramp, true);
-			method_18(command);
+			ExecuteCommand(command);
 		}
 
 		public float GetClampedMinHeight(ColorRamp ramp)
@@ -189,7 +192,7 @@ namespace TerrainNodes
 			// own setting.
 			if (!(Node.method_2<ConnectorId>(ConnectorId.MinHeight) ? true : Node.method_2<ConnectorId>(ConnectorId.MaxHeight)))
 			{
-				return ramp.GEnum119_0;
+				return ramp.Interpolation;
 			}
 			return RampInterpolation.const_0;
 		}

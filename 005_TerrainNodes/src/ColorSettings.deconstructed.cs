@@ -27,6 +27,7 @@ namespace TerrainNodes
 
 		[ConnectorName("color")]
 		[DisplayName("Color")]
+		[System.ComponentModel.TypeConverter(typeof(ColorValueConverter))]
 		public ColorRampEntry Color
 		{
 			get

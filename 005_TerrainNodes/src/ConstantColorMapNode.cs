@@ -19,7 +19,7 @@ namespace TerrainNodes
 
 		private ActivatedNode<ColorSettings> settingsNode;
 
-		public override TileInfo TileInfo
+		public override TileInfo OutputTileInfo
 		{
 			get
 			{
@@ -123,7 +123,8 @@ namespace TerrainNodes
 			// alive.
 			this.Bounds.Changed += new Action(this.UpdateSourceBounds);
 			GridModifierBase modifier = (GridModifierBase)(object)node.Data;
-			// Both column and row are clamped to the source height, not the width.
+			// Both column and row are capped at the source height, the largest size (the source
+			// width is the smallest).
 			modifier.Column = Math.Min(modifier.Column, this.SourceHeight);
 			modifier.Row = Math.Min(modifier.Row, this.SourceHeight);
 		}
@@ -140,7 +141,7 @@ namespace TerrainNodes
 		{
 			// The colour is read when the task is created, so later colour changes need a new
 			// task.
-			GridTask task = GridTaskRunner.CreateConstantColorMapTask(this.DestinationHandle, subpart, this.settingsNode.Instance.Color);
+			GridTask task = GridTaskRunner.CreateConstantColorMapTask(this.TargetGrid, subpart, this.settingsNode.Instance.Color);
 			return this.WrapTask(taskKind, task);
 		}
 
@@ -148,12 +149,12 @@ namespace TerrainNodes
 		{
 			// Column gives the width and Row the height; both resolve against the current source
 			// bounds.
-			return (int)this.ResolveValue(ConnectorId.ColorMapWidth, modifier.Column, this.SourceWidth, this.SourceHeight);
+			return (int)this.GetConnectorValue(ConnectorId.ColorMapWidth, modifier.Column, this.SourceWidth, this.SourceHeight);
 		}
 
 		public int GetHeight(GridModifierBase modifier)
 		{
-			return (int)this.ResolveValue(ConnectorId.ColorMapHeight, modifier.Row, this.SourceWidth, this.SourceHeight);
+			return (int)this.GetConnectorValue(ConnectorId.ColorMapHeight, modifier.Row, this.SourceWidth, this.SourceHeight);
 		}
 
 		public float GetScale(GridModifierBase modifier)
@@ -170,8 +171,8 @@ namespace TerrainNodes
 		{
 			this.SourceWidth = this.Bounds.Width;
 			this.SourceHeight = this.Bounds.Height;
-			this.SourceMinScale = this.Bounds.MinScale;
-			this.SourceMaxScale = this.Bounds.MaxScale;
+			this.SourceMinScale = this.Bounds.MinCellSize;
+			this.SourceMaxScale = this.Bounds.MaxCellSize;
 		}
 	}
 }

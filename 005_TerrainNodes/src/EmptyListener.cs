@@ -11,15 +11,15 @@ namespace TerrainNodes
 		{
 		}
 
-		public void Attach(ICopyable source)
+		public void CopyFrom(ICopyable source)
 		{
 		}
 
-		public void Observe(DataReader reader)
+		public void Deserialize(DataReader reader)
 		{
 		}
 
-		public void Unobserve(DataWriter writer)
+		public void Serialize(DataWriter writer)
 		{
 		}
 	}

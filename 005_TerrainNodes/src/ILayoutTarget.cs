@@ -5,6 +5,6 @@ namespace TerrainNodes {
 	/// A layout target holds one colour ramp entry. Setting the entry replaces the whole entry.
 	/// </summary>
 	public interface ILayoutTarget : IBatchInfo, ICopyable, IGraphNode {
-		ColorRampEntry ColorRampEntry { get; set; }
+		ColorRampEntry Color { get; set; }
 	}
 }

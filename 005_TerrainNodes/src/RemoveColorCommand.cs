@@ -10,7 +10,7 @@ namespace TerrainNodes
 
 		private float position;
 
-		public string DisplayName
+		public string Description
 		{
 			get
 			{
@@ -30,7 +30,7 @@ namespace TerrainNodes
 			return new RemoveColorCommand((ActivatedNode<ColorRamp>)node, this.position);
 		}
 
-		public void Do()
+		public void Execute()
 		{
 			base.Ramp.Stops.Remove(this.position);
 			this.ApplyRamp();
@@ -38,7 +38,7 @@ namespace TerrainNodes
 
 		public void Redo()
 		{
-			this.Do();
+			this.Execute();
 		}
 
 		public void Undo()

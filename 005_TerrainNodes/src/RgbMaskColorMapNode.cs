@@ -18,10 +18,10 @@ namespace TerrainNodes
 
 		public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart)
 		{
-			GridHandle pPrimaryInputGrayMask = this.GetMaskInput(ConnectorId.PrimaryInputMask);
-			GridHandle pSecondaryInputGrayMask = this.GetMaskInput(ConnectorId.SecondaryInputMask);
-			GridHandle pTertiaryInputGrayMask = this.GetMaskInput(ConnectorId.TertiaryInputMask);
-			GridHandle pDest = this.DestinationHandle;
+			GridHandle pPrimaryInputGrayMask = this.GetPrimaryMask(ConnectorId.PrimaryInputMask);
+			GridHandle pSecondaryInputGrayMask = this.GetPrimaryMask(ConnectorId.SecondaryInputMask);
+			GridHandle pTertiaryInputGrayMask = this.GetPrimaryMask(ConnectorId.TertiaryInputMask);
+			GridHandle pDest = this.TargetGrid;
 			// Inverted so each mask is sampled from destination coordinates.
 			GridTransform secondaryTransform = this.ComputeGridTransform(TaskKind.Default, TaskKind.Default, ConnectorId.SecondaryInputMask).Invert();
 			GridTransform tertiaryTransform = this.ComputeGridTransform(TaskKind.Default, TaskKind.Default, ConnectorId.TertiaryInputMask).Invert();

@@ -17,9 +17,10 @@ namespace TerrainNodes
 
         public override void UpdateGridSettings()
         {
-            // Uses the base tile info when any flow-kind connector is present, otherwise this
-            // node's own; falls back to the shared default when the chosen one is null.
-            TileInfo entry = this.GClass198_0.IEnumerable_8.Any(connector => ConnectorExtensions.IsFlowKind(connector)) ? base.OutputTileInfo : this.OutputTileInfo;
+            // The node's own tile info, which by default follows the first flow-kind input (a node
+            // that sizes or colours its output from its input overrides it); falls back to the
+            // shared default when it is null.
+            TileInfo entry = this.OutputTileInfo;
             if (entry == null)
             {
                 entry = NodeDefaults.DefaultTile;

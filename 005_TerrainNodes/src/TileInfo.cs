@@ -26,7 +26,7 @@ namespace TerrainNodes
 			this.Handle = handle;
 		}
 
-		public GridHandle ColorMap => this.Handle;
+		public GridHandle ColorMap { get => this.Handle; set => this.Handle = value; }
 
 		public int Columns
 		{

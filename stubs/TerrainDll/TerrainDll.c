@@ -365,6 +365,8 @@ void *CreateReduceMaskTask(void *output, void *input, void *subpart, float amoun
 void *CreateConstantColorMapTask(void *output, void *subpart, ClearValue color) { return task1(output, subpart); }
 void *CreateColorMapFromRGBTask(void *output, void *r, void *g, void *b, void *inputLayer, void *outputLayer, void *subpart) { return task1(output, subpart); }
 void *CreateFlatNormalMapTask(void *output, void *subpart) { return task1(output, subpart); }
+void *CreateNormalMapFromTerrainTask(void *output, void *input, void *subpart) { return get(input, GRID) ? task1(output, subpart) : NULL; }
+void *CreateColorMapFromColorRampTask(void *output, void *input, void *subpart, void *layer) { return get(input, GRID) ? task1(output, subpart) : NULL; }
 void *CreateTransformColorMapTask(void *output, void *input, void *subpart, void *layer, ClearValue color) { return task1(output, subpart); }
 void *CreateColorMapAlphaBlendUsingMaskTask(void *output, void *a, void *b, void *mask, void *subpart, void *la, void *lm, float opacity, BOOL x, BOOL y) { return task1(output, subpart); }
 void *CreateAlphaBlendUsingMaskTask(void *output, void *a, void *b, void *mask, void *subpart, void *la, void *lm) { return task1(output, subpart); }

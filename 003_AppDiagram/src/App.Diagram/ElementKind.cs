@@ -18,6 +18,7 @@ namespace App.Diagram
 		Compact = Horizontal,
 		const_0 = Input,
 		const_1 = Horizontal,
-		Parameter = Horizontal
+		Parameter = Horizontal,
+		ParameterInput = Horizontal
 	}
 }

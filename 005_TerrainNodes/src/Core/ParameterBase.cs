@@ -118,6 +118,10 @@ namespace Core
 			{
 				writer.WriteGuid((Guid)value);
 			}
+			else if (type == typeof(ColorRampEntry))
+			{
+				writer.WriteUInt32(((ColorRampEntry)value).ToPackedColor());
+			}
 			else
 			{
 				writer.WriteString((string)value);
@@ -149,6 +153,10 @@ namespace Core
 			if (type == typeof(Guid))
 			{
 				return reader.ReadGuid();
+			}
+			if (type == typeof(ColorRampEntry))
+			{
+				return new ColorRampEntry(reader.ReadUInt32());
 			}
 			return reader.ReadString();
 		}

@@ -5,8 +5,9 @@ namespace TerrainNodes
 	/// <summary>
 	/// The limits nodes keep their grids to: width and height 16 to 8192 cells, cells 0.01 to
 	/// 1000 metres, heights -10000 to 100000 metres and mask values 0 to 1. Width and Height are
-	/// the largest grid, ColumnOffset and RowOffset the smallest, CellWidth and CellHeight the
-	/// cell size range, MinX/MaxX the height range and MinY/MaxY the mask range.
+	/// the size range (the constant colour map's clamp), ColumnOffset and RowOffset the smallest,
+	/// CellWidth and CellHeight the cell size range, MinX/MaxX the height range and MinY/MaxY the
+	/// mask range.
 	/// </summary>
 	public sealed class GridBounds : IBounds
 	{
@@ -18,7 +19,7 @@ namespace TerrainNodes
 
 		public float MaxCellSize => 1000f;
 
-		public int Width => MaxGridSize;
+		public int Width => MinGridSize;
 
 		public int Height => MaxGridSize;
 

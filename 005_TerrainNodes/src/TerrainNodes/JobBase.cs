@@ -177,13 +177,17 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// Before the node computes: stale colour maps are let go before the outputs are sized and
+		/// given theirs, and the values taken from the inputs come last, over the sized outputs.
+		/// </summary>
 		public virtual void PrepareExport()
 		{
 			ClearPendingUpdate();
 			RefreshRanges();
-			ReapplyConnectors();
-			UpdateGridSettings();
 			ApplyColorMapAvailability();
+			UpdateGridSettings();
+			ReapplyConnectors();
 		}
 
 		public virtual void PrepareLive()
@@ -244,7 +248,7 @@ namespace TerrainNodes
 			Node = node;
 		}
 
-		public ns1.ISelection GetSettings() => Node;
+		public virtual ns1.ISelection GetSettings() => Node;
 
 		public object CreateControl(object parentControl, bool show)
 		{

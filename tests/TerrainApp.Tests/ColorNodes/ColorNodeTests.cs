@@ -1,0 +1,134 @@
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using App.Diagram;
+using Core;
+using GridNative;
+using ns1;
+using NodeAssembly.Data.Nodes;
+using TerrainNodes;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+using Xunit;
+
+namespace TerrainApp.Tests.ColorNodes
+{
+	/// <summary>
+	/// The colour nodes as the start registers them: dropped from the palette, wired to a terrain,
+	/// computed by the scheduler through the engine's stand-in, edited in the node editor, undone
+	/// and redone, saved and opened.
+	/// </summary>
+	public class ColorNodeTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		public ColorNodeTests()
+		{
+			app.SetDocument(new Board(), null);
+		}
+
+		private static void Compute()
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private NodeBase Drop(NodeModelId type)
+		{
+			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		private void Wire(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
+		{
+			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
+		}
+
+		private static GridHandle Grid(NodeBase node, ConnectorId output) => (GridHandle)node.GetValue((int)output);
+
+		private string Save()
+		{
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			return path;
+		}
+
+		/// <summary>
+		/// An edit in the node editor: the property grid sets a setting as its text, through the
+		/// setting's converter, and the node takes it; OK makes it one step.
+		/// </summary>
+		private void Edit(NodeBase node, string setting, string text)
+		{
+			IExportExecution controller = app.GraphEditor.GetExecution(node);
+			object settings = ((System.Windows.Forms.PropertyGrid)controller.CreateControl(null, false)).SelectedObject;
+			PropertyDescriptor property = TypeDescriptor.GetProperties(settings)[setting];
+			controller.BeginEdit();
+			property.SetValue(settings, property.Converter.ConvertFromInvariantString(text));
+			controller.OnParameterChanged((IGraphNode)settings);
+			controller.EndEdit();
+		}
+
+		[Fact]
+		public void ColourNodesWiredToATerrainAreComputedEditedUndoneAndSaved()
+		{
+			Assert.Equal(10, app.NodeTypesByCategory().Single(category => category.Key.Name == "Color").Value.Count);
+			NodeBase terrain = Drop(NodeModelId.PerlinNoiseGenerator);
+			NodeBase ramp = Drop(NodeModelId.CreateColorRamp);
+			NodeBase applyRamp = Drop(NodeModelId.ApplyColorRamp);
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, applyRamp, ConnectorId.PrimaryInputTerrain);
+			Wire(ramp, ConnectorId.PrimaryOutputColorRamp, applyRamp, ConnectorId.PrimaryInputColorRamp);
+			NodeBase constant = Drop(NodeModelId.ConstantColorMap);
+			NodeBase applyMap = Drop(NodeModelId.ApplyColorMap);
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, applyMap, ConnectorId.PrimaryInputTerrain);
+			Wire(constant, ConnectorId.PrimaryOutputColorMap, applyMap, ConnectorId.PrimaryInputColorMap);
+			NodeBase extract = Drop(NodeModelId.ExtractColorMap);
+			Wire(applyMap, ConnectorId.PrimaryOutputTerrain, extract, ConnectorId.PrimaryInputTerrain);
+			NodeBase fromRamp = Drop(NodeModelId.ColorMapFromColorRamp);
+			Wire(applyRamp, ConnectorId.PrimaryOutputTerrain, fromRamp, ConnectorId.PrimaryInputTerrain);
+			NodeBase normal = Drop(NodeModelId.CreateNormalMapFromTerrain);
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, normal, ConnectorId.PrimaryInputTerrain);
+			NodeBase split = Drop(NodeModelId.SplitColorMapIntoRGB);
+			Wire(extract, ConnectorId.PrimaryOutputColorMap, split, ConnectorId.PrimaryInputColorMap);
+			NodeBase rgb = Drop(NodeModelId.ColorMapFromRGB);
+			Wire(split, ConnectorId.PrimaryOutputMask, rgb, ConnectorId.PrimaryInputMask);
+			Wire(split, ConnectorId.SecondaryOutputMask, rgb, ConnectorId.SecondaryInputMask);
+			Wire(split, ConnectorId.TertiaryOutputMask, rgb, ConnectorId.TertiaryInputMask);
+			NodeBase blend = Drop(NodeModelId.AlphaBlendColorMapUsingMask);
+			Wire(fromRamp, ConnectorId.PrimaryOutputColorMap, blend, ConnectorId.PrimaryInputColorMap);
+			Wire(rgb, ConnectorId.PrimaryOutputColorMap, blend, ConnectorId.SecondaryInputColorMap);
+			Wire(split, ConnectorId.PrimaryOutputMask, blend, ConnectorId.PrimaryInputMask);
+			Compute();
+			Assert.All(app.Controller.CurrentBoard.Regions, node => Assert.Equal(NodeState.Changed, ((NodeBase)node).State));
+			// The terrains carry the ramp and the map they were given; the extracted map is that map.
+			Assert.Equal(ramp.GetValue((int)ConnectorId.PrimaryOutputColorRamp), GridOperations.GetGridColorRamp(Grid(applyRamp, ConnectorId.PrimaryOutputTerrain)));
+			GridHandle map = Grid(constant, ConnectorId.PrimaryOutputColorMap);
+			Assert.Equal(map, GridOperations.GetGridColorMap(Grid(applyMap, ConnectorId.PrimaryOutputTerrain)));
+			Assert.Equal(map, Grid(extract, ConnectorId.PrimaryOutputColorMap));
+			Assert.Contains("Vector map: 1024 x 1024", normal.Tooltip);
+			Assert.Contains("Color map: 1024 x 1024", constant.Tooltip);
+			// The constant map's size and colour are edited; the edit is one undoable step.
+			Edit(constant, "Column", "512");
+			Edit(constant, "Color", "#FF0000");
+			Compute();
+			Assert.Contains("Color map: 512 x 1024", rgb.Tooltip);
+			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			Compute();
+			Assert.Contains("Color map: 1024 x 1024", rgb.Tooltip);
+			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			Compute();
+			Assert.Contains("Color map: 512 x 1024", constant.Tooltip);
+			string path = Save();
+			Board opened = app.Load(path);
+			File.Delete(path);
+			ColorSettings saved = opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<ColorSettings>().Single();
+			Assert.Equal(512, saved.Column);
+			Assert.Equal("#FF0000", ColorValueConverter.ToText(saved.Color));
+			Assert.Equal(11, opened.Regions.Count);
+		}
+	}
+}
