@@ -77,7 +77,11 @@ namespace TerrainNodes
             get
             {
                 TileInfo info = base.OutputTileInfo;
-                info.ColorMap = (GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorMap);
+                // Without a terrain on the input there is no output to give the map.
+                if (info != null)
+                {
+                    info.ColorMap = GetConnectorGridOrDefault(ConnectorId.PrimaryInputColorMap);
+                }
                 return info;
             }
         }

@@ -46,16 +46,16 @@ namespace TerrainNodes
 		public override void UpdateState()
 		{
 			base.UpdateState();
-			// Falls back to const_0 when the input terrain has no color map.
-			if (Node.GEnum125_0 != NodeState.const_0 && Node.IsVisible && !GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain)).Boolean_0)
+			// Invalid when the input terrain has no color map: there is none to extract.
+			if (Node.GEnum125_0 != NodeState.Invalid && Node.IsEnabled && !GridOperations.GetGridColorMap(GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain)).Boolean_0)
 			{
-				Node.GEnum125_0 = NodeState.const_0;
+				Node.GEnum125_0 = NodeState.Invalid;
 			}
 		}
 
 		public override void ReapplyConnectors()
 		{
-			GridHandle gridColorMap = GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain));
+			GridHandle gridColorMap = GridOperations.GetGridColorMap(GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain));
 			SetConnectorGrid(ConnectorId.PrimaryOutputColorMap, gridColorMap);
 			// Exact comparison with 1 means the map is changed only once fully complete.
 			if (GridOperations.GetGridFutureCompletionRate(gridColorMap).Equals(1f))
@@ -66,7 +66,7 @@ namespace TerrainNodes
 
 		public override void UpdateGridSettings()
 		{
-			GridHandle input = GetConnectorGrid(ConnectorId.PrimaryInputTerrain);
+			GridHandle input = GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain);
 			GridHandle inputColorMap = (input.Boolean_0 ? GridOperations.GetGridColorMap(input) : GridHandle.GStruct0_0);
 			GridHandle output = PrimaryColorMap;
 			TileInfo tileInfo = NodeDefaults.DefaultTile;
@@ -135,7 +135,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				GridHandle gridColorMap = GridOperations.GetGridColorMap((GridHandle)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputTerrain));
+				GridHandle gridColorMap = GridOperations.GetGridColorMap(GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain));
 				return new TileInfo(GridOperations.GetGridWidth(gridColorMap), GridOperations.GetGridHeight(gridColorMap), 1f);
 			}
 		}

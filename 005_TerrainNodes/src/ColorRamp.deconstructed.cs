@@ -167,6 +167,7 @@ namespace TerrainNodes
 		}
 
 		[System.ComponentModel.TypeConverter(typeof(ColorStopsConverter))]
+		[System.ComponentModel.Editor(typeof(System.Drawing.Design.UITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public SortedList<float, ColorRampEntry> Stops
 		{
 			get

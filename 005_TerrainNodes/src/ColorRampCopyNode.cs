@@ -18,7 +18,8 @@ namespace TerrainNodes
         public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
         {
             GridHandle @as = OutputGrid;
-            ColorRampResult colorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+            // Without a ramp on its input the terrain is copied without one.
+            ColorRampResult colorRamp = (ColorRampResult)(Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp) ?? default(ColorRampResult));
             // The ramp is set on the output handle before the copy task that writes into that same
             // handle is created.
             GridOperations.SetGridColorRamp(@as, colorRamp);
@@ -32,7 +33,12 @@ namespace TerrainNodes
             get
             {
                 TileInfo info = base.OutputTileInfo;
-                info.ColorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+                object colorRamp = Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+                // Without a terrain or a ramp on the inputs there is none to give the output.
+                if (info != null && colorRamp != null)
+                {
+                    info.ColorRamp = (ColorRampResult)colorRamp;
+                }
                 return info;
             }
         }

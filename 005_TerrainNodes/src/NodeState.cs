@@ -6,7 +6,8 @@ namespace TerrainNodes
 	/// output grids are emptied when it goes there); 2 one whose computation is wanted and being
 	/// set up (Pending); 3 one whose computation is all scheduled or done, so the nodes after it
 	/// may go on (Changed, NodeBase.IsRunning); 1 one the scheduler need not compute (UpToDate:
-	/// a task still running for it is stale).
+	/// a task still running for it is stale); 4 one that can't be computed, its inputs missing or
+	/// failed (Invalid), which the scheduler leaves.
 	/// </summary>
 	public enum NodeState
 	{
@@ -14,8 +15,8 @@ namespace TerrainNodes
 		Computed,
 		Pending,
 		Changed,
+		Invalid,
 		None = Idle,
-		Invalid = Idle,
 		Error = Idle,
 		Inactive = Idle,
 		Unchanged = Idle,

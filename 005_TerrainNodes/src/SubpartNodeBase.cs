@@ -203,7 +203,7 @@ namespace TerrainNodes
             IEnumerable<ConnectorDefinition> valueInputs = Node.AllConnectors.Where(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
             foreach (ConnectorDefinition connector in valueInputs)
             {
-                var grid = GetConnectorGrid((ConnectorId) connector.Id);
+                var grid = GetConnectorGridOrDefault((ConnectorId) connector.Id);
 
                 MessageBus.Publish(new ConnectorCommand(ConnectionChangeKind.FutureValueUpdating, Node, grid, grid));
             }

@@ -70,8 +70,9 @@ namespace App.Diagram
 
 		/// <summary>
 		/// A disabled node computes its pass-through: the scheduler takes its live (bypass) tasks.
+		/// Enabled is the canvas's flag (Shape.IsVisible), not WorldState's own IsVisible.
 		/// </summary>
-		public bool IsLiveMode => !IsVisible;
+		public bool IsLiveMode => !IsEnabled;
 
 		public bool IsActive => SourceIsActive;
 

@@ -122,12 +122,22 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A node an input of which must compute again must compute again itself.
+		/// A node an input of which must compute again must compute again itself. A node with a
+		/// grid input left unlinked, or fed by an invalid node, has nothing to compute from: it is
+		/// invalid, which the scheduler leaves, until its inputs are there.
 		/// </summary>
 		public virtual void UpdateState()
 		{
 			OnModeChanged();
-			if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
+			if (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || MappedOutputs.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid))
+			{
+				if (Node.State != NodeState.Invalid)
+				{
+					ClearGridContent();
+					Node.State = NodeState.Invalid;
+				}
+			}
+			else if (Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}

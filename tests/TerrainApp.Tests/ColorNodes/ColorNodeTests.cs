@@ -130,5 +130,50 @@ namespace TerrainApp.Tests.ColorNodes
 			Assert.Equal("#FF0000", ColorValueConverter.ToText(saved.Color));
 			Assert.Equal(11, opened.Regions.Count);
 		}
+
+		private static string Text(ColorRamp ramp)
+		{
+			return (int)ramp.Interpolation + " " + ramp.MinValue + ".." + ramp.MaxValue + " " + new ColorStopsConverter().ConvertToInvariantString(ramp.Stops);
+		}
+
+		[Fact]
+		public void RampEditedStopByStopInTheNodeEditorIsUndoneRedoneAndSaved()
+		{
+			NodeBase terrain = Drop(NodeModelId.PerlinNoiseGenerator);
+			NodeBase ramp = Drop(NodeModelId.CreateColorRamp);
+			NodeBase applyRamp = Drop(NodeModelId.ApplyColorRamp);
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, applyRamp, ConnectorId.PrimaryInputTerrain);
+			Wire(ramp, ConnectorId.PrimaryOutputColorRamp, applyRamp, ConnectorId.PrimaryInputColorRamp);
+			ColorRamp settings = (ColorRamp)ramp.NodeData;
+			Assert.Equal("0 0..5000 0: #808080; 1: #FFFFFF", Text(settings));
+			string[][] edits =
+			{
+				new[] { "Stops", "0: #808080; 0.5: red; 1: #FFFFFF", "0 0..5000 0: #808080; 0.5: #FF0000; 1: #FFFFFF" },
+				new[] { "Stops", "0: #808080; 0.5: #0000FF; 1: #FFFFFF", "0 0..5000 0: #808080; 0.5: #0000FF; 1: #FFFFFF" },
+				new[] { "Stops", "0: #808080; 0.25: #0000FF; 1: #FFFFFF", "0 0..5000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
+				new[] { "MinValue", "-200", "0 -200..5000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
+				new[] { "MaxValue", "3000", "0 -200..3000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
+				new[] { "Interpolation", "Smooth", "1 -200..3000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
+				new[] { "Stops", "0: #808080; 1: #FFFFFF", "1 -200..3000 0: #808080; 1: #FFFFFF" },
+			};
+			string before = Text(settings);
+			foreach (string[] edit in edits)
+			{
+				Edit(ramp, edit[0], edit[1]);
+				Assert.Equal(edit[2], Text(settings));
+				ServiceLocator.Resolve<CommandExecutor>().Undo();
+				Assert.Equal(before, Text(settings));
+				ServiceLocator.Resolve<CommandExecutor>().Redo();
+				Assert.Equal(edit[2], Text(settings));
+				before = edit[2];
+				// The ramp is built again and the terrain it is applied to takes it.
+				Compute();
+				Assert.Equal(ramp.GetValue((int)ConnectorId.PrimaryOutputColorRamp), GridOperations.GetGridColorRamp(Grid(applyRamp, ConnectorId.PrimaryOutputTerrain)));
+			}
+			string path = Save();
+			Board opened = app.Load(path);
+			File.Delete(path);
+			Assert.Equal(before, Text(opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<ColorRamp>().Single()));
+		}
 	}
 }
