@@ -6,8 +6,9 @@ namespace TerrainNodes
 	/// output grids are emptied when it goes there); 2 one whose computation is wanted and being
 	/// set up (Pending); 3 one whose computation is all scheduled or done, so the nodes after it
 	/// may go on (Changed, NodeBase.IsRunning); 1 one the scheduler need not compute (UpToDate:
-	/// a task still running for it is stale); 4 one that can't be computed, its inputs missing or
-	/// failed (Invalid), which the scheduler leaves.
+	/// a task still running for it is stale; also a node whose settings fail, Error, Invalid,
+	/// Inactive, which waits for them to change). A node an import found valid, or a disabled
+	/// one, must still be computed (Valid, Disabled: 0).
 	/// </summary>
 	public enum NodeState
 	{
@@ -15,16 +16,16 @@ namespace TerrainNodes
 		Computed,
 		Pending,
 		Changed,
-		Invalid,
 		None = Idle,
-		Error = Idle,
-		Inactive = Idle,
+		Invalid = Computed,
+		Error = Computed,
+		Inactive = Computed,
 		Unchanged = Idle,
 		NotComputed = Idle,
 		Outdated = Idle,
 		const_0 = Idle,
-		Valid = Computed,
-		Disabled = Computed,
+		Valid = Idle,
+		Disabled = Idle,
 		UpToDate = Computed
 	}
 }

@@ -63,7 +63,7 @@ namespace TerrainApp.Tests.ColorNodes
 		private void Edit(NodeBase node, string setting, string text)
 		{
 			IExportExecution controller = app.GraphEditor.GetExecution(node);
-			object settings = ((System.Windows.Forms.PropertyGrid)controller.CreateControl(null, false)).SelectedObject;
+			object settings = ((System.Windows.Forms.Control)controller.CreateControl(null, false)).Controls.OfType<System.Windows.Forms.PropertyGrid>().Single().SelectedObject;
 			PropertyDescriptor property = TypeDescriptor.GetProperties(settings)[setting];
 			controller.BeginEdit();
 			property.SetValue(settings, property.Converter.ConvertFromInvariantString(text));
