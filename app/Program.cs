@@ -74,6 +74,7 @@ namespace TerrainApp
 		{
 			yield return new TerrainGeneratorFactory();
 			yield return new MaskNodeFactory();
+			yield return new ColorNodeFactory();
 			yield return new ImportNodeFactory();
 			yield return new ExportNodeFactory();
 			yield return new SimulationNodeFactory();

@@ -122,6 +122,10 @@ namespace Core
 			{
 				writer.WriteGuid((Guid)value);
 			}
+			else if (type == typeof(ColorRampEntry))
+			{
+				writer.WriteUInt32(((ColorRampEntry)value).ToPackedColor());
+			}
 			else
 			{
 				writer.WriteString((string)value);
@@ -153,6 +157,10 @@ namespace Core
 			if (type == typeof(Guid))
 			{
 				return reader.ReadGuid();
+			}
+			if (type == typeof(ColorRampEntry))
+			{
+				return new ColorRampEntry(reader.ReadUInt32());
 			}
 			return reader.ReadString();
 		}

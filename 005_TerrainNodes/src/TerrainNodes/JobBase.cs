@@ -123,12 +123,24 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A node an input of which must compute again must compute again itself.
+		/// A node an input of which must compute again must compute again itself. A node with a
+		/// grid input left unlinked, or fed by a node that waits, has nothing to compute from: it
+		/// is emptied and waits (Invalid, one the scheduler need not compute) until its inputs are
+		/// there, and then computes.
 		/// </summary>
 		public virtual void UpdateState()
 		{
 			OnModeChanged();
-			if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
+			bool gridInputs = Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
+			if (gridInputs && (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || MappedOutputs.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid)))
+			{
+				if (Node.State != NodeState.Invalid)
+				{
+					Invalidate();
+					Node.State = NodeState.Invalid;
+				}
+			}
+			else if (gridInputs && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}
@@ -185,13 +197,17 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// Before the node computes: stale colour maps are let go before the outputs are sized and
+		/// given theirs, and the values taken from the inputs come last, over the sized outputs.
+		/// </summary>
 		public virtual void PrepareExport()
 		{
 			ClearPendingUpdate();
 			RefreshRanges();
-			ReapplyConnectors();
-			UpdateGridSettings();
 			ApplyColorMapAvailability();
+			UpdateGridSettings();
+			ReapplyConnectors();
 		}
 
 		public virtual void PrepareLive()
@@ -252,7 +268,7 @@ namespace TerrainNodes
 			Node = node;
 		}
 
-		public ns1.ISelection GetSettings() => Node;
+		public virtual ns1.ISelection GetSettings() => Node;
 
 		public object CreateControl(object parentControl, bool show)
 		{

@@ -46,7 +46,8 @@ namespace TerrainApp.Tests.ImportExport
 			Image("tile_0_0.png", 64, 64);
 			File.WriteAllText(At("mesh.obj"), "v 0 0 0");
 			NodeBase[] imports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Input").Value.Select(entry => Drop((NodeModelId)entry.Node.Int32_0)).ToArray();
-			// Terrain exports are fed by a generator, mask and colour map exports by the imports.
+			// Terrain exports are fed by a generator, mask and colour map exports by the imports; the
+			// vector map exports, unfed, wait.
 			NodeBase mask = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportMask);
 			NodeBase colorMap = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportColorMap);
 			NodeBase[] exports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Output").Value.Select(entry => DropFedByGenerator((NodeModelId)entry.Node.Int32_0)).ToArray();
@@ -63,14 +64,14 @@ namespace TerrainApp.Tests.ImportExport
 				SetFileName(node, At(name.Contains("mesh") ? "mesh.obj" : name.Contains("multi") ? "tile_$x_$y.png" : "tile_0_0.png"));
 			}
 			Poll();
-			Assert.All(imports.Concat(exports), node => Assert.Equal(NodeState.Changed, node.State));
+			Assert.All(imports.Concat(exports), node => Assert.Equal(node.Model.Name.Contains("vector") ? NodeState.Invalid : NodeState.Changed, node.State));
 			Assert.All(exports.Where(node => !node.Model.Name.Contains("vector")), node => Assert.True(((ExportJobBase)app.GraphEditor.GetExecution(node)).IsExporting));
 			string document = At("document.graph");
 			app.Save(document);
 			app.SetDocument(app.Load(document), document);
 			Poll();
 			Assert.Equal(10 + 9 * 2, app.Controller.CurrentBoard.Regions.Count);
-			Assert.All(app.Controller.CurrentBoard.Regions.Cast<NodeBase>(), node => Assert.Equal(NodeState.Changed, node.State));
+			Assert.All(app.Controller.CurrentBoard.Regions.Cast<NodeBase>(), node => Assert.Equal(node.Model.Name.Contains("vector") ? NodeState.Invalid : NodeState.Changed, node.State));
 		}
 
 		// The export refuses a name that is no file's, a folder it can't make or find, an extension
