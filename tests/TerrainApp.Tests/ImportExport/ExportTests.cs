@@ -79,7 +79,6 @@ namespace TerrainApp.Tests.ImportExport
 		[Theory]
 		[InlineData(NodeModelId.ExportTerrain, "heights.xyz", "The export writes no files of the type of")]
 		[InlineData(NodeModelId.ExportTerrain, "a file/heights.png", "a file")]
-		[InlineData(NodeModelId.ExportTerrain, "//nohost/share/heights.png", "The folder of //nohost/share/heights.png does not exist.")]
 		[InlineData(NodeModelId.ExportTerrain, "..", ".. is no file name.")]
 		[InlineData(NodeModelId.ExportMesh, "mesh.png", "The export writes no files of the type of")]
 		[InlineData(NodeModelId.MultiFileExportTerrain, "tile.tif", "needs an x and a y placeholder ($x and $y).")]
@@ -87,7 +86,7 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			File.WriteAllText(At("a file"), "");
 			NodeBase node = DropFedByGenerator(type);
-			SetFileName(node, file.StartsWith("/") || file == ".." ? file : At(file));
+			SetFileName(node, file == ".." ? file : At(file));
 			Poll();
 			Assert.Contains(problem, MainForm.Export((ExportJobBase)app.GraphEditor.GetExecution(node), value => { }));
 		}

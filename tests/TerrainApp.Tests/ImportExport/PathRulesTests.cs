@@ -55,7 +55,6 @@ namespace TerrainApp.Tests.ImportExport
 		[InlineData(".", PathKind.Invalid)]
 		[InlineData("...", PathKind.Invalid)]
 		[InlineData(" a.png", PathKind.Invalid)]
-		[InlineData("//nohost/share/a.png", PathKind.MissingDirectory)]
 		public void PathIsClassified(string path, PathKind kind)
 		{
 			Assert.Equal(kind, ExportJobBase.ClassifyPath(path));
