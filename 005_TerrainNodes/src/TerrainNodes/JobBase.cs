@@ -104,11 +104,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The outputs follow the settings, and the node's control is told.
+		/// The node's control is told. The outputs follow the settings when the scheduler prepares
+		/// the node (PrepareExport), after its state is updated: an import's size is known only
+		/// once it has read its file.
 		/// </summary>
 		public virtual void Refresh()
 		{
-			UpdateGridSettings();
 			UpdateControl();
 		}
 
@@ -134,6 +135,13 @@ namespace TerrainNodes
 		}
 
 		public virtual void OnModeChanged()
+		{
+		}
+
+		/// <summary>
+		/// The node's settings changed: what the controller derives from them follows.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
 		{
 		}
 
@@ -297,7 +305,7 @@ namespace TerrainNodes
 			editStart = Copy(Node.NodeData);
 		}
 
-		public void OnParameterChanged(IGraphNode parameters)
+		public virtual void OnParameterChanged(IGraphNode parameters)
 		{
 			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
@@ -343,6 +351,22 @@ namespace TerrainNodes
 			}
 		}
 
+		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
+
+		/// <summary>
+		/// What is wrong with the node's settings (an import's missing file), shown with the node;
+		/// null where nothing is.
+		/// </summary>
+		public virtual string ValidationMessage => null;
+
+		/// <summary>
+		/// Reports again what is wrong with the node (an import's missing file or bad size) to
+		/// those listening, when its editor opens.
+		/// </summary>
+		public virtual void ValidateAndLoad()
+		{
+		}
+
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
 		{
 			return new GridOverrideValue(Node, Node.NodeData, parameters, notify);
@@ -371,6 +395,11 @@ namespace TerrainNodes
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
 
+		/// <summary>
+		/// The least value a setting that must stay above zero takes.
+		/// </summary>
+		protected readonly float baseValue = 0.001f;
+
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
 			return (int)MathUtil.Clamp(ResolveInput<float>(connectorId, value), min, max);
@@ -383,6 +412,15 @@ namespace TerrainNodes
 		public float GetSizeValue(ConnectorId connectorId, ConnectorId otherConnectorId, float value, float min, float max)
 		{
 			return GetConnectorValue(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value, min, max);
+		}
+
+		/// <summary>
+		/// The text the first connector the node has of the two (a file name and a file pattern
+		/// input) is given, or value where none is linked.
+		/// </summary>
+		public string ResolveString(ConnectorId connectorId, ConnectorId otherConnectorId, string value)
+		{
+			return ResolveInput(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value);
 		}
 
 		public uint method_9(ConnectorId connectorId, uint value, uint min, uint max)
@@ -406,6 +444,8 @@ namespace TerrainNodes
 		/// </summary>
 		protected bool method_17(ConnectorId connectorId) => Node.HasConnector(connectorId) && Node.IsGridValue(connectorId);
 
+		protected bool IsConnectorLinked(ConnectorId connectorId) => method_17(connectorId);
+
 		/// <summary>
 		/// An angle in degrees brought into [0, 360).
 		/// </summary>
@@ -425,15 +465,30 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it computes again.
+		/// The node's settings changed, or what it reads did: it takes them and computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
+				ApplySettings(Node.NodeData);
 				Invalidate();
 				Refresh();
 			}
+			else if (command is ConnectorChangeItem change && ReadsOutput(change.Node, change.Connector))
+			{
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Whether one of the node's inputs is linked to that output: a number it reads, which
+		/// tells its changes with a ConnectorChangeItem.
+		/// </summary>
+		private bool ReadsOutput(NodeBase node, ConnectorId connectorId)
+		{
+			ConnectorLink output = new ConnectorLink(node, (int)connectorId);
+			return node != Node && ConnectorInputs.Any(connector => Node.FindLinks(connector.Id)?.Contains(output) == true);
 		}
 
 		/// <summary>

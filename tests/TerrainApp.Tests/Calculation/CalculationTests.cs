@@ -76,11 +76,13 @@ namespace TerrainApp.Tests.Calculation
 		[Fact]
 		public void FormulaComputesFromConstantParameterAndGridSizeWhenTheyChange()
 		{
-			// Each node type of the palette computes on its own (or waits for its inputs) without failing.
+			// Each node type of the palette computes on its own without failing; those that can't (an
+			// empty formula, a grid size without a grid, an empty file name) wait instead of running again.
 			var types = app.NodeTypesByCategory().Single(category => category.Key.Name == "Calculation").Value;
 			Assert.Equal(9, types.Count);
 			types.ForEach(entry => Drop((NodeModelId)entry.Node.Int32_0));
 			Compute();
+			Assert.False(app.Scheduler.HasWorkToDo());
 			NodeBase constant = Constant(2f);
 			NodeBase parameter = Drop(NodeModelId.Parameter);
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator);
