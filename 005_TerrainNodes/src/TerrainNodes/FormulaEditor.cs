@@ -28,15 +28,21 @@ namespace TerrainNodes
 		public FormulaEditor(FormulaNode formula)
 		{
 			this.formula = formula;
-			SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = 120 };
-			split.Panel1.Controls.Add(inputs);
-			split.Panel1.Controls.Add(inputName);
-			split.Panel1.Controls.Add(Buttons(("Add input", formula.AddEntry)));
-			split.Panel2.Controls.Add(lines);
-			split.Panel2.Controls.Add(text);
-			split.Panel2.Controls.Add(outputName);
-			split.Panel2.Controls.Add(Buttons(("Add formula", formula.AppendEntry), ("Move down", () => formula.ShiftEntry(lines.SelectedIndex)), ("Remove", () => formula.RemoveEntry(lines.SelectedIndex))));
-			Controls.Add(split);
+			Panel inputPanel = new Panel { Dock = DockStyle.Top, Height = 140 };
+			inputPanel.Controls.Add(inputs);
+			inputPanel.Controls.Add(inputName);
+			// Ten inputs and ten outputs at most: their connector ids run 8001 to 8010 and 8011 to 8020.
+			inputPanel.Controls.Add(Buttons(("Add input", () => { if (formula.InputCount < 10) formula.AddEntry(); })));
+			Panel linePanel = new Panel { Dock = DockStyle.Fill };
+			linePanel.Controls.Add(lines);
+			linePanel.Controls.Add(text);
+			linePanel.Controls.Add(outputName);
+			linePanel.Controls.Add(Buttons(
+				("Add formula", () => { if (formula.OutputCount < 10) formula.AppendEntry(); }),
+				("Move down", () => { if (lines.SelectedIndex >= 0 && lines.SelectedIndex < lines.Items.Count - 1) formula.ShiftEntry(lines.SelectedIndex); }),
+				("Remove", () => { if (lines.SelectedIndex >= 0) formula.RemoveEntry(lines.SelectedIndex); })));
+			Controls.Add(linePanel);
+			Controls.Add(inputPanel);
 			inputs.SelectedIndexChanged += (sender, e) => inputName.Text = inputs.SelectedIndex < 0 ? "" : formula.GetInputName(inputs.SelectedIndex);
 			lines.SelectedIndexChanged += (sender, e) => ShowLine();
 			inputName.Leave += (sender, e) => RenameInput();
@@ -45,6 +51,11 @@ namespace TerrainNodes
 			inputName.KeyDown += (sender, e) => OnEnter(e, RenameInput);
 			outputName.KeyDown += (sender, e) => OnEnter(e, RenameOutput);
 			text.KeyDown += (sender, e) => OnEnter(e, SetFormula);
+			// Enter takes the name or formula typed rather than closing the editor.
+			foreach (TextBox box in new[] { inputName, outputName, text })
+			{
+				box.PreviewKeyDown += (sender, e) => e.IsInputKey |= e.KeyCode == Keys.Enter;
+			}
 			formula.Changed += node => BeginInvokeReload();
 			Reload();
 		}

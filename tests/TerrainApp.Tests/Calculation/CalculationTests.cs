@@ -200,9 +200,11 @@ namespace TerrainApp.Tests.Calculation
 		}
 
 		[Fact]
-		public void FileNameNodePutsOutItsFileName()
+		public void FileNameNodeGivesAnExportItsFileName()
 		{
 			NodeBase fileName = Drop(NodeModelId.FileName);
+			NodeBase export = Drop(NodeModelId.ExportTerrain);
+			Connect(fileName, 13001, export, (int)ConnectorId.FileName);
 			List<FileNameChangedCommand> notices = new List<FileNameChangedCommand>();
 			System.Action<Core.ICommand> listen = command => { if (command is FileNameChangedCommand notice) notices.Add(notice); };
 			ServiceLocator.Resolve<IMessageBus>().CommandPublished += listen;
@@ -212,6 +214,7 @@ namespace TerrainApp.Tests.Calculation
 			Assert.Equal("terrain.raw", fileName.GetValue(13001));
 			Assert.Equal(NodeState.Changed, fileName.State);
 			Assert.Equal("terrain.raw", notices.Last().SecondaryLabel);
+			Assert.Equal("terrain.raw", ((ExportJobBase)Controller(export)).ResolveOutputPath((IFileSettings)export.NodeData));
 		}
 	}
 }
