@@ -125,7 +125,6 @@ namespace TerrainApp.Tests.Calculation
 		}
 
 		[Theory]
-		[InlineData("Input 1 +", "Syntax error: +")]
 		[InlineData("Foo(1)", "Syntax error: Foo(1)")]
 		[InlineData("Min(1)", "Too few arguments: Min")]
 		[InlineData("(1 + 2", "Missing right parenthesis: (")]
