@@ -289,13 +289,17 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
-		/// every change the node takes at once. Under it stands what is wrong with the node: its
+		/// every change the node takes at once (the formula node's is its own). Under it stands what is wrong with the node: its
 		/// settings' message and what its import reports (asked again as the control opens). An
 		/// export node's control exports its input, with the progress; a simulation's suspends and
 		/// resumes it.
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
+			if (nodeController is FormulaNode formula)
+			{
+				return new FormulaEditor(formula) { Visible = show };
+			}
 			JobBase job = (JobBase)nodeController;
 			IGraphNode settings = (IGraphNode)Activator.CreateInstance(nodeController.Node.NodeData.GetType());
 			settings.CopyFrom(nodeController.Node.NodeData);

@@ -78,6 +78,7 @@ namespace TerrainApp
 			yield return new ImportNodeFactory();
 			yield return new ExportNodeFactory();
 			yield return new SimulationNodeFactory();
+			yield return new CalculationNodeFactory();
 		}
 
 		/// <summary>

@@ -312,20 +312,23 @@ namespace TerrainNodes
 
 		/// <summary>
 		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
-		/// command when the edit ends; CancelEdit puts the settings back.
+		/// command when the edit ends; CancelEdit puts the settings back. The changes made during
+		/// the edit are kept in ChangeScope, so a node that edits more than its settings (the
+		/// formula's lines and connectors) can take them back and make its own undo step of them.
 		/// </summary>
-		public void BeginEdit()
+		public virtual void BeginEdit()
 		{
 			editStart = Copy(Node.NodeData);
 		}
 
 		public virtual void OnParameterChanged(IGraphNode parameters)
 		{
-			((IAction)CreateParameterCommand(parameters)).Execute();
+			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
 
-		public void EndEdit()
+		public virtual void EndEdit()
 		{
+			ChangeScope.Clear();
 			if (editStart != null)
 			{
 				GridOverrideValue command = new GridOverrideValue(Node, editStart, Node.NodeData, true);
@@ -344,8 +347,19 @@ namespace TerrainNodes
 			History.Execute(action);
 		}
 
-		public void CancelEdit()
+		/// <summary>
+		/// Runs a command as one of the changes of the edit under way.
+		/// </summary>
+		protected void RunCommand(IDescribedCommand command)
 		{
+			ChangeScope.Run((IAction)command);
+		}
+
+		protected ChangeScope ChangeScope { get; } = new ChangeScope();
+
+		public virtual void CancelEdit()
+		{
+			ChangeScope.Clear();
 			if (editStart != null)
 			{
 				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();
@@ -477,6 +491,20 @@ namespace TerrainNodes
 				Invalidate();
 				Refresh();
 			}
+			else if (command is ConnectorChangeItem change && ReadsOutput(change.Node, change.Connector))
+			{
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Whether one of the node's inputs is linked to that output: a number it reads, which
+		/// tells its changes with a ConnectorChangeItem.
+		/// </summary>
+		private bool ReadsOutput(NodeBase node, ConnectorId connectorId)
+		{
+			ConnectorLink output = new ConnectorLink(node, (int)connectorId);
+			return node != Node && ConnectorInputs.Any(connector => Node.FindLinks(connector.Id)?.Contains(output) == true);
 		}
 
 		/// <summary>
