@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using App.Diagram;
 using Core;
@@ -147,6 +148,7 @@ namespace TerrainApp
 				Item("&Open...", Keys.Control | Keys.O, delegate { OpenFile(); }),
 				Item("&Save", Keys.Control | Keys.S, delegate { SaveFile(fileName); }),
 				Item("Save &As...", Keys.None, delegate { SaveFile(null); }),
+				masksInFiles = new ToolStripMenuItem("&Masks in Separate Files") { CheckOnClick = true, ToolTipText = "Painted masks are saved beside the document as <name>_Mask_NNN files" },
 				new ToolStripSeparator(),
 				Item("E&xit", Keys.None, delegate { Close(); })
 			});
@@ -175,6 +177,17 @@ namespace TerrainApp
 			menu.Items.AddRange(new ToolStripItem[] { file, edit, view });
 			return menu;
 		}
+
+		/// <summary>
+		/// Whether Save writes the painted masks beside the document rather than into it.
+		/// </summary>
+		internal bool MasksInFiles
+		{
+			get => masksInFiles?.Checked ?? false;
+			set => masksInFiles.Checked = value;
+		}
+
+		private ToolStripMenuItem masksInFiles;
 
 		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler click) => new ToolStripMenuItem(text, null, click) { ShortcutKeys = keys };
 
@@ -293,7 +306,10 @@ namespace TerrainApp
 
 		/// <summary>
 		/// The NodeCallback: a node's control is a property grid on a copy of its settings, whose
-		/// every change the node takes at once (the formula node's is its own).
+		/// every change the node takes at once (the formula node's is its own). Under it stands what is wrong with the node: its
+		/// settings' message and what its import reports (asked again as the control opens). An
+		/// export node's control exports its input, with the progress; a simulation's suspends and
+		/// resumes it.
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
@@ -301,11 +317,98 @@ namespace TerrainApp
 			{
 				return new FormulaEditor(formula) { Visible = show };
 			}
+			JobBase job = (JobBase)nodeController;
 			IGraphNode settings = (IGraphNode)Activator.CreateInstance(nodeController.Node.NodeData.GetType());
 			settings.CopyFrom(nodeController.Node.NodeData);
-			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Visible = show };
-			grid.PropertyValueChanged += (sender, e) => nodeController.OnParameterChanged(settings);
-			return grid;
+			Panel control = new Panel { Visible = show };
+			PropertyGrid grid = new PropertyGrid { SelectedObject = settings, Dock = DockStyle.Fill };
+			Label problems = new Label { Name = "Problems", Dock = DockStyle.Bottom, Height = 48, ForeColor = Color.DarkRed, Text = job.ValidationMessage };
+			grid.PropertyValueChanged += (sender, e) =>
+			{
+				nodeController.OnParameterChanged(settings);
+				problems.Text = job.ValidationMessage;
+			};
+			control.Controls.Add(grid);
+			control.Controls.Add(problems);
+			Action<Exception> report = exception => problems.Text = exception.Message;
+			if (job is TerrainImportOperation import)
+			{
+				import.Failed += report;
+				control.Disposed += (sender, e) => import.Failed -= report;
+			}
+			if (job is ColorMapImportBase colorMapImport)
+			{
+				colorMapImport.ErrorRaised += report;
+				control.Disposed += (sender, e) => colorMapImport.ErrorRaised -= report;
+			}
+			if (job is ExportJobBase export)
+			{
+				ProgressBar progress = new ProgressBar { Name = "Progress", Dock = DockStyle.Bottom };
+				Button button = new Button { Text = "Export", Dock = DockStyle.Bottom };
+				button.Click += (sender, e) => problems.Text = Export(export, value => progress.Value = (int)(Math.Min(value, 1f) * 100));
+				control.Controls.Add(progress);
+				control.Controls.Add(button);
+			}
+			if (job is ErosionNodeBase simulation)
+			{
+				CheckBox suspended = new CheckBox { Text = "Suspended", Checked = simulation.Suspended, Dock = DockStyle.Top };
+				suspended.CheckedChanged += (sender, e) =>
+				{
+					if (suspended.Checked)
+					{
+						simulation.Suspend();
+					}
+					else
+					{
+						simulation.Resume();
+					}
+				};
+				control.Controls.Add(suspended);
+			}
+			job.ValidateAndLoad();
+			return control;
+		}
+
+		/// <summary>
+		/// Writes an export node's input to its file (or its tiles) on the export's worker thread,
+		/// telling its progress, and says why where it can't: an input not computed, a file name that
+		/// is no file's, a folder that can't be made, an extension the export doesn't write, a tile
+		/// pattern without $x and $y.
+		/// </summary>
+		internal static string Export(ExportJobBase job, Action<float> progress)
+		{
+			string path = job.ResolveOutputPath((IFileSettings)job.Node.NodeData);
+			Tuple<ExportJobBase.PathKind, ExportJobBase.PathStatus, ChannelKind?> file = job.ResolveFileInfo(path);
+			string problem = !job.IsExporting ? "The input to export is not computed."
+				: file.Item1 == ExportJobBase.PathKind.Invalid ? "{0} is no file name."
+				: file.Item1 == ExportJobBase.PathKind.MissingDirectory ? "The folder of {0} does not exist."
+				: file.Item2 == ExportJobBase.PathStatus.Directory ? "{0} names a folder, not a file."
+				: file.Item2 == ExportJobBase.PathStatus.UnknownExtension ? "The export writes no files of the type of {0}."
+				: (job as GridExportJob)?.IsValidPath(path) == false || (job as RgbGridExportJob)?.IsValidPath(path) == false ? "The file pattern {0} needs an x and a y placeholder ($x and $y)."
+				: null;
+			if (problem != null)
+			{
+				return string.Format(problem, path);
+			}
+			try
+			{
+				job.EnsureDirectory(job.OutputPath);
+			}
+			catch (IOException e)
+			{
+				return e.Message;
+			}
+			bool failed = false;
+			job.OnExportStarting();
+			job.StartExport(() => failed = true);
+			while (!job.IsWorkerFinished)
+			{
+				progress(job.Progress);
+				Thread.Sleep(10);
+			}
+			job.OnExportStopped();
+			progress(job.Progress);
+			return failed ? string.Format("The export to {0} failed.", path) : null;
 		}
 
 		internal void AddNode(int type, Point2 position, Slot wireEnd)
@@ -404,14 +507,33 @@ namespace TerrainApp
 			Text = "Terrain Graph Editor - " + Path.GetFileName(path);
 		}
 
+		/// <summary>
+		/// The painted masks go into the document, or beside it as files named after it (the
+		/// collector writes those and deletes the document's mask files no node holds any more).
+		/// Which of the two is written first in the document.
+		/// </summary>
 		internal void Save(string path)
 		{
 			CloseComponents();
+			IMaskCollector masks = ServiceLocator.Resolve<IMaskCollector>();
+			masks.ClearPending();
+			masks.Mode = MasksInFiles ? SaveMode.External : SaveMode.Immediate;
+			ServiceLocator.Resolve<IMaskNamer>().MaskPath = MaskPath(path);
 			using (FileStream stream = File.Create(path))
 			{
-				new GraphSerializer().Attach(Controller.CurrentBoard, new DataWriter(stream));
+				DataWriter writer = new DataWriter(stream);
+				using (SerializationScope.BeginWrite(writer, MaskFilesKey))
+				{
+					writer.WriteBoolean(MasksInFiles);
+				}
+				new GraphSerializer().Attach(Controller.CurrentBoard, writer);
 			}
+			masks.DeleteStaleMasks(Path.GetDirectoryName(MaskPath(path)));
 		}
+
+		private static int MaskFilesKey => KeyRegistry.GetKey("MaskFiles");
+
+		private static string MaskPath(string path) => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetFileNameWithoutExtension(path));
 
 		/// <summary>
 		/// Component models are read as components or custom nodes, each a node type of the
@@ -419,10 +541,39 @@ namespace TerrainApp
 		/// </summary>
 		internal Board Load(string path)
 		{
-			using (FileStream stream = File.OpenRead(path))
+			// The painted masks are read with the nodes (from the document, where they keep no slot
+			// of their own, or from the files their slots name) and handed to them at the end.
+			IMaskLoader masks = ServiceLocator.Resolve<IMaskLoader>();
+			ServiceLocator.Resolve<IMaskNamer>().MaskPath = MaskPath(path);
+			masks.Reset();
+			Board board;
+			bool inFiles = false;
+			masks.IsReady = true;
+			try
 			{
-				return Controller.Read(stream);
+				using (FileStream stream = File.OpenRead(path))
+				{
+					DataReader reader = new DataReader(stream);
+					if (reader.TryEnterSection(MaskFilesKey, ReadFlags.Optional))
+					{
+						inFiles = reader.ReadBoolean();
+						reader.ExitSection(MaskFilesKey);
+					}
+					masks.Mode = inFiles ? LoadMode.Open : LoadMode.Import;
+					board = Controller.Read(reader);
+				}
+				string[] errors = masks.LoadAll().ToArray();
+				if (errors.Length > 0)
+				{
+					ServiceLocator.Resolve<IMessageBoxService>().Show(this, string.Join(Environment.NewLine, errors), Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				}
 			}
+			finally
+			{
+				masks.IsReady = false;
+			}
+			MasksInFiles = inFiles;
+			return board;
 		}
 	}
 }

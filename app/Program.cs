@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -42,6 +43,15 @@ namespace TerrainApp
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
 			ServiceLocator.Register(new PythonTaskService());
+			// The import nodes' disk cache of grids: on, in the user's own data, up to 4 GB.
+			ServiceLocator.Register<IStorageSession>(new GridCacheStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TerrainGraphEditor", "GridCache")));
+			GridCacheManager.CacheEnabled = true;
+			GridCacheManager.MaxSizeBytes = 4L << 30;
+			// Painted masks: their slot ids, and how they are saved with a document and read back.
+			ServiceLocator.Register<IMaskCache>(new SlotAllocator());
+			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
+			ServiceLocator.Register<IMaskCollector>(new MaskCollector());
+			ServiceLocator.Register<IMaskLoader>(new MaskLoader());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -66,6 +76,11 @@ namespace TerrainApp
 			yield return new CustomNodeFactory();
 			yield return new ComponentGraphBuilder();
 			yield return new TerrainGeneratorFactory();
+			yield return new MaskNodeFactory();
+			yield return new ColorNodeFactory();
+			yield return new ImportNodeFactory();
+			yield return new ExportNodeFactory();
+			yield return new SimulationNodeFactory();
 			yield return new CalculationNodeFactory();
 		}
 

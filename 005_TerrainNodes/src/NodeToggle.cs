@@ -21,7 +21,7 @@ namespace TerrainNodes
 			((ICopyable)this.newData).CopyFrom((ICopyable)currentData);
 		}
 
-		public string Description
+		public virtual string Description
 		{
 			get
 			{
@@ -33,10 +33,12 @@ namespace TerrainNodes
 		/// The stored snapshots are copied again for the new target, so the clone never shares data
 		/// with this action.
 		/// </summary>
-		public virtual IAction Rebind(object target)
+		public virtual IAction CloneFor(object target)
 		{
 			return new NodeToggle((NodeBase)target, this.oldData, this.newData);
 		}
+
+		public virtual IAction Rebind(object target) => CloneFor(target);
 
 		public virtual void Execute()
 		{

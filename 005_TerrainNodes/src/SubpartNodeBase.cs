@@ -160,6 +160,8 @@ namespace TerrainNodes
 
         protected GridHandle method_48(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
 
+        protected GridHandle GetStageInput(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
+
         protected FullLoadTask CreateHandlerWithStruct(TaskKind kind, GridNative.GridTask gridTask)
         {
             var task = new FullLoadTask(gridTask)
@@ -203,7 +205,7 @@ namespace TerrainNodes
             IEnumerable<ConnectorDefinition> valueInputs = Node.AllConnectors.Where(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
             foreach (ConnectorDefinition connector in valueInputs)
             {
-                var grid = GetConnectorGrid((ConnectorId) connector.Id);
+                var grid = GetConnectorGridOrDefault((ConnectorId) connector.Id);
 
                 MessageBus.Publish(new ConnectorCommand(ConnectionChangeKind.FutureValueUpdating, Node, grid, grid));
             }

@@ -16,6 +16,8 @@ namespace Core
 	/// </summary>
 	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
 	{
+		public void imethod_2(ICopyable source) => CopyFrom(source);
+
 		public virtual void CopyFrom(ICopyable source)
 		{
 			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))
@@ -32,6 +34,8 @@ namespace Core
 				property.SetValue(this, value);
 			}
 		}
+
+		public void Attach(ICopyable source) => CopyFrom(source);
 
 		public virtual void Serialize(DataWriter writer) => WriteData(writer);
 
@@ -118,6 +122,10 @@ namespace Core
 			{
 				writer.WriteGuid((Guid)value);
 			}
+			else if (type == typeof(ColorRampEntry))
+			{
+				writer.WriteUInt32(((ColorRampEntry)value).ToPackedColor());
+			}
 			else
 			{
 				writer.WriteString((string)value);
@@ -149,6 +157,10 @@ namespace Core
 			if (type == typeof(Guid))
 			{
 				return reader.ReadGuid();
+			}
+			if (type == typeof(ColorRampEntry))
+			{
+				return new ColorRampEntry(reader.ReadUInt32());
 			}
 			return reader.ReadString();
 		}

@@ -135,12 +135,12 @@ namespace TerrainNodes
 		/// <summary>
 		/// Reads a document; its component models become node types.
 		/// </summary>
-		public Board Read(Stream stream)
+		public Board Read(DataReader reader)
 		{
 			NodeSerializer.NodeCreator createModel = (id, name, connectors, graph, size, guid, custom) => custom
 				? new TerrainGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), id, name, connectors, graph, size, guid)
 				: (NodeModel)new NodeGraphBuilder(nodeFactory).CreateNodeWithId(Catalog.GetCategory(NodeModelCategoryId.ComponentLibrary), id, name, connectors, graph, size, guid);
-			Board board = new GraphSerializer().Build(new DataReader(stream), nodeFactory, createModel, ComponentType);
+			Board board = new GraphSerializer().Build(reader, nodeFactory, createModel, ComponentType);
 			TieComponentNodes(board.Regions);
 			return board;
 		}

@@ -123,11 +123,12 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The outputs follow the settings, and the node's control is told.
+		/// The node's control is told. The outputs follow the settings when the scheduler prepares
+		/// the node (PrepareExport), after its state is updated: an import's size is known only
+		/// once it has read its file.
 		/// </summary>
 		public virtual void Refresh()
 		{
-			UpdateGridSettings();
 			UpdateControl();
 		}
 
@@ -141,18 +142,37 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A node an input of which must compute again must compute again itself.
+		/// A node an input of which must compute again must compute again itself. A node with a
+		/// grid input left unlinked, or fed by a node that waits, has nothing to compute from: it
+		/// is emptied and waits (Invalid, one the scheduler need not compute) until its inputs are
+		/// there, and then computes.
 		/// </summary>
 		public virtual void UpdateState()
 		{
 			OnModeChanged();
-			if (Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
+			bool gridInputs = Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
+			if (gridInputs && (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || MappedOutputs.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid)))
+			{
+				if (Node.State != NodeState.Invalid)
+				{
+					Invalidate();
+					Node.State = NodeState.Invalid;
+				}
+			}
+			else if (gridInputs && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}
 		}
 
 		public virtual void OnModeChanged()
+		{
+		}
+
+		/// <summary>
+		/// The node's settings changed: what the controller derives from them follows.
+		/// </summary>
+		public virtual void ApplySettings(IGraphNode settings)
 		{
 		}
 
@@ -196,13 +216,17 @@ namespace TerrainNodes
 		{
 		}
 
+		/// <summary>
+		/// Before the node computes: stale colour maps are let go before the outputs are sized and
+		/// given theirs, and the values taken from the inputs come last, over the sized outputs.
+		/// </summary>
 		public virtual void PrepareExport()
 		{
 			ClearPendingUpdate();
 			RefreshRanges();
-			ReapplyConnectors();
-			UpdateGridSettings();
 			ApplyColorMapAvailability();
+			UpdateGridSettings();
+			ReapplyConnectors();
 		}
 
 		public virtual void PrepareLive()
@@ -263,7 +287,7 @@ namespace TerrainNodes
 			Node = node;
 		}
 
-		public ns1.ISelection GetSettings() => Node;
+		public virtual ns1.ISelection GetSettings() => Node;
 
 		public object CreateControl(object parentControl, bool show)
 		{
@@ -318,14 +342,13 @@ namespace TerrainNodes
 			ChangeScope.Clear();
 		}
 
-		public void OnParameterChanged(IGraphNode parameters)
+		public virtual void OnParameterChanged(IGraphNode parameters)
 		{
 			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
 
 		public void ApplyEdit(IGraphNode parameters) => OnParameterChanged(parameters);
 
-		public void imethod_17(IGraphNode parameters) => OnParameterChanged(parameters);
 
 		public virtual void EndEdit()
 		{
@@ -381,6 +404,22 @@ namespace TerrainNodes
 			return new GridOverrideValue(Node, Node.NodeData, storedData, true);
 		}
 
+		public void imethod_17(IGraphNode settings) => ApplySettings(settings);
+
+		/// <summary>
+		/// What is wrong with the node's settings (an import's missing file), shown with the node;
+		/// null where nothing is.
+		/// </summary>
+		public virtual string ValidationMessage => null;
+
+		/// <summary>
+		/// Reports again what is wrong with the node (an import's missing file or bad size) to
+		/// those listening, when its editor opens.
+		/// </summary>
+		public virtual void ValidateAndLoad()
+		{
+		}
+
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
 		{
 			return new GridOverrideValue(Node, Node.NodeData, parameters, notify);
@@ -421,6 +460,8 @@ namespace TerrainNodes
 		public float ResolveConnectorValue(NodeBase node, ConnectorId connectorId, float value, float min, float max) => GetClampedValue(node, connectorId, value, min, max);
 
 		protected bool IsConnectorLinked(ConnectorDefinition connector) => Node.ContainsLinks(connector.Id);
+		/// The least value a setting that must stay above zero takes.
+		protected readonly float baseValue = 0.001f;
 
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
@@ -434,6 +475,15 @@ namespace TerrainNodes
 		public float GetSizeValue(ConnectorId connectorId, ConnectorId otherConnectorId, float value, float min, float max)
 		{
 			return GetConnectorValue(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value, min, max);
+		}
+
+		/// <summary>
+		/// The text the first connector the node has of the two (a file name and a file pattern
+		/// input) is given, or value where none is linked.
+		/// </summary>
+		public string ResolveString(ConnectorId connectorId, ConnectorId otherConnectorId, string value)
+		{
+			return ResolveInput(Node.HasConnector(connectorId) ? connectorId : otherConnectorId, value);
 		}
 
 		public uint method_9(ConnectorId connectorId, uint value, uint min, uint max)
@@ -457,6 +507,8 @@ namespace TerrainNodes
 		/// </summary>
 		protected bool method_17(ConnectorId connectorId) => Node.HasConnector(connectorId) && Node.IsGridValue(connectorId);
 
+		protected bool IsConnectorLinked(ConnectorId connectorId) => method_17(connectorId);
+
 		/// <summary>
 		/// An angle in degrees brought into [0, 360).
 		/// </summary>
@@ -476,15 +528,30 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed: it computes again.
+		/// The node's settings changed, or what it reads did: it takes them and computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && nodeCommand.Kind == CommandKind.ParameterChanged && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
 			{
+				ApplySettings(Node.NodeData);
 				Invalidate();
 				Refresh();
 			}
+			else if (command is ConnectorChangeItem change && ReadsOutput(change.Node, change.Connector))
+			{
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Whether one of the node's inputs is linked to that output: a number it reads, which
+		/// tells its changes with a ConnectorChangeItem.
+		/// </summary>
+		private bool ReadsOutput(NodeBase node, ConnectorId connectorId)
+		{
+			ConnectorLink output = new ConnectorLink(node, (int)connectorId);
+			return node != Node && ConnectorInputs.Any(connector => Node.FindLinks(connector.Id)?.Contains(output) == true);
 		}
 
 		/// <summary>

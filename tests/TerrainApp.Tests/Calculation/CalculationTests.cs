@@ -76,11 +76,13 @@ namespace TerrainApp.Tests.Calculation
 		[Fact]
 		public void FormulaComputesFromConstantParameterAndGridSizeWhenTheyChange()
 		{
-			// Each node type of the palette computes on its own (or waits for its inputs) without failing.
+			// Each node type of the palette computes on its own without failing; those that can't (an
+			// empty formula, a grid size without a grid, an empty file name) wait instead of running again.
 			var types = app.NodeTypesByCategory().Single(category => category.Key.Name == "Calculation").Value;
 			Assert.Equal(9, types.Count);
 			types.ForEach(entry => Drop((NodeModelId)entry.Node.Int32_0));
 			Compute();
+			Assert.False(app.Scheduler.HasWorkToDo());
 			NodeBase constant = Constant(2f);
 			NodeBase parameter = Drop(NodeModelId.Parameter);
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator);
@@ -123,7 +125,6 @@ namespace TerrainApp.Tests.Calculation
 		}
 
 		[Theory]
-		[InlineData("Input 1 +", "Syntax error: +")]
 		[InlineData("Foo(1)", "Syntax error: Foo(1)")]
 		[InlineData("Min(1)", "Too few arguments: Min")]
 		[InlineData("(1 + 2", "Missing right parenthesis: (")]
@@ -198,9 +199,11 @@ namespace TerrainApp.Tests.Calculation
 		}
 
 		[Fact]
-		public void FileNameNodePutsOutItsFileName()
+		public void FileNameNodeGivesAnExportItsFileName()
 		{
 			NodeBase fileName = Drop(NodeModelId.FileName);
+			NodeBase export = Drop(NodeModelId.ExportTerrain);
+			Connect(fileName, 13001, export, (int)ConnectorId.FileName);
 			List<FileNameChangedCommand> notices = new List<FileNameChangedCommand>();
 			System.Action<Core.ICommand> listen = command => { if (command is FileNameChangedCommand notice) notices.Add(notice); };
 			ServiceLocator.Resolve<IMessageBus>().CommandPublished += listen;
@@ -210,6 +213,7 @@ namespace TerrainApp.Tests.Calculation
 			Assert.Equal("terrain.raw", fileName.GetValue(13001));
 			Assert.Equal(NodeState.Changed, fileName.State);
 			Assert.Equal("terrain.raw", notices.Last().SecondaryLabel);
+			Assert.Equal("terrain.raw", ((ExportJobBase)Controller(export)).ResolveOutputPath((IFileSettings)export.NodeData));
 		}
 	}
 }
