@@ -41,16 +41,16 @@ namespace TerrainNodes
             for (int j = 0; j < sampleCount; j++)
             {
                 float t = (float)j / (float)sampleCount;
-                // Walks the pair forward until the upper sample's X reaches t; assumes sample X
-                // grows along the list.
-                while (samples[upper].X < t)
+                // Walks the pair forward until the upper sample's X reaches t, or the pair reaches
+                // the last sample (each piece leaves its end point to the next, so the last sample
+                // lies before x = 1); assumes sample X grows along the list.
+                while (upper < samples.Count - 1 && samples[upper].X < t)
                 {
                     lower++;
                     upper++;
                 }
                 int count = samples.Count;
-                // Clamping keeps both indexes inside the sample list when t runs past the last
-                // sample.
+                // Clamping keeps both indexes inside a list of fewer than two samples.
                 lower = MathUtil.Clamp(lower, 0, count - 1);
                 upper = MathUtil.Clamp(upper, 0, count - 1);
                 float lowerValue = samples[lower].Y;

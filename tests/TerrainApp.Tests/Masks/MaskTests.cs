@@ -89,6 +89,46 @@ namespace TerrainApp.Tests.Masks
 			Assert.Equal(11, opened.Regions.Count);
 			Assert.Equal(0.5f, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<AngleLimits>().Single().MinimumAngle);
 		}
+		[Fact]
+		public void ACurveTurnsIntoPointsAndBackIntoSamplesThroughItsNodeWithUndo()
+		{
+			NodeBase node = Drop((int)NodeModelId.CircularSymmetryMaskGenerator);
+			Compute();
+			IRampNodeFactory controller = (IRampNodeFactory)app.GraphEditor.GetExecution(node);
+			CurveHolder curve = ((IHistogramNode)node.NodeData).CurveData;
+			ICompatibilityCheck samples = curve.Curve;
+			controller.AddIndexedRamp(curve, node, 5);
+			PathCurve points = Assert.IsType<PathCurve>(curve.Curve);
+			Assert.Equal(new[] { 0f, 1f }, new[] { points.Points.First().Position.X, points.Points.Last().Position.X });
+			controller.AddDirectionalRamp(curve, CurveMode.Normalized, node);
+			Assert.Equal(1000, Assert.IsType<FloatSeries>(curve.Curve).Values.Length);
+			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
+			history.Undo();
+			Assert.Same(points, curve.Curve);
+			history.Undo();
+			Assert.Same(samples, curve.Curve);
+			history.Redo();
+			history.Redo();
+			Assert.IsType<FloatSeries>(curve.Curve);
+		}
+
+		[Fact]
+		public void ResamplingFollowsThePathToItsEndAndSmoothingKeepsLevelsAndEnds()
+		{
+			PathCurve line = new PathCurve();
+			line.Points.Add(new BezierPoint(new Point2(0f, 0f)));
+			line.Points.Add(new BezierPoint(new Point2(1f, 1f)));
+			float[] values = CurveResampler.Resample(line, CurveMode.Normalized, 100).Values;
+			Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(i / 100f, values[i], 2));
+			FloatSeries step = new FloatSeries();
+			step.Allocate(9);
+			Enumerable.Range(5, 4).ToList().ForEach(i => step.Values[i] = 1f);
+			float[] smooth = CurveOperations.Smooth(step, 5).Values;
+			Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { smooth[0], smooth[1], smooth[7], smooth[8] });
+			Assert.InRange(smooth[4], 0.01f, 0.99f);
+			Assert.True(smooth.Zip(smooth.Skip(1), (a, b) => a <= b).All(rises => rises));
+		}
+
 		private static MaskReference Painted(Board board) => board.Regions.Select(node => ((NodeBase)node).NodeData).OfType<MaskReference>().Single();
 
 		[Fact]
