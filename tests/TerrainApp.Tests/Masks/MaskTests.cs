@@ -129,6 +129,38 @@ namespace TerrainApp.Tests.Masks
 			Assert.True(smooth.Zip(smooth.Skip(1), (a, b) => a <= b).All(rises => rises));
 		}
 
+		[Fact]
+		public void APaintedMaskKeepsItsContentAtANewSizeAndIsClearedUndoably()
+		{
+			NodeBase painted = Drop((int)NodeModelId.PaintedMask);
+			Compute();
+			MaskReference mask = (MaskReference)painted.NodeData;
+			GridHandle original = mask.Grid;
+			IExportExecution controller = app.GraphEditor.GetExecution(painted);
+			MaskReference settings = new MaskReference();
+			settings.CopyFrom(mask);
+			controller.BeginEdit();
+			((GridModifierBase)settings).Column = 512;
+			controller.OnParameterChanged(settings);
+			controller.EndEdit();
+			Compute();
+			Assert.Equal(512, GridOperations.GetGridWidth(mask.Grid));
+			Assert.Contains("Mask: 512 x 1024", painted.Tooltip);
+			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
+			history.Undo();
+			Compute();
+			Assert.Equal(original, mask.Grid);
+			Assert.Contains("Mask: 1024 x 1024", painted.Tooltip);
+			// Clearing the mask to 1 is one step, which puts the painted grid back when undone.
+			((JobBase)controller).ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)painted, mask, mask, 1f));
+			Assert.Equal(NodeState.Outdated, painted.State);
+			Assert.Equal(1f, GridOperations.GetGridMinValue(mask.Grid));
+			history.Undo();
+			Assert.Equal(original, mask.Grid);
+			Compute();
+			Assert.Equal(NodeState.Changed, painted.State);
+		}
+
 		private static MaskReference Painted(Board board) => board.Regions.Select(node => ((NodeBase)node).NodeData).OfType<MaskReference>().Single();
 
 		[Fact]
