@@ -323,6 +323,11 @@ namespace TerrainApp
 			GraphEditor.Clear();
 			graphView.SetDocument(board);
 			old.Dispose();
+			// The old document's painted masks gave their slots back; the new one's keep theirs.
+			foreach (MaskReference mask in board.Regions.OfType<TerrainNodes.NodeBase>().Select(node => node.NodeData).OfType<MaskReference>().Where(mask => mask.Column >= 0))
+			{
+				ServiceLocator.Resolve<IMaskCache>().Reserve(mask.Column);
+			}
 			Scheduler = new TaskScheduler(board, GraphEditor);
 			fileName = path;
 			Text = "Terrain Graph Editor" + (path == null ? "" : " - " + Path.GetFileName(path));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using TerrainNodes;
@@ -118,6 +119,10 @@ namespace Core
 			{
 				writer.WriteGuid((Guid)value);
 			}
+			else if (type == typeof(Color))
+			{
+				writer.WriteColor((Color)value);
+			}
 			else
 			{
 				writer.WriteString((string)value);
@@ -149,6 +154,10 @@ namespace Core
 			if (type == typeof(Guid))
 			{
 				return reader.ReadGuid();
+			}
+			if (type == typeof(Color))
+			{
+				return reader.ReadColor();
 			}
 			return reader.ReadString();
 		}

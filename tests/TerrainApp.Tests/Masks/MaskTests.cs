@@ -195,10 +195,16 @@ namespace TerrainApp.Tests.Masks
 			Assert.True(File.Exists(other));
 			Assert.DoesNotContain(stale, File.Exists);
 			app.MasksInFiles = false;
-			MaskReference inFiles = Painted(app.Load(path));
+			Board opened = app.Load(path);
+			MaskReference inFiles = Painted(opened);
 			Assert.True(app.MasksInFiles);
 			Assert.Equal(mask.Column, inFiles.Column);
 			Assert.True(inFiles.Grid.IsValid);
+			// Its slot stays its own once the old document, whose mask had the same, is closed.
+			app.SetDocument(opened, path);
+			NodeBase added = Drop((int)NodeModelId.PaintedMask);
+			Compute();
+			Assert.NotEqual(inFiles.Column, ((MaskReference)added.NodeData).Column);
 			Directory.Delete(folder, true);
 		}
 
