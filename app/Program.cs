@@ -46,6 +46,7 @@ namespace TerrainApp
 			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
 			ServiceLocator.Register<IMaskCollector>(new MaskCollector());
 			ServiceLocator.Register<IMaskLoader>(new MaskLoader());
+			ServiceLocator.Register(new PythonTaskService());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -67,8 +68,13 @@ namespace TerrainApp
 		/// </summary>
 		private static IEnumerable<object> NodeFactories()
 		{
+			yield return new CustomNodeFactory();
+			yield return new ComponentGraphBuilder();
 			yield return new TerrainGeneratorFactory();
+			yield return new CalculationNodeFactory();
 			yield return new MaskNodeFactory();
+			yield return new TerrainNodeBuilders();
+			yield return new MaskTransformNodes();
 		}
 
 		/// <summary>

@@ -8,6 +8,8 @@ namespace App.Diagram
 		Off,
 		On,
 		None = Off,
-		Dynamic = On
+		Dynamic = On,
+		Mandatory = On,
+		Removable = On
 	}
 }

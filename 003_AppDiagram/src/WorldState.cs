@@ -281,13 +281,14 @@ namespace App.Diagram
 			}
 		}
 
+		/// <summary>
+		/// The links out of the node's outputs, the way a graph walk goes on to the nodes fed.
+		/// </summary>
 		public IEnumerable<Slot> ForwardLinks
 		{
 			get
 			{
-				// The links entering the node (inputs and parameters): the graph walker yields the
-				// nodes they come from first.
-				return new NeighborEnumerable(this, ElementKind.Input, new ElementKind?(ElementKind.Horizontal));
+				return new NeighborEnumerable(this, ElementKind.Output, default(ElementKind?));
 			}
 		}
 

@@ -412,6 +412,24 @@ namespace TerrainNodes
         }
 
         [DisplayName("ManipulatorType")]
+        // The names the component builders and controllers give the members below.
+        public ManipulatorKind Kind => ManipulatorKind;
+
+        public ManipulatorKind GEnum112_0 { get => ManipulatorKind; set => ManipulatorKind = value; }
+
+        public float Single_0 { get => MinimumValue; set => MinimumValue = value; }
+
+        public float Single_1 { get => MaximumValue; set => MaximumValue = value; }
+
+        public float Single_2 { get => DefaultValue; set => DefaultValue = value; }
+
+        public int Int32_0 { get => DecimalPlaces; set => DecimalPlaces = value; }
+
+        /// <summary>
+        /// A value edited as an angle in degrees is the rotation handle's.
+        /// </summary>
+        public bool IsAngle { get => ManipulatorKind == ManipulatorKind.Rotation; set => ManipulatorKind = value ? ManipulatorKind.Rotation : ManipulatorKind.None; }
+
         public ManipulatorKind ManipulatorKind
         {
             get

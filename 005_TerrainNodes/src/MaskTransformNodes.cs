@@ -39,7 +39,7 @@ namespace TerrainNodes
             NodeDescriptor item = new NodeDescriptor(model, new ConnectorCreator(WrapParameterNode<EmptyListener>), new CloneNodeHandler(CloneNodeWrapper<EmptyListener>));
             // The lambda runs once per placed node, so every instance gets its own runtime object
             // sharing the same callback.
-            BindingCallback createNode = (NodeBase node) => new InvertMaskNode(node, callback);
+            BindingCallback createNode = (NodeBase node) => new InvertMaskTaskNode(node, callback);
             NodeBinding item2 = new NodeBinding(model, createNode);
             return new Tuple<NodeDescriptor, NodeBinding>(item, item2);
         }
@@ -222,7 +222,7 @@ namespace TerrainNodes
         /// Gamma). A gamma of 1 leaves the mask unchanged. A gamma of 2 maps 0.5 to 0.25, and a
         /// gamma of 0.5 maps 0.25 to 0.5.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateGammaCorrectionNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateGammaCorrectionNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
             List<ConnectorDefinition> connectors = new List<ConnectorDefinition>()
             {
@@ -234,7 +234,7 @@ namespace TerrainNodes
             // The category id and non-editable flag are set on the model so users cannot open and
             // alter the inner graph. The help page path is relative to the help root.
             model.CategoryId = Category.Id;
-            model.IsEditable = false;
+            model.IsVisible = false;
             model.HelpPage = "Nodes/Nodes_MaskTransformation_GammaCorrection.html";
             // The created nodes are cast to specific activated types. A factory id that yields a
             // different type throws InvalidCastException at this point.
@@ -272,7 +272,7 @@ namespace TerrainNodes
             new ConnectionCommand(new ConnectorLink(inputNode, 4001), new ConnectorLink(scriptNode, 9001)).Execute();
             new ConnectionCommand(new ConnectorLink(gammaNode, 8011), new ConnectorLink(scriptNode, 9002)).Execute();
             new ConnectionCommand(new ConnectorLink(outputNode, 3001), new ConnectorLink(scriptNode, 9101)).Execute();
-            ((GraphContainer)model.Container).AddNodes(new GraphNode[]
+            ((GraphContainer)model.Content).AddNodes(new GraphNode[]
             {
                 inputNode,
                 gammaNode,
@@ -287,7 +287,7 @@ namespace TerrainNodes
         /// Composite twist node. Cells are rotated around a movable center by an angle that is
         /// strongest at the center and fades with distance.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateTwistNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateTwistNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
             List<ConnectorDefinition> connectors = new List<ConnectorDefinition>
             {
@@ -299,7 +299,7 @@ namespace TerrainNodes
             };
             var model = BuildColorNode<NodeModelId>(Category, NodeModelId.TwistMask, ColorNodeDisplayNames.TwistMask, default(Color), connectors);
             model.CategoryId = Category.Id;
-            model.IsEditable = false;
+            model.IsVisible = false;
             model.HelpPage = "Nodes/Nodes_MaskTransformation_Swirl.html";
             // The inner node names become script identifiers. "RotationAngle", "TranslationX" and
             // "TranslationY" must match the names used in the script text below.
@@ -369,7 +369,7 @@ namespace TerrainNodes
                 translationYNode,
                 outputNode
             });
-            ((GraphContainer)model.Container).AddNodes(new GraphNode[]
+            ((GraphContainer)model.Content).AddNodes(new GraphNode[]
             {
                 inputNode,
                 angleNode,
@@ -384,7 +384,7 @@ namespace TerrainNodes
         /// The warp node is read from an embedded serialized component rather than built in code.
         /// CreateWarpComponent is called back during reading to supply the outer model.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateWarpNode(Graph.NodeFactory nodeFactory, ComponentGraphBuilder componentBuilder, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateWarpNode(App.Diagram.NodeFactory nodeFactory, ComponentGraphBuilder componentBuilder, NodeCallback callback)
         {
             ComponentReader.ComponentCreator createComponent = new ComponentReader.ComponentCreator(CreateWarpComponent);
             ComponentEntryModel model;
@@ -403,7 +403,7 @@ namespace TerrainNodes
         /// Composite node that moves each cell by amounts read from two displacement masks. A value
         /// of 0.5 means no displacement.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateVectorWarpNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateVectorWarpNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
             List<ConnectorDefinition> connectors = new List<ConnectorDefinition>
             {
@@ -415,7 +415,7 @@ namespace TerrainNodes
             };
             var model = BuildColorNode<NodeModelId>(Category, NodeModelId.VectorWarpMask, ColorNodeDisplayNames.VectorWarpMask, default(Color), connectors);
             model.CategoryId = Category.Id;
-            model.IsEditable = false;
+            model.IsVisible = false;
             model.HelpPage = "Nodes/Nodes_MaskTransformation_VectorWarp.html";
             var inputNode = CreateTextNodeB(nodeFactory, "Input");
             var displacementXNode = CreateTextNodeB(nodeFactory, "DisplacementX");
@@ -452,7 +452,7 @@ namespace TerrainNodes
                 intensityNode,
                 outputNode
             });
-            ((GraphContainer)model.Container).AddNodes(new GraphNode[]
+            ((GraphContainer)model.Content).AddNodes(new GraphNode[]
             {
                 inputNode,
                 displacementXNode,
@@ -467,7 +467,7 @@ namespace TerrainNodes
         /// Composite node that shifts cells along one direction. The distance comes from a single
         /// displacement mask, centered so that 0.5 means no shift.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateDirectionalWarpNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateDirectionalWarpNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
             List<ConnectorDefinition> connectors = new List<ConnectorDefinition>
             {
@@ -479,7 +479,7 @@ namespace TerrainNodes
             };
             var model = BuildColorNode<NodeModelId>(Category, NodeModelId.DirectionalWarpMask, ColorNodeDisplayNames.DirectionalWarpMask, default(Color), connectors);
             model.CategoryId = Category.Id;
-            model.IsEditable = false;
+            model.IsVisible = false;
             model.HelpPage = "Nodes/Nodes_MaskTransformation_DirectionalWarp.html";
             var inputNode = CreateTextNodeB(nodeFactory, "Input");
             var displacementNode = CreateTextNodeB(nodeFactory, "Displacement");
@@ -519,7 +519,7 @@ namespace TerrainNodes
                 angleNode,
                 outputNode
             });
-            ((GraphContainer)model.Container).AddNodes(new GraphNode[]
+            ((GraphContainer)model.Content).AddNodes(new GraphNode[]
             {
                 inputNode,
                 displacementNode,
@@ -534,9 +534,9 @@ namespace TerrainNodes
         /// <summary>
         /// New set min/max nodes start with a maximum of 1. The minimum keeps the holder's default.
         /// </summary>
-        private ActivatedNode<HeightClampNode> CreateHeightClampNode(NodeModel model)
+        private ActivatedNode<HeightClampNode> CreateHeightClampNode(App.Diagram.NodeBase model)
         {
-            return new ActivatedNode<HeightClampNode>(model)
+            return new ActivatedNode<HeightClampNode>((NodeModel)model)
             {
                 Instance =
                 {
@@ -572,7 +572,7 @@ namespace TerrainNodes
             };
             // The container is cast to GraphContainer, so the reader must supply that type.
             ComponentEntryModel model = BuildSelectorNode<NodeModelId>(Category, NodeModelId.WarpMask, ColorNodeDisplayNames.WarpMask, connectors, (GraphContainer)container);
-            model.IsEditable = false;
+            model.IsVisible = false;
             model.HelpPage = "Nodes/Nodes_MaskTransformation_Warp.html";
             // The serialized component uses generic component connector ids. Remapping them to the
             // shared ids lets warp connect like the other mask nodes.

@@ -13,6 +13,10 @@ namespace Core
 
 		public void imethod_0(ICommand command) => Publish(command);
 
+		public void Send(ICommand command) => Publish(command);
+
 		public void Execute(ICommand command) => Publish(command);
+
+		public void Dispatch(ICommand command) => Publish(command);
 	}
 }

@@ -39,6 +39,17 @@ namespace TerrainNodes
 		public float MaxY => 1f;
 
 		/// <summary>
+		/// A generated shader's clamp ranges: heights (Single_2, Single_3) and mask values (Single_4, Single_5).
+		/// </summary>
+		public float Single_2 => MinX;
+
+		public float Single_3 => MaxX;
+
+		public float Single_4 => MinY;
+
+		public float Single_5 => MaxY;
+
+		/// <summary>
 		/// The limits are fixed, so they never change.
 		/// </summary>
 		public event Action Changed

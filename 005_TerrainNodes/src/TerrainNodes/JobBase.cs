@@ -20,8 +20,6 @@ namespace TerrainNodes
 
 		private object control;
 
-		private IGraphNode editStart;
-
 		private int lockCount;
 
 		/// <summary>
@@ -31,6 +29,22 @@ namespace TerrainNodes
 		protected bool IsRunning { get; set; }
 
 		protected bool IsCachingEnabled { get; set; } = true;
+
+		protected bool Boolean_0 { get => IsCachingEnabled; set => IsCachingEnabled = value; }
+
+		protected bool CachesResult { get => IsCachingEnabled; set => IsCachingEnabled = value; }
+
+		/// <summary>
+		/// A copy of the settings as they were when the edit began.
+		/// </summary>
+		protected IGraphNode storedData;
+
+		/// <summary>
+		/// The changes an edit has made so far.
+		/// </summary>
+		protected ChangeScope ChangeScope { get; } = new ChangeScope();
+
+		protected ChangeScope Changes => ChangeScope;
 
 		public JobBase(NodeBase node, NodeCallback callback)
 		{
@@ -60,6 +74,11 @@ namespace TerrainNodes
 		public ns1.CommandExecutor Context => ServiceLocator.Get<ns1.CommandExecutor>();
 
 		public ns1.CommandExecutor History => Context;
+
+		/// <summary>
+		/// Where the node's notices go.
+		/// </summary>
+		protected IMessageBus Dispatcher => ServiceLocator.Get<IMessageBus>();
 
 		/// <summary>
 		/// The connectors whose links the scheduler follows upstream: the linked inputs.
@@ -295,26 +314,38 @@ namespace TerrainNodes
 
 		/// <summary>
 		/// Edits of the settings are shown at once (OnParameterChanged) and become one undoable
-		/// command when the edit ends; CancelEdit puts the settings back.
+		/// command when the edit ends: the changes are taken back and the final settings applied
+		/// in one step. CancelEdit puts the settings back. The changes made during the edit are
+		/// kept in ChangeScope, so a node that edits more than its settings (the formula's lines
+		/// and connectors) can take them back and make its own undo step of them.
 		/// </summary>
-		public void BeginEdit()
+		public virtual void BeginEdit()
 		{
-			editStart = Copy(Node.NodeData);
+			storedData = Copy(Node.NodeData);
+			ChangeScope.Clear();
 		}
 
 		public void OnParameterChanged(IGraphNode parameters)
 		{
-			((IAction)CreateParameterCommand(parameters)).Execute();
+			ChangeScope.Run((IAction)CreateParameterCommand(parameters));
 		}
 
-		public void EndEdit()
+		public void ApplyEdit(IGraphNode parameters) => OnParameterChanged(parameters);
+
+		public void imethod_17(IGraphNode parameters) => OnParameterChanged(parameters);
+
+		public virtual void EndEdit()
 		{
-			if (editStart != null)
+			if (ChangeScope.HasChanges())
 			{
-				GridOverrideValue command = new GridOverrideValue(Node, editStart, Node.NodeData, true);
-				editStart = null;
-				ExecuteCommand(command);
+				IGraphNode final = Copy(Node.NodeData);
+				while (ChangeScope.HasChanges())
+				{
+					ChangeScope.RevertLast();
+				}
+				ExecuteCommand(CreateParameterCommand(final));
 			}
+			storedData = null;
 		}
 
 		/// <summary>
@@ -323,17 +354,38 @@ namespace TerrainNodes
 		/// </summary>
 		public void ExecuteCommand(IDescribedCommand command)
 		{
-			IAction action = CommandRequested?.Invoke(command, Node) ?? (IAction)command;
-			History.Execute(action);
+			History.Execute(PrepareCommand(command));
 		}
 
-		public void CancelEdit()
+		/// <summary>
+		/// Runs a command as one of the changes of the edit under way.
+		/// </summary>
+		protected void RunCommand(IDescribedCommand command)
 		{
-			if (editStart != null)
+			ChangeScope.Run((IAction)command);
+		}
+
+		public IAction PrepareCommand(IDescribedCommand command)
+		{
+			return CommandRequested?.Invoke(command, Node) ?? (IAction)command;
+		}
+
+		public virtual void CancelEdit()
+		{
+			if (ChangeScope.HasChanges())
 			{
-				new GridOverrideValue(Node, Node.NodeData, editStart, true).Execute();
-				editStart = null;
+				ChangeScope.Clear();
+				((IAction)CreateBindingFromOwner()).Execute();
 			}
+			storedData = null;
+		}
+
+		/// <summary>
+		/// The command that puts the settings back as they were when the edit began.
+		/// </summary>
+		public virtual IDescribedCommand CreateBindingFromOwner()
+		{
+			return new GridOverrideValue(Node, Node.NodeData, storedData, true);
 		}
 
 		public virtual IDescribedCommand CreateParameterCommand(IGraphNode parameters, bool notify = true)
@@ -364,6 +416,19 @@ namespace TerrainNodes
 
 		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
 
+		/// <summary>
+		/// The value linked to another node's connector (a component or custom node's), or value
+		/// where none is linked or the node has no such connector, within [min, max].
+		/// </summary>
+		public float GetClampedValue(NodeBase node, ConnectorId connectorId, float value, float min, float max)
+		{
+			return MathUtil.Clamp((node.HasConnector(connectorId) ? node.GetFloatValue(connectorId) : null) ?? value, min, max);
+		}
+
+		public float ResolveConnectorValue(NodeBase node, ConnectorId connectorId, float value, float min, float max) => GetClampedValue(node, connectorId, value, min, max);
+
+		protected bool IsConnectorLinked(ConnectorDefinition connector) => Node.ContainsLinks(connector.Id);
+
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
 		{
 			return (int)MathUtil.Clamp(ResolveInput<float>(connectorId, value), min, max);
@@ -386,7 +451,7 @@ namespace TerrainNodes
 		/// <summary>
 		/// The value the connector holds where it is one of T (a linked number, a grid), else value.
 		/// </summary>
-		public T ResolveInput<T>(ConnectorId connectorId, T value)
+		public virtual T ResolveInput<T>(ConnectorId connectorId, T value)
 		{
 			object input = Node.HasConnector(connectorId) ? Node.GetValue(connectorId) : null;
 			return input is T linked ? linked : value;
