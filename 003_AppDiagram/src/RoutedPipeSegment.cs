@@ -34,7 +34,11 @@ namespace App.Diagram
                     IEnumerable<Slot> links = graphToIterate.FindLinks(vertex.Index);
                     if (links != null)
                     {
-                        yield return links.First();
+                        // Every link: an output feeds each node wired to it.
+                        foreach (Slot link in links)
+                        {
+                            yield return link;
+                        }
                     }
                 }
             }
