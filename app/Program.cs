@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -41,6 +42,10 @@ namespace TerrainApp
 			ServiceLocator.Register<IEventBus>(new SessionEvents());
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
+			// The import nodes' disk cache of grids: on, in the user's own data, up to 4 GB.
+			ServiceLocator.Register<IStorageSession>(new GridCacheStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TerrainGraphEditor", "GridCache")));
+			GridCacheManager.CacheEnabled = true;
+			GridCacheManager.MaxSizeBytes = 4L << 30;
 			// Painted masks: their slot ids, and how they are saved with a document and read back.
 			ServiceLocator.Register<IMaskCache>(new SlotAllocator());
 			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
@@ -71,8 +76,12 @@ namespace TerrainApp
 			yield return new CustomNodeFactory();
 			yield return new ComponentGraphBuilder();
 			yield return new TerrainGeneratorFactory();
-			yield return new CalculationNodeFactory();
 			yield return new MaskNodeFactory();
+			yield return new ColorNodeFactory();
+			yield return new ImportNodeFactory();
+			yield return new ExportNodeFactory();
+			yield return new SimulationNodeFactory();
+			yield return new CalculationNodeFactory();
 			yield return new TerrainNodeBuilders();
 			yield return new MaskTransformNodes();
 		}

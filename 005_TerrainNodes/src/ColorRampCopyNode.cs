@@ -15,10 +15,11 @@ namespace TerrainNodes
         {
         }
 
-        public override ITask CreateColorRampTask(TaskKind kind, GridSubpart subpart)
+        public override ITask CreateTask(TaskKind kind, GridSubpart subpart)
         {
             GridHandle @as = OutputGrid;
-            ColorRampResult colorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+            // Without a ramp on its input the terrain is copied without one.
+            ColorRampResult colorRamp = (ColorRampResult)(Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp) ?? default(ColorRampResult));
             // The ramp is set on the output handle before the copy task that writes into that same
             // handle is created.
             GridOperations.SetGridColorRamp(@as, colorRamp);
@@ -27,12 +28,17 @@ namespace TerrainNodes
             return WrapTask(kind, task);
         }
 
-        public override TileInfo GridInfo
+        public override TileInfo OutputTileInfo
         {
             get
             {
-                TileInfo info = base.GridInfo;
-                info.ColorRamp = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+                TileInfo info = base.OutputTileInfo;
+                object colorRamp = Node.GetValue<ConnectorId>(ConnectorId.PrimaryInputColorRamp);
+                // Without a terrain or a ramp on the inputs there is none to give the output.
+                if (info != null && colorRamp != null)
+                {
+                    info.ColorRamp = (ColorRampResult)colorRamp;
+                }
                 return info;
             }
         }

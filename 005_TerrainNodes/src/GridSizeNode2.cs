@@ -44,7 +44,7 @@ namespace TerrainNodes
         {
             if (_GridParameterId.Contains(editor.Connector))
             {
-                this.imethod_17(editor);
+                this.OnParameterChanged(editor);
             }
             else
             {

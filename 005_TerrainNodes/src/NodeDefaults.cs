@@ -154,7 +154,6 @@ namespace TerrainNodes
 
         public GridHandle TargetGrid => PrimaryOutput;
 
-        protected GridHandle GetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
         protected void ClearOutputs() => DeleteAllGridContent(null);
 
@@ -168,6 +167,10 @@ namespace TerrainNodes
         public GridHandle imethod_33(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
         public GridHandle GetInputGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
+
+        public GridHandle OutputTerrain => PrimaryTerrain;
+
+        public GridHandle GetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
         public GridHandle GetInput(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
@@ -375,7 +378,7 @@ namespace TerrainNodes
                 var grid = GetConnectorGrid(connectorId);
                 if (!(grid.IsValid && (GridOperations.GetGridWidth(grid) == tileInfo.Columns) &&
                       (GridOperations.GetGridHeight(grid) == tileInfo.Rows) &&
-                      IsGridOfType(grid, (ConnectorKind)connector.Kind)))
+                      IsGridOfType(grid, (ConnectorKind)connector.Channel)))
                 {
                     if (flag)
                     {

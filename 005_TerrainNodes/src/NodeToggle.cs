@@ -21,7 +21,7 @@ namespace TerrainNodes
 			((ICopyable)this.newData).CopyFrom((ICopyable)currentData);
 		}
 
-		public string Description
+		public virtual string Description
 		{
 			get
 			{

@@ -40,9 +40,9 @@ namespace TerrainNodes
 		private readonly TimeSpan reclaimInterval = new TimeSpan(0, 0, 1);
 
 		/// <summary>
-		/// Nodes whose finished task left them still to compute (a formula with an error, a grid
-		/// size without a grid) and the nodes that wait for them: they wait for the next refresh of
-		/// the node states, so the nodes after them in the graph go on computing.
+		/// Nodes whose finished task left them without a result (a file name node without a name, a
+		/// formula with an error) and the nodes that would take theirs: they wait for the next refresh
+		/// of the node states instead of being computed again at once, so the other nodes go on.
 		/// </summary>
 		private readonly HashSet<GraphNode> stalled = new HashSet<GraphNode>();
 
@@ -197,7 +197,7 @@ namespace TerrainNodes
 					{
 						this.FinalizeTask(finishedTask);
 					}
-					if (finishedTask.Node.State == NodeState.Outdated)
+					if (finishedTask.Node.State != NodeState.Pending && finishedTask.Node.State != NodeState.Changed)
 					{
 						this.stalled.Add(finishedTask.Node);
 					}

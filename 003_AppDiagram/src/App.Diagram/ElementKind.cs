@@ -22,6 +22,7 @@ namespace App.Diagram
 		SocketInputTerrain = Input,
 		SocketInputParameter = Horizontal,
 		SocketOutputTerrain = Output,
-		Both = 3
+		Both = 3,
+		ParameterInput = Horizontal
 	}
 }

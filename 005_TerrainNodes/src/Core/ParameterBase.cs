@@ -17,6 +17,8 @@ namespace Core
 	/// </summary>
 	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
 	{
+		public void imethod_2(ICopyable source) => CopyFrom(source);
+
 		public virtual void CopyFrom(ICopyable source)
 		{
 			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))
@@ -33,6 +35,8 @@ namespace Core
 				property.SetValue(this, value);
 			}
 		}
+
+		public void Attach(ICopyable source) => CopyFrom(source);
 
 		public virtual void Serialize(DataWriter writer) => WriteData(writer);
 
@@ -123,6 +127,10 @@ namespace Core
 			{
 				writer.WriteColor((Color)value);
 			}
+			else if (type == typeof(ColorRampEntry))
+			{
+				writer.WriteUInt32(((ColorRampEntry)value).ToPackedColor());
+			}
 			else
 			{
 				writer.WriteString((string)value);
@@ -158,6 +166,10 @@ namespace Core
 			if (type == typeof(Color))
 			{
 				return reader.ReadColor();
+			}
+			if (type == typeof(ColorRampEntry))
+			{
+				return new ColorRampEntry(reader.ReadUInt32());
 			}
 			return reader.ReadString();
 		}
