@@ -1,0 +1,122 @@
+using System.IO;
+using System.Linq;
+using App.Diagram;
+using Core;
+using NodeAssembly.Data.Nodes;
+using ns1;
+using TerrainNodes;
+using Xunit;
+using NodeBase = TerrainNodes.NodeBase;
+using NodeState = TerrainNodes.NodeState;
+
+namespace TerrainApp.Tests.Masks
+{
+	/// <summary>
+	/// The terrain and mask transform nodes, wired to generators as on the canvas and computed by
+	/// the main window's scheduler through the engine's stand-in.
+	/// </summary>
+	public class TransformTests
+	{
+		private readonly MainForm app = TestApp.Start();
+
+		public TransformTests()
+		{
+			app.SetDocument(new Board(), null);
+		}
+
+		private static void Compute()
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
+			}
+		}
+
+		private NodeBase Drop(int type)
+		{
+			NodeBase node = (NodeBase)app.NewNodeData(type).GetData(typeof(WorldState).ToString());
+			app.Controller.RemoveNode(node);
+			return node;
+		}
+
+		private NodeBase[] DropFedBy(string category, int count, NodeBase source, ConnectorId output, ConnectorId input)
+		{
+			var types = app.NodeTypesByCategory().Single(entry => entry.Key.Name == category).Value;
+			Assert.Equal(count, types.Count);
+			NodeBase[] nodes = types.Select(entry => Drop(entry.Node.Int32_0)).ToArray();
+			foreach (NodeBase node in nodes)
+			{
+				app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(node, (int)input)));
+			}
+			return nodes;
+		}
+
+		private static void Edit<T>(IExportExecution controller, System.Action<T> change) where T : IGraphNode, new()
+		{
+			T settings = new T();
+			settings.CopyFrom(controller.Node.NodeData);
+			controller.BeginEdit();
+			change(settings);
+			controller.OnParameterChanged(settings);
+			controller.EndEdit();
+		}
+
+		[Fact]
+		public void TransformNodesComputeFromTheirGeneratorAndAreEditedUndoneAndSaved()
+		{
+			NodeBase[] terrains = DropFedBy("Terrain transformation", 9, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain);
+			NodeBase[] masks = DropFedBy("Mask transformation", 11, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask);
+			Compute();
+			Assert.All(terrains.Concat(masks), node => Assert.Equal(NodeState.Changed, node.State));
+			Assert.All(terrains, node => Assert.Contains("Terrain: ", node.Tooltip));
+			Assert.All(masks, node => Assert.Contains("Mask: ", node.Tooltip));
+			// Crop keeps 50 % of each side by default.
+			Assert.Equal(2, terrains.Concat(masks).Count(node => node.Tooltip.Contains(": 512 x 512")));
+			NodeBase resize = terrains.Single(node => node.NodeData is GridNode);
+			Edit<GridNode>(app.GraphEditor.GetExecution(resize), settings => settings.Width = 256);
+			Compute();
+			Assert.Contains("Terrain: 256 x 256", resize.Tooltip);
+			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			Compute();
+			Assert.Contains("Terrain: 1024 x 1024", resize.Tooltip);
+			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			Assert.Equal(22, opened.Regions.Count);
+			Assert.Equal(256, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<GridNode>().Single(settings => settings.Width != 1024).Width);
+		}
+
+		// A new size is kept within the grid bounds (16 to 8192 cells); the height follows the width.
+		[Theory]
+		[InlineData(10000, "Mask: 8192 x 8192")]
+		[InlineData(4, "Mask: 16 x 16")]
+		public void ANewSizeIsKeptWithinTheGridBounds(int width, string size)
+		{
+			NodeBase resize = DropFedBy("Mask transformation", 11, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask).Single(node => node.NodeData is GridNode);
+			Edit<GridNode>(app.GraphEditor.GetExecution(resize), settings => settings.Width = width);
+			Compute();
+			Assert.Contains(size, resize.Tooltip);
+		}
+
+		// The transform maps the input's cells about its centre onto the output's: scaled, then
+		// moved by half the grid a unit of translation.
+		[Fact]
+		public void TheTransformScalesAboutTheCentreAndTranslatesByHalfGrids()
+		{
+			NodeBase transform = DropFedBy("Terrain transformation", 9, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain).Single(node => node.NodeData is ValueCurveNode);
+			Compute();
+			TransformNode controller = (TransformNode)app.GraphEditor.GetExecution(transform);
+			Edit<ValueCurveNode>(controller, settings =>
+			{
+				settings.ScaleX = 2f;
+				settings.OffsetX = 0.5f;
+			});
+			GridTransform t = controller.BuildTransformMatrix();
+			Point2 Apply(float x, float y) => new Point2(t.M11 * x + t.M12 * y + t.M31, t.M21 * x + t.M22 * y + t.M32);
+			Assert.Equal(new Point2(767.5f, 511.5f), Apply(511.5f, 511.5f));
+			Assert.Equal(new Point2(-255.5f, 0f), Apply(0f, 0f));
+		}
+	}
+}
