@@ -80,6 +80,14 @@ namespace TerrainApp.Tests.Masks
 			Compute();
 			Assert.Contains("Terrain: 1024 x 1024", resize.Tooltip);
 			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			// The height curve's edit is one step too: its changed span of samples with the settings.
+			NodeBase curve = terrains.Single(node => node.NodeData is HistogramNode2);
+			Edit<HistogramNode2>(app.GraphEditor.GetExecution(curve), settings => ((FloatSeries)settings.Curve.Data).Values[500] = 0.25f);
+			Compute();
+			Assert.Equal(NodeState.Changed, curve.State);
+			Assert.Equal(0.25f, ((FloatSeries)((HistogramNode2)curve.NodeData).Curve.Data).Values[500]);
+			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			Assert.Equal(500 / 999f, ((FloatSeries)((HistogramNode2)curve.NodeData).Curve.Data).Values[500]);
 			string path = Path.GetTempFileName();
 			app.Save(path);
 			Board opened = app.Load(path);
