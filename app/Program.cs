@@ -42,7 +42,6 @@ namespace TerrainApp
 			ServiceLocator.Register<IEventBus>(new SessionEvents());
 			ServiceLocator.Register<ILayoutProvider>(new NodeLayout());
 			ServiceLocator.Register<INodeCategoryProvider>(new NodeModelCatalog());
-			ServiceLocator.Register(new PythonTaskService());
 			// The import nodes' disk cache of grids: on, in the user's own data, up to 4 GB.
 			ServiceLocator.Register<IStorageSession>(new GridCacheStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TerrainGraphEditor", "GridCache")));
 			GridCacheManager.CacheEnabled = true;
@@ -52,6 +51,7 @@ namespace TerrainApp
 			ServiceLocator.Register<IMaskNamer>(new MaskNameFormatter());
 			ServiceLocator.Register<IMaskCollector>(new MaskCollector());
 			ServiceLocator.Register<IMaskLoader>(new MaskLoader());
+			ServiceLocator.Register(new PythonTaskService());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
 			foreach (object factory in NodeFactories())
@@ -82,6 +82,8 @@ namespace TerrainApp
 			yield return new ExportNodeFactory();
 			yield return new SimulationNodeFactory();
 			yield return new CalculationNodeFactory();
+			yield return new TerrainNodeBuilders();
+			yield return new MaskTransformNodes();
 		}
 
 		/// <summary>

@@ -21,5 +21,10 @@ namespace App.Diagram {
         public string Message => String_2 ?? "";
 
         public IGraph Content => Graph;
+
+        /// <summary>
+        /// The help page of a built-in component node, relative to the help's folder.
+        /// </summary>
+        public string HelpPage { get; set; }
     }
 }

@@ -9,6 +9,7 @@ namespace App.Diagram
 		On,
 		None = Off,
 		Dynamic = On,
-		Mandatory = On
+		Mandatory = On,
+		Removable = On
 	}
 }

@@ -425,6 +425,11 @@ namespace TerrainNodes
 
         public int Int32_0 { get => DecimalPlaces; set => DecimalPlaces = value; }
 
+        /// <summary>
+        /// A value edited as an angle in degrees is the rotation handle's.
+        /// </summary>
+        public bool IsAngle { get => ManipulatorKind == ManipulatorKind.Rotation; set => ManipulatorKind = value ? ManipulatorKind.Rotation : ManipulatorKind.None; }
+
         public ManipulatorKind ManipulatorKind
         {
             get

@@ -154,6 +154,7 @@ namespace TerrainNodes
 
         public GridHandle TargetGrid => PrimaryOutput;
 
+
         protected void ClearOutputs() => DeleteAllGridContent(null);
 
         protected void SetGrid(NodeAssembly.Data.Nodes.ConnectorId connectorId, GridHandle grid) => SetConnectorGrid(connectorId, grid);

@@ -9,7 +9,6 @@ namespace TerrainNodes
     public sealed class ScaleOffsetNode : ConnectedNodeBase
     {
         private ActivatedNode<ScaleNode> nodeData;
-        private readonly float baseValue;
         public ScaleOffsetNode(ActivatedNode<ScaleNode> nodeData, NodeCallback callback, NodeAssembly.Data.Nodes.ConnectorId inputConnectorId, NodeAssembly.Data.Nodes.ConnectorId outputConnectorId) : base(nodeData, callback, inputConnectorId, outputConnectorId)
         {
             this.nodeData = nodeData;

@@ -312,7 +312,7 @@ namespace TerrainNodes
         /// Twist node, built as a hidden custom node whose inner graph feeds the input terrain and
         /// three numbers into a neighbourhood script.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateTwistTerrainNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateTwistTerrainNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
 
             List<ConnectorDefinition> list = new List<ConnectorDefinition>()
@@ -325,7 +325,7 @@ namespace TerrainNodes
             };
 
             ColorNode node = BuildColorNode(this.Category, NodeAssembly.Data.Nodes.NodeModelId.TwistTerrain, ColorNodeDisplayNames.TwistTerrain, default, list);
-            node.Row = this.Category.Index;
+            node.CategoryId = this.Category.Id;
             // The outer node is hidden. What the user sees is produced by CreateBaseCustomNode
             // from this node and its inner graph.
             node.IsVisible = false;
@@ -399,7 +399,7 @@ namespace TerrainNodes
             // The script node is wired to every other inner node, and then all six nodes are added
             // to the outer node's container so the custom node owns them.
             ConnectNodes(scriptNode, new NodeBase[] { inputNode, rotationAngleNode, translationXNode, translationYNode, outputNode });
-            ((GraphContainer)node.ConnectionSource).AddNodes(new GraphNode[] { inputNode, rotationAngleNode, translationXNode, translationYNode, scriptNode, outputNode });
+            ((GraphContainer)node.Content).AddNodes(new GraphNode[] { inputNode, rotationAngleNode, translationXNode, translationYNode, scriptNode, outputNode });
 
             return customNodeFactory.CreateBaseCustomNode(node, nodeFactory, callback);
 
@@ -409,7 +409,7 @@ namespace TerrainNodes
         /// Warp node loaded from a serialized component in resources instead of being built in
         /// code. CreateWarpEntry supplies the outer entry while reading.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateTerrainWarpNode(Graph.NodeFactory nodeFactory, ComponentGraphBuilder componentGraphBuilder, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateTerrainWarpNode(App.Diagram.NodeFactory nodeFactory, ComponentGraphBuilder componentGraphBuilder, NodeCallback callback)
         {
 
             ComponentReader.EntryFactory entryFactory = CreateWarpEntry;
@@ -432,7 +432,7 @@ namespace TerrainNodes
         /// Vector warp: each cell samples the input at an offset taken from two displacement
         /// terrains, scaled by an intensity.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateVectorWarpNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateVectorWarpNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
 
             List<ConnectorDefinition> list = new List<ConnectorDefinition>()
@@ -445,7 +445,7 @@ namespace TerrainNodes
             };
 
             ColorNode node = this.BuildColorNode(this.Category, NodeAssembly.Data.Nodes.NodeModelId.VectorWarpTerrain, ColorNodeDisplayNames.VectorWarpTerrain, default, list);
-            node.Row = this.Category.Index;
+            node.CategoryId = this.Category.Id;
             node.IsVisible = false;
             node.HelpPage = "Nodes/Nodes_TerrainTransformation_VectorWarp.html";
 
@@ -480,7 +480,7 @@ namespace TerrainNodes
             AddConnectorDefinition(scriptNode, ConnectorNames.OneOutputTerrain, NodeAssembly.Data.Nodes.ConnectorId.GenericFirstOutput, ConnectorDirection.Output, ConnectorKind.Terrain);
 
             ConnectNodes(scriptNode, new NodeBase[] { inputNode, displacementXNode, displacementYNode, intensityNode, outputNode });
-            ((GraphContainer)node.ConnectionSource).AddNodes(new GraphNode[] { inputNode, displacementXNode, displacementYNode, intensityNode, scriptNode, outputNode });
+            ((GraphContainer)node.Content).AddNodes(new GraphNode[] { inputNode, displacementXNode, displacementYNode, intensityNode, scriptNode, outputNode });
 
             return customNodeFactory.CreateBaseCustomNode(node, nodeFactory, callback);
         }
@@ -489,7 +489,7 @@ namespace TerrainNodes
         /// Directional warp: a single displacement terrain pushes the sample along one direction,
         /// which is set by the angle.
         /// </summary>
-        public Tuple<NodeDescriptor, NodeBinding> CreateDirectionalWarpNode(Graph.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
+        public Tuple<NodeDescriptor, NodeBinding> CreateDirectionalWarpNode(App.Diagram.NodeFactory nodeFactory, CustomNodeFactory customNodeFactory, NodeCallback callback)
         {
             List<ConnectorDefinition> list = new List<ConnectorDefinition>()
             {
@@ -501,7 +501,7 @@ namespace TerrainNodes
             };
 
             ColorNode node = this.BuildColorNode(this.Category, NodeAssembly.Data.Nodes.NodeModelId.DirectionalWarpTerrain, ColorNodeDisplayNames.DirectionalWarpTerrain, default, list);
-            node.Row = this.Category.Index;
+            node.CategoryId = this.Category.Id;
             node.IsVisible = false;
             node.HelpPage = "Nodes/Nodes_TerrainTransformation_DirectionalWarp.html";
 
@@ -538,7 +538,7 @@ namespace TerrainNodes
             AddConnectorDefinition(scriptNode, ConnectorNames.OneOutputTerrain, NodeAssembly.Data.Nodes.ConnectorId.GenericFirstOutput, ConnectorDirection.Output, ConnectorKind.Terrain);
 
             ConnectNodes(scriptNode, new NodeBase[] { inputNode, displacementNode, intensityNode, angleNode, outputNode });
-            ((GraphContainer)node.ConnectionSource).AddNodes(new GraphNode[] { inputNode, displacementNode, intensityNode, angleNode, scriptNode, outputNode });
+            ((GraphContainer)node.Content).AddNodes(new GraphNode[] { inputNode, displacementNode, intensityNode, angleNode, scriptNode, outputNode });
 
             return customNodeFactory.CreateBaseCustomNode(node, nodeFactory, callback);
         }
@@ -547,12 +547,12 @@ namespace TerrainNodes
         /// Wrapper factory for the clamp node. It presets MaxHeight to 100 and leaves every other
         /// value at the instance default.
         /// </summary>
-        private ActivatedNode<HeightClampNode> CreateHeightClampInput(NodeModel model)
+        private ActivatedNode<HeightClampNode> CreateHeightClampInput(App.Diagram.NodeBase model)
         {
 
             ActivatedNode<HeightClampNode> node;
 
-            node = new ActivatedNode<HeightClampNode>(model);
+            node = new ActivatedNode<HeightClampNode>((NodeModel)model);
 
             node.Instance.MaxHeight = 100f;
 

@@ -38,6 +38,8 @@ namespace App.Diagram
 
 		public void method_7(IEnumerable<WorldState> nodes) => AddRegions(nodes);
 
+		public void AddNodes(IEnumerable<WorldState> nodes) => AddRegions(nodes);
+
 		public Bounds method_14() => ComputeBounds();
 
 		public void AddEntry(NodeModel model) => AddChildBoard(model);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using TerrainNodes;
@@ -122,6 +123,10 @@ namespace Core
 			{
 				writer.WriteGuid((Guid)value);
 			}
+			else if (type == typeof(Color))
+			{
+				writer.WriteColor((Color)value);
+			}
 			else if (type == typeof(ColorRampEntry))
 			{
 				writer.WriteUInt32(((ColorRampEntry)value).ToPackedColor());
@@ -157,6 +162,10 @@ namespace Core
 			if (type == typeof(Guid))
 			{
 				return reader.ReadGuid();
+			}
+			if (type == typeof(Color))
+			{
+				return reader.ReadColor();
 			}
 			if (type == typeof(ColorRampEntry))
 			{

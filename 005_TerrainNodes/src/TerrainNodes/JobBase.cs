@@ -349,7 +349,6 @@ namespace TerrainNodes
 
 		public void ApplyEdit(IGraphNode parameters) => OnParameterChanged(parameters);
 
-
 		public virtual void EndEdit()
 		{
 			if (ChangeScope.HasChanges())
@@ -460,7 +459,10 @@ namespace TerrainNodes
 		public float ResolveConnectorValue(NodeBase node, ConnectorId connectorId, float value, float min, float max) => GetClampedValue(node, connectorId, value, min, max);
 
 		protected bool IsConnectorLinked(ConnectorDefinition connector) => Node.ContainsLinks(connector.Id);
+
+		/// <summary>
 		/// The least value a setting that must stay above zero takes.
+		/// </summary>
 		protected readonly float baseValue = 0.001f;
 
 		public int method_11(ConnectorId connectorId, int value, int min, int max)
@@ -528,11 +530,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// The node's settings changed, or what it reads did: it takes them and computes again.
+		/// The node's settings changed, or what it reads did (a painted mask's ClearCache): it takes them and computes again.
 		/// </summary>
 		private void OnCommand(ICommand command)
 		{
-			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate) && nodeCommand.Target == Node)
+			if (command is NodeCommand nodeCommand && (nodeCommand.Kind == CommandKind.ParameterChanged || nodeCommand.Kind == CommandKind.Invalidate || nodeCommand.Kind == CommandKind.ClearCache) && nodeCommand.Target == Node)
 			{
 				ApplySettings(Node.NodeData);
 				Invalidate();

@@ -89,6 +89,78 @@ namespace TerrainApp.Tests.Masks
 			Assert.Equal(11, opened.Regions.Count);
 			Assert.Equal(0.5f, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<AngleLimits>().Single().MinimumAngle);
 		}
+		[Fact]
+		public void ACurveTurnsIntoPointsAndBackIntoSamplesThroughItsNodeWithUndo()
+		{
+			NodeBase node = Drop((int)NodeModelId.CircularSymmetryMaskGenerator);
+			Compute();
+			IRampNodeFactory controller = (IRampNodeFactory)app.GraphEditor.GetExecution(node);
+			CurveHolder curve = ((IHistogramNode)node.NodeData).CurveData;
+			ICompatibilityCheck samples = curve.Curve;
+			controller.AddIndexedRamp(curve, node, 5);
+			PathCurve points = Assert.IsType<PathCurve>(curve.Curve);
+			Assert.Equal(new[] { 0f, 1f }, new[] { points.Points.First().Position.X, points.Points.Last().Position.X });
+			controller.AddDirectionalRamp(curve, CurveMode.Normalized, node);
+			Assert.Equal(1000, Assert.IsType<FloatSeries>(curve.Curve).Values.Length);
+			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
+			history.Undo();
+			Assert.Same(points, curve.Curve);
+			history.Undo();
+			Assert.Same(samples, curve.Curve);
+			history.Redo();
+			history.Redo();
+			Assert.IsType<FloatSeries>(curve.Curve);
+		}
+
+		[Fact]
+		public void ResamplingFollowsThePathToItsEndAndSmoothingKeepsLevelsAndEnds()
+		{
+			PathCurve line = new PathCurve();
+			line.Points.Add(new BezierPoint(new Point2(0f, 0f)));
+			line.Points.Add(new BezierPoint(new Point2(1f, 1f)));
+			float[] values = CurveResampler.Resample(line, CurveMode.Normalized, 100).Values;
+			Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(i / 100f, values[i], 2));
+			FloatSeries step = new FloatSeries();
+			step.Allocate(9);
+			Enumerable.Range(5, 4).ToList().ForEach(i => step.Values[i] = 1f);
+			float[] smooth = CurveOperations.Smooth(step, 5).Values;
+			Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { smooth[0], smooth[1], smooth[7], smooth[8] });
+			Assert.InRange(smooth[4], 0.01f, 0.99f);
+			Assert.True(smooth.Zip(smooth.Skip(1), (a, b) => a <= b).All(rises => rises));
+		}
+
+		[Fact]
+		public void APaintedMaskKeepsItsContentAtANewSizeAndIsClearedUndoably()
+		{
+			NodeBase painted = Drop((int)NodeModelId.PaintedMask);
+			Compute();
+			MaskReference mask = (MaskReference)painted.NodeData;
+			GridHandle original = mask.Grid;
+			IExportExecution controller = app.GraphEditor.GetExecution(painted);
+			MaskReference settings = new MaskReference();
+			settings.CopyFrom(mask);
+			controller.BeginEdit();
+			((GridModifierBase)settings).Column = 512;
+			controller.OnParameterChanged(settings);
+			controller.EndEdit();
+			Compute();
+			Assert.Equal(512, GridOperations.GetGridWidth(mask.Grid));
+			Assert.Contains("Mask: 512 x 1024", painted.Tooltip);
+			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
+			history.Undo();
+			Compute();
+			Assert.Equal(original, mask.Grid);
+			Assert.Contains("Mask: 1024 x 1024", painted.Tooltip);
+			// Clearing the mask to 1 is one step, which puts the painted grid back when undone.
+			((JobBase)controller).ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)painted, mask, mask, 1f));
+			Assert.Equal(NodeState.Outdated, painted.State);
+			Assert.Equal(1f, GridOperations.GetGridMinValue(mask.Grid));
+			history.Undo();
+			Assert.Equal(original, mask.Grid);
+			Compute();
+			Assert.Equal(NodeState.Changed, painted.State);
+		}
+
 		private static MaskReference Painted(Board board) => board.Regions.Select(node => ((NodeBase)node).NodeData).OfType<MaskReference>().Single();
 
 		[Fact]
@@ -123,10 +195,16 @@ namespace TerrainApp.Tests.Masks
 			Assert.True(File.Exists(other));
 			Assert.DoesNotContain(stale, File.Exists);
 			app.MasksInFiles = false;
-			MaskReference inFiles = Painted(app.Load(path));
+			Board opened = app.Load(path);
+			MaskReference inFiles = Painted(opened);
 			Assert.True(app.MasksInFiles);
 			Assert.Equal(mask.Column, inFiles.Column);
 			Assert.True(inFiles.Grid.IsValid);
+			// Its slot stays its own once the old document, whose mask had the same, is closed.
+			app.SetDocument(opened, path);
+			NodeBase added = Drop((int)NodeModelId.PaintedMask);
+			Compute();
+			Assert.NotEqual(inFiles.Column, ((MaskReference)added.NodeData).Column);
 			Directory.Delete(folder, true);
 		}
 
