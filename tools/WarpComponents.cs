@@ -60,6 +60,8 @@ static class Gen
 				connectors.Add(new ConnectorModel(names[i], 12201 + i, ElementKind.Horizontal, 4, default(Point2), Toggle.Off));
 			}
 			ComponentNodeModel model = new NodeGraphBuilder(factory).CreateNodeWithId(null, (int)NodeModelId.ComponentFirstValue, "Warp", connectors, inner, new Point2(0, 0), Guid.NewGuid());
+			// Listed with the terrain or mask transformations, as the warp node is.
+			model.Int32_1 = (int)(terrain ? NodeModelCategoryId.TerrainTransformation : NodeModelCategoryId.MaskTransformation);
 			using (MemoryStream stream = new MemoryStream())
 			{
 				new NodeSerializer().WriteNode(model, new DataWriter(stream), new GraphSerializer());
