@@ -84,9 +84,12 @@ namespace TerrainApp
 			controller.ShowNodeEditor += (node, owner) => ShowNodeEditor(node);
 			Application.Idle += UpdateMenu;
 			Controls.Add(graphView);
+			// The item dragged is the one pressed on (Mono's ItemDrag names the one under the pointer).
+			TreeNode pressed = null;
+			palette.MouseDown += (sender, e) => pressed = palette.GetNodeAt(e.Location);
 			palette.ItemDrag += (sender, e) =>
 			{
-				if (((TreeNode)e.Item).Tag is int type)
+				if ((pressed ?? (TreeNode)e.Item).Tag is int type)
 				{
 					palette.DoDragDrop(NewNodeData(type), DragDropEffects.Copy);
 				}
@@ -204,6 +207,11 @@ namespace TerrainApp
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
 			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
+			// Mono leaves the keys with a dialog once it is closed: the window takes them back.
+			if (Type.GetType("Mono.Runtime") != null && !ContainsFocus && Application.OpenForms.Cast<Form>().All(form => form == this || !form.Visible))
+			{
+				Focus();
+			}
 		}
 
 		private static CommandExecutor Executor => ServiceLocator.Resolve<CommandExecutor>();

@@ -107,6 +107,19 @@ namespace App.Diagram
 
         #endregion
 
+        /// <summary>
+        /// Windows follows a press with a move to the same point, which the tools wait for (a
+        /// Ctrl-drag starts on it, a drag measures from it); X11 sends none, so it is raised here.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                OnMouseMove(e);
+            }
+        }
+
         #region Public Events
 
         /// <summary>

@@ -41,6 +41,22 @@ namespace TerrainApp.Tests.Canvas
 			canvas.Paint().Dispose();
 		}
 
+		/// <summary>
+		/// X11 sends no move at the pressed point: a drag whose first move is long still takes the
+		/// node the whole way.
+		/// </summary>
+		[Fact]
+		public void ANodeDraggedInOneMoveGoesTheWholeWay()
+		{
+			WorldState a = canvas.Node(0, 0);
+			canvas.View.ResetSelection();
+			Point from = canvas.At(a), to = new Point(from.X + 60, from.Y);
+			canvas.Press(from);
+			canvas.Move(to, MouseButtons.Left);
+			canvas.Release(to);
+			Assert.InRange(canvas.At(a).X, to.X - 1, to.X + 1);
+		}
+
 		[Fact]
 		public void AMovedSelectionMovesTogetherAndStaysSelected()
 		{
