@@ -165,9 +165,19 @@ namespace TerrainNodes
 			}
 		}
 
+		/// <summary>
+		/// A node switched on or off computes again, the other way (its pass-through while off).
+		/// </summary>
 		public virtual void OnModeChanged()
 		{
+			if (Node.IsLiveMode != liveMode)
+			{
+				liveMode = Node.IsLiveMode;
+				Node.State = NodeState.Outdated;
+			}
 		}
+
+		private bool liveMode;
 
 		/// <summary>
 		/// The node's settings changed: what the controller derives from them follows.

@@ -80,6 +80,23 @@ namespace TerrainApp.Tests.Nodes
 		}
 
 		/// <summary>
+		/// A node switched off (the canvas's switch) computes again as its pass-through, and again
+		/// when it is switched back on.
+		/// </summary>
+		[Fact]
+		public void ANodeSwitchedOffOrOnComputesAgain()
+		{
+			NodeBase node = Add(NodeModelId.ConeGenerator);
+			Poll();
+			app.Controller.Deselect(node);
+			Poll();
+			app.Controller.Select(node);
+			Poll();
+			Assert.Equal(new[] { node, node, node }, started);
+			Assert.Equal(NodeState.Changed, node.State);
+		}
+
+		/// <summary>
 		/// Settings outside a parameter's range (here the noise's frequency, height, octaves and
 		/// detail, and the grid's width) are taken at the range's nearest end.
 		/// </summary>
