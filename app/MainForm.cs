@@ -65,20 +65,22 @@ namespace TerrainApp
 					controller.CopyNode(node);
 				}
 			};
-			// The view can be locked to one node at a time.
-			graphView.UnlockPermission = () => controller.CurrentBoard.Regions.Any(node => node.IsLocked);
+			// The view can be locked to one node at a time. The node keeps the lock when it is
+			// deleted and restored (the board locks a node it detaches and unlocks it when attached).
+			graphView.UnlockPermission = () => lockedNode != null;
 			graphView.LockViewAction = () =>
 			{
 				if (controller.Selection is WorldState node)
 				{
-					node.IsLocked = true;
+					LockView(node);
 				}
 			};
-			graphView.UnlockViewAction = () =>
+			graphView.UnlockViewAction = () => LockView(null);
+			ServiceLocator.Resolve<IMessageBus>().CommandPublished += command =>
 			{
-				foreach (WorldState node in controller.CurrentBoard.Regions)
+				if (lockedNode != null && Controller.CurrentBoard.ContainsRegion(lockedNode))
 				{
-					node.IsLocked = false;
+					lockedNode.IsLocked = true;
 				}
 			};
 			controller.ShowNodeEditor += (node, owner) => ShowNodeEditor(node);
@@ -100,6 +102,21 @@ namespace TerrainApp
 			Controls.Add(MainMenuStrip);
 			graphView.SetDocument(controller.CurrentBoard);
 			Scheduler = new TaskScheduler(controller.CurrentBoard, graphEditor);
+		}
+
+		private WorldState lockedNode;
+
+		private void LockView(WorldState node)
+		{
+			if (lockedNode != null)
+			{
+				lockedNode.IsLocked = !Controller.CurrentBoard.ContainsRegion(lockedNode);
+			}
+			lockedNode = node;
+			if (node != null)
+			{
+				node.IsLocked = true;
+			}
 		}
 
 		/// <summary>
@@ -480,6 +497,7 @@ namespace TerrainApp
 			}
 			Scheduler = new TaskScheduler(board, GraphEditor);
 			fileName = path;
+			lockedNode = null;
 			Text = "Terrain Graph Editor" + (path == null ? "" : " - " + Path.GetFileName(path));
 		}
 

@@ -58,6 +58,22 @@ namespace TerrainApp.Tests.Canvas
 		}
 
 		[Fact]
+		public void TheViewIsLockedToOneNodeWhichKeepsTheLockWhenDeletedAndRestored()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			canvas.Click(canvas.At(a));
+			canvas.View.LockViewAction();
+			canvas.Menu("Edit", "Delete");
+			canvas.Menu("Edit", "Undo");
+			Assert.True(a.IsLocked && canvas.View.UnlockPermission());
+			canvas.Click(canvas.At(b));
+			canvas.View.LockViewAction();
+			Assert.False(a.IsLocked);
+			canvas.View.UnlockViewAction();
+			Assert.False(b.IsLocked || canvas.View.UnlockPermission());
+		}
+
+		[Fact]
 		public void AMovedSelectionMovesTogetherAndStaysSelected()
 		{
 			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
