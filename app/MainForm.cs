@@ -405,7 +405,7 @@ namespace TerrainApp
 			string path = job.ResolveOutputPath((IFileSettings)job.Node.NodeData);
 			Tuple<ExportJobBase.PathKind, ExportJobBase.PathStatus, ChannelKind?> file = job.ResolveFileInfo(path);
 			string problem = !job.IsExporting ? "The input to export is not computed."
-				: file.Item1 == ExportJobBase.PathKind.Invalid ? "{0} is no file name."
+				: file.Item1 == ExportJobBase.PathKind.Invalid ? "\"{0}\" is no file name."
 				: file.Item1 == ExportJobBase.PathKind.MissingDirectory ? "The folder of {0} does not exist."
 				: file.Item2 == ExportJobBase.PathStatus.Directory ? "{0} names a folder, not a file."
 				: file.Item2 == ExportJobBase.PathStatus.UnknownExtension ? "The export writes no files of the type of {0}."
