@@ -82,6 +82,8 @@ namespace TerrainApp
 				{
 					lockedNode.IsLocked = true;
 				}
+				// The palette follows the component types the controller adds and takes away.
+				paletteChanged |= command is NodeReference || command is ComponentNodeReference;
 			};
 			controller.ShowNodeEditor += (node, owner) => ShowNodeEditor(node);
 			Application.Idle += UpdateMenu;
@@ -105,6 +107,8 @@ namespace TerrainApp
 		}
 
 		private WorldState lockedNode;
+
+		private bool paletteChanged;
 
 		private void LockView(WorldState node)
 		{
@@ -224,6 +228,11 @@ namespace TerrainApp
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
 			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
+			if (paletteChanged)
+			{
+				paletteChanged = false;
+				FillPalette();
+			}
 			// Mono leaves the keys with a dialog once it is closed: the window takes them back.
 			if (Type.GetType("Mono.Runtime") != null && !ContainsFocus && Application.OpenForms.Cast<Form>().All(form => form == this || !form.Visible))
 			{
@@ -489,6 +498,7 @@ namespace TerrainApp
 			GraphEditor.Clear();
 			Controller.UseComponentTypes(board);
 			graphView.SetDocument(board);
+			FillPalette();
 			old.Dispose();
 			// The old document's painted masks gave their slots back; the new one's keep theirs.
 			foreach (MaskReference mask in board.Regions.OfType<TerrainNodes.NodeBase>().Select(node => node.NodeData).OfType<MaskReference>().Where(mask => mask.Column >= 0))

@@ -7,7 +7,8 @@ namespace TerrainNodes
 	/// set up (Pending); 3 one whose computation is all scheduled or done, so the nodes after it
 	/// may go on (Changed, NodeBase.IsRunning); 1 one the scheduler need not compute (UpToDate:
 	/// a task still running for it is stale; also a node whose settings fail, Error, Invalid,
-	/// Inactive, which waits for them to change). A node an import found valid, or a disabled
+	/// Inactive, which waits for them to change; a component's entry whose input is not linked,
+	/// Unchanged, has nothing to compute from). A node an import found valid, or a disabled
 	/// one, must still be computed (Valid, Disabled: 0).
 	/// </summary>
 	public enum NodeState
@@ -20,7 +21,7 @@ namespace TerrainNodes
 		Invalid = Computed,
 		Error = Computed,
 		Inactive = Computed,
-		Unchanged = Idle,
+		Unchanged = Computed,
 		NotComputed = Idle,
 		Outdated = Idle,
 		const_0 = Idle,

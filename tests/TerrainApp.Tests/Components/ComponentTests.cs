@@ -76,9 +76,11 @@ namespace TerrainApp.Tests.Components
 			History.Undo();
 			Assert.Contains(perlin, Document.Regions);
 			Assert.Empty(Document.ChildBoards);
+			Assert.False(app.NodeFactory.Contains(model.Int32_0));
 			Assert.Equal(perlin, Source(size, (ConnectorId)9001));
 			History.Redo();
 			Assert.Equal(component, Source(size, (ConnectorId)9001));
+			Assert.True(app.NodeFactory.Contains(model.Int32_0));
 			// A copy pasted is a node of the same component, with its own graph.
 			app.Controller.Selection = component;
 			app.Controller.ResetSelection();
@@ -194,6 +196,29 @@ namespace TerrainApp.Tests.Components
 			Assert.Equal(lower, Source(component, (ConnectorId)12002));
 			Assert.Equal(component, Source(right, (ConnectorId)9001));
 			Assert.Equal(component, Source(below, (ConnectorId)9001));
+		}
+
+		/// <summary>
+		/// A component dropped from the palette has its terrain entry unlinked: nothing in it is
+		/// computed until the entry is linked (the scheduler failed on the entry's missing source).
+		/// </summary>
+		[Fact]
+		public void AComponentWithItsEntryUnlinkedWaitsForIt()
+		{
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 0, 0);
+			NodeBase smooth = Drop(NodeModelId.SmoothTerrain, 300, 0);
+			NodeBase size = Drop(NodeModelId.GridSize, 600, 0);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, smooth, ConnectorId.PrimaryInputTerrain);
+			Connect(smooth, ConnectorId.PrimaryOutputTerrain, size, (ConnectorId)9001);
+			List<Shape> selection = new List<Shape> { smooth };
+			NodeModel model = app.Controller.CreateGroup("Smooth", selection);
+			app.Controller.AddToGroup(model, selection);
+			NodeBase dropped = Drop((NodeModelId)model.Int32_0, 300, 300);
+			Compute();
+			Assert.NotEqual(NodeState.Changed, dropped.State);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, dropped, (ConnectorId)12001);
+			Compute();
+			Assert.Equal(NodeState.Changed, dropped.State);
 		}
 
 		/// <summary>
