@@ -81,9 +81,9 @@ namespace TerrainNodes
 		public override ConnectorLink ResolveLink(ConnectorId connector)
 		{
 			ConnectorLink link = SourceLink;
-			// While the source is still Changed, consumers link to this node instead of going
-			// straight to the source.
-			if (ConnectorExtensions2.ToNode(link).State != NodeState.Changed)
+			// While the source is not Changed, consumers go straight to the source; once it is,
+			// or without one (the host's connector unlinked), they link to this node.
+			if (HasStoredValue && ConnectorExtensions2.ToNode(link).State != NodeState.Changed)
 			{
 				return link;
 			}
@@ -209,9 +209,12 @@ namespace TerrainNodes
 
 		protected ConnectorId HostConnector => Host.Connector;
 
-		protected bool HasStoredValue => HostNode.IsConnected(HostConnector);
+		/// <summary>
+		/// An entry of a component open for editing has no host: nothing is linked to it.
+		/// </summary>
+		protected bool HasStoredValue => HostNode != null && HostNode.IsConnected(HostConnector);
 
-		protected ConnectorLink SourceLink => HostNode.GetLink(HostConnector);
+		protected ConnectorLink SourceLink => HostNode?.GetLink(HostConnector);
 
 		protected NodeBase SourceNode => ConnectorExtensions2.ToNode(SourceLink);
 
@@ -228,7 +231,8 @@ namespace TerrainNodes
 		{
 			// Reads the value for its side effect before copying the source state.
 			base.Node.GetValue(Connector);
-			base.Node.State = SourceNode.State;
+			// Without a source (the host's connector unlinked) the entry waits.
+			base.Node.State = HasStoredValue ? SourceNode.State : NodeState.Unchanged;
 		}
 	}
 }

@@ -17,13 +17,22 @@ namespace TerrainNodes
         public ComponentExitNode(NodeBase node, NodeCallback callback) : base(node, callback) {}
         public override void UpdateGridSettings()
         {
+            // An exit of a component open for editing has no component node to give a value to.
+            if (this.TargetNode == null)
+            {
+                return;
+            }
             // Read the target's old value before overwriting it, so the change report can compare
             // old and new.
             var o = this.TargetNode.GetValue<NodeAssembly.Data.Nodes.ConnectorId>(this.TargetConnectorId);
             var n = this.Node.GetValue<NodeAssembly.Data.Nodes.ConnectorId>(this.SourceConnectorId);
             this.TargetNode.SetValue<NodeAssembly.Data.Nodes.ConnectorId>(this.TargetConnectorId, n);
             this.PublishValueChange(o, n);
-            this.Node.State = this.SourceNode.State;
+            // An exit not wired yet has no source: it waits as its state says.
+            if (this.SourceLink != null)
+            {
+                this.Node.State = this.SourceNode.State;
+            }
         }
         public override void ClearGridContent()
         {
@@ -34,7 +43,7 @@ namespace TerrainNodes
             var link = this.SourceLink;
             // While the source is not Changed, callers get the source link directly. Once it is
             // Changed, they get this node's own connector instead.
-            bool flag = ConnectorExtensions2.ToNode(link).State != NodeState.Changed;
+            bool flag = link != null && ConnectorExtensions2.ToNode(link).State != NodeState.Changed;
             ConnectorLink @result;
             if (flag)
             {
@@ -202,7 +211,7 @@ namespace TerrainNodes
         }
         private void SyncStateFromSource()
         {
-            this.Node.State = this.SourceNode.State;
+            this.Node.State = this.SourceLink != null ? this.SourceNode.State : NodeState.Invalid;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace TerrainNodes
             {
                 // Runs after the base call, so this reads whatever handle the target connector
                 // holds once the base behaviour has applied its state.
-                GridNative.GridHandle currentComponentState2 = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
+                GridNative.GridHandle currentComponentState2 = TargetGrid;
                 NotifyConnectionChange(currentComponentState2, GridHandle.Empty);
             }
         }
@@ -48,9 +48,9 @@ namespace TerrainNodes
             }
             // The handle is read on both sides of the base validation so any change it makes can
             // be detected.
-            GridNative.GridHandle previousComponentState = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
+            GridNative.GridHandle previousComponentState = TargetGrid;
             base.UpdateGridSettings();
-            GridNative.GridHandle currentComponentState = (GridNative.GridHandle)TargetNode.GetValue<ConnectorId>(TargetConnector);
+            GridNative.GridHandle currentComponentState = TargetGrid;
             // Stays silent when the previous handle was empty or nothing changed, so a first
             // connection never publishes from this path.
             if (!GridNative.GridHandle.NotEquals(previousComponentState, GridHandle.Empty) || !GridNative.GridHandle.NotEquals(previousComponentState, currentComponentState))
@@ -83,6 +83,12 @@ namespace TerrainNodes
                 isEnabled = value;
             }
         }
+
+        /// <summary>
+        /// The grid the exit gives the component node; none (an exit not wired yet, or of a component
+        /// open for editing) is the empty one.
+        /// </summary>
+        private GridHandle TargetGrid => TargetNode?.GetValue<ConnectorId>(TargetConnector) as GridHandle? ?? GridHandle.Empty;
 
         private void NotifyConnectionChange(GridNative.GridHandle previous, GridNative.GridHandle current)
         {

@@ -20,7 +20,7 @@ namespace TerrainNodes
 		Invalid = Computed,
 		Error = Computed,
 		Inactive = Computed,
-		Unchanged = Idle,
+		Unchanged = Computed,
 		NotComputed = Idle,
 		Outdated = Idle,
 		const_0 = Idle,

@@ -64,12 +64,25 @@ namespace TerrainNodes
 			{
 				foreach (GraphNode node in notice.Kind == CommandKind.Removed ? new[] { notice.Node } : notice.Nodes)
 				{
-					if (controllers.TryGetValue(node, out IExportExecution controller))
-					{
-						controller.Dispose();
-						controllers.Remove(node);
-					}
+					Release(node);
 				}
+			}
+		}
+
+		/// <summary>
+		/// A node's controller goes with it, and so do those of a component node's graph (a
+		/// script node's shader is let go).
+		/// </summary>
+		private void Release(GraphNode node)
+		{
+			if (controllers.TryGetValue(node, out IExportExecution controller))
+			{
+				controller.Dispose();
+				controllers.Remove(node);
+			}
+			if (node.Binding?.Graph is App.Diagram.Board graph)
+			{
+				graph.Regions.ToList().ForEach(Release);
 			}
 		}
 	}
