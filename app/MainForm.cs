@@ -365,8 +365,81 @@ namespace TerrainApp
 				};
 				control.Controls.Add(suspended);
 			}
+			if (nodeController is IComputeNode && job.Node.NodeData is IGridCell cell && cell.Node != null)
+			{
+				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString());
+			}
 			job.ValidateAndLoad();
 			return control;
+		}
+
+		/// <summary>
+		/// A script node's editor: its script, applied as one undoable step and compiled, and its
+		/// log (the compiles of its custom node's script, a script's error with its line); a
+		/// Python script is run and cancelled.
+		/// </summary>
+		private static void AddScriptEditor(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, string id)
+		{
+			TextBox script = new TextBox { Name = "Script", Multiline = true, AcceptsReturn = true, AcceptsTab = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Top, Height = 140 };
+			script.Text = (job.Node.NodeData as NeighborhoodScriptNode)?.Script ?? ((ScriptNode)job.Node.NodeData).Script;
+			ListBox log = new ListBox { Name = "Log", Dock = DockStyle.Bottom, Height = 90, HorizontalScrollbar = true };
+			Action<Core.ICommand> listen = command =>
+			{
+				if (command is NodeLogEntry entry && entry.Label == id && entry.Event != NodeLogEvent.ScriptChanged)
+				{
+					log.Items.Add(entry.Event);
+				}
+			};
+			Action<LabelInfo> failed = label => log.Items.Add(label.Label);
+			IMessageBus bus = ServiceLocator.Resolve<IMessageBus>();
+			bus.CommandPublished += listen;
+			Button apply = new Button { Text = "Apply script", Dock = DockStyle.Top };
+			apply.Click += (sender, e) =>
+			{
+				string error = null;
+				if (job is ComputeShaderNode gpu)
+				{
+					gpu.UpdateScript(script.Text, script.SelectionStart);
+					if (gpu.Compile((NeighborhoodScriptNode)job.Node.NodeData, out FormulaException failure) != CompileResult.Success)
+					{
+						error = string.Format("Line {0}: {1}", failure.Column + 1, new ErrorMessageResolver().FormatMessage(failure));
+					}
+				}
+				else
+				{
+					((ScriptNode)settings).Script = script.Text;
+					job.OnParameterChanged(settings);
+					((PythonGridNode)job).CompileScript((ScriptNode)job.Node.NodeData, out LabelInfo label);
+					error = label?.Label;
+				}
+				if (error != null)
+				{
+					log.Items.Add(error);
+				}
+				settings.CopyFrom(job.Node.NodeData);
+				grid.Refresh();
+			};
+			control.Controls.Add(log);
+			control.Controls.Add(apply);
+			control.Controls.Add(script);
+			if (job is PythonGridNode python)
+			{
+				python.ErrorRaised += failed;
+				Button run = new Button { Text = "Run", Dock = DockStyle.Bottom };
+				run.Click += (sender, e) => python.StartRunCommand(id);
+				Button cancel = new Button { Text = "Cancel run", Dock = DockStyle.Bottom };
+				cancel.Click += (sender, e) => python.CancelRunCommand(id);
+				control.Controls.Add(run);
+				control.Controls.Add(cancel);
+			}
+			control.Disposed += (sender, e) =>
+			{
+				bus.CommandPublished -= listen;
+				if (job is PythonGridNode disposed)
+				{
+					disposed.ErrorRaised -= failed;
+				}
+			};
 		}
 
 		/// <summary>

@@ -222,20 +222,19 @@ namespace TerrainNodes
                         ComputeShaders.IncreaseComputeShaderRefCount(ShaderName);
                         ShaderState = ShaderLoadState.Loaded;
                     }
-                    else
+                    else if (Compile(scriptNode.Instance, out var _) == CompileResult.Success)
                     {
-                        // Compile does not assign computeShader, so after a fresh compile the
-                        // handle may still be invalid and the validity check below sets the node
-                        // idle.
-                        Compile(scriptNode.Instance, out var _);
+                        // A fresh shader is taken with the reference its compile made.
+                        computeShader = ComputeShaders.GetComputeShader(ShaderName);
+                        ShaderState = ShaderLoadState.Loaded;
                     }
                 }
 
-                // A missing or failed shader leaves the node idle rather than running a task with
-                // an invalid handle.
+                // A missing or failed shader leaves the node waiting (for its script to change)
+                // rather than running a task with an invalid handle.
                 if (!HandleValidity.IsValid((IGridSubpart)computeShader))
                 {
-                    Node.State = NodeState.Idle;
+                    Node.State = NodeState.Invalid;
                 }
             }
             else

@@ -330,6 +330,8 @@ namespace TerrainNodes
 			{
 				this.MessageBus.Publish(new NodeCommand(CommandKind.Invalidate, (GraphNode)this.Node));
 				this.CurrentRunState = RunState.Cancelled;
+				// Cancelled, the node waits (its running task is given up) until it is run again.
+				this.Node.State = NodeState.Invalid;
 			}
 			return NodeResult.NotHandled;
 		}

@@ -71,12 +71,13 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A new custom node model (an input, a strength parameter, a script and an output) and a
-		/// node of it at the position, as one step.
+		/// A new custom node model (an input, a strength parameter, a GPU script and an output; or,
+		/// advanced, a Python script and its two outputs) and a node of it at the position, as one
+		/// step.
 		/// </summary>
-		public void CreateCustomNode(Point2 position)
+		public void CreateCustomNode(Point2 position, TerrainGraphBuilder.BuildMode mode = TerrainGraphBuilder.BuildMode.Basic)
 		{
-			ColorNode model = new TerrainGraphBuilder(nodeFactory).CreateNode(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), NextComponentId(), ColorNodeDisplayNames.CustomNode, TerrainGraphBuilder.BuildMode.Basic);
+			ColorNode model = new TerrainGraphBuilder(nodeFactory).CreateNode(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), NextComponentId(), ColorNodeDisplayNames.CustomNode, mode);
 			nodeFactory.Add(ComponentType(model));
 			Executor.Execute(new ComponentSession(model, CurrentBoard, nodeFactory, position));
 		}
@@ -90,6 +91,12 @@ namespace TerrainNodes
 			ComponentEntryModel model = (ComponentEntryModel)node.Model;
 			ComponentEntryModel copy = model is ColorNode colorNode ? new TerrainGraphBuilder(nodeFactory).CopyNode(colorNode, colorNode.Id, true) : new NodeGraphBuilder(nodeFactory).CloneNode(model, model.Id, true);
 			openComponents.Push(Tuple.Create(CurrentBoard, model, copy));
+			// The script of a custom node open for editing is compiled for the node it was opened
+			// from (its shader is that node's).
+			foreach (NodeBase script in NodeSequenceExtensions.ToNodesFromReadOnlyList((Board)copy.Content).Where(inner => inner.NodeData is IGridCell))
+			{
+				((IGridCell)script.NodeData).Node = node;
+			}
 			return (Board)copy.Content;
 		}
 
