@@ -54,9 +54,10 @@ namespace TerrainApp
 			ServiceLocator.Register(new PythonTaskService());
 			NodeFactory nodeFactory = new NodeFactory(new List<NodeFactoryEntry>());
 			List<NodeBinding> bindings = new List<NodeBinding>();
-			foreach (object factory in NodeFactories())
+			List<object> factories = NodeFactories().ToList();
+			foreach (object factory in factories)
 			{
-				AddNodeTypes(factory, nodeFactory, bindings);
+				AddNodeTypes(factory, nodeFactory, bindings, factories);
 			}
 			GraphEditor graphEditor = new GraphEditor(bindings);
 			ServiceLocator.Register<IGraphEditor>(graphEditor);
@@ -90,13 +91,16 @@ namespace TerrainApp
 		/// Each Create*/Build* method of a factory that takes the NodeCallback gives one node type:
 		/// its descriptor goes into the graph's node factory (what the palette offers and documents
 		/// are read with), its binding to the graph editor (which makes each node's controller).
+		/// A builder of nodes made of other node types (the warps) takes the node factory and the
+		/// factory of those types too.
 		/// </summary>
-		private static void AddNodeTypes(object factory, NodeFactory nodeFactory, List<NodeBinding> bindings)
+		private static void AddNodeTypes(object factory, NodeFactory nodeFactory, List<NodeBinding> bindings, List<object> factories)
 		{
 			NodeCallback callback = MainForm.CreateNodeControl;
 			foreach (MethodInfo method in factory.GetType().GetMethods().Where(IsNodeTypeBuilder))
 			{
-				Tuple<NodeDescriptor, NodeBinding> nodeType = (Tuple<NodeDescriptor, NodeBinding>)method.Invoke(factory, new object[] { callback });
+				object[] arguments = method.GetParameters().Select(parameter => parameter.ParameterType == typeof(NodeCallback) ? callback : parameter.ParameterType == typeof(NodeFactory) ? nodeFactory : factories.First(parameter.ParameterType.IsInstanceOfType)).ToArray();
+				Tuple<NodeDescriptor, NodeBinding> nodeType = (Tuple<NodeDescriptor, NodeBinding>)method.Invoke(factory, arguments);
 				nodeFactory.Add(nodeType.Item1);
 				bindings.Add(nodeType.Item2);
 			}
@@ -104,7 +108,7 @@ namespace TerrainApp
 
 		private static bool IsNodeTypeBuilder(MethodInfo method)
 		{
-			return (method.Name.StartsWith("Create") || method.Name.StartsWith("Build")) && method.ReturnType == typeof(Tuple<NodeDescriptor, NodeBinding>) && method.GetParameters().Select(parameter => parameter.ParameterType).SequenceEqual(new[] { typeof(NodeCallback) });
+			return (method.Name.StartsWith("Create") || method.Name.StartsWith("Build")) && method.ReturnType == typeof(Tuple<NodeDescriptor, NodeBinding>) && method.GetParameters().Select(parameter => parameter.ParameterType).Reverse().Skip(1).All(new[] { typeof(NodeFactory), typeof(CustomNodeFactory), typeof(ComponentGraphBuilder) }.Contains) && method.GetParameters().Last().ParameterType == typeof(NodeCallback);
 		}
 	}
 }

@@ -171,9 +171,10 @@ namespace TerrainNodes
 		protected void AddConnectorDefinition(NodeBase node, string name, ConnectorId connectorId, ConnectorDirection direction, ConnectorKind kind) => node.AddConnector(new ConnectorDefinition(name, (int)connectorId, direction, (int)kind, default(Point2), ConnectorFlags.Dynamic));
 
 		/// <summary>
-		/// Sources that have input connectors go to target connectors 9001, 9002, ..., the rest to
-		/// 9101, 9102, ...; two counters keep the two ranges numbered independently, so three
-		/// sources with inputs and two without use 9001-9003 and 9101-9102.
+		/// Sources that have output connectors (entries, parameters) go to the target's inputs
+		/// 9001, 9002, ..., the rest (exits) to its outputs 9101, 9102, ...; two counters keep the
+		/// two ranges numbered independently, so three sources with outputs and two without use
+		/// 9001-9003 and 9101-9102.
 		/// </summary>
 		protected void ConnectNodes(NodeBase target, params NodeBase[] sources)
 		{
@@ -184,7 +185,7 @@ namespace TerrainNodes
 				// Always links from the source's first connector; a source with no connectors
 				// makes First throw.
 				int connectorIndex = source.Connectors.First().Index;
-				if (source.InputConnectors.Any())
+				if (source.OutputConnectors.Any())
 				{
                     new ConnectionCommand(new ConnectorLink(source, connectorIndex), new ConnectorLink(target, 9001 + primaryIndex)).Execute();
 					primaryIndex++;

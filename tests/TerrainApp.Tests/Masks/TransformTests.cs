@@ -47,6 +47,11 @@ namespace TerrainApp.Tests.Masks
 			foreach (NodeBase node in nodes)
 			{
 				app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(node, (int)input)));
+				// The warps' other grid inputs (their displacements) are fed the same.
+				foreach (ConnectorModel other in node.InputConnectors.Where(connector => connector.Channel == node.GetConnector((int)input).Channel && !node.ContainsLinks(connector.Id)).ToList())
+				{
+					app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(node, other.Id)));
+				}
 			}
 			return nodes;
 		}
@@ -64,8 +69,8 @@ namespace TerrainApp.Tests.Masks
 		[Fact]
 		public void TransformNodesComputeFromTheirGeneratorAndAreEditedUndoneAndSaved()
 		{
-			NodeBase[] terrains = DropFedBy("Terrain transformation", 9, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain);
-			NodeBase[] masks = DropFedBy("Mask transformation", 11, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask);
+			NodeBase[] terrains = DropFedBy("Terrain transformation", 13, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain);
+			NodeBase[] masks = DropFedBy("Mask transformation", 16, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask);
 			Compute();
 			Assert.All(terrains.Concat(masks), node => Assert.Equal(NodeState.Changed, node.State));
 			Assert.All(terrains, node => Assert.Contains("Terrain: ", node.Tooltip));
@@ -92,7 +97,7 @@ namespace TerrainApp.Tests.Masks
 			app.Save(path);
 			Board opened = app.Load(path);
 			File.Delete(path);
-			Assert.Equal(22, opened.Regions.Count);
+			Assert.Equal(31, opened.Regions.Count);
 			Assert.Equal(256, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<GridNode>().Single(settings => settings.Width != 1024).Width);
 		}
 
@@ -102,7 +107,7 @@ namespace TerrainApp.Tests.Masks
 		[InlineData(4, "Mask: 16 x 16")]
 		public void ANewSizeIsKeptWithinTheGridBounds(int width, string size)
 		{
-			NodeBase resize = DropFedBy("Mask transformation", 11, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask).Single(node => node.NodeData is GridNode);
+			NodeBase resize = DropFedBy("Mask transformation", 16, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask).Single(node => node.NodeData is GridNode);
 			Edit<GridNode>(app.GraphEditor.GetExecution(resize), settings => settings.Width = width);
 			Compute();
 			Assert.Contains(size, resize.Tooltip);
@@ -113,7 +118,7 @@ namespace TerrainApp.Tests.Masks
 		[Fact]
 		public void TheTransformScalesAboutTheCentreAndTranslatesByHalfGrids()
 		{
-			NodeBase transform = DropFedBy("Terrain transformation", 9, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain).Single(node => node.NodeData is ValueCurveNode);
+			NodeBase transform = DropFedBy("Terrain transformation", 13, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain).Single(node => node.NodeData is ValueCurveNode);
 			Compute();
 			TransformNode controller = (TransformNode)app.GraphEditor.GetExecution(transform);
 			Edit<ValueCurveNode>(controller, settings =>
