@@ -165,7 +165,8 @@ namespace TerrainApp
 				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
 				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); }),
 				new ToolStripSeparator(),
-				Item("New c&ustom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2)))); graphView.Invalidate(); })
+				Item("New c&ustom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2)))); graphView.Invalidate(); }),
+				Item("New P&ython custom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2))), TerrainGraphBuilder.BuildMode.Advanced); graphView.Invalidate(); })
 			});
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add(Item("&Reset", Keys.Control | Keys.D0, delegate { graphView.ResetSelection(); }));

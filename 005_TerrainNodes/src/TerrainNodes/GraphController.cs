@@ -116,6 +116,19 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
+		/// A component node pasted from another document brings its node type (its model comes
+		/// into the document with the paste).
+		/// </summary>
+		protected override Shape CloneItem(Shape item)
+		{
+			if (item is WorldState node && node.Source is ComponentNodeModel model && !nodeFactory.Contains(model.Int32_0))
+			{
+				nodeFactory.Add(ComponentType(model));
+			}
+			return base.CloneItem(item);
+		}
+
+		/// <summary>
 		/// A node that stands for a connector of a component (an entry, exit or parameter) is
 		/// renamed with the connector: of the component being edited, or of the component node it
 		/// is inside of.

@@ -151,6 +151,69 @@ namespace TerrainApp.Tests.Components
 			Assert.Equal(perlin.Source.Int32_0, Source((NodeBase)opened.Regions.Single(node => node.Source == openedModel), (ConnectorId)12002).Source.Int32_0);
 		}
 
+		[Fact]
+		public void AComponentNodeIsPastedIntoAnotherDocument()
+		{
+			List<Shape> selection = new List<Shape> { Drop(NodeModelId.PerlinNoiseGenerator) };
+			NodeModel model = app.Controller.CreateGroup("Noise", selection);
+			app.Controller.AddToGroup(model, selection);
+			app.Controller.Selection = Document.Regions.Single();
+			app.Controller.ResetSelection();
+			app.SetDocument(new Board(), null);
+			app.Controller.MoveSelection(new Point2(300, 300));
+			NodeBase pasted = (NodeBase)Document.Regions.Single();
+			Assert.Equal(new[] { model }, Document.ChildBoards);
+			Compute();
+			Assert.Equal(NodeState.Changed, pasted.State);
+			string path = Path.GetTempFileName();
+			app.Save(path);
+			Board opened = app.Load(path);
+			File.Delete(path);
+			Assert.Equal("Noise", opened.ChildBoards.Single().Name);
+		}
+
+		/// <summary>
+		/// What a component's graph has not got yet makes it wait: a mandatory input left
+		/// unlinked, an exit not wired yet (the entry and exit of a component open for editing,
+		/// edited, have no component node yet).
+		/// </summary>
+		[Fact]
+		public void AComponentWaitsForUnlinkedInputsAndExitsNotWiredYet()
+		{
+			NodeBase constant = Drop(NodeModelId.Constant, 0, 0);
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 0);
+			Connect(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, Drop(NodeModelId.GridSize, 600, 0), (ConnectorId)9001);
+			List<Shape> selection = new List<Shape> { perlin };
+			NodeModel model = app.Controller.CreateGroup("Noise", selection);
+			app.Controller.AddToGroup(model, selection);
+			app.Controller.Selection = Document.Regions.Single(node => node.Source == model);
+			app.Controller.ResetSelection();
+			app.Controller.MoveSelection(new Point2(300, 300));
+			NodeBase component = (NodeBase)Document.Regions.Last(node => node.Source == model);
+			Compute();
+			Assert.NotEqual(NodeState.Changed, component.State);
+			Connect(constant, ConnectorId.OutputFloatValue0, component, (ConnectorId)12001);
+			Compute();
+			Assert.Equal(NodeState.Changed, component.State);
+			app.Controller.CreateCustomNode(new Point2(300, 300));
+			NodeBase custom = (NodeBase)Document.Regions.Single(node => node.Source is Graph.ColorNode);
+			Connect(perlin, ConnectorId.PrimaryOutputTerrain, custom, (ConnectorId)12001);
+			app.GraphView.SetDocument(app.Controller.OpenComponentOf(custom));
+			foreach (NodeBase node in new[] { Drop(NodeModelId.CustomNodeTerrainEntry), Drop(NodeModelId.CustomNodeTerrainExit) })
+			{
+				IExportExecution controller = app.GraphEditor.GetExecution(node);
+				IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
+				settings.CopyFrom(node.NodeData);
+				controller.BeginEdit();
+				controller.OnParameterChanged(settings);
+				controller.EndEdit();
+			}
+			app.GraphView.SetDocument(app.Controller.CloseComponent());
+			Compute();
+			Assert.NotEqual(NodeState.Changed, ((NodeBase)Document.Regions.Single(node => node.Source is Graph.ColorNode)).State);
+		}
+
 		/// <summary>
 		/// The warp nodes' components are stored as the serializer writes them; read back with the
 		/// program's node types, each has its entry, exit and three parameters.
