@@ -21,7 +21,7 @@ namespace TerrainNodes
 		private static IEnumerable<Tuple<int, int>> GetKindIndexPairs(NodeModel model)
 		{
 			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.List_0, (ConnectorDefinition connector) => connector.GEnum18_0 == ConnectorDirection.const_0 || connector.GEnum18_0 == ConnectorDirection.const_2));
-			list.Sort(GClass215.smethod_0());
+			list.Sort(App.Diagram.LayoutComparers.CreateComparer());
 			return System.Linq.Enumerable.Select(list, (ConnectorDefinition connector) => new Tuple<int, int>((int)connector.GEnum18_0, connector.Int32_1));
 		}
 	}
