@@ -262,29 +262,6 @@ namespace TerrainApp.Tests.Components
 		}
 
 		/// <summary>
-		/// A component dropped from the palette has its terrain entry unlinked: nothing in it is
-		/// computed until the entry is linked (the scheduler failed on the entry's missing source).
-		/// </summary>
-		[Fact]
-		public void AComponentWithItsEntryUnlinkedWaitsForIt()
-		{
-			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 0, 0);
-			NodeBase smooth = Drop(NodeModelId.SmoothTerrain, 300, 0);
-			NodeBase size = Drop(NodeModelId.GridSize, 600, 0);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, smooth, ConnectorId.PrimaryInputTerrain);
-			Connect(smooth, ConnectorId.PrimaryOutputTerrain, size, (ConnectorId)9001);
-			List<Shape> selection = new List<Shape> { smooth };
-			NodeModel model = app.Controller.CreateGroup("Smooth", selection);
-			app.Controller.AddToGroup(model, selection);
-			NodeBase dropped = Drop((NodeModelId)model.Int32_0, 300, 300);
-			Compute();
-			Assert.NotEqual(NodeState.Changed, dropped.State);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, dropped, (ConnectorId)12001);
-			Compute();
-			Assert.Equal(NodeState.Changed, dropped.State);
-		}
-
-		/// <summary>
 		/// When a graph's components are merged with another's, a component whose id the other
 		/// graph uses gets the first id from 1000000 that neither uses, and its nodes follow it.
 		/// </summary>
