@@ -66,7 +66,6 @@ namespace TerrainNodes
 		/// </summary>
 		public override void AddToGroup(NodeModel group, List<Shape> items)
 		{
-			nodeFactory.Add(ComponentType(group));
 			Executor.Execute(new ChainedNodeSession(CurrentBoard, nodeFactory, (ComponentEntryModel)group, items));
 		}
 
@@ -78,7 +77,6 @@ namespace TerrainNodes
 		public void CreateCustomNode(Point2 position, TerrainGraphBuilder.BuildMode mode = TerrainGraphBuilder.BuildMode.Basic)
 		{
 			ColorNode model = new TerrainGraphBuilder(nodeFactory).CreateNode(Catalog.GetCategory(NodeModelCategoryId.CustomNodeLibrary), NextComponentId(), ColorNodeDisplayNames.CustomNode, mode);
-			nodeFactory.Add(ComponentType(model));
 			Executor.Execute(new ComponentSession(model, CurrentBoard, nodeFactory, position));
 		}
 
@@ -110,7 +108,6 @@ namespace TerrainNodes
 			Tuple<Board, ComponentEntryModel, ComponentEntryModel> open = openComponents.Pop();
 			ComponentEntryModel copy = open.Item3;
 			UpdateConnectors(copy);
-			nodeFactory.Add(ComponentType(copy));
 			Executor.Execute(new ActionBuilder(nodeFactory, open.Item1).BuildActions(new List<ComponentEntryModel> { copy }, string.Format(CommandStrings.UpdateComponentParameterNode, copy.Name)));
 			return open.Item1;
 		}
