@@ -411,7 +411,6 @@ namespace TerrainNodes
             CopyFrom(source);
         }
 
-        [DisplayName("ManipulatorType")]
         // The names the component builders and controllers give the members below.
         public ManipulatorKind Kind => ManipulatorKind;
 
@@ -430,6 +429,7 @@ namespace TerrainNodes
         /// </summary>
         public bool IsAngle { get => ManipulatorKind == ManipulatorKind.Rotation; set => ManipulatorKind = value ? ManipulatorKind.Rotation : ManipulatorKind.None; }
 
+        [DisplayName("ManipulatorType")]
         public ManipulatorKind ManipulatorKind
         {
             get

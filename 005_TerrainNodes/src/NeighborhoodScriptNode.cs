@@ -84,12 +84,12 @@ public sealed class NeighborhoodScriptNode : GridModifierBase, IBatchInfo, ICopy
         set => this.TargetNode = value;
     }
 
-    [CurveEditor]
     /// <summary>
     /// The custom node the script runs in.
     /// </summary>
     public GraphNode GraphNode => this.TargetNode;
 
+    [CurveEditor]
     public GraphNode TargetNode
     {
         get => this.targetNode;

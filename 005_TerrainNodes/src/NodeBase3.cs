@@ -43,9 +43,6 @@ public class NodeBase3 : ParameterBase, IBatchInfo, ICopyable, IGraphNode, IConn
         set => this.identifier = value;
     }
 
-    /// <summary>
-    /// Owner starts null and is set from outside.
-    /// </summary>
     NodeBase IConnectorLink.Node
     {
         get => this.Owner;
@@ -61,6 +58,9 @@ public class NodeBase3 : ParameterBase, IBatchInfo, ICopyable, IGraphNode, IConn
         set => this.Owner = value;
     }
 
+    /// <summary>
+    /// Owner starts null and is set from outside.
+    /// </summary>
     [CurveEditor]
     public NodeBase Owner
     {
