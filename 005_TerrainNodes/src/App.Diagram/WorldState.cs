@@ -190,7 +190,7 @@ namespace App.Diagram
 		/// <summary>
 		/// The links into the node's inputs and parameters.
 		/// </summary>
-		public IEnumerable<Slot> InputLinks => AllNodes.Where(connector => connector.Kind != ElementKind.Output).SelectMany(connector => FindLinks(connector.Id) ?? Enumerable.Empty<Slot>());
+		public IEnumerable<Slot> InputLinks => ForwardLinks;
 
 		public IEnumerable<Slot> SourceLinks => InputLinks;
 

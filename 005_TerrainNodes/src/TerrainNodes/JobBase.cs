@@ -90,7 +90,7 @@ namespace TerrainNodes
 		/// <summary>
 		/// The node's input and parameter connectors.
 		/// </summary>
-		protected virtual IEnumerable<ConnectorDefinition> ConnectorInputs => Node.AllConnectors.Where(connector => connector.Kind != ConnectorDirection.Output);
+		protected virtual IEnumerable<ConnectorDefinition> ConnectorInputs => Node.GridValueConnectors;
 
 		/// <summary>
 		/// The links into the node its state depends on.
