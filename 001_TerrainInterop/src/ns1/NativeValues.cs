@@ -80,11 +80,5 @@ namespace ns1
 	{
 		public float X;
 		public float Y;
-
-		public Ray(float x, float y)
-		{
-			X = x;
-			Y = y;
-		}
 	}
 }

@@ -83,12 +83,6 @@ namespace App.Diagram
 
 		public Bounds BottomAnchor { get => GStruct23_2; set => GStruct23_2 = value; }
 
-		public Bounds HeaderAnchor { get => GStruct23_0; set => GStruct23_0 = value; }
-
-		public Bounds InputAnchor { get => GStruct23_1; set => GStruct23_1 = value; }
-
-		public Bounds OutputAnchor { get => GStruct23_2; set => GStruct23_2 = value; }
-
 		public Bitmap Bitmap_0 { get; set; }
 
 		/// <summary>
