@@ -57,7 +57,7 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Assumes the node's owner is a ReferenceMapper; the cast throws otherwise.
+        /// Assumes the node's settings are a ReferenceMapper; the cast throws otherwise.
         /// </summary>
         private ReferenceMapper Mapper
         {
