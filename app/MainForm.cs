@@ -189,8 +189,8 @@ namespace TerrainApp
 				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
 				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); }),
 				new ToolStripSeparator(),
-				Item("New c&ustom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2)))); graphView.Invalidate(); }),
-				Item("New P&ython custom node", Keys.None, delegate { Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2))), TerrainGraphBuilder.BuildMode.Advanced); graphView.Invalidate(); })
+				Item("New c&ustom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Basic); }),
+				Item("New P&ython custom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Advanced); })
 			});
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add(Item("&Reset", Keys.Control | Keys.D0, delegate { graphView.ResetSelection(); }));
@@ -213,6 +213,15 @@ namespace TerrainApp
 		}
 
 		private ToolStripMenuItem masksInFiles;
+
+		/// <summary>
+		/// A new custom node model, and a node of it in the middle of the view.
+		/// </summary>
+		private void NewCustomNode(TerrainGraphBuilder.BuildMode mode)
+		{
+			Controller.CreateCustomNode(graphView.ClientPointToGraph(graphView.PointToScreen(new Point(graphView.Width / 2, graphView.Height / 2))), mode);
+			graphView.Invalidate();
+		}
 
 		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler click) => new ToolStripMenuItem(text, null, click) { ShortcutKeys = keys };
 
