@@ -70,29 +70,6 @@ namespace TerrainNodes
 		public GridHandle WorkGrid => TargetGrid;
 
 		/// <summary>
-		/// A simulation has nothing to erode until its terrain input is linked: meanwhile it is
-		/// emptied and waits, one the scheduler need not compute (UpToDate), and once linked it
-		/// computes.
-		/// </summary>
-		public override void UpdateState()
-		{
-			if (!Node.ContainsLinks((int)ConnectorId.PrimaryInputTerrain))
-			{
-				if (Node.State != NodeState.UpToDate)
-				{
-					Invalidate();
-					Node.State = NodeState.UpToDate;
-				}
-				return;
-			}
-			if (Node.State == NodeState.UpToDate)
-			{
-				Invalidate();
-			}
-			base.UpdateState();
-		}
-
-		/// <summary>
 		/// The first pass after the outputs were emptied covers the whole grid at the coarse level.
 		/// </summary>
 		public override GridSubpart CreateSubpartToUpdate(TaskKind kind, GridRequest request)
