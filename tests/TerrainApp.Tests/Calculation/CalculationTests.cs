@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using App.Diagram;
 using Core;
-using ns1;
 using TerrainNodes;
 using NodeBase = TerrainNodes.NodeBase;
 using NodeState = TerrainNodes.NodeState;
@@ -16,58 +14,17 @@ namespace TerrainApp.Tests.Calculation
 	/// The calculation nodes, as the start registers them and the main window's scheduler computes
 	/// them through the engine's stand-in.
 	/// </summary>
-	public class CalculationTests
+	public class CalculationTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public CalculationTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
-
-		private NodeBase Drop(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private void Connect(NodeBase source, int output, NodeBase target, int input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(source, output), new Slot(target, input)));
-		}
-
-		private IExportExecution Controller(NodeBase node) => app.GraphEditor.GetExecution(node);
-
-		/// <summary>
-		/// An edit in the node editor: its changes are one undo step.
-		/// </summary>
-		private void Edit(NodeBase node, System.Action<IExportExecution> edit)
-		{
-			Controller(node).BeginEdit();
-			edit(Controller(node));
-			Controller(node).EndEdit();
-		}
-
 		private void SetFormulas(NodeBase formula, params string[] lines)
 		{
-			Edit(formula, controller => controller.OnParameterChanged(new StringListData { Items = lines.ToList() }));
+			Edit<StringListData>(formula, settings => settings.Items = lines.ToList());
 		}
 
 		private NodeBase Constant(float value)
 		{
 			NodeBase constant = Drop(NodeModelId.Constant);
-			Edit(constant, controller => controller.OnParameterChanged(new ConstantValue { Value = value }));
+			Edit<ConstantValue>(constant, settings => settings.Value = value);
 			return constant;
 		}
 
@@ -78,9 +35,7 @@ namespace TerrainApp.Tests.Calculation
 		{
 			// Each node type of the palette computes on its own without failing; those that can't (an
 			// empty formula, a grid size without a grid, an empty file name) wait instead of running again.
-			var types = app.NodeTypesByCategory().Single(category => category.Key.Name == "Calculation").Value;
-			Assert.Equal(9, types.Count);
-			types.ForEach(entry => Drop((NodeModelId)entry.Node.Int32_0));
+			Assert.Equal(9, DropAll("Calculation").Length);
 			Compute();
 			Assert.False(app.Scheduler.HasWorkToDo());
 			NodeBase constant = Constant(2f);
@@ -89,7 +44,7 @@ namespace TerrainApp.Tests.Calculation
 			NodeBase size = Drop(NodeModelId.GridSize);
 			NodeBase formula = Drop(NodeModelId.Formula);
 			FormulaNode node = (FormulaNode)Controller(formula);
-			Edit(formula, controller =>
+			Edit(formula, () =>
 			{
 				node.AddEntry();
 				node.AddEntry();
@@ -98,14 +53,14 @@ namespace TerrainApp.Tests.Calculation
 				node.ReplaceInput(2, "Input 3", "w");
 			});
 			SetFormulas(formula, "c + p * w");
-			Connect(constant, 8011, formula, 8001);
-			Connect(parameter, 8011, formula, 8002);
-			Connect(perlin, perlin.OutputConnectors.First().Id, size, 9001);
-			Connect(size, 7078, formula, 8003);
+			Wire(constant, ConnectorId.OutputFloatValue0, formula, ConnectorId.InputFloatValue0);
+			Wire(parameter, ConnectorId.OutputFloatValue0, formula, ConnectorId.InputFloatValue1);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, size, ConnectorId.GenericFirstInput);
+			Wire(size, ConnectorId.GridWidthInVertices, formula, ConnectorId.InputFloatValue2);
 			Compute();
 			Assert.Equal(new object[] { 1024f, 1024f, 1f, 1023f, 1023f }, new[] { 7078, 7079, 7080, 7081, 7082 }.Select(id => size.GetValue(id)));
 			Assert.Equal(2f, formula.GetValue(8011));
-			Edit(parameter, controller => controller.OnParameterChanged(new NumericRange { Value = 3f }));
+			Edit<NumericRange>(parameter, settings => settings.Value = 3f);
 			Compute();
 			Assert.Equal(3074f, formula.GetValue(8011));
 			History.Undo();
@@ -114,10 +69,7 @@ namespace TerrainApp.Tests.Calculation
 			History.Redo();
 			Compute();
 			Assert.Equal(3074f, formula.GetValue(8011));
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			NodeBase loaded = opened.Regions.Cast<NodeBase>().Last(n => n.Model.Int32_0 == (int)NodeModelId.Formula);
 			Assert.Equal(new[] { "c + p * w" }, Lines(loaded));
 			Assert.Equal(new[] { "c", "Output 1", "p", "w" }, loaded.Connectors.Select(c => c.Name).OrderBy(n => n));
@@ -132,15 +84,14 @@ namespace TerrainApp.Tests.Calculation
 		{
 			NodeBase formula = Drop(NodeModelId.Formula);
 			NodeBase plus = Drop(NodeModelId.PlusOperator);
-			Connect(Constant(1f), 8011, formula, 8001);
-			Connect(formula, 8011, plus, 8001);
+			Wire(Constant(1f), ConnectorId.OutputFloatValue0, formula, ConnectorId.InputFloatValue0);
+			Wire(formula, ConnectorId.OutputFloatValue0, plus, ConnectorId.InputFloatValue0);
 			SetFormulas(formula, line);
 			Compute();
 			Assert.Null(formula.GetValue(8011));
 			Assert.NotEqual(NodeState.Changed, formula.State);
 			Assert.NotEqual(NodeState.Changed, plus.State);
-			FormulaEditor editor = (FormulaEditor)Controller(formula).CreateControl(null, false);
-			Assert.Equal("Output 1 = " + line + ": " + error, editor.DescribeLine(0));
+			Assert.Equal("Output 1 = " + line + ": " + error, ((FormulaEditor)Editor(formula)).DescribeLine(0));
 		}
 
 		[Fact]
@@ -150,8 +101,8 @@ namespace TerrainApp.Tests.Calculation
 			NodeBase plus = Drop(NodeModelId.PlusOperator);
 			FormulaNode node = (FormulaNode)Controller(formula);
 			SetFormulas(formula, "1");
-			Connect(formula, 8011, plus, 8001);
-			Edit(formula, controller =>
+			Wire(formula, ConnectorId.OutputFloatValue0, plus, ConnectorId.InputFloatValue0);
+			Edit(formula, () =>
 			{
 				node.AppendEntry();
 				node.AppendEntry();
@@ -188,11 +139,11 @@ namespace TerrainApp.Tests.Calculation
 		public void OperatorsClampTheirResult(NodeModelId type, float a, float b, float expected)
 		{
 			NodeBase node = Drop(type);
-			Connect(Constant(a), 8011, node, 8001);
+			Wire(Constant(a), ConnectorId.OutputFloatValue0, node, ConnectorId.InputFloatValue0);
 			// An unlinked input counts as 0.
 			if (!float.IsNaN(b))
 			{
-				Connect(Constant(b), 8011, node, 8002);
+				Wire(Constant(b), ConnectorId.OutputFloatValue0, node, ConnectorId.InputFloatValue1);
 			}
 			Compute();
 			Assert.Equal(expected, node.GetValue(8011));
@@ -203,11 +154,11 @@ namespace TerrainApp.Tests.Calculation
 		{
 			NodeBase fileName = Drop(NodeModelId.FileName);
 			NodeBase export = Drop(NodeModelId.ExportTerrain);
-			Connect(fileName, 13001, export, (int)ConnectorId.FileName);
+			Wire(fileName, ConnectorId.PrimaryOutputFileName, export, ConnectorId.FileName);
 			List<FileNameChangedCommand> notices = new List<FileNameChangedCommand>();
 			System.Action<Core.ICommand> listen = command => { if (command is FileNameChangedCommand notice) notices.Add(notice); };
 			ServiceLocator.Resolve<IMessageBus>().CommandPublished += listen;
-			Edit(fileName, controller => controller.OnParameterChanged(new FileSettings { FileName = "terrain.raw" }));
+			Edit<FileSettings>(fileName, settings => settings.FileName = "terrain.raw");
 			Compute();
 			ServiceLocator.Resolve<IMessageBus>().CommandPublished -= listen;
 			Assert.Equal("terrain.raw", fileName.GetValue(13001));

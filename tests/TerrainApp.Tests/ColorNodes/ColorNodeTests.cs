@@ -1,10 +1,8 @@
 using System.ComponentModel;
-using System.IO;
+using System.Windows.Forms;
 using System.Linq;
 using App.Diagram;
-using Core;
 using GridNative;
-using ns1;
 using NodeAssembly.Data.Nodes;
 using TerrainNodes;
 using NodeBase = TerrainNodes.NodeBase;
@@ -18,43 +16,9 @@ namespace TerrainApp.Tests.ColorNodes
 	/// computed by the scheduler through the engine's stand-in, edited in the node editor, undone
 	/// and redone, saved and opened.
 	/// </summary>
-	public class ColorNodeTests
+	public class ColorNodeTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public ColorNodeTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private NodeBase Drop(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private void Wire(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
-		}
-
 		private static GridHandle Grid(NodeBase node, ConnectorId output) => (GridHandle)node.GetValue((int)output);
-
-		private string Save()
-		{
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			return path;
-		}
 
 		/// <summary>
 		/// An edit in the node editor: the property grid sets a setting as its text, through the
@@ -62,19 +26,19 @@ namespace TerrainApp.Tests.ColorNodes
 		/// </summary>
 		private void Edit(NodeBase node, string setting, string text)
 		{
-			IExportExecution controller = app.GraphEditor.GetExecution(node);
-			object settings = ((System.Windows.Forms.Control)controller.CreateControl(null, false)).Controls.OfType<System.Windows.Forms.PropertyGrid>().Single().SelectedObject;
+			object settings = Editor(node).Controls.OfType<PropertyGrid>().Single().SelectedObject;
 			PropertyDescriptor property = TypeDescriptor.GetProperties(settings)[setting];
-			controller.BeginEdit();
-			property.SetValue(settings, property.Converter.ConvertFromInvariantString(text));
-			controller.OnParameterChanged((IGraphNode)settings);
-			controller.EndEdit();
+			Edit(node, () =>
+			{
+				property.SetValue(settings, property.Converter.ConvertFromInvariantString(text));
+				Controller(node).OnParameterChanged((IGraphNode)settings);
+			});
 		}
 
 		[Fact]
 		public void ColourNodesWiredToATerrainAreComputedEditedUndoneAndSaved()
 		{
-			Assert.Equal(10, app.NodeTypesByCategory().Single(category => category.Key.Name == "Color").Value.Count);
+			Assert.Equal(10, Category("Color").Count);
 			NodeBase terrain = Drop(NodeModelId.PerlinNoiseGenerator);
 			NodeBase ramp = Drop(NodeModelId.CreateColorRamp);
 			NodeBase applyRamp = Drop(NodeModelId.ApplyColorRamp);
@@ -101,7 +65,7 @@ namespace TerrainApp.Tests.ColorNodes
 			Wire(rgb, ConnectorId.PrimaryOutputColorMap, blend, ConnectorId.SecondaryInputColorMap);
 			Wire(split, ConnectorId.PrimaryOutputMask, blend, ConnectorId.PrimaryInputMask);
 			Compute();
-			Assert.All(app.Controller.CurrentBoard.Regions, node => Assert.Equal(NodeState.Changed, ((NodeBase)node).State));
+			Assert.All(Document.Regions, node => Assert.Equal(NodeState.Changed, ((NodeBase)node).State));
 			// The terrains carry the ramp and the map they were given; the extracted map is that map.
 			Assert.Equal(ramp.GetValue((int)ConnectorId.PrimaryOutputColorRamp), GridOperations.GetGridColorRamp(Grid(applyRamp, ConnectorId.PrimaryOutputTerrain)));
 			GridHandle map = Grid(constant, ConnectorId.PrimaryOutputColorMap);
@@ -114,26 +78,19 @@ namespace TerrainApp.Tests.ColorNodes
 			Edit(constant, "Color", "#FF0000");
 			Compute();
 			Assert.Contains("Color map: 512 x 1024", rgb.Tooltip);
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			History.Undo();
+			History.Undo();
 			Compute();
 			Assert.Contains("Color map: 1024 x 1024", rgb.Tooltip);
-			ServiceLocator.Resolve<CommandExecutor>().Redo();
-			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			History.Redo();
+			History.Redo();
 			Compute();
 			Assert.Contains("Color map: 512 x 1024", constant.Tooltip);
-			string path = Save();
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			ColorSettings saved = opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<ColorSettings>().Single();
 			Assert.Equal(512, saved.Column);
 			Assert.Equal("#FF0000", ColorValueConverter.ToText(saved.Color));
 			Assert.Equal(11, opened.Regions.Count);
-		}
-
-		private static string Text(ColorRamp ramp)
-		{
-			return (int)ramp.Interpolation + " " + ramp.MinValue + ".." + ramp.MaxValue + " " + new ColorStopsConverter().ConvertToInvariantString(ramp.Stops);
 		}
 
 		[Fact]
@@ -145,7 +102,7 @@ namespace TerrainApp.Tests.ColorNodes
 			Wire(terrain, ConnectorId.PrimaryOutputTerrain, applyRamp, ConnectorId.PrimaryInputTerrain);
 			Wire(ramp, ConnectorId.PrimaryOutputColorRamp, applyRamp, ConnectorId.PrimaryInputColorRamp);
 			ColorRamp settings = (ColorRamp)ramp.NodeData;
-			Assert.Equal("0 0..5000 0: #808080; 1: #FFFFFF", Text(settings));
+			Assert.Equal("0 0..5000 0: #808080; 1: #FFFFFF", ColorRampTests.Text(settings));
 			string[][] edits =
 			{
 				new[] { "Stops", "0: #808080; 0.5: red; 1: #FFFFFF", "0 0..5000 0: #808080; 0.5: #FF0000; 1: #FFFFFF" },
@@ -156,24 +113,22 @@ namespace TerrainApp.Tests.ColorNodes
 				new[] { "Interpolation", "Smooth", "1 -200..3000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
 				new[] { "Stops", "0: #808080; 1: #FFFFFF", "1 -200..3000 0: #808080; 1: #FFFFFF" },
 			};
-			string before = Text(settings);
+			string before = ColorRampTests.Text(settings);
 			foreach (string[] edit in edits)
 			{
 				Edit(ramp, edit[0], edit[1]);
-				Assert.Equal(edit[2], Text(settings));
-				ServiceLocator.Resolve<CommandExecutor>().Undo();
-				Assert.Equal(before, Text(settings));
-				ServiceLocator.Resolve<CommandExecutor>().Redo();
-				Assert.Equal(edit[2], Text(settings));
+				Assert.Equal(edit[2], ColorRampTests.Text(settings));
+				History.Undo();
+				Assert.Equal(before, ColorRampTests.Text(settings));
+				History.Redo();
+				Assert.Equal(edit[2], ColorRampTests.Text(settings));
 				before = edit[2];
 				// The ramp is built again and the terrain it is applied to takes it.
 				Compute();
 				Assert.Equal(ramp.GetValue((int)ConnectorId.PrimaryOutputColorRamp), GridOperations.GetGridColorRamp(Grid(applyRamp, ConnectorId.PrimaryOutputTerrain)));
 			}
-			string path = Save();
-			Board opened = app.Load(path);
-			File.Delete(path);
-			Assert.Equal(before, Text(opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<ColorRamp>().Single()));
+			Board opened = SaveAndOpen();
+			Assert.Equal(before, ColorRampTests.Text(opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<ColorRamp>().Single()));
 		}
 	}
 }

@@ -16,25 +16,9 @@ namespace TerrainApp.Tests.ColorNodes
 	/// stop order and interpolation, colour conversions, the batch command's undo and when a
 	/// node can't be computed.
 	/// </summary>
-	public class ColorRampTests
+	public class ColorRampTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public ColorRampTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
-
-		private NodeBase Drop(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private static string Text(ColorRamp ramp)
+		internal static string Text(ColorRamp ramp)
 		{
 			return (int)ramp.Interpolation + " " + ramp.MinValue + ".." + ramp.MaxValue + " " + new ColorStopsConverter().ConvertToInvariantString(ramp.Stops);
 		}
@@ -42,7 +26,7 @@ namespace TerrainApp.Tests.ColorNodes
 		[Fact]
 		public void EachRampEditIsOneStepUndoneAndRedoneInTurn()
 		{
-			ColorRampNode controller = (ColorRampNode)app.GraphEditor.GetExecution(Drop(NodeModelId.CreateColorRamp));
+			ColorRampNode controller = (ColorRampNode)Controller(Drop(NodeModelId.CreateColorRamp));
 			ClearValue red = new ClearValue("#FF0000"), blue = new ClearValue("#0000FF");
 			ColorRamp replacement = new ColorRamp();
 			replacement.Stops.Add(0.75f, blue);
@@ -96,7 +80,7 @@ namespace TerrainApp.Tests.ColorNodes
 		[InlineData(-30000f, 40000f, -20000f, 30000f)]
 		public void RampHeightsKeepToTheirLimits(float min, float max, float expectedMin, float expectedMax)
 		{
-			ColorRampNode controller = (ColorRampNode)app.GraphEditor.GetExecution(Drop(NodeModelId.CreateColorRamp));
+			ColorRampNode controller = (ColorRampNode)Controller(Drop(NodeModelId.CreateColorRamp));
 			ColorRamp ramp = new ColorRamp { MinValue = min, MaxValue = max };
 			Assert.Equal(expectedMin, controller.GetClampedMinHeight(ramp));
 			Assert.Equal(expectedMax, controller.GetMaxHeight(ramp));
@@ -142,23 +126,15 @@ namespace TerrainApp.Tests.ColorNodes
 			NodeBase constant = Drop(NodeModelId.ConstantColorMap);
 			NodeBase apply = Drop(NodeModelId.ApplyColorMap);
 			NodeBase split = Drop(NodeModelId.SplitColorMapIntoRGB);
-			app.Controller.SelectPort(new SlotPair(new Slot(terrain, (int)ConnectorId.PrimaryOutputTerrain), new Slot(apply, (int)ConnectorId.PrimaryInputTerrain)));
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, apply, ConnectorId.PrimaryInputTerrain);
 			Compute();
 			Assert.Equal(NodeState.Invalid, apply.State);
 			Assert.Equal(NodeState.Invalid, split.State);
 			Assert.Equal(NodeState.Changed, constant.State);
-			app.Controller.SelectPort(new SlotPair(new Slot(constant, (int)ConnectorId.PrimaryOutputColorMap), new Slot(apply, (int)ConnectorId.PrimaryInputColorMap)));
+			Wire(constant, ConnectorId.PrimaryOutputColorMap, apply, ConnectorId.PrimaryInputColorMap);
 			Compute();
 			Assert.Equal(NodeState.Changed, apply.State);
 			Assert.Equal(NodeState.Invalid, split.State);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
 		}
 	}
 }

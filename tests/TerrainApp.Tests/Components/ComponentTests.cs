@@ -16,38 +16,17 @@ namespace TerrainApp.Tests.Components
 	/// Components and custom nodes, as the start registers them and the main window's controller
 	/// and scheduler handle them.
 	/// </summary>
-	public class ComponentTests
+	public class ComponentTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public ComponentTests()
+		/// <summary>
+		/// The node made a component named Noise, as the canvas's menu does.
+		/// </summary>
+		private NodeModel Group(NodeBase node)
 		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
-
-		private Board Document => app.Controller.CurrentBoard;
-
-		private NodeBase Drop(NodeModelId type, float x = 0f, float y = 0f)
-		{
-			NodeBase node = (NodeBase)app.NewNodeData((int)type).GetData(typeof(WorldState).ToString());
-			node.Position = new Point2(x, y);
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private void Connect(NodeBase source, ConnectorId output, NodeBase target, ConnectorId input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(target, (int)input)));
+			List<Shape> selection = new List<Shape> { node };
+			NodeModel model = app.Controller.CreateGroup("Noise", selection);
+			app.Controller.AddToGroup(model, selection);
+			return model;
 		}
 
 		private static NodeBase Source(NodeBase node, ConnectorId input) => (NodeBase)node.FindFirstLink((int)input).Node;
@@ -58,12 +37,10 @@ namespace TerrainApp.Tests.Components
 			NodeBase constant = Drop(NodeModelId.Constant, 0, 0);
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 0);
 			NodeBase size = Drop(NodeModelId.GridSize, 600, 0);
-			Connect(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, size, (ConnectorId)9001);
-			List<Shape> selection = new List<Shape> { perlin };
-			Assert.True(app.Controller.CanGroup(selection));
-			NodeModel model = app.Controller.CreateGroup("Noise", selection);
-			app.Controller.AddToGroup(model, selection);
+			Wire(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, size, (ConnectorId)9001);
+			Assert.True(app.Controller.CanGroup(new List<Shape> { perlin }));
+			NodeModel model = Group(perlin);
 			NodeBase component = (NodeBase)Document.Regions.Single(node => node.Source == model);
 			Assert.DoesNotContain(perlin, Document.Regions);
 			Assert.Equal(new[] { 12001, 12401 }, model.Connectors.Select(connector => connector.Id));
@@ -87,15 +64,12 @@ namespace TerrainApp.Tests.Components
 			app.Controller.MoveSelection(new Point2(300, 300));
 			NodeBase pasted = (NodeBase)Document.Regions.Single(node => node.Source == model && node != component);
 			Assert.NotSame(component.Binding.Graph, pasted.Binding.Graph);
-			Connect(constant, ConnectorId.OutputFloatValue0, pasted, (ConnectorId)12001);
+			Wire(constant, ConnectorId.OutputFloatValue0, pasted, (ConnectorId)12001);
 			Compute();
 			Assert.Equal(NodeState.Changed, pasted.State);
 			// Saved and opened, the document has its component and the component's nodes.
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
-			app.SetDocument(opened, path);
+			Board opened = SaveAndOpen();
+			app.SetDocument(opened, null);
 			ComponentNodeModel openedModel = Assert.IsType<ComponentNodeModel>(opened.ChildBoards.Single());
 			Assert.Equal("Noise", openedModel.Name);
 			Assert.Equal(2, opened.Regions.Count(node => node.Source == openedModel));
@@ -117,7 +91,7 @@ namespace TerrainApp.Tests.Components
 			app.GraphView.SetDocument(inner);
 			NodeBase input = Drop(NodeModelId.CustomNodeTerrainEntry, 0, 100);
 			NodeBase output = Drop(NodeModelId.CustomNodeTerrainExit, 400, 100);
-			Connect(input, ConnectorId.PrimaryOutputTerrain, output, ConnectorId.PrimaryInputTerrain);
+			Wire(input, ConnectorId.PrimaryOutputTerrain, output, ConnectorId.PrimaryInputTerrain);
 			Drop(NodeModelId.CustomNodeFloatParameter, 0, 300);
 			// A parameter of the component is renamed with its connector, with undo.
 			NodeBase strength = (NodeBase)inner.Regions.Single(node => ((NodeBase)node).NodeData is FractalNode fractal && fractal.Connector != ConnectorId.None);
@@ -139,15 +113,12 @@ namespace TerrainApp.Tests.Components
 			History.Redo();
 			Assert.Equal(new[] { used }, Document.Regions);
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 0, 0);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, used, (ConnectorId)12002);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, used, (ConnectorId)12002);
 			// Its graph is the edited one: the new exit takes the new entry's terrain.
 			WorldState innerExit = ((Board)used.Binding.Graph).Regions.Single(node => ((NodeBase)node).NodeData is ScatterNode exit && exit.Connector == (ConnectorId)12402);
 			Assert.Equal((ConnectorId)12002, ((IConnectorLink)Source((NodeBase)innerExit, ConnectorId.PrimaryInputTerrain).NodeData).Connector);
 			// Saved and opened, the document has the custom node with its graph.
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			Graph.ColorNode openedModel = Assert.IsType<Graph.ColorNode>(opened.ChildBoards.Single());
 			Assert.Equal("Height", openedModel.Connectors.Single(connector => connector.Id == 12201).Name);
 			Assert.Equal(perlin.Source.Int32_0, Source((NodeBase)opened.Regions.Single(node => node.Source == openedModel), (ConnectorId)12002).Source.Int32_0);
@@ -156,9 +127,7 @@ namespace TerrainApp.Tests.Components
 		[Fact]
 		public void AComponentNodeIsPastedIntoAnotherDocument()
 		{
-			List<Shape> selection = new List<Shape> { Drop(NodeModelId.PerlinNoiseGenerator) };
-			NodeModel model = app.Controller.CreateGroup("Noise", selection);
-			app.Controller.AddToGroup(model, selection);
+			NodeModel model = Group(Drop(NodeModelId.PerlinNoiseGenerator));
 			app.Controller.Selection = Document.Regions.Single();
 			app.Controller.ResetSelection();
 			app.SetDocument(new Board(), null);
@@ -167,10 +136,7 @@ namespace TerrainApp.Tests.Components
 			Assert.Equal(new[] { model }, Document.ChildBoards);
 			Compute();
 			Assert.Equal(NodeState.Changed, pasted.State);
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			Assert.Equal("Noise", opened.ChildBoards.Single().Name);
 		}
 
@@ -184,32 +150,27 @@ namespace TerrainApp.Tests.Components
 		{
 			NodeBase constant = Drop(NodeModelId.Constant, 0, 0);
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 0);
-			Connect(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, Drop(NodeModelId.GridSize, 600, 0), (ConnectorId)9001);
-			List<Shape> selection = new List<Shape> { perlin };
-			NodeModel model = app.Controller.CreateGroup("Noise", selection);
-			app.Controller.AddToGroup(model, selection);
+			Wire(constant, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, Drop(NodeModelId.GridSize, 600, 0), (ConnectorId)9001);
+			NodeModel model = Group(perlin);
 			app.Controller.Selection = Document.Regions.Single(node => node.Source == model);
 			app.Controller.ResetSelection();
 			app.Controller.MoveSelection(new Point2(300, 300));
 			NodeBase component = (NodeBase)Document.Regions.Last(node => node.Source == model);
 			Compute();
 			Assert.NotEqual(NodeState.Changed, component.State);
-			Connect(constant, ConnectorId.OutputFloatValue0, component, (ConnectorId)12001);
+			Wire(constant, ConnectorId.OutputFloatValue0, component, (ConnectorId)12001);
 			Compute();
 			Assert.Equal(NodeState.Changed, component.State);
 			app.Controller.CreateCustomNode(new Point2(300, 300));
 			NodeBase custom = (NodeBase)Document.Regions.Single(node => node.Source is Graph.ColorNode);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, custom, (ConnectorId)12001);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, custom, (ConnectorId)12001);
 			app.GraphView.SetDocument(app.Controller.OpenComponentOf(custom));
 			foreach (NodeBase node in new[] { Drop(NodeModelId.CustomNodeTerrainEntry), Drop(NodeModelId.CustomNodeTerrainExit) })
 			{
-				IExportExecution controller = app.GraphEditor.GetExecution(node);
 				IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
 				settings.CopyFrom(node.NodeData);
-				controller.BeginEdit();
-				controller.OnParameterChanged(settings);
-				controller.EndEdit();
+				Edit(node, () => Controller(node).OnParameterChanged(settings));
 			}
 			app.GraphView.SetDocument(app.Controller.CloseComponent());
 			Compute();
@@ -246,13 +207,11 @@ namespace TerrainApp.Tests.Components
 			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator, 300, 200);
 			NodeBase right = Drop(NodeModelId.GridSize, 600, 100);
 			NodeBase below = Drop(NodeModelId.GridSize, 600, 500);
-			Connect(lower, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainHeight);
-			Connect(upper, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, below, (ConnectorId)9001);
-			Connect(perlin, ConnectorId.PrimaryOutputTerrain, right, (ConnectorId)9001);
-			List<Shape> selection = new List<Shape> { perlin };
-			NodeModel model = app.Controller.CreateGroup("Noise", selection);
-			app.Controller.AddToGroup(model, selection);
+			Wire(lower, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainHeight);
+			Wire(upper, ConnectorId.OutputFloatValue0, perlin, ConnectorId.TerrainWidth);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, below, (ConnectorId)9001);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, right, (ConnectorId)9001);
+			NodeModel model = Group(perlin);
 			NodeBase component = (NodeBase)Document.Regions.Single(node => node.Source == model);
 			Assert.Equal(new[] { 12001, 12002, 12401 }, model.Connectors.Select(connector => connector.Id));
 			Assert.Equal(upper, Source(component, (ConnectorId)12001));

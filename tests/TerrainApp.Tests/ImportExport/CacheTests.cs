@@ -22,7 +22,7 @@ namespace TerrainApp.Tests.ImportExport
 			NodeBase node = Drop(NodeModelId.ImportTerrain);
 			app.Scheduler.TaskStarted = (task, taskNode, kind, subpart) => tasks.Add(task.GetDescription());
 			Edit<RawImportSettings>(node, settings => settings.FileName = heights);
-			Poll();
+			Compute();
 			// Read from the file, cached, and scaled to the heights from the cache.
 			Assert.Equal(new[] { "Task", "Load from cache" }, tasks);
 			Assert.Single(Directory.GetFiles(GridCacheManager.CacheDirectory, "*.info").Except(before));
@@ -33,7 +33,7 @@ namespace TerrainApp.Tests.ImportExport
 				app.SetDocument(app.Load(document), document);
 				tasks.Clear();
 				app.Scheduler.TaskStarted = (task, taskNode, kind, subpart) => tasks.Add(task.GetDescription());
-				Poll();
+				Compute();
 				Assert.Equal(open == 0 ? new[] { "Load from cache" } : new[] { "Task", "Load from cache" }, tasks);
 				File.SetLastWriteTimeUtc(heights, DateTime.UtcNow.AddMinutes(1));
 			}
@@ -108,7 +108,7 @@ namespace TerrainApp.Tests.ImportExport
 			// An entry used is saved again once it goes idle.
 			File.Delete(newInfo);
 			GridCacheManager.LoadGridCaches("new", GridOperations.CreateSubpartCoveringEntireGrid(GridOperations.CreateTerrain(64, 32)), new List<GridHandle> { GridOperations.CreateTerrain(64, 32) }, 0f, 1f, false, false, 0);
-			Poll();
+			Compute();
 			Assert.True(File.Exists(newInfo));
 		}
 	}

@@ -14,8 +14,8 @@ namespace TerrainApp.Tests.ImportExport
 		[Fact]
 		public void ExportNodeWritesItsInputToAFileAndToTilesWithProgress()
 		{
-			NodeBase single = DropFedByGenerator(NodeModelId.ExportTerrain);
-			NodeBase tiled = DropFedByGenerator(NodeModelId.MultiFileExportTerrain);
+			NodeBase single = DropFed(NodeModelId.ExportTerrain);
+			NodeBase tiled = DropFed(NodeModelId.MultiFileExportTerrain);
 			Assert.True(single.IsPaused && tiled.IsPaused);
 			Edit<HeightmapExportSettings>(single, settings => settings.FileName = At("out/heights.tif"));
 			Edit<TiledHeightmapExportSettings>(tiled, settings =>
@@ -24,15 +24,15 @@ namespace TerrainApp.Tests.ImportExport
 				settings.FileWidth = 512;
 				settings.FileHeight = 512;
 			});
-			var job = (ExportJobBase)app.GraphEditor.GetExecution(single);
+			var job = (ExportJobBase)Controller(single);
 			Assert.Equal("The input to export is not computed.", MainForm.Export(job, value => { }));
-			Poll();
+			Compute();
 			Assert.Equal(NodeState.Changed, single.State);
 			List<float> progress = new List<float>();
 			Assert.Null(MainForm.Export(job, progress.Add));
 			Assert.Equal(1f, progress.Last());
 			Assert.True(Directory.Exists(At("out")));
-			var tiles = (GridExportJob)app.GraphEditor.GetExecution(tiled);
+			var tiles = (GridExportJob)Controller(tiled);
 			List<string> written = new List<string>();
 			tiles.ProgressChanged += written.Add;
 			Assert.Null(MainForm.Export(tiles, progress.Add));
@@ -45,16 +45,16 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			Image("tile_0_0.png", 64, 64);
 			File.WriteAllText(At("mesh.obj"), "v 0 0 0");
-			NodeBase[] imports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Input").Value.Select(entry => Drop((NodeModelId)entry.Node.Int32_0)).ToArray();
+			NodeBase[] imports = DropAll("Input");
 			// Terrain exports are fed by a generator, mask and colour map exports by the imports; the
 			// vector map exports, unfed, wait.
 			NodeBase mask = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportMask);
 			NodeBase colorMap = imports.Single(node => node.Model.Int32_0 == (int)NodeModelId.ImportColorMap);
-			NodeBase[] exports = app.NodeTypesByCategory().Single(category => category.Key.Name == "Output").Value.Select(entry => DropFedByGenerator((NodeModelId)entry.Node.Int32_0)).ToArray();
+			NodeBase[] exports = Category("Output").Select(entry => DropFed((NodeModelId)entry.Node.Int32_0)).ToArray();
 			foreach (NodeBase export in exports)
 			{
-				Link(mask, ConnectorId.PrimaryOutputMask, export, ConnectorId.PrimaryInputMask);
-				Link(colorMap, ConnectorId.PrimaryOutputColorMap, export, ConnectorId.PrimaryInputColorMap);
+				Wire(mask, ConnectorId.PrimaryOutputMask, export, ConnectorId.PrimaryInputMask);
+				Wire(colorMap, ConnectorId.PrimaryOutputColorMap, export, ConnectorId.PrimaryInputColorMap);
 			}
 			Assert.Equal(10, imports.Length);
 			Assert.Equal(9, exports.Length);
@@ -63,15 +63,15 @@ namespace TerrainApp.Tests.ImportExport
 				string name = node.Model.Name;
 				SetFileName(node, At(name.Contains("mesh") ? "mesh.obj" : name.Contains("multi") ? "tile_$x_$y.png" : "tile_0_0.png"));
 			}
-			Poll();
+			Compute();
 			Assert.All(imports.Concat(exports), node => Assert.Equal(node.Model.Name.Contains("vector") ? NodeState.Invalid : NodeState.Changed, node.State));
-			Assert.All(exports.Where(node => !node.Model.Name.Contains("vector")), node => Assert.True(((ExportJobBase)app.GraphEditor.GetExecution(node)).IsExporting));
+			Assert.All(exports.Where(node => !node.Model.Name.Contains("vector")), node => Assert.True(((ExportJobBase)Controller(node)).IsExporting));
 			string document = At("document.graph");
 			app.Save(document);
 			app.SetDocument(app.Load(document), document);
-			Poll();
-			Assert.Equal(10 + 9 * 2, app.Controller.CurrentBoard.Regions.Count);
-			Assert.All(app.Controller.CurrentBoard.Regions.Cast<NodeBase>(), node => Assert.Equal(node.Model.Name.Contains("vector") ? NodeState.Invalid : NodeState.Changed, node.State));
+			Compute();
+			Assert.Equal(10 + 9 * 2, Document.Regions.Count);
+			Assert.All(Document.Regions.Cast<NodeBase>(), node => Assert.Equal(node.Model.Name.Contains("vector") ? NodeState.Invalid : NodeState.Changed, node.State));
 		}
 
 		// The export refuses a name that is no file's, a folder it can't make or find, an extension
@@ -85,10 +85,10 @@ namespace TerrainApp.Tests.ImportExport
 		public void ExportRefusesAPathItCantWrite(NodeModelId type, string file, string problem)
 		{
 			File.WriteAllText(At("a file"), "");
-			NodeBase node = DropFedByGenerator(type);
+			NodeBase node = DropFed(type);
 			SetFileName(node, file == ".." ? file : At(file));
-			Poll();
-			Assert.Contains(problem, MainForm.Export((ExportJobBase)app.GraphEditor.GetExecution(node), value => { }));
+			Compute();
+			Assert.Contains(problem, MainForm.Export((ExportJobBase)Controller(node), value => { }));
 		}
 	}
 }

@@ -1,31 +1,23 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using App.Diagram;
-using Core;
-using NodeAssembly.Data.Nodes;
 using TerrainNodes;
 using NodeBase = TerrainNodes.NodeBase;
 
 namespace TerrainApp.Tests.ImportExport
 {
 	/// <summary>
-	/// The program as the start makes it, with a new document and a folder of files made for the
-	/// try: the import and export nodes dropped, edited and computed as the user does it.
+	/// The import and export nodes' jobs, with a folder of files made for the try.
 	/// </summary>
-	public abstract class FileJobs : IDisposable
+	public abstract class FileJobs : NodeJobs, IDisposable
 	{
-		protected readonly MainForm app = TestApp.Start();
-
 		protected readonly string folder = Path.Combine(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
 
 		protected FileJobs()
 		{
-			app.SetDocument(new Board(), null);
 			Directory.CreateDirectory(folder);
 		}
 
@@ -33,51 +25,6 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			app.SetDocument(new Board(), null);
 			Directory.Delete(folder, true);
-		}
-
-		/// <summary>
-		/// The scheduler's work and the watchers' and cache's expiry, as the registry's timer does it.
-		/// </summary>
-		protected static void Poll()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		protected NodeBase Drop(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		protected NodeBase DropFedByGenerator(NodeModelId type)
-		{
-			NodeBase node = Drop(type);
-			NodeBase generator = Drop(NodeModelId.PerlinNoiseGenerator);
-			Link(generator, ConnectorId.PrimaryOutputTerrain, node, ConnectorId.PrimaryInputTerrain);
-			return node;
-		}
-
-		protected void Link(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
-		}
-
-		/// <summary>
-		/// An edit in the node's editor: one undoable step.
-		/// </summary>
-		protected void Edit<T>(NodeBase node, Action<T> change) where T : IGraphNode, new()
-		{
-			IExportExecution controller = app.GraphEditor.GetExecution(node);
-			T settings = new T();
-			settings.CopyFrom(node.NodeData);
-			change(settings);
-			controller.BeginEdit();
-			controller.OnParameterChanged(settings);
-			controller.EndEdit();
 		}
 
 		/// <summary>
@@ -95,7 +42,7 @@ namespace TerrainApp.Tests.ImportExport
 			{
 				((IFileSettings)settings).FileName = path;
 			}
-			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+			Controller(node).OnParameterChanged(settings);
 		}
 
 		protected string At(string name) => Path.Combine(folder, name);
@@ -110,10 +57,8 @@ namespace TerrainApp.Tests.ImportExport
 		}
 
 		/// <summary>
-		/// The node's editor, and what it shows is wrong with the node.
+		/// What the node's editor shows is wrong with the node.
 		/// </summary>
-		protected Control OpenEditor(NodeBase node) => (Control)app.GraphEditor.GetExecution(node).CreateControl(null, false);
-
 		protected static string Problems(Control editor) => editor.Controls["Problems"].Text;
 	}
 }

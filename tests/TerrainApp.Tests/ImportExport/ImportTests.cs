@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Core;
 using NodeAssembly.Data.Nodes;
 using TerrainNodes;
 using Xunit;
@@ -17,28 +15,28 @@ namespace TerrainApp.Tests.ImportExport
 		public void ImportNodeReadsItsFileShowsWhatIsWrongIsUndoneAndSavedWithIt()
 		{
 			NodeBase node = Drop(NodeModelId.ImportTerrain);
-			Control editor = OpenEditor(node);
+			Control editor = Editor(node);
 			Assert.Equal("Terrain import file name is empty", Problems(editor));
 			Edit<RawImportSettings>(node, settings => settings.FileName = At("heights.png"));
-			Poll();
+			Compute();
 			Assert.EndsWith("heights.png does not exist or can't be read.", Problems(editor));
 			Image("heights.png", 64, 32);
 			Edit<RawImportSettings>(node, settings => settings.FileName = At("heights.png"));
-			Poll();
+			Compute();
 			Assert.Equal(NodeState.Changed, node.State);
 			Assert.Contains("Terrain: 64 x 32", node.Tooltip);
 			// A file that goes is reported again when the editor opens.
 			File.Move(At("heights.png"), At("moved.png"));
-			Assert.EndsWith("heights.png does not exist or can't be read.", Problems(OpenEditor(node)));
-			ServiceLocator.Resolve<ns1.CommandExecutor>().Undo();
+			Assert.EndsWith("heights.png does not exist or can't be read.", Problems(Editor(node)));
+			History.Undo();
 			Assert.Equal(At("heights.png"), ((RawImportSettings)node.NodeData).FileName);
-			ServiceLocator.Resolve<ns1.CommandExecutor>().Redo();
+			History.Redo();
 			Edit<RawImportSettings>(node, settings => settings.FileName = At("moved.png"));
 			string document = At("document.graph");
 			app.Save(document);
 			app.SetDocument(app.Load(document), document);
-			Poll();
-			NodeBase opened = (NodeBase)app.Controller.CurrentBoard.Regions.Single();
+			Compute();
+			NodeBase opened = (NodeBase)Document.Regions.Single();
 			Assert.Equal(At("moved.png"), ((RawImportSettings)opened.NodeData).FileName);
 			Assert.Contains("Terrain: 64 x 32", opened.Tooltip);
 		}
@@ -48,12 +46,12 @@ namespace TerrainApp.Tests.ImportExport
 		{
 			NodeBase node = Drop(NodeModelId.ImportTerrain);
 			Edit<RawImportSettings>(node, settings => settings.FileName = Image("heights.png", 64, 32));
-			Poll();
+			Compute();
 			File.Copy(Image("wider.png", 128, 32), At("heights.png"), true);
 			for (int i = 0; i < 100 && !node.Tooltip.Contains("Terrain: 128 x 32"); i++)
 			{
 				System.Threading.Thread.Sleep(20);
-				Poll();
+				Compute();
 			}
 			Assert.Contains("Terrain: 128 x 32", node.Tooltip);
 		}
@@ -77,12 +75,12 @@ namespace TerrainApp.Tests.ImportExport
 			Image("tile_1_0.png", 32, 64);
 			Image("tile_2_0.png", 64, 64);
 			NodeBase node = Drop(type);
-			Control editor = OpenEditor(node);
+			Control editor = Editor(node);
 			if (file != null)
 			{
 				SetFileName(node, At(file));
 			}
-			Poll();
+			Compute();
 			Assert.EndsWith(problem, Problems(editor));
 			Assert.NotEqual(NodeState.Changed, node.State);
 		}
@@ -102,7 +100,7 @@ namespace TerrainApp.Tests.ImportExport
 			}
 			NodeBase node = Drop(NodeModelId.ImportMultiFilesTerrain);
 			Edit<RawImportSettings>(node, settings => settings.FileName = At("tile_$x_$y.png"));
-			Poll();
+			Compute();
 			Assert.Contains("Terrain: " + size, node.Tooltip);
 		}
 	}

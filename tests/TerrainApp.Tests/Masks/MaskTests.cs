@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using App.Diagram;
-using Core;
 using NodeAssembly.Data.Nodes;
 using GridNative;
 using ns1;
@@ -16,43 +15,15 @@ namespace TerrainApp.Tests.Masks
 	/// The mask generators and painted masks, as the start registers them and the main window's
 	/// scheduler computes them through the engine's stand-in.
 	/// </summary>
-	public class MaskTests
+	public class MaskTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public MaskTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private NodeBase Drop(int type)
-		{
-			NodeBase node = (NodeBase)app.NewNodeData(type).GetData(typeof(WorldState).ToString());
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private void Wire(NodeBase from, ConnectorId output, NodeBase to, ConnectorId input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(from, (int)output), new Slot(to, (int)input)));
-		}
-
 		[Fact]
 		public void MaskGeneratorsAreComputedFromTheirTerrainsEditedUndoneAndSaved()
 		{
-			var generators = app.NodeTypesByCategory().Single(category => category.Key.Name == "Mask generation").Value;
-			Assert.Equal(9, generators.Count);
-			NodeBase first = Drop((int)NodeModelId.PerlinNoiseGenerator);
-			NodeBase second = Drop((int)NodeModelId.ConeGenerator);
-			NodeBase[] masks = generators.Select(entry => Drop(entry.Node.Int32_0)).ToArray();
+			NodeBase first = Drop(NodeModelId.PerlinNoiseGenerator);
+			NodeBase second = Drop(NodeModelId.ConeGenerator);
+			NodeBase[] masks = DropAll("Mask generation");
+			Assert.Equal(9, masks.Length);
 			foreach (NodeBase mask in masks)
 			{
 				if (mask.HasConnector(ConnectorId.PrimaryInputTerrain))
@@ -69,32 +40,23 @@ namespace TerrainApp.Tests.Masks
 			Assert.All(masks, mask => Assert.Contains("Mask: 1024 x 1024", mask.Tooltip));
 			// An edit of the angle mask is one undoable step.
 			NodeBase angle = masks.Single(mask => mask.NodeData is AngleLimits);
-			IExportExecution controller = app.GraphEditor.GetExecution(angle);
-			AngleLimits settings = new AngleLimits();
-			settings.CopyFrom(angle.NodeData);
-			controller.BeginEdit();
-			settings.MinimumAngle = 0.5f;
-			controller.OnParameterChanged(settings);
-			Assert.Equal(NodeState.Outdated, angle.State);
-			controller.EndEdit();
+			Edit<AngleLimits>(angle, settings => settings.MinimumAngle = 0.5f, () => Assert.Equal(NodeState.Outdated, angle.State));
 			Compute();
 			Assert.Equal(NodeState.Changed, angle.State);
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			History.Undo();
 			Assert.Equal(0f, ((AngleLimits)angle.NodeData).MinimumAngle);
-			ServiceLocator.Resolve<CommandExecutor>().Redo();
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			History.Redo();
+			Board opened = SaveAndOpen();
 			Assert.Equal(11, opened.Regions.Count);
 			Assert.Equal(0.5f, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<AngleLimits>().Single().MinimumAngle);
 		}
+
 		[Fact]
 		public void ACurveTurnsIntoPointsAndBackIntoSamplesThroughItsNodeWithUndo()
 		{
-			NodeBase node = Drop((int)NodeModelId.CircularSymmetryMaskGenerator);
+			NodeBase node = Drop(NodeModelId.CircularSymmetryMaskGenerator);
 			Compute();
-			IRampNodeFactory controller = (IRampNodeFactory)app.GraphEditor.GetExecution(node);
+			IRampNodeFactory controller = (IRampNodeFactory)Controller(node);
 			CurveHolder curve = ((IHistogramNode)node.NodeData).CurveData;
 			ICompatibilityCheck samples = curve.Curve;
 			controller.AddIndexedRamp(curve, node, 5);
@@ -102,13 +64,12 @@ namespace TerrainApp.Tests.Masks
 			Assert.Equal(new[] { 0f, 1f }, new[] { points.Points.First().Position.X, points.Points.Last().Position.X });
 			controller.AddDirectionalRamp(curve, CurveMode.Normalized, node);
 			Assert.Equal(1000, Assert.IsType<FloatSeries>(curve.Curve).Values.Length);
-			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
-			history.Undo();
+			History.Undo();
 			Assert.Same(points, curve.Curve);
-			history.Undo();
+			History.Undo();
 			Assert.Same(samples, curve.Curve);
-			history.Redo();
-			history.Redo();
+			History.Redo();
+			History.Redo();
 			Assert.IsType<FloatSeries>(curve.Curve);
 		}
 
@@ -132,30 +93,23 @@ namespace TerrainApp.Tests.Masks
 		[Fact]
 		public void APaintedMaskKeepsItsContentAtANewSizeAndIsClearedUndoably()
 		{
-			NodeBase painted = Drop((int)NodeModelId.PaintedMask);
+			NodeBase painted = Drop(NodeModelId.PaintedMask);
 			Compute();
 			MaskReference mask = (MaskReference)painted.NodeData;
 			GridHandle original = mask.Grid;
-			IExportExecution controller = app.GraphEditor.GetExecution(painted);
-			MaskReference settings = new MaskReference();
-			settings.CopyFrom(mask);
-			controller.BeginEdit();
-			((GridModifierBase)settings).Column = 512;
-			controller.OnParameterChanged(settings);
-			controller.EndEdit();
+			Edit<MaskReference>(painted, settings => ((GridModifierBase)settings).Column = 512);
 			Compute();
 			Assert.Equal(512, GridOperations.GetGridWidth(mask.Grid));
 			Assert.Contains("Mask: 512 x 1024", painted.Tooltip);
-			CommandExecutor history = ServiceLocator.Resolve<CommandExecutor>();
-			history.Undo();
+			History.Undo();
 			Compute();
 			Assert.Equal(original, mask.Grid);
 			Assert.Contains("Mask: 1024 x 1024", painted.Tooltip);
 			// Clearing the mask to 1 is one step, which puts the painted grid back when undone.
-			((JobBase)controller).ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)painted, mask, mask, 1f));
+			((JobBase)Controller(painted)).ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)painted, mask, mask, 1f));
 			Assert.Equal(NodeState.Outdated, painted.State);
 			Assert.Equal(1f, GridOperations.GetGridMinValue(mask.Grid));
-			history.Undo();
+			History.Undo();
 			Assert.Equal(original, mask.Grid);
 			Compute();
 			Assert.Equal(NodeState.Changed, painted.State);
@@ -166,7 +120,7 @@ namespace TerrainApp.Tests.Masks
 		[Fact]
 		public void PaintedMasksAreSavedInTheDocumentOrBesideItAndOpenedAgain()
 		{
-			NodeBase painted = Drop((int)NodeModelId.PaintedMask);
+			NodeBase painted = Drop(NodeModelId.PaintedMask);
 			Compute();
 			Assert.Equal(NodeState.Changed, painted.State);
 			MaskReference mask = (MaskReference)painted.NodeData;
@@ -202,7 +156,7 @@ namespace TerrainApp.Tests.Masks
 			Assert.True(inFiles.Grid.IsValid);
 			// Its slot stays its own once the old document, whose mask had the same, is closed.
 			app.SetDocument(opened, path);
-			NodeBase added = Drop((int)NodeModelId.PaintedMask);
+			NodeBase added = Drop(NodeModelId.PaintedMask);
 			Compute();
 			Assert.NotEqual(inFiles.Column, ((MaskReference)added.NodeData).Column);
 			Directory.Delete(folder, true);

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using App.Diagram;
 using Core;
@@ -15,62 +14,29 @@ namespace TerrainApp.Tests.Masks
 	/// The terrain and mask transform nodes, wired to generators as on the canvas and computed by
 	/// the main window's scheduler through the engine's stand-in.
 	/// </summary>
-	public class TransformTests
+	public class TransformTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public TransformTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private NodeBase Drop(int type)
-		{
-			NodeBase node = (NodeBase)app.NewNodeData(type).GetData(typeof(WorldState).ToString());
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
 		private NodeBase[] DropFedBy(string category, int count, NodeBase source, ConnectorId output, ConnectorId input)
 		{
-			var types = app.NodeTypesByCategory().Single(entry => entry.Key.Name == category).Value;
-			Assert.Equal(count, types.Count);
-			NodeBase[] nodes = types.Select(entry => Drop(entry.Node.Int32_0)).ToArray();
+			NodeBase[] nodes = DropAll(category);
+			Assert.Equal(count, nodes.Length);
 			foreach (NodeBase node in nodes)
 			{
-				app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(node, (int)input)));
+				Wire(source, output, node, input);
 				// The warps' other grid inputs (their displacements) are fed the same.
 				foreach (ConnectorModel other in node.InputConnectors.Where(connector => connector.Channel == node.GetConnector((int)input).Channel && !node.ContainsLinks(connector.Id)).ToList())
 				{
-					app.Controller.SelectPort(new SlotPair(new Slot(source, (int)output), new Slot(node, other.Id)));
+					Wire(source, output, node, (ConnectorId)other.Id);
 				}
 			}
 			return nodes;
 		}
 
-		private static void Edit<T>(IExportExecution controller, System.Action<T> change) where T : IGraphNode, new()
-		{
-			T settings = new T();
-			settings.CopyFrom(controller.Node.NodeData);
-			controller.BeginEdit();
-			change(settings);
-			controller.OnParameterChanged(settings);
-			controller.EndEdit();
-		}
-
 		[Fact]
 		public void TransformNodesComputeFromTheirGeneratorAndAreEditedUndoneAndSaved()
 		{
-			NodeBase[] terrains = DropFedBy("Terrain transformation", 13, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain);
-			NodeBase[] masks = DropFedBy("Mask transformation", 16, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask);
+			NodeBase[] terrains = DropFedBy("Terrain transformation", 13, Drop(NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain);
+			NodeBase[] masks = DropFedBy("Mask transformation", 16, Drop(NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask);
 			Compute();
 			Assert.All(terrains.Concat(masks), node => Assert.Equal(NodeState.Changed, node.State));
 			Assert.All(terrains, node => Assert.Contains("Terrain: ", node.Tooltip));
@@ -78,25 +44,22 @@ namespace TerrainApp.Tests.Masks
 			// Crop keeps 50 % of each side by default.
 			Assert.Equal(2, terrains.Concat(masks).Count(node => node.Tooltip.Contains(": 512 x 512")));
 			NodeBase resize = terrains.Single(node => node.NodeData is GridNode);
-			Edit<GridNode>(app.GraphEditor.GetExecution(resize), settings => settings.Width = 256);
+			Edit<GridNode>(resize, settings => settings.Width = 256);
 			Compute();
 			Assert.Contains("Terrain: 256 x 256", resize.Tooltip);
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			History.Undo();
 			Compute();
 			Assert.Contains("Terrain: 1024 x 1024", resize.Tooltip);
-			ServiceLocator.Resolve<CommandExecutor>().Redo();
+			History.Redo();
 			// The height curve's edit is one step too: its changed span of samples with the settings.
 			NodeBase curve = terrains.Single(node => node.NodeData is HistogramNode2);
-			Edit<HistogramNode2>(app.GraphEditor.GetExecution(curve), settings => ((FloatSeries)settings.Curve.Data).Values[500] = 0.25f);
+			Edit<HistogramNode2>(curve, settings => ((FloatSeries)settings.Curve.Data).Values[500] = 0.25f);
 			Compute();
 			Assert.Equal(NodeState.Changed, curve.State);
 			Assert.Equal(0.25f, ((FloatSeries)((HistogramNode2)curve.NodeData).Curve.Data).Values[500]);
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
+			History.Undo();
 			Assert.Equal(500 / 999f, ((FloatSeries)((HistogramNode2)curve.NodeData).Curve.Data).Values[500]);
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			Assert.Equal(31, opened.Regions.Count);
 			Assert.Equal(256, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<GridNode>().Single(settings => settings.Width != 1024).Width);
 		}
@@ -107,8 +70,9 @@ namespace TerrainApp.Tests.Masks
 		[InlineData(4, "Mask: 16 x 16")]
 		public void ANewSizeIsKeptWithinTheGridBounds(int width, string size)
 		{
-			NodeBase resize = DropFedBy("Mask transformation", 16, Drop((int)NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, ConnectorId.PrimaryInputMask).Single(node => node.NodeData is GridNode);
-			Edit<GridNode>(app.GraphEditor.GetExecution(resize), settings => settings.Width = width);
+			NodeBase resize = Drop(NodeModelId.ChangeMaskSize);
+			Wire(Drop(NodeModelId.DiskGenerator), ConnectorId.PrimaryOutputMask, resize, ConnectorId.PrimaryInputMask);
+			Edit<GridNode>(resize, settings => settings.Width = width);
 			Compute();
 			Assert.Contains(size, resize.Tooltip);
 		}
@@ -118,15 +82,14 @@ namespace TerrainApp.Tests.Masks
 		[Fact]
 		public void TheTransformScalesAboutTheCentreAndTranslatesByHalfGrids()
 		{
-			NodeBase transform = DropFedBy("Terrain transformation", 13, Drop((int)NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain).Single(node => node.NodeData is ValueCurveNode);
+			NodeBase transform = DropFedBy("Terrain transformation", 13, Drop(NodeModelId.PerlinNoiseGenerator), ConnectorId.PrimaryOutputTerrain, ConnectorId.PrimaryInputTerrain).Single(node => node.NodeData is ValueCurveNode);
 			Compute();
-			TransformNode controller = (TransformNode)app.GraphEditor.GetExecution(transform);
-			Edit<ValueCurveNode>(controller, settings =>
+			Edit<ValueCurveNode>(transform, settings =>
 			{
 				settings.ScaleX = 2f;
 				settings.OffsetX = 0.5f;
 			});
-			GridTransform t = controller.BuildTransformMatrix();
+			GridTransform t = ((TransformNode)Controller(transform)).BuildTransformMatrix();
 			Point2 Apply(float x, float y) => new Point2(t.M11 * x + t.M12 * y + t.M31, t.M21 * x + t.M22 * y + t.M32);
 			Assert.Equal(new Point2(767.5f, 511.5f), Apply(511.5f, 511.5f));
 			Assert.Equal(new Point2(-255.5f, 0f), Apply(0f, 0f));

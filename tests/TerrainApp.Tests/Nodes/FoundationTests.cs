@@ -1,4 +1,3 @@
-using System;
 using Core;
 using ns1;
 using Xunit;

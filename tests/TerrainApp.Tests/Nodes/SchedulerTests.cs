@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using App.Diagram;
 using Core;
 using NodeAssembly.Data.Nodes;
 using TerrainNodes;
@@ -16,42 +15,24 @@ namespace TerrainApp.Tests.Nodes
 	/// The rules the generators' job rests on: which node the scheduler computes first, stale
 	/// tasks, the node states, the limits of the parameters and a node's saved state.
 	/// </summary>
-	public class SchedulerTests
+	public class SchedulerTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
 		private readonly List<NodeBase> started = new List<NodeBase>();
 
 		public SchedulerTests()
 		{
-			app.SetDocument(new Board(), null);
 			app.Scheduler.TaskStarted = (task, node, kind, subpart) => started.Add(node);
-		}
-
-		private static void Poll(int times = 100)
-		{
-			for (int i = 0; i < times; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private NodeBase Add(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
-			app.Controller.RemoveNode(node);
-			return node;
 		}
 
 		[Fact]
 		public void SelectedNodesComputeFirstThenRequiredOnesThenPausedOnes()
 		{
-			NodeBase paused = Add(NodeModelId.PerlinNoiseGenerator);
-			NodeBase required = Add(NodeModelId.ConeGenerator);
-			NodeBase selected = Add(NodeModelId.HalfSphereGenerator);
+			NodeBase paused = Drop(NodeModelId.PerlinNoiseGenerator);
+			NodeBase required = Drop(NodeModelId.ConeGenerator);
+			NodeBase selected = Drop(NodeModelId.HalfSphereGenerator);
 			paused.IsPaused = true;
 			selected.IsMarked = true;
-			Poll();
+			Compute();
 			Assert.Equal(new[] { selected, required, paused }, started);
 		}
 
@@ -60,21 +41,21 @@ namespace TerrainApp.Tests.Nodes
 		{
 			NodeState atStart = NodeState.None;
 			app.Scheduler.TaskStarted = (task, node, kind, subpart) => atStart = node.State;
-			NodeBase node = Add(NodeModelId.ConstantElevationGenerator);
+			NodeBase node = Drop(NodeModelId.ConstantElevationGenerator);
 			Assert.Equal(NodeState.Outdated, node.State);
-			Poll(1);
+			Compute(1);
 			Assert.Equal(NodeState.Pending, atStart);
 			Assert.Equal(NodeState.Changed, node.State);
 			bool cancelled = false;
 			app.Scheduler.TaskAdded = task => ((GridTaskBase)task).Cancelled += delegate { cancelled = true; };
 			ElevationModifier settings = new ElevationModifier { Weight = 25f };
-			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
-			Poll(1);
+			Controller(node).OnParameterChanged(settings);
+			Compute(1);
 			Assert.Equal(NodeState.Changed, node.State);
 			settings.Weight = 50f;
-			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
+			Controller(node).OnParameterChanged(settings);
 			Assert.Equal(NodeState.Outdated, node.State);
-			Poll(1);
+			Compute(1);
 			Assert.True(cancelled);
 			Assert.Equal(NodeState.Changed, node.State);
 		}
@@ -86,12 +67,12 @@ namespace TerrainApp.Tests.Nodes
 		[Fact]
 		public void ANodeSwitchedOffOrOnComputesAgain()
 		{
-			NodeBase node = Add(NodeModelId.ConeGenerator);
-			Poll();
+			NodeBase node = Drop(NodeModelId.ConeGenerator);
+			Compute();
 			app.Controller.Deselect(node);
-			Poll();
+			Compute();
 			app.Controller.Select(node);
-			Poll();
+			Compute();
 			Assert.Equal(new[] { node, node, node }, started);
 			Assert.Equal(NodeState.Changed, node.State);
 		}
@@ -109,9 +90,9 @@ namespace TerrainApp.Tests.Nodes
 		[InlineData("Width", 100000, "GridWidth", 8192)]
 		public void ParametersAreKeptWithinTheirRanges(string setting, object value, string parameter, object expected)
 		{
-			NodeBase node = Add(NodeModelId.PerlinNoiseGenerator);
+			NodeBase node = Drop(NodeModelId.PerlinNoiseGenerator);
 			Array.Find(node.NodeData.GetType().GetProperties(), property => ((DisplayNameAttribute)Attribute.GetCustomAttribute(property, typeof(DisplayNameAttribute)))?.DisplayName == setting).SetValue(node.NodeData, value);
-			object controller = app.GraphEditor.GetExecution(node);
+			object controller = Controller(node);
 			Assert.Equal(expected, controller.GetType().GetProperty(parameter).GetValue(controller));
 		}
 
@@ -122,7 +103,7 @@ namespace TerrainApp.Tests.Nodes
 		[Fact]
 		public void NodeStateIsSavedAndLoaded()
 		{
-			ActivatedNode<ComplexPlaneSettings> node = (ActivatedNode<ComplexPlaneSettings>)Add(NodeModelId.MandelbrotGenerator);
+			ActivatedNode<ComplexPlaneSettings> node = (ActivatedNode<ComplexPlaneSettings>)Drop(NodeModelId.MandelbrotGenerator);
 			node.Instance.Column = 77;
 			((GridModifierBase)node.Instance).Column = 2048;
 			node.Instance.YMax = 0.25f;

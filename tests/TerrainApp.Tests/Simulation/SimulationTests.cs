@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using System.IO;
 using App.Diagram;
-using Core;
 using GridNative;
 using NodeAssembly.Data.Nodes;
-using ns1;
 using TerrainNodes;
 using Xunit;
 using NodeBase = TerrainNodes.NodeBase;
@@ -16,47 +13,9 @@ namespace TerrainApp.Tests.Simulation
 	/// The erosion and simulation nodes, as the start registers them and the main window's
 	/// scheduler computes them through the engine's stand-in.
 	/// </summary>
-	public class SimulationTests
+	public class SimulationTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public SimulationTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static void Poll(int times = 100)
-		{
-			for (int i = 0; i < times; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
-		}
-
-		private NodeBase Add(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private void Link(NodeBase source, NodeBase target, ConnectorId input)
-		{
-			app.Controller.SelectPort(new SlotPair(new Slot(source, (int)ConnectorId.PrimaryOutputTerrain), new Slot(target, (int)input)));
-		}
-
-		/// <summary>
-		/// A node of the type wired to a constant elevation generator.
-		/// </summary>
-		private NodeBase AfterGenerator(NodeModelId type)
-		{
-			NodeBase generator = Add(NodeModelId.ConstantElevationGenerator);
-			NodeBase node = Add(type);
-			Link(generator, node, ConnectorId.PrimaryInputTerrain);
-			return node;
-		}
-
-		private ErosionNodeBase Simulation(NodeBase node) => (ErosionNodeBase)app.GraphEditor.GetExecution(node);
+		private ErosionNodeBase Simulation(NodeBase node) => (ErosionNodeBase)Controller(node);
 
 		private float Iterations(NodeBase node) => GridOperations.GetGridAverageFutureIterationCount(Simulation(node).WorkGrid);
 
@@ -71,11 +30,11 @@ namespace TerrainApp.Tests.Simulation
 		public void NodeAfterAGeneratorRunsACoarsePassThenItsIterationsAndShowsItsCost(NodeModelId type, float cellCost, int iterations)
 		{
 			// Dropped before it is wired, the node waits for a terrain to erode.
-			NodeBase generator = Add(NodeModelId.ConstantElevationGenerator);
-			NodeBase node = Add(type);
-			Poll();
+			NodeBase generator = Drop(NodeModelId.ConstantElevationGenerator);
+			NodeBase node = Drop(type);
+			Compute();
 			Assert.Equal(NodeState.UpToDate, node.State);
-			Link(generator, node, ConnectorId.PrimaryInputTerrain);
+			Wire(generator, ConnectorId.PrimaryOutputTerrain, node, ConnectorId.PrimaryInputTerrain);
 			List<float> passes = new List<float>();
 			app.Scheduler.TaskStarted = (task, started, kind, subpart) =>
 			{
@@ -84,7 +43,7 @@ namespace TerrainApp.Tests.Simulation
 					((GridTaskBase)task).Completed += delegate { passes.Add(Iterations(node)); };
 				}
 			};
-			Poll();
+			Compute();
 			Assert.Equal(new[] { 0f, iterations }, passes);
 			Assert.Equal(NodeState.Changed, node.State);
 			Assert.Equal(cellCost * 1024 * 1024, node.Estimate.Cost);
@@ -97,52 +56,45 @@ namespace TerrainApp.Tests.Simulation
 		[Fact]
 		public void ParameterChangeRestartsTheNodeAndIsUndoneRedoneAndSaved()
 		{
-			NodeBase rock = AfterGenerator(NodeModelId.RockErosion);
-			Poll();
-			IExportExecution controller = app.GraphEditor.GetExecution(rock);
-			ThermalErosionSettings settings = new ThermalErosionSettings();
-			settings.CopyFrom(rock.NodeData);
-			controller.BeginEdit();
-			settings.IterationsCount = 40;
-			controller.OnParameterChanged(settings);
-			Assert.Equal(NodeState.Outdated, rock.State);
-			Assert.Equal(0f, Completion(rock));
-			controller.EndEdit();
-			Poll();
+			NodeBase rock = DropFed(NodeModelId.RockErosion);
+			Compute();
+			Edit<ThermalErosionSettings>(rock, settings => settings.IterationsCount = 40, () =>
+			{
+				Assert.Equal(NodeState.Outdated, rock.State);
+				Assert.Equal(0f, Completion(rock));
+			});
+			Compute();
 			Assert.Equal(40f, Iterations(rock));
-			ServiceLocator.Resolve<CommandExecutor>().Undo();
-			Poll();
+			History.Undo();
+			Compute();
 			Assert.Equal(500f, Iterations(rock));
-			ServiceLocator.Resolve<CommandExecutor>().Redo();
-			Poll();
+			History.Redo();
+			Compute();
 			Assert.Equal(40f, Iterations(rock));
-			string path = Path.GetTempFileName();
-			app.Save(path);
-			Board opened = app.Load(path);
-			File.Delete(path);
+			Board opened = SaveAndOpen();
 			Assert.Equal(40, ((ThermalErosionSettings)((NodeBase)opened.Regions[1]).NodeData).IterationsCount);
 		}
 
 		[Fact]
 		public void SuspendedNodeShowsOnlyCoarsePassesOfItsSettingsUntilResumed()
 		{
-			NodeBase generator = Add(NodeModelId.ConstantElevationGenerator);
-			NodeBase node = Add(NodeModelId.HydraulicErosion);
+			NodeBase generator = Drop(NodeModelId.ConstantElevationGenerator);
+			NodeBase node = Drop(NodeModelId.HydraulicErosion);
 			Simulation(node).Suspend();
-			Link(generator, node, ConnectorId.PrimaryInputTerrain);
-			Poll();
+			Wire(generator, ConnectorId.PrimaryOutputTerrain, node, ConnectorId.PrimaryInputTerrain);
+			Compute();
 			Assert.Equal(NodeState.Changed, node.State);
 			Assert.Equal(1f, Completion(node));
 			Assert.Equal(0f, Iterations(node));
 			// The coarse pass weighs a tenth of the cost, the iterations the rest.
 			Assert.Equal(0.1f * node.Estimate.Cost, node.Estimate.AdjustedCost);
 			// New settings show at once as a coarse pass of them.
-			app.GraphEditor.GetExecution(node).OnParameterChanged(new RainErosionSettings { IterationsCount = 40 });
-			Poll();
+			Controller(node).OnParameterChanged(new RainErosionSettings { IterationsCount = 40 });
+			Compute();
 			Assert.Equal(1f, Completion(node));
 			Assert.Equal(0f, Iterations(node));
 			Simulation(node).Resume();
-			Poll();
+			Compute();
 			Assert.Equal(40f, Iterations(node));
 			Assert.Equal(node.Estimate.Cost, node.Estimate.AdjustedCost);
 		}
@@ -156,30 +108,30 @@ namespace TerrainApp.Tests.Simulation
 		[InlineData(NodeModelId.SedimentalSmoothing, "IterationCount", 2000, 1024)]
 		public void IterationsKeepToTheNodesWindow(NodeModelId type, string setting, int value, int iterations)
 		{
-			NodeBase node = AfterGenerator(type);
+			NodeBase node = DropFed(type);
 			IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
 			settings.GetType().GetProperty(setting).SetValue(settings, value);
-			app.GraphEditor.GetExecution(node).OnParameterChanged(settings);
-			Poll();
+			Controller(node).OnParameterChanged(settings);
+			Compute();
 			Assert.Equal(iterations, Iterations(node));
 		}
 
 		[Fact]
 		public void InputComputedAgainRefreshesTheSimulationWhileNewSettingsRecreateIt()
 		{
-			NodeBase node = AfterGenerator(NodeModelId.MountainErosion);
-			Poll();
+			NodeBase node = DropFed(NodeModelId.MountainErosion);
+			Compute();
 			NodeBase generator = (NodeBase)node.GetLink(ConnectorId.PrimaryInputTerrain).Node;
 			// The generator computes again under the simulation: its next pass keeps the results
 			// while its iterations start over.
 			(float completion, float iterations) restart = default;
 			app.Scheduler.TaskStarted = (task, started, kind, subpart) => restart = started == node ? (Completion(node), Iterations(node)) : restart;
 			generator.State = NodeState.Pending;
-			Poll();
+			Compute();
 			Assert.Equal((1f, 0f), restart);
 			Assert.Equal(250f, Iterations(node));
 			// New settings recreate it: the results go and the node computes anew.
-			app.GraphEditor.GetExecution(node).OnParameterChanged(new WrinkleFilterSettings { Strength = 0.2f });
+			Controller(node).OnParameterChanged(new WrinkleFilterSettings { Strength = 0.2f });
 			Assert.Equal(NodeState.Outdated, node.State);
 			Assert.Equal(0f, Completion(node));
 		}
@@ -189,15 +141,15 @@ namespace TerrainApp.Tests.Simulation
 		[InlineData(false)]
 		public void ParameterGivenAsGridIsComputedBeforeTheSimulationElseTheConstantServes(bool grid)
 		{
-			NodeBase node = AfterGenerator(NodeModelId.HydraulicErosion);
-			NodeBase evaporation = Add(NodeModelId.DiskGenerator);
+			NodeBase node = DropFed(NodeModelId.HydraulicErosion);
+			NodeBase evaporation = Drop(NodeModelId.DiskGenerator);
 			if (grid)
 			{
-				app.Controller.SelectPort(new SlotPair(new Slot(evaporation, (int)ConnectorId.PrimaryOutputMask), new Slot(node, (int)ConnectorId.EvaporationRate)));
+				Wire(evaporation, ConnectorId.PrimaryOutputMask, node, ConnectorId.EvaporationRate);
 			}
 			bool gridFirst = false;
 			app.Scheduler.TaskStarted = (task, started, kind, subpart) => gridFirst |= started == node && evaporation.State == NodeState.Changed;
-			Poll();
+			Compute();
 			Assert.Equal(grid, gridFirst);
 			Assert.Equal(500f, Iterations(node));
 		}
