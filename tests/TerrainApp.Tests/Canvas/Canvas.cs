@@ -51,7 +51,7 @@ namespace TerrainApp.Tests.Canvas
 			{
 				if (!App.NodeFactory.Contains(type))
 				{
-					App.NodeFactory.Add(new NodeFactoryEntry(NodeType(type), t => new WorldState(t), n => new WorldState(n.Source)));
+					App.NodeFactory.Add(Diagram.DiagramTests.Entry(NodeType(type)));
 				}
 			}
 			App.SetDocument(Board, null);
@@ -69,17 +69,12 @@ namespace TerrainApp.Tests.Canvas
 		private static NodeBase NodeType(int id)
 		{
 			Layout layout = new Layout();
-			return new NodeBase(id, "Type" + id, new List<ConnectorModel>
-			{
-				new ConnectorModel("In", 1, ElementKind.Input, id - 101, new Point2(0f, 0.5f), Toggle.Off),
-				new ConnectorModel("Out", 2, ElementKind.Output, id - 101, new Point2(1f, 0.5f), Toggle.Off),
-				new ConnectorModel("Strength", 3, ElementKind.Horizontal, 9, new Point2(0.5f, 1f), Toggle.Off)
-			}, layout.Size)
-			{
-				GInterface31_0 = layout,
-				GClass185_0 = new ElementVisual("Type" + id, layout.TopRegion, layout.BottomRegion, layout.PreviewRegion, null, 0f, Color.White),
-				Color_0 = Color.Orange
-			};
+			NodeBase type = Diagram.DiagramTests.NodeType(id, id - 101);
+			type.Position = layout.Size;
+			type.GInterface31_0 = layout;
+			type.GClass185_0 = new ElementVisual("Type" + id, layout.TopRegion, layout.BottomRegion, layout.PreviewRegion, null, 0f, Color.White);
+			type.Color_0 = Color.Orange;
+			return type;
 		}
 
 		public WorldState Node(float x, float y, int type = 101)

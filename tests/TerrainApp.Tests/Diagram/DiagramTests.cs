@@ -46,6 +46,9 @@ namespace TerrainApp.Tests.Diagram
 
 		internal static NodeFactoryEntry Entry(NodeBase type) => new NodeFactoryEntry(type, t => new WorldState(t), n => new WorldState(n.Source));
 
+		internal static NodeFactoryEntry ComponentEntry(NodeModel model) =>
+			new NodeFactoryEntry(model, t => new WorldState((NodeModel)t, new Board()), n => new WorldState((NodeModel)n.Source, new Board()));
+
 		internal static SlotPair Wire(WorldState from, WorldState to) => new SlotPair(new Slot(from, 2), new Slot(to, 1));
 
 		private WorldState Add(float x, float y, int type = 1)
@@ -213,8 +216,7 @@ namespace TerrainApp.Tests.Diagram
 		{
 			Board inner = new Board();
 			NodeModel model = new NodeModel(null, 40, "Hills", new List<ConnectorModel>(NodeType(40, 0).Connectors), inner, new Point2(120, 60));
-			NodeFactoryEntry entry = new NodeFactoryEntry(model, t => new WorldState((NodeModel)t, new Board()), n => new WorldState((NodeModel)n.Source, new Board()));
-			factory.Add(entry);
+			factory.Add(ComponentEntry(model));
 			executor.Execute(new CreateComponentNode(board, model));
 			NodeStyleEdit.NodeStyleSnapshot old = new NodeStyleEdit.NodeStyleSnapshot(model);
 			model.String_1 = "Dunes";

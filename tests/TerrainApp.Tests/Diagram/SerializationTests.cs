@@ -22,9 +22,6 @@ namespace TerrainApp.Tests.Diagram
 			return node;
 		}
 
-		private static NodeFactoryEntry ComponentEntry(NodeModel model) =>
-			new NodeFactoryEntry(model, t => new WorldState((NodeModel)t, new Board()), n => new WorldState((NodeModel)n.Source, new Board()));
-
 		private static byte[] Save(Board board)
 		{
 			MemoryStream stream = new MemoryStream();
@@ -37,7 +34,7 @@ namespace TerrainApp.Tests.Diagram
 			NodeSerializer.NodeCreator create = (id, name, connectors, graph, size, guid, custom) => custom
 				? new Graph.ColorNode(null, id, name, connectors, graph, size, guid)
 				: new NodeModel(null, id, name, connectors, graph, size, guid);
-			return (serializer ?? new GraphSerializer()).Build(new DataReader(new MemoryStream(bytes)), factory, create, ComponentEntry);
+			return (serializer ?? new GraphSerializer()).Build(new DataReader(new MemoryStream(bytes)), factory, create, DiagramTests.ComponentEntry);
 		}
 
 		private static NodeFactory Registry() => new NodeFactory(new List<NodeFactoryEntry> { DiagramTests.Entry(DiagramTests.NodeType(1, 0)) });
@@ -50,8 +47,8 @@ namespace TerrainApp.Tests.Diagram
 			WorldState deep = Node(factory, 1, 5, 5, innermost);
 			NodeModel leaf = new NodeModel(null, 50, "Leaf", DiagramTests.NodeType(50, 0).Connectors, innermost, new Point2(80, 40));
 			Graph.ColorNode custom = new Graph.ColorNode(null, 51, "Custom", DiagramTests.NodeType(51, 0).Connectors, inner, new Point2(90, 40), null) { Boolean_1 = true, String_2 = "caption", Color_0 = Color.Red };
-			factory.Add(ComponentEntry(leaf));
-			factory.Add(ComponentEntry(custom));
+			factory.Add(DiagramTests.ComponentEntry(leaf));
+			factory.Add(DiagramTests.ComponentEntry(custom));
 			WorldState nested = Node(factory, 50, 10, 10, inner), first = Node(factory, 1, 0, 0, board), second = Node(factory, 51, 200, 0, board);
 			WorldState dynamic = Node(factory, 1, 400, 0, board);
 			dynamic.AddNode(new ConnectorModel("Extra", 7, ElementKind.Input, 0, new Point2(0f, 0.8f), Toggle.On));
