@@ -16,7 +16,8 @@ namespace TerrainApp.Tests.Formula
 		}
 
 		// "*" and "/" bind tighter than "+" and "-", which bind tighter than comparisons; equal
-		// levels go left to right; unary minus binds tightest; comparisons give 1 or 0.
+		// levels go left to right; unary minus binds tightest; comparisons give 1 or 0; then the
+		// functions.
 		[Theory]
 		[InlineData("(2+3)*4", 20f)]
 		[InlineData("8-3-2", 3f)]
@@ -32,12 +33,6 @@ namespace TerrainApp.Tests.Formula
 		[InlineData("A*2\t+ b", 7f)]
 		[InlineData("1.5 * 2", 3f)]
 		[InlineData("h[a, 2] * 2", 10f)]
-		public void OperatorsFollowPrecedenceAndAssociativity(string formula, float expected)
-		{
-			Assert.Equal(expected, Evaluator().Evaluate(formula), 4);
-		}
-
-		[Theory]
 		[InlineData("Min(3, 1, 2)", 1f)]
 		[InlineData("max(1;5)", 5f)]
 		[InlineData("Average(1, 2, 3, 6)", 3f)]
@@ -55,7 +50,7 @@ namespace TerrainApp.Tests.Formula
 		[InlineData("Round(2.4) + Trunc(-2.7) + Floor(-2.5) + Ceiling(2.1)", 0f)]
 		[InlineData("If(1, 2, 3)", 2f)]
 		[InlineData("If(0, 2, 3)", 3f)]
-		public void FunctionsComputeTheirValues(string formula, float expected)
+		public void FormulasComputeTheirValues(string formula, float expected)
 		{
 			Assert.Equal(expected, Evaluator().Evaluate(formula), 4);
 		}
@@ -80,18 +75,11 @@ namespace TerrainApp.Tests.Formula
 		[InlineData("Pow(2)", "Too few arguments: Pow")]
 		[InlineData("If(1, 2)", "Too few arguments: If")]
 		[InlineData("h[1]", "Too few arguments: h")]
+		[InlineData("9999999999999999999999999999999999999999", "Number is too big: 9999999999999999999999999999999999999999")]
 		public void ErrorsGiveTheirMessage(string formula, string expected)
 		{
 			FormulaException error = Assert.ThrowsAny<FormulaException>(() => Evaluator().Evaluate(formula));
 			Assert.Equal(expected, new ErrorMessageResolver().FormatMessage(error));
-		}
-
-		[Fact]
-		public void NumberBeyondFloatIsTooBig()
-		{
-			string digits = new string('9', 40);
-			FormulaException error = Assert.ThrowsAny<FormulaException>(() => Evaluator().Evaluate(digits));
-			Assert.Equal("Number is too big: " + digits, new ErrorMessageResolver().FormatMessage(error));
 		}
 	}
 }
