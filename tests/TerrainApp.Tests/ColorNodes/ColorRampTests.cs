@@ -87,14 +87,17 @@ namespace TerrainApp.Tests.ColorNodes
 		}
 
 		// The engine takes a colour as its bytes R, G, B, A in memory; the editor shows it as
-		// #RRGGBB; channels past 0..1 are brought into it.
+		// #RRGGBB; a document saves it as one packed 0xAARRGGBB; channels past 0..1 are brought
+		// into it.
 		[Theory]
-		[InlineData(1f, 0.5f, 0f, 1f, 0xFF0080FFu, "#FF8000")]
-		[InlineData(2f, -1f, 0.25f, 0.5f, 0x804000FFu, "#FF0040")]
-		public void ColourConvertsToTheEngineAndTheEditorForms(float r, float g, float b, float a, uint native, string text)
+		[InlineData(1f, 0.5f, 0f, 1f, 0xFF0080FFu, 0xFFFF8000u, "#FF8000")]
+		[InlineData(2f, -1f, 0.25f, 0.5f, 0x804000FFu, 0x80FF0040u, "#FF0040")]
+		public void ColourConvertsToTheEngineTheDocumentAndTheEditorForms(float r, float g, float b, float a, uint native, uint packed, string text)
 		{
 			ClearValue colour = new ClearValue(r, g, b, a);
 			Assert.Equal(native, colour.ToNativeColor());
+			Assert.Equal(packed, colour.ToPackedColor());
+			Assert.Equal(native, new ClearValue(packed).ToNativeColor());
 			Assert.Equal(text, new ColorValueConverter().ConvertToInvariantString(colour));
 			Assert.Equal(text, ColorValueConverter.ToText((ClearValue)new ColorValueConverter().ConvertFromInvariantString(text)));
 		}

@@ -26,16 +26,5 @@ namespace TerrainApp.Tests.Nodes
 			Assert.Equal(x, back.X, 4);
 			Assert.Equal(y, back.Y, 4);
 		}
-
-		// A ramp stop's colour is saved as one packed uint and read back through the uint form.
-		[Theory]
-		[InlineData(0xFF918063u, "#918063")]
-		[InlineData(0x80FF4010u, null)]
-		public void ColourSavedAsPackedUintReadsBackTheSame(uint packed, string html)
-		{
-			ClearValue colour = html == null ? new ClearValue(packed) : new ClearValue(html);
-			Assert.Equal(packed, colour.ToPackedColor());
-			Assert.True(ClearValue.smethod_1(colour, new ClearValue(colour.ToPackedColor())));
-		}
 	}
 }
