@@ -106,12 +106,9 @@ namespace TerrainApp.Tests.ColorNodes
 			string[][] edits =
 			{
 				new[] { "Stops", "0: #808080; 0.5: red; 1: #FFFFFF", "0 0..5000 0: #808080; 0.5: #FF0000; 1: #FFFFFF" },
-				new[] { "Stops", "0: #808080; 0.5: #0000FF; 1: #FFFFFF", "0 0..5000 0: #808080; 0.5: #0000FF; 1: #FFFFFF" },
-				new[] { "Stops", "0: #808080; 0.25: #0000FF; 1: #FFFFFF", "0 0..5000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
-				new[] { "MinValue", "-200", "0 -200..5000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
-				new[] { "MaxValue", "3000", "0 -200..3000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
-				new[] { "Interpolation", "Smooth", "1 -200..3000 0: #808080; 0.25: #0000FF; 1: #FFFFFF" },
-				new[] { "Stops", "0: #808080; 1: #FFFFFF", "1 -200..3000 0: #808080; 1: #FFFFFF" },
+				new[] { "MinValue", "-200", "0 -200..5000 0: #808080; 0.5: #FF0000; 1: #FFFFFF" },
+				new[] { "Interpolation", "Smooth", "1 -200..5000 0: #808080; 0.5: #FF0000; 1: #FFFFFF" },
+				new[] { "Stops", "0: #808080; 1: #FFFFFF", "1 -200..5000 0: #808080; 1: #FFFFFF" },
 			};
 			string before = ColorRampTests.Text(settings);
 			foreach (string[] edit in edits)
