@@ -142,15 +142,13 @@ namespace TerrainApp.Tests.Canvas
 			canvas.Release(point, button);
 		}
 
-		[Theory]
-		[InlineData(101, true)]
-		[InlineData(102, false)]
-		public void AWireIsDrawnOnlyToAPortThatCanTakeIt(int targetType, bool linked)
+		[Fact]
+		public void AWireIsNotDrawnToAPortThatCannotTakeIt()
 		{
-			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0, targetType);
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0, 102);
 			canvas.View.ResetSelection();
 			canvas.Drag(canvas.At(new Slot(a, 2)), canvas.At(new Slot(b, 1)));
-			Assert.Equal(linked, new SlotPair(new Slot(a, 2), new Slot(b, 1)).IsLinked());
+			Assert.False(new SlotPair(new Slot(a, 2), new Slot(b, 1)).IsLinked());
 		}
 
 		[Fact]

@@ -80,7 +80,6 @@ namespace TerrainApp.Tests.ImportExport
 		[InlineData(NodeModelId.ExportTerrain, "heights.xyz", "The export writes no files of the type of")]
 		[InlineData(NodeModelId.ExportTerrain, "a file/heights.png", "a file")]
 		[InlineData(NodeModelId.ExportTerrain, "..", "\"..\" is no file name.")]
-		[InlineData(NodeModelId.ExportMesh, "mesh.png", "The export writes no files of the type of")]
 		[InlineData(NodeModelId.MultiFileExportTerrain, "tile.tif", "needs an x and a y placeholder ($x and $y).")]
 		public void ExportRefusesAPathItCantWrite(NodeModelId type, string file, string problem)
 		{

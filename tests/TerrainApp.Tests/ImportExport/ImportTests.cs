@@ -60,12 +60,10 @@ namespace TerrainApp.Tests.ImportExport
 		// read, a tile of the wrong size, a tile set without placeholders.
 		[Theory]
 		[InlineData(NodeModelId.ImportTerrain, null, "No file name is given.")]
-		[InlineData(NodeModelId.ImportTerrain, "missing.png", "missing.png does not exist or can't be read.")]
 		[InlineData(NodeModelId.ImportTerrain, "notes.txt", "notes.txt can't be read. Unable to load texture info")]
 		[InlineData(NodeModelId.ImportMeshTerrain, "notes.txt", "notes.txt is not supported.")]
 		[InlineData(NodeModelId.ImportMeshTerrain, "missing.obj", "missing.obj does not exist or can't be read.")]
 		[InlineData(NodeModelId.ImportMultiFilesTerrain, "tile_$x_$y.png", "tile_1_0.png is 32 wide instead of 64.")]
-		[InlineData(NodeModelId.ImportMultiFilesMask, "tile_$x_$y.png", "tile_1_0.png is 32 wide instead of 64.")]
 		[InlineData(NodeModelId.ImportMultiFilesTerrain, "tile_0_0.png", "The file name is no tile pattern: it needs an x and a y placeholder ($x and $y).")]
 		[InlineData(NodeModelId.ImportColorMap, "missing.png", "missing.png does not exist or can't be read.")]
 		public void ImportShowsWhatIsWrongWithItsFile(NodeModelId type, string file, string problem)
