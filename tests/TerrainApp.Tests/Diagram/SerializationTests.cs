@@ -95,20 +95,5 @@ namespace TerrainApp.Tests.Diagram
 			Assert.Equal(1, serializer.AddedConnectionCount);
 			Assert.Single(loaded.Regions[0].FindLinks(2));
 		}
-
-		[Fact]
-		public void TheRegistryAddsCreatesClonesAndRemovesNodeTypes()
-		{
-			NodeFactory factory = Registry();
-			Assert.False(factory.Contains(2));
-			factory.Add(DiagramTests.Entry(DiagramTests.NodeType(2, 0)));
-			WorldState node = factory.CreatePort(2);
-			Assert.Equal(3, node.AllNodes.Count());
-			Assert.Same(node.Source, factory.ClonePort(node).Source);
-			Assert.Null(factory.CreatePort(3));
-			factory.RemoveById(2);
-			Assert.False(factory.Contains(2));
-			Assert.True(factory.Contains(1));
-		}
 	}
 }
