@@ -43,11 +43,13 @@ namespace TerrainApp.Tests.Formula
 		/// <summary>
 		/// The compute shader written for a script: a texture per input and a buffer per output,
 		/// the parameters and each input's transform and range in the constant buffer, a thread a
-		/// cell, the script's locals, and each output stored within the height range (NaN as 0).
+		/// cell, the script's locals, and each output stored within the height range (NaN as 0,
+		/// the range the program's grid bounds give).
 		/// </summary>
 		[Fact]
 		public void AScriptBecomesAComputeShader()
 		{
+			TestApp.Start();
 			string[] expected =
 			{
 				"SamplerState BilinearSamplerState;",
