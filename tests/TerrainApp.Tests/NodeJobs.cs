@@ -87,14 +87,23 @@ namespace TerrainApp.Tests
 		}
 
 		/// <summary>
+		/// A copy of the node's settings, as its editor makes one.
+		/// </summary>
+		protected static IGraphNode Settings(NodeBase node)
+		{
+			IGraphNode settings = (IGraphNode)Activator.CreateInstance(node.NodeData.GetType());
+			settings.CopyFrom(node.NodeData);
+			return settings;
+		}
+
+		/// <summary>
 		/// An edit of the node's settings, shown at once (what shown checks) and one undo step.
 		/// </summary>
-		protected void Edit<T>(NodeBase node, Action<T> change, Action shown = null) where T : IGraphNode, new()
+		protected void Edit<T>(NodeBase node, Action<T> change, Action shown = null) where T : IGraphNode
 		{
 			Edit(node, () =>
 			{
-				T settings = new T();
-				settings.CopyFrom(node.NodeData);
+				T settings = (T)Settings(node);
 				change(settings);
 				Controller(node).OnParameterChanged(settings);
 				shown?.Invoke();

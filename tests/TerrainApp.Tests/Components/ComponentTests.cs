@@ -168,9 +168,7 @@ namespace TerrainApp.Tests.Components
 			app.GraphView.SetDocument(app.Controller.OpenComponentOf(custom));
 			foreach (NodeBase node in new[] { Drop(NodeModelId.CustomNodeTerrainEntry), Drop(NodeModelId.CustomNodeTerrainExit) })
 			{
-				IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
-				settings.CopyFrom(node.NodeData);
-				Edit(node, () => Controller(node).OnParameterChanged(settings));
+				Edit(node, () => Controller(node).OnParameterChanged(Settings(node)));
 			}
 			app.GraphView.SetDocument(app.Controller.CloseComponent());
 			Compute();

@@ -32,8 +32,7 @@ namespace TerrainApp.Tests.ImportExport
 		/// </summary>
 		protected void SetFileName(NodeBase node, string path)
 		{
-			IGraphNode settings = (IGraphNode)Activator.CreateInstance(node.NodeData.GetType());
-			settings.CopyFrom(node.NodeData);
+			IGraphNode settings = Settings(node);
 			if (settings is IImportParameters import)
 			{
 				import.FileName = path;

@@ -109,7 +109,7 @@ namespace TerrainApp.Tests.Simulation
 		public void IterationsKeepToTheNodesWindow(NodeModelId type, string setting, int value, int iterations)
 		{
 			NodeBase node = DropFed(type);
-			IGraphNode settings = (IGraphNode)System.Activator.CreateInstance(node.NodeData.GetType());
+			IGraphNode settings = Settings(node);
 			settings.GetType().GetProperty(setting).SetValue(settings, value);
 			Controller(node).OnParameterChanged(settings);
 			Compute();
