@@ -76,22 +76,22 @@ namespace TerrainApp.Tests.Calculation
 			Assert.Equal(3f, ((NumericRange)opened.Regions.Cast<NodeBase>().Last(n => n.Model.Int32_0 == (int)NodeModelId.Parameter).NodeData).Value);
 		}
 
-		[Theory]
-		[InlineData("Foo(1)", "Syntax error: Foo(1)")]
-		[InlineData("Min(1)", "Too few arguments: Min")]
-		[InlineData("(1 + 2", "Missing right parenthesis: (")]
-		public void FormulaWithAnErrorShowsItAndDoesNotCompute(string line, string error)
+		/// <summary>
+		/// Every error of the formula language takes the node's one path (FormulaTests has each).
+		/// </summary>
+		[Fact]
+		public void FormulaWithAnErrorShowsItAndDoesNotCompute()
 		{
 			NodeBase formula = Drop(NodeModelId.Formula);
 			NodeBase plus = Drop(NodeModelId.PlusOperator);
 			Wire(Constant(1f), ConnectorId.OutputFloatValue0, formula, ConnectorId.InputFloatValue0);
 			Wire(formula, ConnectorId.OutputFloatValue0, plus, ConnectorId.InputFloatValue0);
-			SetFormulas(formula, line);
+			SetFormulas(formula, "Foo(1)");
 			Compute();
 			Assert.Null(formula.GetValue(8011));
 			Assert.NotEqual(NodeState.Changed, formula.State);
 			Assert.NotEqual(NodeState.Changed, plus.State);
-			Assert.Equal("Output 1 = " + line + ": " + error, ((FormulaEditor)Editor(formula)).DescribeLine(0));
+			Assert.Equal("Output 1 = Foo(1): Syntax error: Foo(1)", ((FormulaEditor)Editor(formula)).DescribeLine(0));
 		}
 
 		[Fact]

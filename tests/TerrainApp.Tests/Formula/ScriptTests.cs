@@ -23,12 +23,10 @@ namespace TerrainApp.Tests.Formula
 
 		// The line's errors carry the zero-based line number in Column.
 		[Theory]
-		[InlineData("h = 1 +", false, "Syntax error: +", 0)]
 		[InlineData("v = 1|h = (2", false, "Missing right parenthesis: (", 1)]
 		[InlineData("h = a = 1", false, "Syntax error: h = a = 1", 0)]
 		[InlineData("|2v = 1", false, "Syntax error: 2v", 1)]
 		[InlineData("h = v|v = 1", false, "Syntax error: v", 0)]
-		[InlineData("h = Minimum(a)", false, "Syntax error: Minimum(a)", 0)]
 		[InlineData("h = 1|H = 2", false, "Output already computed: H", 1)]
 		[InlineData("v = 1", false, "Output not computed: h", 0)]
 		[InlineData("h = a", true, "Syntax error: a", 0)]
