@@ -16,25 +16,9 @@ namespace TerrainApp.Tests.ColorNodes
 	/// stop order and interpolation, colour conversions, the batch command's undo and when a
 	/// node can't be computed.
 	/// </summary>
-	public class ColorRampTests
+	public class ColorRampTests : NodeJobs
 	{
-		private readonly MainForm app = TestApp.Start();
-
-		public ColorRampTests()
-		{
-			app.SetDocument(new Board(), null);
-		}
-
-		private static CommandExecutor History => ServiceLocator.Resolve<CommandExecutor>();
-
-		private NodeBase Drop(NodeModelId type)
-		{
-			NodeBase node = (NodeBase)app.NodeFactory.CreatePort((int)type);
-			app.Controller.RemoveNode(node);
-			return node;
-		}
-
-		private static string Text(ColorRamp ramp)
+		internal static string Text(ColorRamp ramp)
 		{
 			return (int)ramp.Interpolation + " " + ramp.MinValue + ".." + ramp.MaxValue + " " + new ColorStopsConverter().ConvertToInvariantString(ramp.Stops);
 		}
@@ -42,7 +26,7 @@ namespace TerrainApp.Tests.ColorNodes
 		[Fact]
 		public void EachRampEditIsOneStepUndoneAndRedoneInTurn()
 		{
-			ColorRampNode controller = (ColorRampNode)app.GraphEditor.GetExecution(Drop(NodeModelId.CreateColorRamp));
+			ColorRampNode controller = (ColorRampNode)Controller(Drop(NodeModelId.CreateColorRamp));
 			ClearValue red = new ClearValue("#FF0000"), blue = new ClearValue("#0000FF");
 			ColorRamp replacement = new ColorRamp();
 			replacement.Stops.Add(0.75f, blue);
@@ -96,21 +80,24 @@ namespace TerrainApp.Tests.ColorNodes
 		[InlineData(-30000f, 40000f, -20000f, 30000f)]
 		public void RampHeightsKeepToTheirLimits(float min, float max, float expectedMin, float expectedMax)
 		{
-			ColorRampNode controller = (ColorRampNode)app.GraphEditor.GetExecution(Drop(NodeModelId.CreateColorRamp));
+			ColorRampNode controller = (ColorRampNode)Controller(Drop(NodeModelId.CreateColorRamp));
 			ColorRamp ramp = new ColorRamp { MinValue = min, MaxValue = max };
 			Assert.Equal(expectedMin, controller.GetClampedMinHeight(ramp));
 			Assert.Equal(expectedMax, controller.GetMaxHeight(ramp));
 		}
 
 		// The engine takes a colour as its bytes R, G, B, A in memory; the editor shows it as
-		// #RRGGBB; channels past 0..1 are brought into it.
+		// #RRGGBB; a document saves it as one packed 0xAARRGGBB; channels past 0..1 are brought
+		// into it.
 		[Theory]
-		[InlineData(1f, 0.5f, 0f, 1f, 0xFF0080FFu, "#FF8000")]
-		[InlineData(2f, -1f, 0.25f, 0.5f, 0x804000FFu, "#FF0040")]
-		public void ColourConvertsToTheEngineAndTheEditorForms(float r, float g, float b, float a, uint native, string text)
+		[InlineData(1f, 0.5f, 0f, 1f, 0xFF0080FFu, 0xFFFF8000u, "#FF8000")]
+		[InlineData(2f, -1f, 0.25f, 0.5f, 0x804000FFu, 0x80FF0040u, "#FF0040")]
+		public void ColourConvertsToTheEngineTheDocumentAndTheEditorForms(float r, float g, float b, float a, uint native, uint packed, string text)
 		{
 			ClearValue colour = new ClearValue(r, g, b, a);
 			Assert.Equal(native, colour.ToNativeColor());
+			Assert.Equal(packed, colour.ToPackedColor());
+			Assert.Equal(native, new ClearValue(packed).ToNativeColor());
 			Assert.Equal(text, new ColorValueConverter().ConvertToInvariantString(colour));
 			Assert.Equal(text, ColorValueConverter.ToText((ClearValue)new ColorValueConverter().ConvertFromInvariantString(text)));
 		}
@@ -142,23 +129,15 @@ namespace TerrainApp.Tests.ColorNodes
 			NodeBase constant = Drop(NodeModelId.ConstantColorMap);
 			NodeBase apply = Drop(NodeModelId.ApplyColorMap);
 			NodeBase split = Drop(NodeModelId.SplitColorMapIntoRGB);
-			app.Controller.SelectPort(new SlotPair(new Slot(terrain, (int)ConnectorId.PrimaryOutputTerrain), new Slot(apply, (int)ConnectorId.PrimaryInputTerrain)));
+			Wire(terrain, ConnectorId.PrimaryOutputTerrain, apply, ConnectorId.PrimaryInputTerrain);
 			Compute();
 			Assert.Equal(NodeState.Invalid, apply.State);
 			Assert.Equal(NodeState.Invalid, split.State);
 			Assert.Equal(NodeState.Changed, constant.State);
-			app.Controller.SelectPort(new SlotPair(new Slot(constant, (int)ConnectorId.PrimaryOutputColorMap), new Slot(apply, (int)ConnectorId.PrimaryInputColorMap)));
+			Wire(constant, ConnectorId.PrimaryOutputColorMap, apply, ConnectorId.PrimaryInputColorMap);
 			Compute();
 			Assert.Equal(NodeState.Changed, apply.State);
 			Assert.Equal(NodeState.Invalid, split.State);
-		}
-
-		private static void Compute()
-		{
-			for (int i = 0; i < 100; i++)
-			{
-				((ExpiryRegistry)ServiceLocator.Resolve<IExpiryRegistry>()).Poll();
-			}
 		}
 	}
 }

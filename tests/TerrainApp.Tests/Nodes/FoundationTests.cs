@@ -1,4 +1,3 @@
-using System;
 using Core;
 using ns1;
 using Xunit;
@@ -26,17 +25,6 @@ namespace TerrainApp.Tests.Nodes
 			Assert.Equal(expectedY, mapped.Y, 4);
 			Assert.Equal(x, back.X, 4);
 			Assert.Equal(y, back.Y, 4);
-		}
-
-		// A ramp stop's colour is saved as one packed uint and read back through the uint form.
-		[Theory]
-		[InlineData(0xFF918063u, "#918063")]
-		[InlineData(0x80FF4010u, null)]
-		public void ColourSavedAsPackedUintReadsBackTheSame(uint packed, string html)
-		{
-			ClearValue colour = html == null ? new ClearValue(packed) : new ClearValue(html);
-			Assert.Equal(packed, colour.ToPackedColor());
-			Assert.True(ClearValue.smethod_1(colour, new ClearValue(colour.ToPackedColor())));
 		}
 	}
 }
