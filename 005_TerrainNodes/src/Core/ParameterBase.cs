@@ -13,7 +13,8 @@ namespace Core
 	/// declare with a [DisplayName]: each is saved under the key of its [ConnectorName] (else of
 	/// its display name) and copied by CopyFrom. [CurveEditor] properties (curves, lists, owners)
 	/// are left to the class that declares them, which saves them itself; CopyFrom copies their
-	/// lists into new ones and leaves ICopyable values (a curve) to the class's own CopyFrom.
+	/// lists into new ones and leaves ICopyable values (a curve, also one a copy cleared to null) to
+	/// the class's own CopyFrom.
 	/// </summary>
 	public abstract class ParameterBase : IBatchInfo, ICopyable, IGraphNode
 	{
@@ -24,7 +25,7 @@ namespace Core
 			foreach (PropertyInfo property in Properties(GetType()).Where(p => p.DeclaringType.IsInstanceOfType(source)))
 			{
 				object value = property.GetValue(source);
-				if (value is ICopyable)
+				if (typeof(ICopyable).IsAssignableFrom(property.PropertyType) || value is ICopyable)
 				{
 					continue;
 				}

@@ -1,4 +1,5 @@
 using App.Diagram;
+using NodeAssembly.Data.Nodes;
 using TerrainNodes;
 using NodeBase = TerrainNodes.NodeBase;
 using NodeState = TerrainNodes.NodeState;
@@ -36,6 +37,21 @@ namespace TerrainApp.Tests.Nodes
 			Board opened = SaveAndOpen();
 			Assert.Equal(512, ((NoiseSettings)((NodeBase)opened.Regions[0]).NodeData).Column);
 			Assert.Equal(11, opened.Regions.Count);
+		}
+
+		// The curve generators' edits keep their curves (the stored copies' cleared curves are not copied onto them).
+		[Fact]
+		public void CurveGeneratorsAreEditedAndComputeAgain()
+		{
+			NodeBase translated = Drop(NodeModelId.TranslatedCurveGenerator);
+			NodeBase circular = Drop(NodeModelId.CircularSymmetryGenerator);
+			Compute();
+			Edit<HeightCurveModifier>(translated, settings => settings.MaximumHeight = 50f);
+			Edit<HeightCurveFilter>(circular, settings => settings.MaximumHeight = 50f);
+			Compute();
+			Assert.Equal(NodeState.Changed, translated.State);
+			Assert.Equal(NodeState.Changed, circular.State);
+			Assert.NotNull(((HeightCurveModifier)translated.NodeData).Curve);
 		}
 	}
 }
