@@ -106,13 +106,17 @@ namespace TerrainNodes
 			return base.ResolveInputSubpartPair(outputKind, inputKind, subpart, connector);
 		}
 
-		public bool GridEnabled
+		/// <summary>
+		/// The gating flag, private so that the nodes below read ConnectorGridNode's GridEnabled (a
+		/// terrain output) under the same name.
+		/// </summary>
+		private bool GridEnabled
 		{
 			get
 			{
 				return gridEnabled;
 			}
-			private set
+			set
 			{
 				gridEnabled = value;
 			}

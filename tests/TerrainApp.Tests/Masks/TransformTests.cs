@@ -77,6 +77,21 @@ namespace TerrainApp.Tests.Masks
 			Assert.Contains(size, resize.Tooltip);
 		}
 
+		// A terrain transform takes the height limits and the terrain's connectors, not the mask's.
+		[Fact]
+		public void ATerrainTransformTakesTheHeightLimitsAndTheTerrainConnectors()
+		{
+			NodeBase range = DropFed(NodeModelId.SetMinMaxHeight);
+			Edit<HeightClampNode>(range, settings => settings.MinHeight = 50f);
+			Assert.Equal(50f, ((HeightRangeNode)Controller(range)).MinHeight);
+			NodeBase crop = DropFed(NodeModelId.CropTerrain);
+			NodeBase width = Drop(NodeModelId.Constant);
+			Edit<ConstantValue>(width, settings => settings.Value = 25f);
+			Wire(width, ConnectorId.OutputFloatValue0, crop, ConnectorId.TerrainWidth);
+			Compute();
+			Assert.Contains("Terrain: 256 x 512", crop.Tooltip);
+		}
+
 		// The transform maps the input's cells about its centre onto the output's: scaled, then
 		// moved by half the grid a unit of translation.
 		[Fact]
