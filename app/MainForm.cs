@@ -600,16 +600,25 @@ namespace TerrainApp
 			{
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
-					CloseComponents();
-					try
-					{
-						SetDocument(Load(dialog.FileName), dialog.FileName);
-					}
-					catch (NodeNotSupportedException e)
-					{
-						ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-					}
+					Open(dialog.FileName);
 				}
+			}
+		}
+
+		/// <summary>
+		/// A file that is not a graph, or names a node type this build lacks, is refused with a
+		/// message and the open document stays.
+		/// </summary>
+		internal void Open(string path)
+		{
+			CloseComponents();
+			try
+			{
+				SetDocument(Load(path), path);
+			}
+			catch (Exception e) when (e is NodeNotSupportedException || e is InvalidDataException)
+			{
+				ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 

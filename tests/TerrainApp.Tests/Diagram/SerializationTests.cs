@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using App.Diagram;
 using Core;
 using ns1;
@@ -80,6 +81,40 @@ namespace TerrainApp.Tests.Diagram
 			Board board = new Board();
 			Node(Registry(), 1, 0, 0, board);
 			Assert.Throws<NodeNotSupportedException>(() => Load(Save(board), new NodeFactory(new List<NodeFactoryEntry>())));
+		}
+
+		private sealed class Messages : IMessageBoxService
+		{
+			public string Shown;
+
+			public DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+			{
+				Shown = text;
+				return DialogResult.OK;
+			}
+		}
+
+		[Fact]
+		public void AFileThatIsNotAGraphIsRefusedAndTheDocumentStays()
+		{
+			MainForm app = TestApp.Start();
+			Board document = new Board();
+			app.SetDocument(document, null);
+			string path = Path.GetTempFileName();
+			File.WriteAllText(path, "not a graph");
+			Messages messages = new Messages();
+			ServiceLocator.Register<IMessageBoxService>(messages);
+			try
+			{
+				app.Open(path);
+				Assert.Contains("Section", messages.Shown);
+				Assert.Same(document, app.Controller.CurrentBoard);
+			}
+			finally
+			{
+				ServiceLocator.Register<IMessageBoxService>(new MessageBoxService());
+				File.Delete(path);
+			}
 		}
 
 		[Fact]
