@@ -36,6 +36,10 @@ namespace TerrainApp
 
 		private ToolStripMenuItem deleteItem;
 
+		private ToolStripMenuItem enableItem;
+
+		private ToolStripMenuItem disableItem;
+
 		private ToolStripMenuItem openComponentItem;
 
 		private readonly TreeView palette = new TreeView { Dock = DockStyle.Left, Width = 200 };
@@ -184,10 +188,14 @@ namespace TerrainApp
 				new ToolStripSeparator(),
 				// The canvas names these after what its controller calls do: RunAutoLayout puts the
 				// selection on the editor's clipboard, ScrollToCursor pastes it at the cursor (kept
-				// inside the view) and ResetView deletes the selection.
+				// inside the view) and ResetView deletes the selection. RemoveSelected enables the
+				// selected node or group, or the disabled items of a selection of several, and
+				// CollapseSelected disables the enabled ones.
 				copyItem = Item("&Copy", Keys.Control | Keys.C, delegate { graphView.RunAutoLayout(); }),
 				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
 				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); }),
+				enableItem = Item("E&nable", Keys.None, delegate { graphView.RemoveSelected(); graphView.Invalidate(); }),
+				disableItem = Item("D&isable", Keys.None, delegate { graphView.CollapseSelected(); graphView.Invalidate(); }),
 				new ToolStripSeparator(),
 				Item("New c&ustom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Basic); }),
 				Item("New P&ython custom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Advanced); })
@@ -236,6 +244,7 @@ namespace TerrainApp
 			copyItem.Enabled = graphView.CanCopy;
 			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
+			enableItem.Enabled = disableItem.Enabled = Controller.Selection is Shape || Controller.Selection is ShapeCollection;
 			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
 			if (paletteChanged)
