@@ -59,7 +59,7 @@ namespace TerrainApp
 			ClientSize = new Size(1024, 700);
 			// The middle button pans; a left drag from empty space draws the selection band.
 			MouseNavigationBindings viewConfig = new MouseNavigationBindings(Keys.None, MouseButtons.Middle, Keys.None, MouseButtons.None, Keys.None, MouseButtons.None) { SecondaryKeys = Keys.None };
-			graphView = new GraphView(controller, new App.Diagram.LayoutSettings(), new RenderSettings(), viewConfig) { Dock = DockStyle.Fill, LockMenuEnabled = true };
+			graphView = new GraphView(controller, new App.Diagram.LayoutSettings(), new RenderSettings { ColorPalette = Palette }, viewConfig) { Dock = DockStyle.Fill, LockMenuEnabled = true };
 			graphView.NodeInsertRequested += ShowNodePicker;
 			// A Ctrl-drag on a node drags a copy of it.
 			graphView.ObjectDropped += (item, point) =>
@@ -109,6 +109,11 @@ namespace TerrainApp
 			graphView.SetDocument(controller.CurrentBoard);
 			Scheduler = new TaskScheduler(controller.CurrentBoard, graphEditor);
 		}
+
+		/// <summary>
+		/// The colours a new component's dialog offers, the groups' default first.
+		/// </summary>
+		private static List<Color> Palette => new List<Color> { Color.SteelBlue, Color.SeaGreen, Color.Goldenrod, Color.DarkOrange, Color.IndianRed, Color.MediumPurple, Color.Gray };
 
 		private WorldState lockedNode;
 

@@ -84,6 +84,8 @@ namespace App.Diagram
 		private void StoreValues()
 		{
 			component.String_1 = nameBox.Text;
+			// Its nodes' header shows the name too.
+			component.GClass185_0.String_0 = nameBox.Text;
 			if (categoryBox.SelectedItem is Link category)
 			{
 				component.Int32_1 = category.Id;

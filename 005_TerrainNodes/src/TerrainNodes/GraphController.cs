@@ -52,7 +52,11 @@ namespace TerrainNodes
 		/// </summary>
 		public override int MaxItems => (int)NodeModelCategoryId.ComponentLibrary;
 
-		public override IEnumerable<Link> GetTargets(TargetScope scope) => Catalog.Categories;
+		/// <summary>
+		/// The categories a component can be listed under; the component library is among them
+		/// also before any component is in it.
+		/// </summary>
+		public override IEnumerable<Link> GetTargets(TargetScope scope) => Catalog.Categories.Union(new[] { Catalog.GetCategory(NodeModelCategoryId.ComponentLibrary) });
 
 		public override bool CanGroup(IEnumerable<Shape> items) => items.OfType<WorldState>().Any();
 

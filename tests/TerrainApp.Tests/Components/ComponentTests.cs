@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using App.Diagram;
 using Core;
 using ns1;
@@ -76,6 +78,20 @@ namespace TerrainApp.Tests.Components
 			NodeBase openedSize = (NodeBase)opened.Regions.Single(node => node.Source.Int32_0 == (int)NodeModelId.GridSize);
 			Compute();
 			Assert.Equal(NodeState.Changed, openedSize.State);
+		}
+
+		[Fact]
+		public void TheNewComponentDialogStartsAtTheLibraryAndItsNameIsTheNodesTitle()
+		{
+			List<Shape> selection = new List<Shape> { Drop(NodeModelId.PerlinNoiseGenerator) };
+			NodeModel model = app.Controller.CreateGroup("New component", selection);
+			ComponentModelEditForm form = new ComponentModelEditForm(model, ComponentModelEditForm.GEnum31.const_0, app.Controller.GetTargets(ConfigurableLayoutCommands.TargetScope.SwitchWithWires), app.Controller.MaxItems, null, false);
+			Assert.Equal((int)NodeModelCategoryId.ComponentLibrary, ((Link)form.Controls.OfType<ComboBox>().Single().SelectedItem).Id);
+			form.Controls.OfType<TextBox>().Single().Text = "Ridges";
+			form.DialogResult = DialogResult.OK;
+			typeof(Form).GetMethod("OnFormClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new FormClosingEventArgs(CloseReason.UserClosing, false) });
+			app.Controller.AddToGroup(model, selection);
+			Assert.Equal("Ridges", Document.Regions.Single(node => node.Source == model).GClass187_0.GClass185_0.String_0);
 		}
 
 		[Fact]
