@@ -36,6 +36,10 @@ namespace TerrainApp
 
 		private ToolStripMenuItem deleteItem;
 
+		private ToolStripMenuItem enableItem;
+
+		private ToolStripMenuItem disableItem;
+
 		private ToolStripMenuItem openComponentItem;
 
 		private readonly TreeView palette = new TreeView { Dock = DockStyle.Left, Width = 200 };
@@ -55,7 +59,7 @@ namespace TerrainApp
 			ClientSize = new Size(1024, 700);
 			// The middle button pans; a left drag from empty space draws the selection band.
 			MouseNavigationBindings viewConfig = new MouseNavigationBindings(Keys.None, MouseButtons.Middle, Keys.None, MouseButtons.None, Keys.None, MouseButtons.None) { SecondaryKeys = Keys.None };
-			graphView = new GraphView(controller, new App.Diagram.LayoutSettings(), new RenderSettings(), viewConfig) { Dock = DockStyle.Fill, LockMenuEnabled = true };
+			graphView = new GraphView(controller, new App.Diagram.LayoutSettings(), new RenderSettings { ColorPalette = Palette }, viewConfig) { Dock = DockStyle.Fill, LockMenuEnabled = true };
 			graphView.NodeInsertRequested += ShowNodePicker;
 			// A Ctrl-drag on a node drags a copy of it.
 			graphView.ObjectDropped += (item, point) =>
@@ -105,6 +109,11 @@ namespace TerrainApp
 			graphView.SetDocument(controller.CurrentBoard);
 			Scheduler = new TaskScheduler(controller.CurrentBoard, graphEditor);
 		}
+
+		/// <summary>
+		/// The colours a new component's dialog offers, the groups' default first.
+		/// </summary>
+		private static List<Color> Palette => new List<Color> { Color.SteelBlue, Color.SeaGreen, Color.Goldenrod, Color.DarkOrange, Color.IndianRed, Color.MediumPurple, Color.Gray };
 
 		private WorldState lockedNode;
 
@@ -184,10 +193,14 @@ namespace TerrainApp
 				new ToolStripSeparator(),
 				// The canvas names these after what its controller calls do: RunAutoLayout puts the
 				// selection on the editor's clipboard, ScrollToCursor pastes it at the cursor (kept
-				// inside the view) and ResetView deletes the selection.
+				// inside the view) and ResetView deletes the selection. RemoveSelected enables the
+				// selected node or group, or the disabled items of a selection of several, and
+				// CollapseSelected disables the enabled ones.
 				copyItem = Item("&Copy", Keys.Control | Keys.C, delegate { graphView.RunAutoLayout(); }),
 				pasteItem = Item("&Paste", Keys.Control | Keys.V, delegate { graphView.ScrollToCursor(); }),
 				deleteItem = Item("&Delete", Keys.Delete, delegate { graphView.ResetView(); }),
+				enableItem = Item("E&nable", Keys.None, delegate { graphView.RemoveSelected(); graphView.Invalidate(); }),
+				disableItem = Item("D&isable", Keys.None, delegate { graphView.CollapseSelected(); graphView.Invalidate(); }),
 				new ToolStripSeparator(),
 				Item("New c&ustom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Basic); }),
 				Item("New P&ython custom node", Keys.None, delegate { NewCustomNode(TerrainGraphBuilder.BuildMode.Advanced); })
@@ -236,6 +249,7 @@ namespace TerrainApp
 			copyItem.Enabled = graphView.CanCopy;
 			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
+			enableItem.Enabled = disableItem.Enabled = Controller.Selection is Shape || Controller.Selection is ShapeCollection;
 			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
 			if (paletteChanged)
@@ -600,16 +614,25 @@ namespace TerrainApp
 			{
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
-					CloseComponents();
-					try
-					{
-						SetDocument(Load(dialog.FileName), dialog.FileName);
-					}
-					catch (NodeNotSupportedException e)
-					{
-						ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-					}
+					Open(dialog.FileName);
 				}
+			}
+		}
+
+		/// <summary>
+		/// A file that is not a graph, or names a node type this build lacks, is refused with a
+		/// message and the open document stays.
+		/// </summary>
+		internal void Open(string path)
+		{
+			CloseComponents();
+			try
+			{
+				SetDocument(Load(path), path);
+			}
+			catch (Exception e) when (e is NodeNotSupportedException || e is InvalidDataException)
+			{
+				ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 
