@@ -142,16 +142,19 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// A node an input of which must compute again must compute again itself. A node with a
-		/// grid input left unlinked, or fed by a node that waits, has nothing to compute from: it
-		/// is emptied and waits (Invalid, one the scheduler need not compute) until its inputs are
-		/// there, and then computes.
+		/// A node an input of which must compute again, or a link into which was added, removed or
+		/// moved, must compute again itself. A node with a grid input left unlinked, or fed by a
+		/// node that waits, has nothing to compute from: it is emptied and waits (Invalid, one the
+		/// scheduler need not compute) until its inputs are there, and then computes.
 		/// </summary>
 		public virtual void UpdateState()
 		{
 			OnModeChanged();
+			List<ConnectorLink> links = MappedOutputs.ToList();
+			bool relinked = inputLinks != null && !links.SequenceEqual(inputLinks);
+			inputLinks = links;
 			bool gridInputs = Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
-			if (gridInputs && (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || MappedOutputs.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid)))
+			if (gridInputs && (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || links.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid)))
 			{
 				if (Node.State != NodeState.Invalid)
 				{
@@ -159,11 +162,16 @@ namespace TerrainNodes
 					Node.State = NodeState.Invalid;
 				}
 			}
-			else if (gridInputs && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && MappedOutputs.Any(link => IsOutdated((NodeBase)link.Node)))
+			else if (relinked || gridInputs && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && links.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}
 		}
+
+		/// <summary>
+		/// The links into the node when its state was last updated.
+		/// </summary>
+		private List<ConnectorLink> inputLinks;
 
 		/// <summary>
 		/// A node switched on or off computes again, the other way (its pass-through while off).

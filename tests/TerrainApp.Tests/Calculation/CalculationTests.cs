@@ -95,6 +95,23 @@ namespace TerrainApp.Tests.Calculation
 		}
 
 		[Fact]
+		public void AWireAddedOrMovedRecomputesTheNode()
+		{
+			NodeBase three = Constant(3f);
+			NodeBase four = Constant(4f);
+			NodeBase plus = Drop(NodeModelId.PlusOperator);
+			Compute();
+			Wire(three, ConnectorId.OutputFloatValue0, plus, ConnectorId.InputFloatValue0);
+			Wire(four, ConnectorId.OutputFloatValue0, plus, ConnectorId.InputFloatValue1);
+			Compute();
+			Assert.Equal(7f, plus.GetValue(8011));
+			// Its output dragged onto the plus's first input: the wire from the 3 moves to the 5.
+			app.Controller.ConnectPorts(new SlotPair(new Slot(Constant(5f), 8011), new Slot(plus, 8001)), new SlotPair(new Slot(three, 8011), new Slot(plus, 8001)));
+			Compute();
+			Assert.Equal(9f, plus.GetValue(8011));
+		}
+
+		[Fact]
 		public void FormulaLinesAreAddedShiftedRenamedAndRemovedAsOneUndoStep()
 		{
 			NodeBase formula = Drop(NodeModelId.Formula);
