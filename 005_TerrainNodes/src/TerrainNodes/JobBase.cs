@@ -154,7 +154,9 @@ namespace TerrainNodes
 			bool relinked = inputLinks != null && !links.SequenceEqual(inputLinks);
 			inputLinks = links;
 			bool gridInputs = Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind());
-			if (gridInputs && (Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || links.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid)))
+			bool waited = waiting;
+			waiting = gridInputs && Node.AllConnectors.Any(connector => connector.Kind == ConnectorDirection.Input && connector.IsFlowKind() && !Node.ContainsLinks(connector.Id)) || links.Any(link => ((NodeBase)link.Node).State == NodeState.Invalid);
+			if (waiting)
 			{
 				if (Node.State != NodeState.Invalid)
 				{
@@ -162,16 +164,18 @@ namespace TerrainNodes
 					Node.State = NodeState.Invalid;
 				}
 			}
-			else if (relinked || gridInputs && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && links.Any(link => IsOutdated((NodeBase)link.Node)))
+			else if (relinked || (gridInputs || waited) && Node.State == NodeState.Invalid || Node.State != NodeState.Outdated && links.Any(link => IsOutdated((NodeBase)link.Node)))
 			{
 				Invalidate();
 			}
 		}
 
 		/// <summary>
-		/// The links into the node when its state was last updated.
+		/// The links into the node when its state was last updated, and whether it waited for them.
 		/// </summary>
 		private List<ConnectorLink> inputLinks;
+
+		private bool waiting;
 
 		/// <summary>
 		/// A node switched on or off computes again, the other way (its pass-through while off).

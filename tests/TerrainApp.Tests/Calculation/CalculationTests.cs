@@ -90,8 +90,13 @@ namespace TerrainApp.Tests.Calculation
 			Compute();
 			Assert.Null(formula.GetValue(8011));
 			Assert.NotEqual(NodeState.Changed, formula.State);
-			Assert.NotEqual(NodeState.Changed, plus.State);
+			// The node after it waits too, rather than computing with 0, until the formula is mended.
+			Assert.Equal(NodeState.Invalid, plus.State);
+			Assert.Null(plus.GetValue(8011));
 			Assert.Equal("Output 1 = Foo(1): Syntax error: Foo(1)", ((FormulaEditor)Editor(formula)).DescribeLine(0));
+			SetFormulas(formula, "Input 1 + 1");
+			Compute();
+			Assert.Equal(2f, plus.GetValue(8011));
 		}
 
 		[Fact]
