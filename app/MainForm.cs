@@ -409,12 +409,60 @@ namespace TerrainApp
 				};
 				control.Controls.Add(suspended);
 			}
+			if (job is IRampNodeFactory ramp)
+			{
+				AddCurveSteps(control, grid, settings, job, ramp);
+			}
+			if (settings is MaskReference mask)
+			{
+				NumericUpDown value = new NumericUpDown { Name = "Fill value", DecimalPlaces = 2, Increment = 0.1m, Maximum = 1, Dock = DockStyle.Bottom };
+				Button fill = new Button { Text = "Fill", Dock = DockStyle.Bottom };
+				fill.Click += (sender, e) => RunStep(job, grid, settings, () => job.ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)job.Node, mask, mask, (float)value.Value)));
+				control.Controls.Add(value);
+				control.Controls.Add(fill);
+			}
 			if (nodeController is IComputeNode && job.Node.NodeData is IGridCell cell && cell.Node != null)
 			{
 				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString());
 			}
 			job.ValidateAndLoad();
 			return control;
+		}
+
+		/// <summary>
+		/// A step the editor runs on the node besides its settings' edits (a curve's, a painted
+		/// mask's fill) is an undo step of its own: the edit under way ends before it and another
+		/// begins after it; the settings shown follow the node.
+		/// </summary>
+		private static void RunStep(JobBase job, PropertyGrid grid, IGraphNode settings, Action step)
+		{
+			job.EndEdit();
+			step();
+			job.BeginEdit();
+			settings.CopyFrom(job.Node.NodeData);
+			grid.Refresh();
+		}
+
+		/// <summary>
+		/// A curve's steps: a sampled curve turned into (at most) as many points as asked, points
+		/// turned into a smoothed sampled curve, in the range the node reads its curve in.
+		/// </summary>
+		private static void AddCurveSteps(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, IRampNodeFactory ramp)
+		{
+			NumericUpDown count = new NumericUpDown { Name = "Points", Minimum = 2, Value = 8, Dock = DockStyle.Bottom };
+			Button toPoints = new Button { Text = "To points", Dock = DockStyle.Bottom };
+			Button toSamples = new Button { Text = "To sampled curve", Dock = DockStyle.Bottom };
+			Func<CurveHolder> curve = () => ((IHistogramNode)job.Node.NodeData).CurveData;
+			Action show = () => toSamples.Enabled = !(toPoints.Enabled = curve().Curve is FloatSeries);
+			toPoints.Click += (sender, e) => RunStep(job, grid, settings, () => ramp.AddIndexedRamp(curve(), job.Node, (int)count.Value));
+			toSamples.Click += (sender, e) => RunStep(job, grid, settings, () => ramp.AddDirectionalRamp(curve(), ((OrderedGridInputNode)job).GridEnabled ? CurveMode.Normalized : CurveMode.Absolute, job.Node));
+			toPoints.Click += (sender, e) => show();
+			toSamples.Click += (sender, e) => show();
+			grid.PropertyValueChanged += (sender, e) => show();
+			show();
+			control.Controls.Add(count);
+			control.Controls.Add(toPoints);
+			control.Controls.Add(toSamples);
 		}
 
 		/// <summary>

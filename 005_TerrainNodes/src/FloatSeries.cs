@@ -100,6 +100,7 @@ namespace TerrainNodes
     /// Wraps one curve, either a FloatSeries or a PathCurve, so either kind can be copied and saved
     /// through a single holder.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(CurvePointsConverter))]
     public sealed class CurveHolder : ICopyable
     {
 

@@ -1248,9 +1248,11 @@ namespace TerrainNodes
                 grid = value;
             }
         }
-        // The names the mask-edit commands give the grid and CopyFrom.
+        // The names the mask-edit commands give the grid and CopyFrom, no settings of the editor.
+        [System.ComponentModel.Browsable(false)]
         public GridHandle GStruct0_0 { get => Grid; set => Grid = value; }
 
+        [System.ComponentModel.Browsable(false)]
         public GridHandle Mask { get => Grid; set => Grid = value; }
 
         public void imethod_2(ICopyable source) => CopyFrom(source);

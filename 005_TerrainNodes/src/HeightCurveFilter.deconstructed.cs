@@ -119,7 +119,7 @@ namespace TerrainNodes
 			{
 				return this.curve;
 			}
-			private set
+			set
 			{
 				this.curve = value;
 			}

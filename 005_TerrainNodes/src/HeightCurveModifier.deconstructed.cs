@@ -117,7 +117,7 @@ namespace TerrainNodes
 			{
 				return this.curve;
 			}
-			private set
+			set
 			{
 				this.curve = value;
 			}

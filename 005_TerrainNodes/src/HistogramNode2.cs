@@ -104,7 +104,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public CurveHolder Curve
     {
         get => this.curve;
-        private set => this.curve = value;
+        set => this.curve = value;
     }
 
     public CurveHolder CurveData => this.Curve;

@@ -96,7 +96,7 @@ namespace TerrainNodes
 		{
 			if ( this._node != null )
 			{
-				ServiceLocator.Get<IMessageBus>().Publish( new NodeCommand( CommandKind.RefreshNode, this._node ) );
+				ServiceLocator.Get<IMessageBus>().Publish( new NodeCommand( CommandKind.NodeChanged, this._node ) );
 			}
 		}
 	}

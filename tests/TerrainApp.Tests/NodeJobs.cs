@@ -116,6 +116,22 @@ namespace TerrainApp.Tests
 		protected Control Editor(NodeBase node) => (Control)Controller(node).CreateControl(null, false);
 
 		/// <summary>
+		/// The node's editor, shown.
+		/// </summary>
+		protected Control Shown(NodeBase node)
+		{
+			Form form = new Form();
+			form.Controls.Add((Control)MainForm.CreateNodeControl(Controller(node), form, true));
+			form.Show();
+			return form;
+		}
+
+		/// <summary>
+		/// The control of the shown editor of that name, or of that text.
+		/// </summary>
+		protected static T Find<T>(Control editor, string text) where T : Control => editor.Controls.Find(text, true).OfType<T>().FirstOrDefault() ?? (T)editor.Controls[0].Controls.OfType<T>().Single(control => control.Text == text);
+
+		/// <summary>
 		/// The document saved and opened again.
 		/// </summary>
 		protected Board SaveAndOpen()

@@ -1,5 +1,8 @@
+using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using App.Diagram;
 using NodeAssembly.Data.Nodes;
 using GridNative;
@@ -105,8 +108,15 @@ namespace TerrainApp.Tests.Masks
 			Compute();
 			Assert.Equal(original, mask.Grid);
 			Assert.Contains("Mask: 1024 x 1024", painted.Tooltip);
-			// Clearing the mask to 1 is one step, which puts the painted grid back when undone.
-			((JobBase)Controller(painted)).ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)painted, mask, mask, 1f));
+			// Filling the mask with 1 in its editor (whose rows are its settings) is one step, which
+			// puts the painted grid back when undone.
+			PropertyDescriptorCollection rows = TypeDescriptor.GetProperties(mask, new Attribute[] { BrowsableAttribute.Yes });
+			Assert.Null(rows["GStruct0_0"] ?? rows["Mask"]);
+			using (Control editor = Shown(painted))
+			{
+				Find<NumericUpDown>(editor, "Fill value").Value = 1;
+				Find<Button>(editor, "Fill").PerformClick();
+			}
 			Assert.Equal(NodeState.Outdated, painted.State);
 			Assert.Equal(1f, GridOperations.GetGridMinValue(mask.Grid));
 			History.Undo();

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
 using App.Diagram;
 using Core;
 using NodeAssembly.Data.Nodes;
@@ -62,6 +66,39 @@ namespace TerrainApp.Tests.Masks
 			Board opened = SaveAndOpen();
 			Assert.Equal(31, opened.Regions.Count);
 			Assert.Equal(256, opened.Regions.Select(node => ((NodeBase)node).NodeData).OfType<GridNode>().Single(settings => settings.Width != 1024).Width);
+		}
+
+		[Fact]
+		public void AHeightCurveIsSetAndTurnedIntoPointsAndSamplesInItsEditorEachOneUndoStep()
+		{
+			NodeBase node = DropFed(NodeModelId.HeightTransformation);
+			Compute();
+			Func<string> curve = () => new CurvePointsConverter().ConvertToInvariantString(((HistogramNode2)node.NodeData).Curve);
+			List<string> states = new List<string> { curve() };
+			Controller(node).BeginEdit();
+			using (Control editor = Shown(node))
+			{
+				Find<NumericUpDown>(editor, "Points").Value = 5;
+				Find<Button>(editor, "To points").PerformClick();
+				Assert.Equal(NodeState.Outdated, node.State);
+				states.Add(curve());
+				Find<Button>(editor, "To sampled curve").PerformClick();
+				states.Add(curve());
+				object settings = editor.Controls[0].Controls.OfType<PropertyGrid>().Single().SelectedObject;
+				PropertyDescriptor property = TypeDescriptor.GetProperties(settings)["Curve"];
+				property.SetValue(settings, property.Converter.ConvertFromInvariantString("0: 0; 0.5: 0.8; 1: 1"));
+				Controller(node).OnParameterChanged((IGraphNode)settings);
+			}
+			Controller(node).EndEdit();
+			states.Add(curve());
+			Assert.Equal(new[] { "1000 samples", "0: 0; 0.25: 0.2502503; 0.75: 0.7507508; 1: 1", "1000 samples", "0: 0; 0.5: 0.8; 1: 1" }, states);
+			for (int i = states.Count - 1; i > 0; i--)
+			{
+				Compute();
+				History.Undo();
+				Assert.Equal(NodeState.Outdated, node.State);
+				Assert.Equal(states[i - 1], curve());
+			}
 		}
 
 		// A new size is kept within the grid bounds (16 to 8192 cells); the height follows the width.

@@ -17,19 +17,6 @@ namespace TerrainApp.Tests.Scripts
 	/// </summary>
 	public class ScriptNodeTests : NodeJobs
 	{
-		/// <summary>
-		/// The node's editor, shown.
-		/// </summary>
-		private Control Shown(NodeBase node)
-		{
-			Form form = new Form();
-			form.Controls.Add((Control)MainForm.CreateNodeControl(Controller(node), form, true));
-			form.Show();
-			return form;
-		}
-
-		private static T Find<T>(Control editor, string text) where T : Control => editor.Controls.Find(text, true).OfType<T>().FirstOrDefault() ?? (T)editor.Controls[0].Controls.OfType<T>().Single(control => control.Text == text);
-
 		[Fact]
 		public void AGpuScriptIsEditedWithUndoCompiledItsErrorLoggedAndSaved()
 		{
