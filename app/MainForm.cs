@@ -418,6 +418,7 @@ namespace TerrainApp
 				NumericUpDown value = new NumericUpDown { Name = "Fill value", DecimalPlaces = 2, Increment = 0.1m, Maximum = 1, Dock = DockStyle.Bottom };
 				Button fill = new Button { Text = "Fill", Dock = DockStyle.Bottom };
 				fill.Click += (sender, e) => RunStep(job, grid, settings, () => job.ExecuteCommand(new FillMaskCommand((ActivatedNode<MaskReference>)job.Node, mask, mask, (float)value.Value)));
+				control.Controls.Add(new Label { Text = "Fill value:", Dock = DockStyle.Bottom, Height = 16 });
 				control.Controls.Add(value);
 				control.Controls.Add(fill);
 			}
@@ -460,6 +461,7 @@ namespace TerrainApp
 			toSamples.Click += (sender, e) => show();
 			grid.PropertyValueChanged += (sender, e) => show();
 			show();
+			control.Controls.Add(new Label { Text = "Points of To points:", Dock = DockStyle.Bottom, Height = 16 });
 			control.Controls.Add(count);
 			control.Controls.Add(toPoints);
 			control.Controls.Add(toSamples);

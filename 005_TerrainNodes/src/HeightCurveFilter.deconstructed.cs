@@ -76,6 +76,7 @@ namespace TerrainNodes
 			}
 		}
 
+		[System.ComponentModel.Browsable(false)]
 		public CurveHolder CurveData => this.Curve;
 
 		public void ClearHistogram()

@@ -74,6 +74,7 @@ namespace TerrainNodes
 			}
 		}
 
+		[System.ComponentModel.Browsable(false)]
 		public CurveHolder CurveData => this.Curve;
 
 		public void ClearHistogram()

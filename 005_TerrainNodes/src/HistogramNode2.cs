@@ -107,5 +107,6 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
         set => this.curve = value;
     }
 
+    [System.ComponentModel.Browsable(false)]
     public CurveHolder CurveData => this.Curve;
 }
