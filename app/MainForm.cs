@@ -353,7 +353,7 @@ namespace TerrainApp
 		/// every change the node takes at once (the formula node's is its own). Under it stands what is wrong with the node: its
 		/// settings' message and what its import reports (asked again as the control opens). An
 		/// export node's control exports its input, with the progress; a simulation's suspends and
-		/// resumes it.
+		/// resumes it; a curve's turns it into points and back; a painted mask's fills it.
 		/// </summary>
 		internal static object CreateNodeControl(IExportExecution nodeController, object parentControl, bool show)
 		{
@@ -431,8 +431,8 @@ namespace TerrainApp
 		}
 
 		/// <summary>
-		/// A step the editor runs on the node besides its settings' edits (a curve's, a painted
-		/// mask's fill) is an undo step of its own: the edit under way ends before it and another
+		/// A step the editor runs on the node besides its settings' edits (a curve's steps, a
+		/// painted mask's fill) is an undo step of its own: the edit under way ends before it and another
 		/// begins after it; the settings shown follow the node.
 		/// </summary>
 		private static void RunStep(JobBase job, PropertyGrid grid, IGraphNode settings, Action step)
