@@ -76,6 +76,7 @@ namespace TerrainNodes
 			}
 		}
 
+		[System.ComponentModel.Browsable(false)]
 		public CurveHolder CurveData => this.Curve;
 
 		public void ClearHistogram()
@@ -119,7 +120,7 @@ namespace TerrainNodes
 			{
 				return this.curve;
 			}
-			private set
+			set
 			{
 				this.curve = value;
 			}

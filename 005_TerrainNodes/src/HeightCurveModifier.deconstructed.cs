@@ -74,6 +74,7 @@ namespace TerrainNodes
 			}
 		}
 
+		[System.ComponentModel.Browsable(false)]
 		public CurveHolder CurveData => this.Curve;
 
 		public void ClearHistogram()
@@ -117,7 +118,7 @@ namespace TerrainNodes
 			{
 				return this.curve;
 			}
-			private set
+			set
 			{
 				this.curve = value;
 			}

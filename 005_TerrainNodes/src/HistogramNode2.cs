@@ -104,8 +104,9 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public CurveHolder Curve
     {
         get => this.curve;
-        private set => this.curve = value;
+        set => this.curve = value;
     }
 
+    [System.ComponentModel.Browsable(false)]
     public CurveHolder CurveData => this.Curve;
 }
