@@ -470,7 +470,7 @@ namespace TerrainApp
 			Func<CurveHolder> curve = () => ((IHistogramNode)job.Node.NodeData).CurveData;
 			Action show = () => toSamples.Enabled = !(toPoints.Enabled = curve().Curve is FloatSeries);
 			toPoints.Click += (sender, e) => RunStep(job, grid, settings, () => ramp.AddIndexedRamp(curve(), job.Node, (int)count.Value));
-			toSamples.Click += (sender, e) => RunStep(job, grid, settings, () => ramp.AddDirectionalRamp(curve(), ((OrderedGridInputNode)job).GridEnabled ? CurveMode.Normalized : CurveMode.Absolute, job.Node));
+			toSamples.Click += (sender, e) => RunStep(job, grid, settings, () => ramp.AddDirectionalRamp(curve(), ((ConnectorGridNode)job).GridEnabled ? CurveMode.Normalized : CurveMode.Absolute, job.Node));
 			toPoints.Click += (sender, e) => show();
 			toSamples.Click += (sender, e) => show();
 			grid.PropertyValueChanged += (sender, e) => show();
