@@ -42,6 +42,7 @@ namespace App.Diagram
         private Vector2 autoScrollDelta;
         private readonly int fadeInterval = 17; // 60 fps opti
         private IDiagramItem mouseDownItem;
+        private MouseEventArgs pressedPoint;
 
         // The names these handlers give to the fields of ViewerControl.
         private DiagramModel graph => document;
@@ -108,16 +109,34 @@ namespace App.Diagram
         #endregion
 
         /// <summary>
-        /// Windows follows a press with a move to the same point, which the tools wait for (a
-        /// Ctrl-drag starts on it, a drag measures from it); X11 sends none, so it is raised here.
+        /// A drag's first move comes after a move to the pressed point, which the tools wait for (a
+        /// Ctrl-drag starts on it, a drag measures from it); X11 sends none, so it is raised here
+        /// before the first move. A click without a move gets none: it stays a click.
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             if (Type.GetType("Mono.Runtime") != null)
             {
-                OnMouseMove(e);
+                pressedPoint = e;
             }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            var pressed = pressedPoint;
+            pressedPoint = null;
+            if (pressed != null)
+            {
+                base.OnMouseMove(pressed);
+            }
+            base.OnMouseMove(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            pressedPoint = null;
+            base.OnMouseUp(e);
         }
 
         #region Public Events

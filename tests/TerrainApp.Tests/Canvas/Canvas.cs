@@ -123,6 +123,25 @@ namespace TerrainApp.Tests.Canvas
 		}
 
 		/// <summary>
+		/// Does the action with Ctrl held in the key state X11 reports (Mono's keyboard table).
+		/// </summary>
+		public void WithCtrl(Action action)
+		{
+			Type x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			object keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+			keys[(int)Keys.ControlKey] |= 0x80;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				keys[(int)Keys.ControlKey] &= 0x7f;
+			}
+		}
+
+		/// <summary>
 		/// Press, move in steps (the navigator starts a drag on its first move), release.
 		/// </summary>
 		public void Drag(Point from, Point to, MouseButtons button = MouseButtons.Left)

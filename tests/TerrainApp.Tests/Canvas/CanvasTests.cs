@@ -58,6 +58,29 @@ namespace TerrainApp.Tests.Canvas
 		}
 
 		[Fact]
+		public void ACtrlClickAddsTheNodeToTheSelectionWithoutCopyingIt()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			canvas.View.ResetSelection();
+			canvas.Click(canvas.At(a));
+			canvas.WithCtrl(() => canvas.Click(canvas.At(b)));
+			Assert.Equal(new Shape[] { a, b }, ((ShapeCollection)canvas.Controller.Selection).Items);
+			Assert.Equal(new[] { a, b }, canvas.Board.Regions);
+		}
+
+		[Fact]
+		public void AClickInAGroupsEmptyBodySelectsTheGroup()
+		{
+			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
+			ColoredShape group = new ColoredShape();
+			canvas.Controller.FitGroupToItems(group, default(Point2), new Shape[] { a, b });
+			group.Size += new Point2(0, 200);
+			canvas.View.ResetSelection();
+			canvas.Click(canvas.At(new Point2(group.Bounds.Center.X, group.Bounds.Bottom - 40)));
+			Assert.Same(group, canvas.Controller.Selection);
+		}
+
+		[Fact]
 		public void TheViewIsLockedToOneNodeWhichKeepsTheLockWhenDeletedAndRestored()
 		{
 			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
