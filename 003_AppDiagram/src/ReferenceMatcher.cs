@@ -32,7 +32,7 @@ namespace App.Diagram {
 
         public static bool GroupContainsItem(ISelection selection, Board board) {
             if (selection is WorldState) {
-                return board.ContainsRegion((WorldState)selection);
+                return HoldsRegion(board, (WorldState)selection);
             }
             if (selection is ColoredShape) {
                 return board.ContainsMarker((ColoredShape)selection);
@@ -40,7 +40,7 @@ namespace App.Diagram {
             if (selection is ShapeCollection) {
                 // A collection is judged by its first shape only, so it must not be empty.
                 Shape shape = ((ShapeCollection)selection).Items[0];
-                return board.ContainsEntry(shape);
+                return shape is WorldState ? HoldsRegion(board, (WorldState)shape) : board.ContainsEntry(shape);
             }
             if (selection is Slot) {
                 return board.ContainsRegion(((Slot)selection).State);
@@ -53,14 +53,22 @@ namespace App.Diagram {
         /// </summary>
         private static bool MatchesObjectReference(GraphObjectReference reference, Board board) {
             if (reference.Target is WorldState) {
-                return board.ContainsRegion(reference.Item);
+                return HoldsRegion(board, reference.Item);
             }
             if (reference.Target is IEnumerable<WorldState>) {
-                return board.ContainsRegion(reference.Items.First());
+                return HoldsRegion(board, reference.Items.First());
             }
             // Any target that is not a state or state sequence is taken as a link or link
             // sequence, located by its first slot's state.
             return reference.Target is SlotPair ? board.ContainsRegion(reference.Link.First.State) : board.ContainsRegion(reference.Links.First().First.State);
+        }
+
+        /// <summary>
+        /// A node detached from the board (deleted, to come back on undo) is still the board's: its
+        /// removal notice and the selection it leaves are the board's.
+        /// </summary>
+        private static bool HoldsRegion(Board board, WorldState node) {
+            return board.ContainsRegion(node) || board.DetachedRegions.Contains(node);
         }
 
         private static bool MatchesItemSelector(ItemSelector selector, Board board) {

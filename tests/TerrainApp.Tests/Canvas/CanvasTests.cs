@@ -81,6 +81,18 @@ namespace TerrainApp.Tests.Canvas
 		}
 
 		[Fact]
+		public void ADeletedNodeLeavesTheSelectionAndUndoBringsItBackUnselected()
+		{
+			WorldState a = canvas.Node(0, 0);
+			canvas.View.ResetSelection();
+			canvas.Click(canvas.At(a));
+			Assert.True(canvas.Menu("Edit", "Delete"));
+			Assert.Null(canvas.Controller.Selection);
+			canvas.Menu("Edit", "Undo");
+			Assert.False(a.IsMarked);
+		}
+
+		[Fact]
 		public void TheViewIsLockedToOneNodeWhichKeepsTheLockWhenDeletedAndRestored()
 		{
 			WorldState a = canvas.Node(0, 0), b = canvas.Node(300, 0);
