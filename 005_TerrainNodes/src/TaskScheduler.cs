@@ -368,8 +368,9 @@ namespace TerrainNodes
 					return TaskResult.None;
 				}
 				Tuple<NodeBase, SubpartTarget> tuple = this.ResolveTarget(node, null, node.Request, ConnectorId.None);
-				// A node that waits for a stalled one waits with it.
-				bool waits = this.stalled.Contains(tuple.Item1);
+				// A node that waits for a stalled or waiting one (a custom node's script with an
+				// unlinked input) waits with it.
+				bool waits = this.stalled.Contains(tuple.Item1) || tuple.Item1.State == NodeState.Invalid;
 				if (waits)
 				{
 					this.stalled.Add(node);

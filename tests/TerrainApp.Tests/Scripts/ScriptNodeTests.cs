@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using App.Diagram;
@@ -68,6 +69,25 @@ namespace TerrainApp.Tests.Scripts
 			Assert.Equal(NodeState.Changed, used.State);
 			Board opened = SaveAndOpen();
 			Assert.Equal("Output = Input * Strength", ((Board)((ComponentNodeModel)opened.ChildBoards.Single()).Content).Regions.Select(node => ((NodeBase)node).NodeData).OfType<NeighborhoodScriptNode>().Single().Script);
+		}
+
+		/// <summary>
+		/// A custom node's GPU script waits, starting no task (the node beside it is computed),
+		/// while the node's input is unlinked; linked to a terrain, it computes with its shader.
+		/// </summary>
+		[Fact]
+		public void AGpuScriptWaitsForItsInputAndThenComputesWithItsShader()
+		{
+			List<NodeBase> started = new List<NodeBase>();
+			app.Scheduler.TaskStarted = (task, node, kind, subpart) => started.Add(node);
+			app.Controller.CreateCustomNode(new Point2(300, 0));
+			NodeBase custom = (NodeBase)Document.Regions.Single();
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator);
+			Compute();
+			Assert.Equal(new[] { perlin }, started);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, custom, ConnectorId.ComponentFirstMandatoryInput);
+			Compute();
+			Assert.Contains("Heights", custom.Tooltip);
 		}
 
 		[Fact]
