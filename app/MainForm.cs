@@ -470,9 +470,9 @@ namespace TerrainApp
 			{
 				python.ErrorRaised += failed;
 				Button run = new Button { Text = "Run", Dock = DockStyle.Bottom };
-				run.Click += (sender, e) => python.StartRunCommand(id);
+				run.Click += (sender, e) => DocumentScripts().ForEach(node => node.StartRunCommand(id));
 				Button cancel = new Button { Text = "Cancel run", Dock = DockStyle.Bottom };
-				cancel.Click += (sender, e) => python.CancelRunCommand(id);
+				cancel.Click += (sender, e) => DocumentScripts().ForEach(node => node.CancelRunCommand(id));
 				control.Controls.Add(run);
 				control.Controls.Add(cancel);
 			}
@@ -484,6 +484,16 @@ namespace TerrainApp
 					disposed.ErrorRaised -= failed;
 				}
 			};
+		}
+
+		/// <summary>
+		/// The Python script nodes of the document, which its scheduler computes (a custom node's
+		/// copy open for editing is computed by none); those of the custom node an id names react.
+		/// </summary>
+		private static List<PythonGridNode> DocumentScripts()
+		{
+			MainForm main = (MainForm)ServiceLocator.Resolve<IMainWindow>();
+			return main.Controller.Document.RegionWalk.Select(main.GraphEditor.GetExecution).OfType<PythonGridNode>().ToList();
 		}
 
 		/// <summary>

@@ -100,7 +100,10 @@ namespace TerrainApp.Tests.Scripts
 			NodeBase script = (NodeBase)((Board)custom.Binding.Graph).Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode);
 			PythonGridNode python = (PythonGridNode)Controller(script);
 			PythonTaskService service = ServiceLocator.Resolve<PythonTaskService>();
-			using (Control editor = Shown(script))
+			// Opened, its script node's editor runs the script of the custom node in the document.
+			Board inner = app.Controller.OpenComponentOf(custom);
+			app.GraphView.SetDocument(inner);
+			using (Control editor = Shown((NodeBase)inner.Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode)))
 			{
 				// Run: the script runs again, the engine's one Python worker busy with it.
 				Find<Button>(editor, "Run").PerformClick();
@@ -119,6 +122,7 @@ namespace TerrainApp.Tests.Scripts
 			Compute();
 			Assert.Equal(NodeState.Changed, script.State);
 			Assert.Equal(0f, custom.GetValue(12401));
+			app.GraphView.SetDocument(app.Controller.CloseComponent());
 		}
 	}
 }
