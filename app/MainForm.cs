@@ -411,7 +411,7 @@ namespace TerrainApp
 			}
 			if (nodeController is IComputeNode && job.Node.NodeData is IGridCell cell && cell.Node != null)
 			{
-				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString());
+				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString(), parentControl as Form);
 			}
 			job.ValidateAndLoad();
 			return control;
@@ -420,10 +420,11 @@ namespace TerrainApp
 		/// <summary>
 		/// A script node's editor: its script, applied as one undoable step and compiled, and its
 		/// log (the compiles of its custom node's script, a script's error with its line); a
-		/// Python script is run and cancelled.
+		/// Python script is run and cancelled. Its dialog grows by their room, so the settings keep theirs.
 		/// </summary>
-		private static void AddScriptEditor(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, string id)
+		private static void AddScriptEditor(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, string id, Form dialog)
 		{
+			int settingsParts = control.Controls.Count;
 			TextBox script = new TextBox { Name = "Script", Multiline = true, AcceptsReturn = true, AcceptsTab = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Top, Height = 140 };
 			script.Text = (job.Node.NodeData as NeighborhoodScriptNode)?.Script ?? ((ScriptNode)job.Node.NodeData).Script;
 			ListBox log = new ListBox { Name = "Log", Dock = DockStyle.Bottom, Height = 90, HorizontalScrollbar = true };
@@ -475,6 +476,10 @@ namespace TerrainApp
 				cancel.Click += (sender, e) => DocumentScripts().ForEach(node => node.CancelRunCommand(id));
 				control.Controls.Add(run);
 				control.Controls.Add(cancel);
+			}
+			if (dialog != null)
+			{
+				dialog.ClientSize += new Size(0, control.Controls.Cast<Control>().Skip(settingsParts).Sum(part => part.Height));
 			}
 			control.Disposed += (sender, e) =>
 			{

@@ -19,12 +19,13 @@ namespace TerrainApp.Tests.Scripts
 	public class ScriptNodeTests : NodeJobs
 	{
 		/// <summary>
-		/// The node's editor, shown.
+		/// The node's editor, shown filling its dialog.
 		/// </summary>
 		private Control Shown(NodeBase node)
 		{
 			Form form = new Form();
 			form.Controls.Add((Control)MainForm.CreateNodeControl(Controller(node), form, true));
+			form.Controls[0].Dock = DockStyle.Fill;
 			form.Show();
 			return form;
 		}
@@ -100,11 +101,13 @@ namespace TerrainApp.Tests.Scripts
 			NodeBase script = (NodeBase)((Board)custom.Binding.Graph).Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode);
 			PythonGridNode python = (PythonGridNode)Controller(script);
 			PythonTaskService service = ServiceLocator.Resolve<PythonTaskService>();
-			// Opened, its script node's editor runs the script of the custom node in the document.
+			// Opened, its script node's editor runs the script of the custom node in the document;
+			// the settings keep their room beside the script, its log and buttons.
 			Board inner = app.Controller.OpenComponentOf(custom);
 			app.GraphView.SetDocument(inner);
 			using (Control editor = Shown((NodeBase)inner.Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode)))
 			{
+				Assert.True(editor.Controls[0].Controls.OfType<PropertyGrid>().Single().Height > 100);
 				// Run: the script runs again, the engine's one Python worker busy with it.
 				Find<Button>(editor, "Run").PerformClick();
 				Compute(1);
