@@ -438,7 +438,7 @@ namespace TerrainApp
 			}
 			if (nodeController is IComputeNode && job.Node.NodeData is IGridCell cell && cell.Node != null)
 			{
-				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString());
+				AddScriptEditor(control, grid, settings, job, ((ComponentNodeModel)cell.Node.Model).Id.ToString(), parentControl as Form);
 			}
 			job.ValidateAndLoad();
 			return control;
@@ -484,10 +484,11 @@ namespace TerrainApp
 		/// <summary>
 		/// A script node's editor: its script, applied as one undoable step and compiled, and its
 		/// log (the compiles of its custom node's script, a script's error with its line); a
-		/// Python script is run and cancelled.
+		/// Python script is run and cancelled. Its dialog grows by their room, so the settings keep theirs.
 		/// </summary>
-		private static void AddScriptEditor(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, string id)
+		private static void AddScriptEditor(Panel control, PropertyGrid grid, IGraphNode settings, JobBase job, string id, Form dialog)
 		{
+			int settingsParts = control.Controls.Count;
 			TextBox script = new TextBox { Name = "Script", Multiline = true, AcceptsReturn = true, AcceptsTab = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Top, Height = 140 };
 			script.Text = (job.Node.NodeData as NeighborhoodScriptNode)?.Script ?? ((ScriptNode)job.Node.NodeData).Script;
 			ListBox log = new ListBox { Name = "Log", Dock = DockStyle.Bottom, Height = 90, HorizontalScrollbar = true };
@@ -534,11 +535,15 @@ namespace TerrainApp
 			{
 				python.ErrorRaised += failed;
 				Button run = new Button { Text = "Run", Dock = DockStyle.Bottom };
-				run.Click += (sender, e) => python.StartRunCommand(id);
+				run.Click += (sender, e) => DocumentScripts().ForEach(node => node.StartRunCommand(id));
 				Button cancel = new Button { Text = "Cancel run", Dock = DockStyle.Bottom };
-				cancel.Click += (sender, e) => python.CancelRunCommand(id);
+				cancel.Click += (sender, e) => DocumentScripts().ForEach(node => node.CancelRunCommand(id));
 				control.Controls.Add(run);
 				control.Controls.Add(cancel);
+			}
+			if (dialog != null)
+			{
+				dialog.ClientSize += new Size(0, control.Controls.Cast<Control>().Skip(settingsParts).Sum(part => part.Height));
 			}
 			control.Disposed += (sender, e) =>
 			{
@@ -548,6 +553,16 @@ namespace TerrainApp
 					disposed.ErrorRaised -= failed;
 				}
 			};
+		}
+
+		/// <summary>
+		/// The Python script nodes of the document, which its scheduler computes (a custom node's
+		/// copy open for editing is computed by none); those of the custom node an id names react.
+		/// </summary>
+		private static List<PythonGridNode> DocumentScripts()
+		{
+			MainForm main = (MainForm)ServiceLocator.Resolve<IMainWindow>();
+			return main.Controller.Document.RegionWalk.Select(main.GraphEditor.GetExecution).OfType<PythonGridNode>().ToList();
 		}
 
 		/// <summary>

@@ -116,12 +116,13 @@ namespace TerrainApp.Tests
 		protected Control Editor(NodeBase node) => (Control)Controller(node).CreateControl(null, false);
 
 		/// <summary>
-		/// The node's editor, shown.
+		/// The node's editor, shown filling its dialog.
 		/// </summary>
 		protected Control Shown(NodeBase node)
 		{
 			Form form = new Form();
 			form.Controls.Add((Control)MainForm.CreateNodeControl(Controller(node), form, true));
+			form.Controls[0].Dock = DockStyle.Fill;
 			form.Show();
 			return form;
 		}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using App.Diagram;
@@ -57,6 +58,25 @@ namespace TerrainApp.Tests.Scripts
 			Assert.Equal("Output = Input * Strength", ((Board)((ComponentNodeModel)opened.ChildBoards.Single()).Content).Regions.Select(node => ((NodeBase)node).NodeData).OfType<NeighborhoodScriptNode>().Single().Script);
 		}
 
+		/// <summary>
+		/// A custom node's GPU script waits, starting no task (the node beside it is computed),
+		/// while the node's input is unlinked; linked to a terrain, it computes with its shader.
+		/// </summary>
+		[Fact]
+		public void AGpuScriptWaitsForItsInputAndThenComputesWithItsShader()
+		{
+			List<NodeBase> started = new List<NodeBase>();
+			app.Scheduler.TaskStarted = (task, node, kind, subpart) => started.Add(node);
+			app.Controller.CreateCustomNode(new Point2(300, 0));
+			NodeBase custom = (NodeBase)Document.Regions.Single();
+			NodeBase perlin = Drop(NodeModelId.PerlinNoiseGenerator);
+			Compute();
+			Assert.Equal(new[] { perlin }, started);
+			Wire(perlin, ConnectorId.PrimaryOutputTerrain, custom, ConnectorId.ComponentFirstMandatoryInput);
+			Compute();
+			Assert.Contains("Heights", custom.Tooltip);
+		}
+
 		[Fact]
 		public void APythonScriptIsRunAndCancelledFromItsEditor()
 		{
@@ -67,8 +87,13 @@ namespace TerrainApp.Tests.Scripts
 			NodeBase script = (NodeBase)((Board)custom.Binding.Graph).Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode);
 			PythonGridNode python = (PythonGridNode)Controller(script);
 			PythonTaskService service = ServiceLocator.Resolve<PythonTaskService>();
-			using (Control editor = Shown(script))
+			// Opened, its script node's editor runs the script of the custom node in the document;
+			// the settings keep their room beside the script, its log and buttons.
+			Board inner = app.Controller.OpenComponentOf(custom);
+			app.GraphView.SetDocument(inner);
+			using (Control editor = Shown((NodeBase)inner.Regions.Single(node => ((NodeBase)node).NodeData is ScriptNode)))
 			{
+				Assert.True(editor.Controls[0].Controls.OfType<PropertyGrid>().Single().Height > 100);
 				// Run: the script runs again, the engine's one Python worker busy with it.
 				Find<Button>(editor, "Run").PerformClick();
 				Compute(1);
@@ -86,6 +111,7 @@ namespace TerrainApp.Tests.Scripts
 			Compute();
 			Assert.Equal(NodeState.Changed, script.State);
 			Assert.Equal(0f, custom.GetValue(12401));
+			app.GraphView.SetDocument(app.Controller.CloseComponent());
 		}
 	}
 }
