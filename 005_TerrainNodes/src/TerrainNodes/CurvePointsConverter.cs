@@ -7,7 +7,8 @@ namespace TerrainNodes
 {
 	/// <summary>
 	/// A curve in the node editor, as one line of "x: y" points, e.g. "0: 0; 0.5: 0.8; 1: 1": the
-	/// points are set by editing the line. A sampled curve shows its number of samples.
+	/// points are set by editing the line, which holds at least two. A sampled curve shows its number
+	/// of samples.
 	/// </summary>
 	public sealed class CurvePointsConverter : TypeConverter
 	{
@@ -27,6 +28,10 @@ namespace TerrainNodes
 			{
 				string[] parts = pair.Split(':');
 				curve.Points.Add(new BezierPoint(new Point2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture))));
+			}
+			if (curve.Points.Count < 2)
+			{
+				throw new FormatException("A curve needs at least two points.");
 			}
 			return new CurveHolder(curve);
 		}

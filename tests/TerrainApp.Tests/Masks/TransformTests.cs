@@ -101,6 +101,13 @@ namespace TerrainApp.Tests.Masks
 			}
 		}
 
+		[Fact]
+		public void ACurveLineOfFewerThanTwoPointsIsRefused()
+		{
+			PropertyDescriptor property = TypeDescriptor.GetProperties(DropFed(NodeModelId.ValueMaskTransformation).NodeData)["Curve"];
+			Assert.Throws<FormatException>(() => property.Converter.ConvertFromInvariantString("0.5: 0.5"));
+		}
+
 		// A new size is kept within the grid bounds (16 to 8192 cells); the height follows the width.
 		[Theory]
 		[InlineData(10000, "Mask: 8192 x 8192")]
