@@ -685,8 +685,8 @@ namespace TerrainApp
 		}
 
 		/// <summary>
-		/// A file that is not a graph, or names a node type this build lacks, is refused with a
-		/// message and the open document stays.
+		/// A file that is not a graph, is cut short, or names a node type this build lacks, is refused
+		/// with a message and the open document stays.
 		/// </summary>
 		internal void Open(string path)
 		{
@@ -695,7 +695,7 @@ namespace TerrainApp
 			{
 				SetDocument(Load(path), path);
 			}
-			catch (Exception e) when (e is NodeNotSupportedException || e is InvalidDataException)
+			catch (Exception e) when (e is NodeNotSupportedException || e is InvalidDataException || e is EndOfStreamException)
 			{
 				ServiceLocator.Resolve<IMessageBoxService>().Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}

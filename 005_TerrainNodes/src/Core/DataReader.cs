@@ -53,9 +53,16 @@ namespace Core
 			throw new InvalidDataException("Section " + expected + " expected" + (found == int.MinValue ? "." : ", found " + found + "."));
 		}
 
+		/// <summary>
+		/// Leaves the section and any left open inside it, as a read that failed within them does.
+		/// </summary>
 		public void ExitSection<T>(T key) where T : IConvertible
 		{
 			KeyValuePair<int, long> section = openSections.Pop();
+			while (section.Key != key.ToInt32(CultureInfo.InvariantCulture) && openSections.Count > 0)
+			{
+				section = openSections.Pop();
+			}
 			if (section.Key != key.ToInt32(CultureInfo.InvariantCulture))
 			{
 				throw new InvalidOperationException("Section " + key + " is not the open section " + section.Key + ".");
@@ -107,7 +114,7 @@ namespace Core
 		public string ReadString()
 		{
 			int length = reader.ReadInt32();
-			return length < 0 ? null : System.Text.Encoding.UTF8.GetString(reader.ReadBytes(length));
+			return length < 0 ? null : System.Text.Encoding.UTF8.GetString(ReadBytes(length));
 		}
 
 		public Point2 ReadPoint() => new Point2(reader.ReadSingle(), reader.ReadSingle());
@@ -116,9 +123,20 @@ namespace Core
 
 		public Color ReadColor() => Color.FromArgb(reader.ReadInt32());
 
-		public Guid ReadGuid() => new Guid(reader.ReadBytes(16));
+		public Guid ReadGuid() => new Guid(ReadBytes(16));
 
-		public byte[] ReadBytes(int count) => reader.ReadBytes(count);
+		/// <summary>
+		/// The bytes, all of them: a stream that ends first throws, as the other reads do.
+		/// </summary>
+		public byte[] ReadBytes(int count)
+		{
+			byte[] bytes = reader.ReadBytes(count);
+			if (bytes.Length < count)
+			{
+				throw new EndOfStreamException();
+			}
+			return bytes;
+		}
 
 		public void method_0<T>(object item, T channel) where T : IConvertible => Register(item, channel);
 

@@ -94,20 +94,28 @@ namespace TerrainApp.Tests.Diagram
 			}
 		}
 
-		[Fact]
-		public void AFileThatIsNotAGraphIsRefusedAndTheDocumentStays()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AFileThatIsNotAGraphOrIsCutShortIsRefusedAndTheDocumentStays(bool cutShort)
 		{
 			MainForm app = TestApp.Start();
 			Board document = new Board();
 			app.SetDocument(document, null);
 			string path = Path.GetTempFileName();
 			File.WriteAllText(path, "not a graph");
+			if (cutShort)
+			{
+				app.Controller.RemoveNode((WorldState)app.NewNodeData((int)NodeAssembly.Data.Nodes.NodeModelId.PerlinNoiseGenerator).GetData(typeof(WorldState).ToString()));
+				app.Save(path);
+				File.WriteAllBytes(path, File.ReadAllBytes(path).Take(200).ToArray());
+			}
 			Messages messages = new Messages();
 			ServiceLocator.Register<IMessageBoxService>(messages);
 			try
 			{
 				app.Open(path);
-				Assert.Contains("Section", messages.Shown);
+				Assert.NotNull(messages.Shown);
 				Assert.Same(document, app.Controller.CurrentBoard);
 			}
 			finally
