@@ -250,7 +250,7 @@ namespace TerrainApp
 			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
 			enableItem.Enabled = disableItem.Enabled = Controller.Selection is Shape || Controller.Selection is ShapeCollection;
-			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel;
+			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel component && component.IsVisible;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
 			if (paletteChanged)
 			{
@@ -620,9 +620,13 @@ namespace TerrainApp
 			}
 		}
 
+		/// <summary>
+		/// A component of the document is opened for editing; a built-in one (hidden, as its
+		/// builder makes it) is not.
+		/// </summary>
 		internal void OpenComponent()
 		{
-			if (Controller.Selection is WorldState node && node.Source is ComponentNodeModel)
+			if (Controller.Selection is WorldState node && node.Source is ComponentNodeModel component && component.IsVisible)
 			{
 				graphView.SetDocument(Controller.OpenComponentOf(node));
 				FillPalette();

@@ -95,6 +95,19 @@ namespace TerrainApp.Tests.Components
 		}
 
 		[Fact]
+		public void OpenComponentOpensTheDocumentsComponentsButNotABuiltInOne()
+		{
+			app.Controller.Selection = DropFed(NodeModelId.TwistTerrain);
+			app.OpenComponent();
+			Assert.Null(app.Controller.OpenComponent);
+			app.Controller.CreateCustomNode(new Point2(300, 0));
+			app.Controller.Selection = Document.Regions.Last();
+			app.OpenComponent();
+			Assert.NotNull(app.Controller.OpenComponent);
+			app.CloseComponent();
+		}
+
+		[Fact]
 		public void ACustomNodeIsCreatedOpenedGivenEntriesExitsAndParametersAndUsed()
 		{
 			app.Controller.CreateCustomNode(new Point2(300, 0));
