@@ -250,7 +250,7 @@ namespace TerrainApp
 			pasteItem.Enabled = graphView.CanPaste && graphView.IsEditable;
 			deleteItem.Enabled = Controller.IsSupported && graphView.IsEditable;
 			enableItem.Enabled = disableItem.Enabled = Controller.Selection is Shape || Controller.Selection is ShapeCollection;
-			openComponentItem.Enabled = Controller.Selection is WorldState node && node.Source is ComponentNodeModel component && component.IsVisible;
+			openComponentItem.Enabled = EditableComponentNode != null;
 			closeComponentItem.Enabled = Controller.OpenComponent != null;
 			if (paletteChanged)
 			{
@@ -621,12 +621,14 @@ namespace TerrainApp
 		}
 
 		/// <summary>
-		/// A component of the document is opened for editing; a built-in one (hidden, as its
-		/// builder makes it) is not.
+		/// The selected node when it is of a component of the document, which may be opened for
+		/// editing; a built-in one (hidden, as its builder makes it) may not.
 		/// </summary>
+		private WorldState EditableComponentNode => Controller.Selection is WorldState node && node.Source is ComponentNodeModel component && component.IsVisible ? node : null;
+
 		internal void OpenComponent()
 		{
-			if (Controller.Selection is WorldState node && node.Source is ComponentNodeModel component && component.IsVisible)
+			if (EditableComponentNode is WorldState node)
 			{
 				graphView.SetDocument(Controller.OpenComponentOf(node));
 				FillPalette();

@@ -58,12 +58,13 @@ namespace Core
 		/// </summary>
 		public void ExitSection<T>(T key) where T : IConvertible
 		{
+			int expected = key.ToInt32(CultureInfo.InvariantCulture);
 			KeyValuePair<int, long> section = openSections.Pop();
-			while (section.Key != key.ToInt32(CultureInfo.InvariantCulture) && openSections.Count > 0)
+			while (section.Key != expected && openSections.Count > 0)
 			{
 				section = openSections.Pop();
 			}
-			if (section.Key != key.ToInt32(CultureInfo.InvariantCulture))
+			if (section.Key != expected)
 			{
 				throw new InvalidOperationException("Section " + key + " is not the open section " + section.Key + ".");
 			}
