@@ -199,6 +199,7 @@ namespace LightingControls
 					// Puts the hidden pointer back at the anchor before it is revealed elsewhere.
 					Point screen = control.PointToScreen(this.anchor);
 					Cursor.Position = screen;
+					this.RestoreCursor();
 				}
 				this.TryBeginDrag(control, e);
 			}

@@ -69,6 +69,21 @@ namespace TerrainApp.Tests.Controls
 		}
 
 		[Fact]
+		public void AZoomEndedByLettingGoOfItsKeyShowsTheCursorAgain()
+		{
+			MouseNavigator navigator = CreateNavigator();
+			input.PressedKeys = Keys.Alt;
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 10, 10));
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 10, 14));
+			input.PressedKeys = Keys.None;
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 10, 10));
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 10, 18));
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 10, 10));
+			navigator.OnMouseMove(view, Mouse(MouseButtons.Right, 30, 30));
+			Assert.False(navigator.IsCursorHidden);
+		}
+
+		[Fact]
 		public void ZoomDragScalesTheMovementBySpeed()
 		{
 			MouseNavigator navigator = CreateNavigator();
