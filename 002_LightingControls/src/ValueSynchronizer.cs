@@ -110,8 +110,10 @@ namespace LightingControls
 		public void RefreshTrackBar(TrackBar trackBar)
 		{
 			SyncBinding binding = bindings.Find((SyncBinding candidate) => candidate.TrackBar == trackBar);
+			updating = true;
 			binding.TrackBar.Value = ValueToTrackBar(binding.NumericUpDown.Value, binding);
 			EnforceLink(binding);
+			updating = false;
 		}
 
 		public void SetRange(TrackBar trackBar, decimal minimum, decimal maximum)
