@@ -33,6 +33,11 @@ namespace App.Diagram
             {
                 edge.Dispose();
             }
+            foreach (var edge in edgesToDispose)
+            {
+                edge.Dispose();
+            }
+            edgesToDispose.Clear();
             foreach (var vertex in vertices)
             {
                 vertex.Dispose();
@@ -146,8 +151,8 @@ namespace App.Diagram
 
         public void DestroyRegion(WorldState edge)
         {
-            edgesToDispose.Remove(edge);
-            edge.Dispose();
+            if (edgesToDispose.Remove(edge))
+                edge.Dispose();
         }
 
         /// <summary>
