@@ -27,8 +27,8 @@ namespace App.Diagram
 			where this.IsUnvisited(region)
 			select region)
 			{
-				// Nodes are marked visited only as they are yielded, so a cycle reached before its
-				// start is yielded can be walked again and repeat nodes.
+				// Nodes are marked visited as soon as they are entered, so a cycle is not walked
+				// around again.
 				foreach (WorldState found in this.Walk(current))
 				{
 					this.visited.Add(found);
@@ -45,6 +45,7 @@ namespace App.Diagram
 
 		private IEnumerable<WorldState> Walk(WorldState node)
 		{
+			this.visited.Add(node);
 			foreach (WorldState current in this.GetSuccessors(node))
 			{
 				if (!this.visited.Contains(current))
@@ -75,10 +76,7 @@ namespace App.Diagram
 				Board innerBoard = (Board)node.GClass190_0.GInterface30_0;
 				foreach (WorldState item in innerBoard.Regions)
 				{
-					foreach (WorldState found in this.Walk(item))
-					{
-						yield return found;
-					}
+					yield return item;
 				}
 			}
 			yield break;

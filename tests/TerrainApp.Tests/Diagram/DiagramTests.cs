@@ -239,5 +239,19 @@ namespace TerrainApp.Tests.Diagram
 			Assert.Equal("Dunes", model.String_1);
 			factory.RemoveById(40);
 		}
+
+		[Fact]
+		public void TheWalkOfTheGraphEndsOnALoopAndEntersComponentGraphs()
+		{
+			WorldState a = Add(0, 0), b = Add(200, 0);
+			Wire(a, b).Connect();
+			Wire(b, a).Connect();
+			Board inner = new Board();
+			WorldState x = new WorldState(NodeType(1, 0));
+			inner.AddRegion(x);
+			WorldState component = new WorldState(new NodeModel(null, 40, "Hills", new List<ConnectorModel>(NodeType(40, 0).Connectors), new Board(), new Point2(120, 60)), inner);
+			board.AddRegion(component);
+			Assert.Equal(new[] { b, a, x, component }, board.RegionSnapshot);
+		}
 	}
 }
