@@ -313,12 +313,11 @@ namespace App.Diagram
         }
 
         /// <summary>
-        /// This is reference-based, so two equal pairs usually hash differently. Hash-based
-        /// collections will not treat them as the same key.
+        /// The slot hashes are combined without regard to order, so two equal pairs hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return EqualityComparer<Slot>.Default.GetHashCode(PipeSegment1) ^ EqualityComparer<Slot>.Default.GetHashCode(PipeSegment2);
         }
 
         public Slot PipeSegment1
