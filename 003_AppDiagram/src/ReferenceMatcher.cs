@@ -38,8 +38,11 @@ namespace App.Diagram {
                 return board.ContainsMarker((ColoredShape)selection);
             }
             if (selection is ShapeCollection) {
-                // A collection is judged by its first shape only, so it must not be empty.
-                Shape shape = ((ShapeCollection)selection).Items[0];
+                // A collection is judged by its first shape only; an empty one belongs to no board.
+                Shape shape = ((ShapeCollection)selection).Items.FirstOrDefault();
+                if (shape == null) {
+                    return false;
+                }
                 return shape is WorldState ? HoldsRegion(board, (WorldState)shape) : board.ContainsEntry(shape);
             }
             if (selection is Slot) {

@@ -63,7 +63,7 @@ namespace App.Diagram
 				List<Shape> list = new List<Shape>(((ShapeCollection)Selection).Items);
 				// The first item stands for the whole group's board, so the group is extended only
 				// when it lies on the current board.
-				if (SelectionScope.BelongsTo(list.First(), CurrentBoard))
+				if (list.Count > 0 && SelectionScope.BelongsTo(list.First(), CurrentBoard))
 				{
 					list.Add(shape);
 					Selection = new ShapeCollection(list);
