@@ -46,14 +46,14 @@ namespace App.Diagram
 			}
 			set
 			{
-				// Changed fires before the new value is stored, so handlers that read Layout still
-				// see the old placement.
+				// Changed fires after the new value is stored, so handlers that read Layout see the
+				// new placement.
+				this.layout = value;
 				Action action = this.Changed;
 				if (action != null)
 				{
 					action();
 				}
-				this.layout = value;
 			}
 		}
 
@@ -421,7 +421,11 @@ namespace App.Diagram
 			this.AddNode(node);
 			if (slots != null)
 			{
-				this.links.Add(node.Id, new List<Slot>(slots));
+				List<Slot> list = new List<Slot>(slots);
+				if (list.Count > 0)
+				{
+					this.links.Add(node.Id, list);
+				}
 			}
 		}
 
@@ -624,6 +628,7 @@ namespace App.Diagram
 						this.AddNode(node);
 					}
 				}
+				this.links.Clear();
 				int num2;
 				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code2005))
 				{
