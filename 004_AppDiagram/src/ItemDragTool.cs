@@ -161,7 +161,7 @@ namespace App.Diagram
 		/// </summary>
 		public override void Cancel()
 		{
-			if (this.linkMode != ItemDragTool.LinkMode.Link)
+			if (this.linkMode != ItemDragTool.LinkMode.Link || this.pendingDetach)
 			{
 				return;
 			}
