@@ -23,9 +23,9 @@ namespace App.Diagram
 			graphics.FillEllipse(brush, bounds.Single_4, bounds.Single_5, bounds.Single_6, bounds.Single_7 * 0.6666667f);
 			PointF[] points = new PointF[3]
 			{
-				new PointF(0.5f * bounds.Single_6 + bounds.Single_4, 0.5f * bounds.Single_7 + bounds.Single_5),
+				new PointF(0.16666667f * bounds.Single_6 + bounds.Single_4, 0.5f * bounds.Single_7 + bounds.Single_5),
 				new PointF(0.8333333f * bounds.Single_6 + bounds.Single_4, 0.5f * bounds.Single_7 + bounds.Single_5),
-				new PointF(0.16666667f * bounds.Single_6 + bounds.Single_4, bounds.Single_3)
+				new PointF(0.5f * bounds.Single_6 + bounds.Single_4, bounds.Single_3)
 			};
 			graphics.FillPolygon(brush, points);
 		}
