@@ -64,7 +64,7 @@ namespace TerrainNodes
 			this.BadgeRegion = this.CreateBadgeRegion();
 			this.PlaceConnectors(connectors);
 			// Set last so it reflects the counts taken at the start of this call.
-			this.HasRightConnectors = (this.secondKindCount > 0);
+			this.HasRightConnectors = (this.thirdKindCount > 0);
 		}
 
 		/// <summary>
