@@ -37,8 +37,8 @@ namespace TerrainNodes
             }
             else
             {
-                // When unconnected, DefaultValue is returned as stored, with no clamping.
-                result = this.Setting.DefaultValue;
+                // When unconnected, Value is returned as stored, with no clamping.
+                result = this.Setting.Value;
             }
             return result;
         }
