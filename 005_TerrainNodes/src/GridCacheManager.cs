@@ -111,7 +111,8 @@ namespace TerrainNodes
             {
                 var grid = grids[i];
                 string subpartId = GetSubpartKey(baseKey, i);
-                session.Update(subpartId, grid);
+                if (session.Update(subpartId, grid) == CacheResult.const_1)
+                    continue;
                 session.Replace(subpartId, subparts, cells.Select(cell => cell.Text));
                 session.Lock(subpartId);
             }
@@ -130,7 +131,8 @@ namespace TerrainNodes
             {
                 var grid = grids[i];
                 string subpartId = GetSubpartKey(baseKey, i);
-                session.Update(subpartId, grid);
+                if (session.Update(subpartId, grid) == CacheResult.const_1)
+                    return ReserveResult.Exhausted;
                 var found = session.Find(subpartId);
                 bool result = GridOperations.LoadGridSubpartFromCacheFile(found, subpart, valueA, valueB, flagA, flagB, option);
                 session.Lock(subpartId);
