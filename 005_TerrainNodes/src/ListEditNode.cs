@@ -64,7 +64,7 @@ namespace TerrainNodes
             }
             else
             {
-                result = this.Parameter.DefaultValue;
+                result = this.Parameter.Value;
             }
             return result;
         }
