@@ -224,7 +224,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.GridColumns;
+				return this.GridRows;
 			}
 		}
 		/// <summary>
