@@ -198,6 +198,11 @@ namespace TerrainNodes
 		public void SetInputs(NodeBase[] nodes, INodeEditor[] editors)
 		{
 			this.pendingNodes = nodes.ToArray<NodeBase>();
+			if (this.pendingNodes.Length == 1)
+			{
+				this.ApplyEdit(editors[0]);
+				return;
+			}
 			this.ApplyEdit(new MultiInputNode.TaskBatch
 			{
 				Editors = editors.ToArray<INodeEditor>()
