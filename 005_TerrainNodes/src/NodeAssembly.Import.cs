@@ -350,6 +350,7 @@ namespace TerrainNodes
             // If the new settings point to no usable file, the node is made inactive and its
             // output cleared before the base class takes the item.
             string value = PathUtility.ResolvePath(ComputeFileName(item as RawImportSettings));
+            IsCacheEnabledProperty = false;
             if (string.IsNullOrEmpty(value) || !FileExists(value))
             {
                 Node.State = NodeState.Inactive;
