@@ -25,9 +25,8 @@ namespace TerrainNodes
             }
             else
             {
-                // When unconnected, the default state is used rather than the current Checked
-                // flag.
-                result = (float)(this.Checkbox.DefaultChecked ? 1 : 0);
+                // When unconnected, the current Checked flag is used.
+                result = (float)(this.Checkbox.Checked ? 1 : 0);
             }
             return result;
         }

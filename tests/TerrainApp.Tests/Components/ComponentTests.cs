@@ -95,6 +95,23 @@ namespace TerrainApp.Tests.Components
 		}
 
 		[Fact]
+		public void AnUnlinkedParameterGivesTheValueSetOnIt()
+		{
+			NodeBase number = Drop(NodeModelId.ComponentFloatParameter);
+			((FloatRangeSetting)number.NodeData).Value = 3f;
+			Assert.Equal(3f, ((CurveValueNode)Controller(number)).GetValue());
+			NodeBase flag = Drop(NodeModelId.ComponentBoolParameter);
+			((CheckboxNode)flag.NodeData).Checked = true;
+			Controller(flag).UpdateState();
+			Assert.Equal(1f, flag.GetValue((int)ConnectorId.OutputFloatValue0));
+			NodeBase list = Drop(NodeModelId.ComponentEnumParameter);
+			ListEditNode controller = (ListEditNode)Controller(list);
+			controller.AddItem("Item {0}");
+			((EnumParameter)list.NodeData).Value = 1;
+			Assert.Equal(1, controller.GetSelectedIndex());
+		}
+
+		[Fact]
 		public void OpenComponentOpensTheDocumentsComponentsButNotABuiltInOne()
 		{
 			app.Controller.Selection = DropFed(NodeModelId.TwistTerrain);
