@@ -68,9 +68,9 @@ namespace LightingControls
 			this.inputState = inputState;
 			// Each cursor wraps an icon handle taken from the bitmap. Dispose never releases these
 			// handles or cursors.
-			this.panCursor = new Cursor(Class29.PanCursor.GetHicon());
-			this.rotateCursor = new Cursor(Class29.RotateCursor.GetHicon());
-			this.zoomCursor = new Cursor(Class29.ZoomCursor.GetHicon());
+			this.panCursor = new Cursor(CursorResources.PanCursor.GetHicon());
+			this.rotateCursor = new Cursor(CursorResources.RotateCursor.GetHicon());
+			this.zoomCursor = new Cursor(CursorResources.ZoomCursor.GetHicon());
 			// With Default, EndDrag never starts the inertia timer, so coasting is off.
 			this.InertiaMode = ChoiceKind.Default;
 			this.inertiaTimer.Event_0 += this.OnInertiaTick;
@@ -222,7 +222,7 @@ namespace LightingControls
 
 		private void ShowCursorForm(Control control)
 		{
-			Form owner = GClass42.smethod_1<GInterface24>().MainForm;
+			Form owner = ServiceLocator.smethod_1<IMainWindow>().MainForm;
 			this.cursorForm.Show(owner);
 			this.UpdateCursorImage();
 			Point screen = control.PointToScreen(this.anchor);
@@ -486,11 +486,11 @@ namespace LightingControls
 		{
 			if (this.dragMode == MouseNavigator.DragMode.Rotate)
 			{
-				this.cursorForm.method_0(Class29.RotateCursor);
+				this.cursorForm.method_0(CursorResources.RotateCursor);
 			}
 			if (this.dragMode == MouseNavigator.DragMode.Zoom)
 			{
-				this.cursorForm.method_0(Class29.ZoomCursor);
+				this.cursorForm.method_0(CursorResources.ZoomCursor);
 			}
 			this.cursorForm.Invalidate();
 		}
@@ -501,7 +501,7 @@ namespace LightingControls
 
 		private const float SmoothingWindow = 0.2f;
 
-		private GClass19 inertiaTimer = new GClass19(16);
+		private RepaintTimer inertiaTimer = new RepaintTimer(16);
 
 		private MouseNavigationBindings bindings;
 

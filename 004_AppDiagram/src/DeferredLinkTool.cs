@@ -60,7 +60,7 @@ namespace App.Diagram
 			// A release at the start position records nothing.
 			if (Vector2.smethod_9(this.node.GStruct26_0, this.startPosition))
 			{
-				EventBus.smethod_1<GClass48>();
+				EventBus.smethod_1<CommandExecutor>();
 				ConnectionItem connection = this.connectionProvider();
 				// When the provider returns a connection, the move is recorded together with it;
 				// otherwise as a plain node move.

@@ -234,8 +234,8 @@ namespace App.Diagram
 			}
 			GroupItem newGroup = new GroupItem
 			{
-				String_0 = GClass263.smethod_0(((DocumentEditor)gclass221_0).CurrentBoard),
-				Color_0 = GClass262.smethod_0()
+				String_0 = GroupName.Unique(((DocumentEditor)gclass221_0).CurrentBoard),
+				Color_0 = GroupColor.Default()
 			};
 			GroupItem group = newGroup;
 			// Opens the dialog in creation mode; edits are copied onto the group only on OK, so
@@ -274,12 +274,12 @@ namespace App.Diagram
 			// Refuses the selection before any component is built, showing a warning instead.
 			if (!((ViewController)gclass221_0).CanGroup(list))
 			{
-				EventBus.smethod_1<GInterface21>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				EventBus.smethod_1<IMessageBoxService>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is
 			// applied to the graph only after OK or when the dialog is skipped.
-			GClass188 component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
+			NodeModel component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
 			if (showEditForm)
 			{
 				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);

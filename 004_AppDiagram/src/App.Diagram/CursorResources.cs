@@ -5,7 +5,7 @@ using System.Resources;
 namespace App.Diagram
 {
 	/// <summary>
-	/// The cursors and texts of the canvas and its controls (002 calls it Class29).
+	/// The cursors and texts of the canvas and its controls.
 	/// </summary>
 	internal static class CursorResources
 	{

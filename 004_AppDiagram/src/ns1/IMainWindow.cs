@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace ns1
 {
 	/// <summary>
-	/// The program's main window, the owner of the dialogs (002 calls it GInterface24).
+	/// The program's main window, the owner of the dialogs.
 	/// </summary>
 	public interface IMainWindow
 	{

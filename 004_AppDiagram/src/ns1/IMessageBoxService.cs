@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace ns1
 {
 	/// <summary>
-	/// Shows a message box owned by a window (004 also calls it IMessageService and GInterface21).
+	/// Shows a message box owned by a window (004 also calls it IMessageService).
 	/// </summary>
 	public interface IMessageBoxService
 	{

@@ -8,7 +8,7 @@ namespace ns1
 
 	/// <summary>
 	/// A WinForms timer for repaints and animations; each tick passes the seconds elapsed since
-	/// the previous one (002 calls it GClass19).
+	/// the previous one.
 	/// </summary>
 	public class RepaintTimer : IDisposable
 	{

@@ -5,7 +5,7 @@ namespace Core
 {
 	/// <summary>
 	/// The program's services by type. The start registers them; every part resolves them here
-	/// (002 calls it GClass42, 004 EventBus).
+	/// (004 calls it EventBus).
 	/// </summary>
 	public static class ServiceLocator
 	{

@@ -7,11 +7,11 @@ namespace ns3
 	/// The name a new group starts with: "Group", or "Group_2", "Group_3"... when a group of the
 	/// board already has it (numbered as UniqueNames does).
 	/// </summary>
-	public static class GClass263
+	public static class GroupName
 	{
 		private const string BaseName = "Group";
 
-		public static string smethod_0(Board board)
+		public static string Unique(Board board)
 		{
 			string name = BaseName;
 			for (int id = 2; board.Markers.Any(group => group.Label == name); id++)

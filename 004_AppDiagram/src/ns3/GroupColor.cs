@@ -5,9 +5,9 @@ namespace ns3
 	/// <summary>
 	/// The colour a new group starts with.
 	/// </summary>
-	public static class GClass262
+	public static class GroupColor
 	{
-		public static Color smethod_0()
+		public static Color Default()
 		{
 			return Color.SteelBlue;
 		}
