@@ -54,8 +54,8 @@ namespace App.Diagram
                 {
                     // Gap is the next node's near edge minus this node's far edge, so node sizes
                     // do not affect the spacing.
-                    float gap = sorted[i + 1].GStruct23_0.Single_0 - sorted[i].GStruct23_0.Single_1;
-                    float nextGap = sorted[i + 2].GStruct23_0.Single_0 - sorted[i + 1].GStruct23_0.Single_1;
+                    float gap = sorted[i + 1].GStruct23_0.Left - sorted[i].GStruct23_0.Right;
+                    float nextGap = sorted[i + 2].GStruct23_0.Left - sorted[i + 1].GStruct23_0.Right;
                     if (!(Math.Abs(gap - nextGap) <= tolerance))
                     {
                         return false;
@@ -66,8 +66,8 @@ namespace App.Diagram
             sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
             for (int j = 0; j < sorted.Count - 2; j++)
             {
-                float gap2 = sorted[j + 1].GStruct23_0.Single_2 - sorted[j].GStruct23_0.Single_3;
-                float nextGap2 = sorted[j + 2].GStruct23_0.Single_2 - sorted[j + 1].GStruct23_0.Single_3;
+                float gap2 = sorted[j + 1].GStruct23_0.Top - sorted[j].GStruct23_0.Bottom;
+                float nextGap2 = sorted[j + 2].GStruct23_0.Top - sorted[j + 1].GStruct23_0.Bottom;
                 if (!(Math.Abs(gap2 - nextGap2) <= tolerance))
                 {
                     return false;
@@ -118,9 +118,9 @@ namespace App.Diagram
                 // Sorting a copy keeps the caller's list order unchanged while nodes are placed
                 // left to right.
                 sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_0 > right.GStruct26_0.Single_0) ? 1 : ((left.GStruct26_0.Single_0 < right.GStruct26_0.Single_0) ? -1 : 0));
-                float start = nodes.Min((WorldState node) => node.GStruct23_0.Single_0);
-                float extent = nodes.Max((WorldState node) => node.GStruct23_0.Single_1) - start;
-                float totalSize = nodes.Sum((WorldState node) => node.GStruct23_0.Single_6);
+                float start = nodes.Min((WorldState node) => node.GStruct23_0.Left);
+                float extent = nodes.Max((WorldState node) => node.GStruct23_0.Right) - start;
+                float totalSize = nodes.Sum((WorldState node) => node.GStruct23_0.Width);
                 // A single node makes this divide by zero; float division then yields infinity or
                 // NaN rather than throwing.
                 float spacing = (extent - totalSize) / (float)(nodes.Count - 1);
@@ -133,14 +133,14 @@ namespace App.Diagram
                     current.GStruct26_0 = new ns1.Point2(position, current.GStruct26_0.Single_1);
                     float previous = position;
                     ns1.Bounds bounds = current.GStruct23_0;
-                    position = previous + (bounds.Single_6 + spacing);
+                    position = previous + (bounds.Width + spacing);
                 }
                 return;
             }
             sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
-            float startY = nodes.Min((WorldState node) => node.GStruct23_0.Single_2);
-            float extentY = nodes.Max((WorldState node) => node.GStruct23_0.Single_3) - startY;
-            float totalSizeY = nodes.Sum((WorldState node) => node.GStruct23_0.Single_7);
+            float startY = nodes.Min((WorldState node) => node.GStruct23_0.Top);
+            float extentY = nodes.Max((WorldState node) => node.GStruct23_0.Bottom) - startY;
+            float totalSizeY = nodes.Sum((WorldState node) => node.GStruct23_0.Height);
             float spacingY = (extentY - totalSizeY) / (float)(nodes.Count - 1);
             float positionY = startY;
             for (int j = 0; j < sorted.Count; j++)
@@ -149,7 +149,7 @@ namespace App.Diagram
                 current2.GStruct26_0 = new ns1.Point2(current2.GStruct26_0.Single_0, positionY);
                 float previousY = positionY;
                 ns1.Bounds bounds2 = current2.GStruct23_0;
-                positionY = previousY + (bounds2.Single_7 + spacingY);
+                positionY = previousY + (bounds2.Height + spacingY);
             }
         }
 

@@ -209,7 +209,7 @@ namespace App.Diagram
 		{
 			NodeItem node = model.GClass197_0;
 			RectF screenRect = viewport.method_13(((DiagramItemBase)node).GStruct23_0);
-			Vector2 result = Vector2.smethod_0(screenRect.GStruct26_0, Vector2.smethod_3(screenRect.GStruct26_1, model.GClass65_0.GStruct26_0));
+			Vector2 result = Vector2.smethod_0(screenRect.Position, Vector2.smethod_3(screenRect.Size, model.GClass65_0.GStruct26_0));
 			return result;
 		}
 
@@ -387,7 +387,7 @@ namespace App.Diagram
 					}
 					else
 					{
-						DrawHelper.smethod_15(Graphics, fill, Bounds.method_1(), cornerRadius);
+						DrawHelper.smethod_15(Graphics, fill, Bounds.ToRectangleF(), cornerRadius);
 					}
 					if (((DiagramItemBase)Node).String_1.Length > 0)
 					{
@@ -400,7 +400,7 @@ namespace App.Diagram
 					Pen borderPen = GetBorderPen();
 					// The border is stroked after the fill and the markers so it stays on top of
 					// them.
-					DrawHelper.smethod_7(Graphics, borderPen, Bounds.method_1(), cornerRadius);
+					DrawHelper.smethod_7(Graphics, borderPen, Bounds.ToRectangleF(), cornerRadius);
 				}
 			}
 		}
@@ -413,30 +413,30 @@ namespace App.Diagram
 		private void DrawExpandedFrame(Brush fill, int cornerRadius)
 		{
 			float margin = Scaled(Settings.FooterHeight);
-			Vector2 position = Bounds.GStruct26_0;
-			Vector2 size = Bounds.GStruct26_1;
+			Vector2 position = Bounds.Position;
+			Vector2 size = Bounds.Size;
 			position.Single_0 -= margin;
 			position.Single_1 -= margin;
 			size.Single_0 += 2f * margin;
 			size.Single_1 += 2f * margin;
 			RectF frame = new RectF(position, size);
-			DrawHelper.smethod_15(Graphics, fill, frame.method_1(), cornerRadius);
+			DrawHelper.smethod_15(Graphics, fill, frame.ToRectangleF(), cornerRadius);
 			float penWidth = Scaled(Settings.HeaderHeight);
 			Pen accentPen = new Pen(Settings.AccentColor, penWidth);
-			DrawHelper.smethod_8(Graphics, accentPen, frame.method_1(), cornerRadius, DrawHelper.Edge.LeftTop);
-			DrawHelper.smethod_8(Graphics, accentPen, frame.method_1(), cornerRadius, DrawHelper.Edge.RightTop);
-			DrawHelper.smethod_8(Graphics, accentPen, frame.method_1(), cornerRadius, DrawHelper.Edge.LeftBottom);
-			DrawHelper.smethod_8(Graphics, accentPen, frame.method_1(), cornerRadius, DrawHelper.Edge.RightBottom);
+			DrawHelper.smethod_8(Graphics, accentPen, frame.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftTop);
+			DrawHelper.smethod_8(Graphics, accentPen, frame.ToRectangleF(), cornerRadius, DrawHelper.Edge.RightTop);
+			DrawHelper.smethod_8(Graphics, accentPen, frame.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftBottom);
+			DrawHelper.smethod_8(Graphics, accentPen, frame.ToRectangleF(), cornerRadius, DrawHelper.Edge.RightBottom);
 		}
 
 		private void DrawHeader(float headerHeight, int cornerRadius, Color color)
 		{
-			Vector2 position = Bounds.GStruct26_0;
-			Vector2 size = Bounds.GStruct26_1;
+			Vector2 position = Bounds.Position;
+			Vector2 size = Bounds.Size;
 			size.Single_1 = headerHeight;
 			RectF header = new RectF(position, size);
 			Brush brush = new SolidBrush(color);
-			DrawHelper.smethod_14(Graphics, brush, header.method_1(), cornerRadius, DrawHelper.Edge.LeftTop | DrawHelper.Edge.RightTop);
+			DrawHelper.smethod_14(Graphics, brush, header.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftTop | DrawHelper.Edge.RightTop);
 		}
 
 		/// <summary>
@@ -445,12 +445,12 @@ namespace App.Diagram
 		/// </summary>
 		private void DrawBelowHeader(float headerHeight, int cornerRadius, Brush fill)
 		{
-			Vector2 position = Bounds.GStruct26_0;
-			Vector2 size = Bounds.GStruct26_1;
+			Vector2 position = Bounds.Position;
+			Vector2 size = Bounds.Size;
 			size.Single_1 -= headerHeight;
 			position.Single_1 += headerHeight;
 			RectF body = new RectF(position, size);
-			DrawHelper.smethod_14(Graphics, fill, body.method_1(), cornerRadius, DrawHelper.Edge.LeftBottom | DrawHelper.Edge.RightBottom);
+			DrawHelper.smethod_14(Graphics, fill, body.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftBottom | DrawHelper.Edge.RightBottom);
 		}
 
 		private void DrawInvalidMarker()
@@ -467,10 +467,10 @@ namespace App.Diagram
 		{
 			float inset = Scaled(Settings.PinBorderWidth);
 			float margin = Scaled(Settings.PinLabelOffset);
-			float width = Bounds.Single_6 - 2f * margin;
+			float width = Bounds.Width - 2f * margin;
 			float height = Scaled(Settings.PinLabelWidth);
-			float left = Bounds.GStruct26_3.Single_0 + margin;
-			float top = Bounds.GStruct26_3.Single_1 + inset;
+			float left = Bounds.BottomLeft.Single_0 + margin;
+			float top = Bounds.BottomLeft.Single_1 + inset;
 			RectangleF background = new RectangleF(left, top, width, height);
 			Graphics.FillRectangle(new SolidBrush(Settings.TooltipBackColor), background);
 			float total = Node.GStruct29_0.Single_0;
@@ -585,7 +585,7 @@ namespace App.Diagram
 			Bitmap bitmap = visual.Bitmap_0;
 			if (bitmap != null)
 			{
-				Graphics.DrawImage(bitmap, Bounds.method_1());
+				Graphics.DrawImage(bitmap, Bounds.ToRectangleF());
 			}
 		}
 
@@ -596,8 +596,8 @@ namespace App.Diagram
 			Vector2 topTrim = Viewport.method_11(new Vector2(0f, Settings.PinRadius));
 			// Trims fixed world heights, converted to screen units, from the bottom and the top of
 			// the bounds to get the label area.
-			RectF trimmed = area.method_8(null, bottomTrim.Single_1, RectF.Anchor.Bottom);
-			RectF labelArea = trimmed.method_8(null, topTrim.Single_1, RectF.Anchor.Top);
+			RectF trimmed = area.CutOff(null, bottomTrim.Single_1, RectF.Anchor.Bottom);
+			RectF labelArea = trimmed.CutOff(null, topTrim.Single_1, RectF.Anchor.Top);
 			LabelLayout layout = new LabelLayout(Viewport, Graphics, labelArea, Node);
 			StringFormat format = new StringFormat
 			{
@@ -619,7 +619,7 @@ namespace App.Diagram
 				}
 				else
 				{
-					Graphics.DrawLine(new Pen(primaryColor), primaryRect.GStruct26_8.method_4(), primaryRect.GStruct26_7.method_4());
+					Graphics.DrawLine(new Pen(primaryColor), primaryRect.LeftMiddle.method_4(), primaryRect.RightMiddle.method_4());
 				}
 			}
 			if (((DiagramItemBase)Node).String_0.Length <= 0)
@@ -636,7 +636,7 @@ namespace App.Diagram
 			}
 			else
 			{
-				Graphics.DrawLine(new Pen(secondaryColor), secondaryRect.GStruct26_8.method_4(), secondaryRect.GStruct26_7.method_4());
+				Graphics.DrawLine(new Pen(secondaryColor), secondaryRect.LeftMiddle.method_4(), secondaryRect.RightMiddle.method_4());
 			}
 		}
 
@@ -648,11 +648,11 @@ namespace App.Diagram
 		private Font FitFont(Font font, string text)
 		{
 			SizeF size = Graphics.MeasureString(text, font);
-			if (size.Width <= Bounds.Single_6)
+			if (size.Width <= Bounds.Width)
 			{
 				return font;
 			}
-			float ratio = Bounds.Single_6 / size.Width;
+			float ratio = Bounds.Width / size.Width;
 			float emSize = font.Size * ratio;
 			return new Font(font.FontFamily.Name, emSize, FontStyle.Regular, GraphicsUnit.Pixel);
 		}
@@ -666,7 +666,7 @@ namespace App.Diagram
 		{
 			int cornerRadius = (int)Scaled(Settings.NodeCornerRadius);
 			RectF outline = Bounds;
-			outline.GStruct26_1 = Vector2.smethod_0(outline.GStruct26_1, new Vector2(1f, 1f));
+			outline.Size = Vector2.smethod_0(outline.Size, new Vector2(1f, 1f));
 			Color color = Settings.NodeTextColor;
 			float steps = Scaled(Settings.NodeTextPadding);
 			steps = System.Math.Max(steps, Settings.PinSpacing);
@@ -676,8 +676,8 @@ namespace App.Diagram
 				float fade = 1f - amount * i / count;
 				Color shadowColor = Color.FromArgb((int)(fade * Settings.NodeMaxWidth), color.R, color.G, color.B);
 				Pen pen = new Pen(shadowColor);
-				DrawHelper.smethod_5(Graphics, pen, outline.method_0(), cornerRadius);
-				outline = outline.method_2(new Vector2(2f, 2f));
+				DrawHelper.smethod_5(Graphics, pen, outline.ToRectangle(), cornerRadius);
+				outline = outline.Inflate(new Vector2(2f, 2f));
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace App.Diagram
 			{
 				this.group = (GroupItem)selectedItem;
 				this.startPosition = this.group.GStruct26_0;
-				if (!this.group.GStruct23_1.method_5(position))
+				if (!this.group.GStruct23_1.Contains(position))
 				{
 					return false;
 				}

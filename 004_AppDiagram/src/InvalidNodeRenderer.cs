@@ -21,7 +21,7 @@ namespace App.Diagram
 
 		public override void Draw(Graphics graphics, RectF bounds)
 		{
-			graphics.DrawImage(flagImage, bounds.Single_4, bounds.Single_5, bounds.Single_6, bounds.Single_7);
+			graphics.DrawImage(flagImage, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
 		}
 	}
 }

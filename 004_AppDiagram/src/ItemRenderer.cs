@@ -136,13 +136,13 @@ namespace App.Diagram
                 // corners line up.
                 int radius = (int)Scale(Settings.ScrollBarRadius);
 
-                DrawHelper.smethod_15(Canvas, brush, Bounds.method_1(), radius);
+                DrawHelper.smethod_15(Canvas, brush, Bounds.ToRectangleF(), radius);
 
                 DrawHeader();
                 DrawCornerMark();
 
                 System.Drawing.Pen pen = CreateBorderPen();
-                DrawHelper.smethod_7(Canvas, pen, Bounds.method_1(), radius);
+                DrawHelper.smethod_7(Canvas, pen, Bounds.ToRectangleF(), radius);
             }
         }
 
@@ -153,7 +153,7 @@ namespace App.Diagram
             // zoomed out. An intensity of zero or less draws no rings at all.
             int radius = (int)Scale(Settings.ScrollBarRadius);
             RectF rect = Bounds;
-            rect.GStruct26_1 = Vector2.smethod_0(rect.GStruct26_1, new Vector2(1f, 1f));
+            rect.Size = Vector2.smethod_0(rect.Size, new Vector2(1f, 1f));
             Color color = Settings.EmptyStateColor;
             float width = Scale(Settings.ContextMenuWidth);
             width = Math.Max(width, (float)Settings.ContextMenuPadding);
@@ -165,10 +165,10 @@ namespace App.Diagram
                 float fade = 1f - intensity * (float)i / (float)steps;
                 Color stepColor = Color.FromArgb((int)(fade * (float)Settings.ContextMenuMaxWidth), (int)color.R, (int)color.G, (int)color.B);
                 Pen pen = new Pen(stepColor);
-                DrawHelper.smethod_5(Canvas, pen, rect.method_0(), radius);
+                DrawHelper.smethod_5(Canvas, pen, rect.ToRectangle(), radius);
                 // Each ring is offset by 2 from the previous one, so consecutive rings do not
                 // overdraw the same pixels.
-                rect = rect.method_2(new Vector2(2f, 2f));
+                rect = rect.Inflate(new Vector2(2f, 2f));
             }
         }
 
@@ -193,7 +193,7 @@ namespace App.Diagram
             // TitleBounds is stored for later use; it sits directly above Bounds rather than
             // inside it.
             TitleBounds = GetTitleRect();
-            Canvas.DrawString(Group.String_0, font, brush, TitleBounds.method_0(), format);
+            Canvas.DrawString(Group.String_0, font, brush, TitleBounds.ToRectangle(), format);
         }
 
         private void DrawDescription()
@@ -207,7 +207,7 @@ namespace App.Diagram
             float fontSize = Scale(Settings.EmptyStateSpacing);
             Font font = new Font(Settings.EmptyStateMessage, fontSize, Settings.LabelFontStyle, GraphicsUnit.Pixel);
             RectF rect = GetDescriptionRect();
-            Canvas.DrawString(Group.String_1, font, brush, rect.method_0(), format);
+            Canvas.DrawString(Group.String_1, font, brush, rect.ToRectangle(), format);
         }
 
         private void DrawHeader()
@@ -215,9 +215,9 @@ namespace App.Diagram
             // The header is inset from the top-left by the margin, and its width loses that margin
             // on both sides. For example, with width 200, margin 4 and scale 1, the header is 192
             // wide.
-            Vector2 origin = Vector2.smethod_0(Bounds.GStruct26_0, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 origin = Vector2.smethod_0(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
 
-            Vector2 size = new Vector2(Bounds.Single_6 - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+            Vector2 size = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
 
             Color startColor = Color.FromArgb(Settings.SelectionAlpha, Settings.SelectionFillColor);
             Color endColor = Color.FromArgb(Settings.TextPadding, Settings.SelectionOutlineColor);
@@ -240,10 +240,10 @@ namespace App.Diagram
             float width = Scale(Settings.ContextMenuBorderWidth);
 
             Pen pen = new Pen(color, width);
-            Vector2 outerStart = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0, 0f)));
-            Vector2 outerEnd = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1)));
-            Vector2 innerStart = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0 / 1.4f, 0f)));
-            Vector2 innerEnd = Vector2.smethod_1(Bounds.GStruct26_4, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1 / 1.4f)));
+            Vector2 outerStart = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0, 0f)));
+            Vector2 outerEnd = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1)));
+            Vector2 innerStart = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0 / 1.4f, 0f)));
+            Vector2 innerEnd = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1 / 1.4f)));
             Canvas.DrawLine(pen, outerStart.method_3(), outerEnd.method_3());
             Canvas.DrawLine(pen, innerStart.method_3(), innerEnd.method_3());
         }
@@ -308,9 +308,9 @@ namespace App.Diagram
         private RectF GetTitleRect()
         {
             float factor = ScaleFont(1f);
-            Vector2 size = new Vector2(Bounds.Single_6, ModelConstants.float_0 * factor);
+            Vector2 size = new Vector2(Bounds.Width, ModelConstants.float_0 * factor);
 
-            Vector2 location = new Vector2(Bounds.Single_4, Bounds.Single_5 - size.Single_1);
+            Vector2 location = new Vector2(Bounds.Left, Bounds.Top - size.Single_1);
 
             RectF result = new RectF(location, size);
             return result;
@@ -318,13 +318,13 @@ namespace App.Diagram
 
         private RectF GetDescriptionRect()
         {
-            Vector2 headerOrigin = Vector2.smethod_0(Bounds.GStruct26_0, ScaleVector(ModelConstants.gstruct26_2));
-            Vector2 headerSize = new Vector2(Bounds.Single_6 - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+            Vector2 headerOrigin = Vector2.smethod_0(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 headerSize = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
             Vector2 margin = ScaleVector(ModelConstants.gstruct26_2);
             // The description starts half a margin below the header. Its height is the box height
             // minus the header and two margins.
             Vector2 location = new Vector2(headerOrigin.Single_0, headerOrigin.Single_1 + headerSize.Single_1 + margin.Single_1 / 2f);
-            Vector2 size = new Vector2(headerSize.Single_0, Bounds.Single_7 - (headerSize.Single_1 + margin.Single_1 * 2f));
+            Vector2 size = new Vector2(headerSize.Single_0, Bounds.Height - (headerSize.Single_1 + margin.Single_1 * 2f));
             RectF result = new RectF(location, size);
             return result;
         }

@@ -122,8 +122,8 @@ namespace App.Diagram
             RectF textRect = new RectF(bounds);
             if (hasTitle && hasText)
             {
-                textRect = titleRect.method_4(visual.GStruct23_0);
-                titleRect = titleRect.method_4(visual.GStruct23_1);
+                textRect = titleRect.GetSubRect(visual.GStruct23_0);
+                titleRect = titleRect.GetSubRect(visual.GStruct23_1);
             }
             // A non-null but empty title still gets a font and is measured. Its near-zero width
             // makes FitsInside false.
@@ -149,7 +149,7 @@ namespace App.Diagram
                     PrimaryFont = new Font(visual.String_2, fontSize, fontStyle, GraphicsUnit.Pixel);
                 }
                 System.Drawing.SizeF size = canvas.MeasureString(title, PrimaryFont);
-                PrimaryBounds = CenterRect(titleRect.method_1(), size);
+                PrimaryBounds = CenterRect(titleRect.ToRectangleF(), size);
             }
             else
             {
@@ -168,7 +168,7 @@ namespace App.Diagram
                 {
                     size = maxSize;
                 }
-                SecondaryBounds = CenterRect(textRect.method_1(), size);
+                SecondaryBounds = CenterRect(textRect.ToRectangleF(), size);
             }
             else
             {

@@ -33,8 +33,8 @@ namespace App.Diagram
             RectF endRect = viewport.method_13(connection.GClass205_1.GClass197_0.GStruct23_0);
             Vector2 startAnchor = connection.GClass205_0.GClass65_0.GStruct26_0;
             Vector2 endAnchor = connection.GClass205_1.GClass65_0.GStruct26_0;
-            start = Vector2.smethod_0(startRect.GStruct26_0, Vector2.smethod_3(startRect.GStruct26_1, startAnchor));
-            end = Vector2.smethod_0(endRect.GStruct26_0, Vector2.smethod_3(endRect.GStruct26_1, endAnchor));
+            start = Vector2.smethod_0(startRect.Position, Vector2.smethod_3(startRect.Size, startAnchor));
+            end = Vector2.smethod_0(endRect.Position, Vector2.smethod_3(endRect.Size, endAnchor));
             float distance = Vector2.smethod_19(start, end);
             float tangentLength = distance / 4f;
             startTangent = Vector2.smethod_5(RenderItemExtensions.GetDirectionOffset(connection.GClass205_0), tangentLength);

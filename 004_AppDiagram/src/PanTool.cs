@@ -26,7 +26,7 @@ namespace App.Diagram
 		{
 			// Subtracts the drag delta from the viewport origin, so the content follows the
 			// cursor.
-			viewport.GStruct26_0 = Vector2.smethod_1(viewport.GStruct26_0, delta);
+			viewport.Position = Vector2.smethod_1(viewport.Position, delta);
 		}
 
 		public override bool CanUndo

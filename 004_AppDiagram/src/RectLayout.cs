@@ -11,8 +11,8 @@ namespace App.Diagram
         /// </summary>
         public static RectF ComputeStartRect(RectF bounds, RenderSettings settings, float scale)
         {
-            float x = bounds.Single_4 + (settings.ToggleLocation.X * scale);
-            float y = bounds.Single_5 + bounds.Single_7 - (settings.ToggleLocation.Y * scale);
+            float x = bounds.Left + (settings.ToggleLocation.X * scale);
+            float y = bounds.Top + bounds.Height - (settings.ToggleLocation.Y * scale);
             float width = settings.ToggleSize.Width * scale;
             float height = settings.ToggleSize.Height * scale;
             RectF version2Rect = new RectF(x, y, width, height);
@@ -21,13 +21,13 @@ namespace App.Diagram
 
         public static RectF ComputeAxisRect(RectF bounds, IScale scaleSource, Viewport viewport)
         {
-            Vector2 size = scaleSource.BadgeRegion.GStruct26_1;
+            Vector2 size = scaleSource.BadgeRegion.Size;
 
             // The top edge sits four item heights above bounds.Single_3. That distance is scaled
             // by both the item and the view, but the size itself is scaled only by the view.
-            float top = bounds.Single_3 - ScaleLength(size.Single_1 * 4f, scaleSource, viewport);
+            float top = bounds.Bottom - ScaleLength(size.Single_1 * 4f, scaleSource, viewport);
 
-            Vector2 origin = new Vector2(bounds.Single_1, top);
+            Vector2 origin = new Vector2(bounds.Right, top);
             size = Vector2.smethod_5(size, viewport.gstruct26_0.Single_0);
             RectF result = new RectF(origin, size);
             return result;
@@ -38,8 +38,8 @@ namespace App.Diagram
         /// </summary>
         public static RectF ComputeEndRect(RectF bounds, RenderSettings settings, float scale)
         {
-            float x = bounds.Single_4 + (settings.SwitchLocation.X * scale);
-            float y = bounds.Single_5 + bounds.Single_7 - (settings.SwitchLocation.Y * scale);
+            float x = bounds.Left + (settings.SwitchLocation.X * scale);
+            float y = bounds.Top + bounds.Height - (settings.SwitchLocation.Y * scale);
             float width = settings.SwitchSize.Width * scale;
             float height = settings.SwitchSize.Height * scale;
             RectF version2Rect = new RectF(x, y, width, height);

@@ -35,9 +35,9 @@ namespace App.Diagram
 				GroupItem candidate = (GroupItem)selectedItem;
 				// Presses inside the inner rectangle are left to other tools; only the band
 				// between the two rectangles starts a resize.
-				if (!candidate.GStruct23_3.method_5(position))
+				if (!candidate.GStruct23_3.Contains(position))
 				{
-					if (candidate.GStruct23_2.method_5(position))
+					if (candidate.GStruct23_2.Contains(position))
 					{
 						this.group = candidate;
 						this.startPosition = this.group.GStruct26_0;
@@ -143,19 +143,19 @@ namespace App.Diagram
 			this.edges = ResizeTool.ResizeEdges.None;
 			// A corner press sets two flags, e.g. above and left of the inner rectangle gives Top
 			// | Left.
-			if (position.Single_1 < this.group.GStruct23_3.Single_2)
+			if (position.Single_1 < this.group.GStruct23_3.Top)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Top;
 			}
-			if (position.Single_1 > this.group.GStruct23_3.Single_3)
+			if (position.Single_1 > this.group.GStruct23_3.Bottom)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Bottom;
 			}
-			if (position.Single_0 < this.group.GStruct23_3.Single_0)
+			if (position.Single_0 < this.group.GStruct23_3.Left)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Left;
 			}
-			if (position.Single_0 > this.group.GStruct23_3.Single_1)
+			if (position.Single_0 > this.group.GStruct23_3.Right)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Right;
 			}
@@ -168,11 +168,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Right) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_0 > this.group.GStruct23_0.Single_1;
+				return position.Single_0 > this.group.GStruct23_0.Right;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Left) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_0 < this.group.GStruct23_0.Single_0;
+				return position.Single_0 < this.group.GStruct23_0.Left;
 			}
 			return false;
 		}
@@ -181,11 +181,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Top) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_1 < this.group.GStruct23_0.Single_2;
+				return position.Single_1 < this.group.GStruct23_0.Top;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Bottom) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_1 > this.group.GStruct23_0.Single_3;
+				return position.Single_1 > this.group.GStruct23_0.Bottom;
 			}
 			return false;
 		}

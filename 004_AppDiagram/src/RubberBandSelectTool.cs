@@ -60,7 +60,7 @@ namespace App.Diagram
 
 		public override void Paint(SceneRenderer renderer, Point location)
 		{
-			renderer.FillBackground(this.GetScreenRect(location).method_0());
+			renderer.FillBackground(this.GetScreenRect(location).ToRectangle());
 		}
 
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)

@@ -77,10 +77,10 @@ namespace App.Diagram
 			RectF area = inverse.method_13(bounds);
 			// Snaps the visible area outward to whole grid cells so lines stay put while panning;
 			// with step 50 and left edge 130, the first line sits at 100.
-			float left = (float)Math.Floor((double)(area.Single_0 / step)) * step;
-			float right = (float)(Math.Floor((double)(area.Single_1 / step)) + 1.0) * step;
-			float top = (float)Math.Floor((double)(area.Single_2 / step)) * step;
-			float bottom = (float)(Math.Floor((double)(area.Single_3 / step)) + 1.0) * step;
+			float left = (float)Math.Floor((double)(area.Left / step)) * step;
+			float right = (float)(Math.Floor((double)(area.Right / step)) + 1.0) * step;
+			float top = (float)Math.Floor((double)(area.Top / step)) * step;
+			float bottom = (float)(Math.Floor((double)(area.Bottom / step)) + 1.0) * step;
 			Vector2 start = viewport.method_12(new Vector2(left, top));
 			Vector2 end = viewport.method_12(new Vector2(right, bottom));
 			float x = start.Single_0;
@@ -143,7 +143,7 @@ namespace App.Diagram
 			RectF bounds = viewport.method_13(((DiagramItemBase)group).GStruct23_0);
 			// Items outside the clip rectangle are skipped; their pins are skipped along with
 			// them.
-			if (graphics.ClipBounds.IntersectsWith(bounds.method_1()))
+			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
 			{
 				new ItemRenderer(group, viewport, settings).Draw(graphics, bounds, isHighlighted, weight);
 			}
@@ -155,7 +155,7 @@ namespace App.Diagram
 			bool isHighlighted;
 			float weight = (isHighlighted = (highlight != null)) ? highlight.Weight : 0f;
 			RectF bounds = viewport.method_13(((DiagramItemBase)node).GStruct23_0);
-			if (graphics.ClipBounds.IntersectsWith(bounds.method_1()))
+			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
 			{
 				new ElementRenderer(node, viewport, settings).Draw(graphics, bounds, isHighlighted, weight);
 				DrawPins(node);

@@ -21,33 +21,33 @@ namespace App.Diagram
 			RectF outer = bounds;
 			// The track is inset by 10% of the height on each axis; for a 44x22 switch that is 2.2
 			// px.
-			RectF track = bounds.method_2(new Vector2(outer.Single_7 * 0.1f, outer.Single_7 * 0.1f));
-			float knobWidth = outer.Single_6 * 0.4f;
-			float knobHeight = outer.Single_7 * 0.8f;
-			float knobTop = (bounds.Single_7 - knobHeight) / 2f + bounds.Single_2;
+			RectF track = bounds.Inflate(new Vector2(outer.Height * 0.1f, outer.Height * 0.1f));
+			float knobWidth = outer.Width * 0.4f;
+			float knobHeight = outer.Height * 0.8f;
+			float knobTop = (bounds.Height - knobHeight) / 2f + bounds.Top;
 			float radius = Settings.SwitchKnobRatio * knobWidth;
 			// The knob takes 40% of the width and keeps a gap of 15% of its own width from the
 			// edge; for 44 wide, the knob is 17.6 wide and the gap is about 2.6.
-			float onLeft = bounds.Single_4 + (bounds.Single_6 - knobWidth) - knobWidth * 0.15f;
-			float offLeft = bounds.Single_4 + knobWidth * 0.15f;
+			float onLeft = bounds.Left + (bounds.Width - knobWidth) - knobWidth * 0.15f;
+			float offLeft = bounds.Left + knobWidth * 0.15f;
 			RectF knob = new RectF(((DiagramItemBase)Node).Boolean_1 ? onLeft : offLeft, knobTop, knobWidth, knobHeight);
 			// The return value is not assigned, so knob keeps its size unless method_2 changes it
 			// in place.
-			knob.method_2(new Vector2(3f, 3f));
+			knob.Inflate(new Vector2(3f, 3f));
 			Color color = ((DiagramItemBase)Node).Boolean_1 ? Settings.SwitchOnColor : Settings.SwitchOffColor;
 			Brush brush = new SolidBrush(color);
-			DrawHelper.smethod_10(graphics, brush, track.Single_4, track.Single_5, track.Single_6, track.Single_7, radius);
+			DrawHelper.smethod_10(graphics, brush, track.Left, track.Top, track.Width, track.Height, radius);
 			brush = new SolidBrush(Settings.KnobColor);
 			// Scales the corner radius by the ratio of the diagonals, so the knob's corners shrink
 			// in proportion to the track's.
 			radius = ScaleRadius(outer, radius, knob);
-			DrawHelper.smethod_10(graphics, brush, knob.Single_4, knob.Single_5, knob.Single_6, knob.Single_7, radius);
+			DrawHelper.smethod_10(graphics, brush, knob.Left, knob.Top, knob.Width, knob.Height, radius);
 		}
 
 		private float ScaleRadius(RectF outer, float radius, RectF inner)
 		{
-			float outerDiagonal = Vector2.smethod_19(outer.GStruct26_0, outer.GStruct26_4);
-			float innerDiagonal = Vector2.smethod_19(inner.GStruct26_0, inner.GStruct26_4);
+			float outerDiagonal = Vector2.smethod_19(outer.Position, outer.BottomRight);
+			float innerDiagonal = Vector2.smethod_19(inner.Position, inner.BottomRight);
 			return innerDiagonal * radius / outerDiagonal;
 		}
 	}

@@ -20,12 +20,12 @@ namespace App.Diagram
 			// The node's boolean state picks the on or off colour.
 			Color color = ((DiagramItemBase)Node).Boolean_1 ? Settings.ToggleOnColor : Settings.ToggleOffColor;
 			Brush brush = new SolidBrush(color);
-			graphics.FillEllipse(brush, bounds.Single_4, bounds.Single_5, bounds.Single_6, bounds.Single_7 * 0.6666667f);
+			graphics.FillEllipse(brush, bounds.Left, bounds.Top, bounds.Width, bounds.Height * 0.6666667f);
 			PointF[] points = new PointF[3]
 			{
-				new PointF(0.16666667f * bounds.Single_6 + bounds.Single_4, 0.5f * bounds.Single_7 + bounds.Single_5),
-				new PointF(0.8333333f * bounds.Single_6 + bounds.Single_4, 0.5f * bounds.Single_7 + bounds.Single_5),
-				new PointF(0.5f * bounds.Single_6 + bounds.Single_4, bounds.Single_3)
+				new PointF(0.16666667f * bounds.Width + bounds.Left, 0.5f * bounds.Height + bounds.Top),
+				new PointF(0.8333333f * bounds.Width + bounds.Left, 0.5f * bounds.Height + bounds.Top),
+				new PointF(0.5f * bounds.Width + bounds.Left, bounds.Bottom)
 			};
 			graphics.FillPolygon(brush, points);
 		}

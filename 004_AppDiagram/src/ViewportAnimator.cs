@@ -69,11 +69,11 @@ namespace App.Diagram
 
 		private void ApplyProgress(float progress)
 		{
-			Vector2 center = Vector2.smethod_0(from.GStruct26_5, Vector2.smethod_5(Vector2.smethod_1(to.GStruct26_5, from.GStruct26_5), progress));
+			Vector2 center = Vector2.smethod_0(from.Center, Vector2.smethod_5(Vector2.smethod_1(to.Center, from.Center), progress));
 			// Width and height change geometrically, so the zoom feels even; going from 100 to
 			// 400, half-way gives 200 rather than 250.
-			float width = from.Single_6 * (float)Math.Pow(to.Single_6 / from.Single_6, progress);
-			float height = from.Single_7 * (float)Math.Pow(to.Single_7 / from.Single_7, progress);
+			float width = from.Width * (float)Math.Pow(to.Width / from.Width, progress);
+			float height = from.Height * (float)Math.Pow(to.Height / from.Height, progress);
 			Vector2 size = new Vector2(width, height);
 			RectF frame = new RectF(Vector2.smethod_1(center, Vector2.smethod_7(size, 2f)), size);
 			onUpdate(frame);
@@ -88,10 +88,10 @@ namespace App.Diagram
 
 		private TimeSpan ComputeDuration()
 		{
-			float distance = Vector2.smethod_19(from.GStruct26_5, to.GStruct26_5);
+			float distance = Vector2.smethod_19(from.Center, to.Center);
 			// Cube root of the distance divided by 10: a move of 1000 units takes 1 second.
 			float moveTime = (float)Math.Pow(distance, 0.3333333432674408) / DistanceDivisor;
-			float zoomRatio = to.Single_6 / from.Single_6;
+			float zoomRatio = to.Width / from.Width;
 			if (zoomRatio < 1f)
 			{
 				// Zooming in and zooming out by the same factor take the same time.

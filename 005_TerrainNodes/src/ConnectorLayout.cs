@@ -213,7 +213,7 @@ namespace TerrainNodes
 		private Bounds Normalize(Bounds region)
 		{
 			Point2 scale = new Point2(this.parameters.Parameter0, this.ComputeHeight());
-			return new Bounds(Point2.smethod_6(region.GStruct26_0, scale), Point2.smethod_6(region.GStruct26_1, scale));
+			return new Bounds(Point2.smethod_6(region.Position, scale), Point2.smethod_6(region.Size, scale));
 		}
 
 		/// <summary>

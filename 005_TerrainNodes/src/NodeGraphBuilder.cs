@@ -296,8 +296,8 @@ namespace TerrainNodes
         {
             // Entry proxies sit one column (260) left of the group's left edge, stacked down by
             // RowStep; index 2 gives y = top + 300.
-            float x = bounds.Single_0 - 260f;
-            float y = bounds.Single_2 + RowStep * index;
+            float x = bounds.Left - 260f;
+            float y = bounds.Top + RowStep * index;
             return new Point2(x, y);
         }
 
@@ -305,8 +305,8 @@ namespace TerrainNodes
         {
             // The exit node's own width is subtracted, so its right edge lands one column right of
             // the group's right edge.
-            float x = bounds.Single_1 + 260f - width;
-            float y = bounds.Single_2 + RowStep * index;
+            float x = bounds.Right + 260f - width;
+            float y = bounds.Top + RowStep * index;
             return new Point2(x, y);
         }
 

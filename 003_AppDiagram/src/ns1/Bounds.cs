@@ -5,7 +5,7 @@ namespace ns1
 {
 	/// <summary>
 	/// An axis-aligned rectangle of the diagram: a position (top-left) and a size (004 calls it
-	/// RectF). Single_0..3 are left, right, top and bottom; Single_6/7 width and height.
+	/// RectF).
 	/// </summary>
 	public struct Bounds
 	{
@@ -33,24 +33,18 @@ namespace ns1
 
 		public Point2 Location { get => Position; set => Position = value; }
 
-		public Point2 GStruct26_0 { get => Position; set => Position = value; }
-
-		public Point2 GStruct26_1 { get => Size; set => Size = value; }
-
 		public Point2 Center => Position + Size / 2f;
 
 		/// <summary>
 		/// Corners and edge midpoints: bottom-left, bottom-right, right-middle, left-middle.
 		/// </summary>
-		public Point2 GStruct26_5 => Center;
+		public Point2 BottomLeft => new Point2(Left, Bottom);
 
-		public Point2 GStruct26_3 => new Point2(Left, Bottom);
+		public Point2 BottomRight => new Point2(Right, Bottom);
 
-		public Point2 GStruct26_4 => new Point2(Right, Bottom);
+		public Point2 RightMiddle => new Point2(Right, Top + Height / 2f);
 
-		public Point2 GStruct26_7 => new Point2(Right, Top + Height / 2f);
-
-		public Point2 GStruct26_8 => new Point2(Left, Top + Height / 2f);
+		public Point2 LeftMiddle => new Point2(Left, Top + Height / 2f);
 
 		public float Width => Size.X;
 
@@ -64,27 +58,9 @@ namespace ns1
 
 		public float Bottom => Position.Y + Size.Y;
 
-		public float Single_0 => Left;
-
-		public float Single_1 => Right;
-
-		public float Single_2 => Top;
-
-		public float Single_3 => Bottom;
-
-		public float Single_4 => Position.X;
-
-		public float Single_5 => Position.Y;
-
-		public float Single_6 => Width;
-
-		public float Single_7 => Height;
-
 		public bool Contains(Point2 point) => point.X >= Left && point.X <= Right && point.Y >= Top && point.Y <= Bottom;
 
 		public bool Contains(Bounds other) => Contains(other.Position) && Contains(other.Position + other.Size);
-
-		public bool method_5(Point2 point) => Contains(point);
 
 		public bool Intersects(Bounds other) => other.Left <= Right && other.Right >= Left && other.Top <= Bottom && other.Bottom >= Top;
 
@@ -93,29 +69,25 @@ namespace ns1
 		/// </summary>
 		public Bounds Inflate(Point2 amount) => new Bounds(Position - amount, Size + amount * 2f);
 
-		public Bounds method_2(Point2 amount) => Inflate(amount);
-
 		/// <summary>
 		/// Grows the size by the amount, half on each side, so the centre stays; the canvas fits
 		/// its view with it (500x300 grown by 150x90 is 650x390).
 		/// </summary>
 		public Bounds Grow(Point2 amount) => Inflate(amount / 2f);
 
-		public Rectangle method_0() => Rectangle.Round(method_1());
+		public Rectangle ToRectangle() => Rectangle.Round(ToRectangleF());
 
-		public RectangleF method_1() => new RectangleF(Position.X, Position.Y, Size.X, Size.Y);
+		public RectangleF ToRectangleF() => new RectangleF(Position.X, Position.Y, Size.X, Size.Y);
 
 		/// <summary>
 		/// The part given in fractions of this rectangle, e.g. (0, 0.5, 1, 0.5) is its lower half.
 		/// </summary>
 		public Bounds GetSubRect(Bounds fraction) => new Bounds(Position + Point2.Multiply(Size, fraction.Position), Point2.Multiply(Size, fraction.Size));
 
-		public Bounds method_4(Bounds fraction) => GetSubRect(fraction);
-
 		/// <summary>
 		/// Cuts the given width and height off the anchored side; a null amount cuts nothing.
 		/// </summary>
-		public Bounds method_8(float? width, float? height, Anchor anchor)
+		public Bounds CutOff(float? width, float? height, Anchor anchor)
 		{
 			float dx = width ?? 0f;
 			float dy = height ?? 0f;
