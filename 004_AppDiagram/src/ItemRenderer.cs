@@ -232,7 +232,7 @@ namespace App.Diagram
 
         private void DrawCornerMark()
         {
-            // The corner mark is two parallel diagonal strokes measured back from GStruct26_4. The
+            // The corner mark is two parallel diagonal strokes measured back from BottomRight. The
             // inner stroke uses 1/1.4 of the outer offsets.
             Color baseColor = (Group.Boolean_0 ? Settings.ContextMenuTextColor : Settings.ContextMenuColor);
 

@@ -6,7 +6,7 @@ namespace App.Diagram
     internal static class RectLayout
     {
         /// <summary>
-        /// The toggle's Y offset is measured up from the bottom edge (Single_5 + Single_7), while
+        /// The toggle's Y offset is measured up from the bottom edge (Top + Height), while
         /// its X offset is measured from the left.
         /// </summary>
         public static RectF ComputeStartRect(RectF bounds, RenderSettings settings, float scale)
@@ -23,7 +23,7 @@ namespace App.Diagram
         {
             Vector2 size = scaleSource.BadgeRegion.Size;
 
-            // The top edge sits four item heights above bounds.Single_3. That distance is scaled
+            // The top edge sits four item heights above bounds.Bottom. That distance is scaled
             // by both the item and the view, but the size itself is scaled only by the view.
             float top = bounds.Bottom - ScaleLength(size.Single_1 * 4f, scaleSource, viewport);
 

@@ -31,7 +31,7 @@ namespace App.Diagram
 			float onLeft = bounds.Left + (bounds.Width - knobWidth) - knobWidth * 0.15f;
 			float offLeft = bounds.Left + knobWidth * 0.15f;
 			RectF knob = new RectF(((DiagramItemBase)Node).Boolean_1 ? onLeft : offLeft, knobTop, knobWidth, knobHeight);
-			// The return value is not assigned, so knob keeps its size unless method_2 changes it
+			// The return value is not assigned, so knob keeps its size unless Inflate changes it
 			// in place.
 			knob.Inflate(new Vector2(3f, 3f));
 			Color color = ((DiagramItemBase)Node).Boolean_1 ? Settings.SwitchOnColor : Settings.SwitchOffColor;
