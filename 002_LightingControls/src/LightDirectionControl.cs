@@ -61,7 +61,7 @@ namespace LightingControls
 			{
 				if (!IsInsideCircle(value))
 				{
-					value = Vector2D.smethod_7(value, value.method_1());
+					value = Vector2D.Divide(value, value.Length());
 				}
 				direction = value;
 				Invalidate();
@@ -110,7 +110,7 @@ namespace LightingControls
 				}
 				if (!IsInsideCircle(dragDirection))
 				{
-					dragDirection = Vector2D.smethod_7(dragDirection, dragDirection.method_1());
+					dragDirection = Vector2D.Divide(dragDirection, dragDirection.Length());
 				}
 				Invalidate();
 				DirectionDragged?.Invoke(dragDirection);
@@ -154,14 +154,14 @@ namespace LightingControls
 			// A zero Width or Height here gives infinite or NaN coordinates.
 			float halfWidth = (float)Width / 2f;
 			float halfHeight = (float)Height / 2f;
-			float x = (location.Single_0 - halfWidth) / halfWidth;
-			float y = (location.Single_1 - halfHeight) / halfHeight;
+			float x = (location.X - halfWidth) / halfWidth;
+			float y = (location.Y - halfHeight) / halfHeight;
 			return new Vector2D(x, y);
 		}
 
 		private bool IsInsideCircle(Vector2D vector)
 		{
-			float length = vector.method_1();
+			float length = vector.Length();
 			return length <= 1f;
 		}
 
@@ -205,14 +205,14 @@ namespace LightingControls
 			// committed Direction.
 			Vector2D shown = ((isDragging && dragStartedInside) ? dragDirection : Direction);
 			Vector2D handleSize = new Vector2D(6f * (float)Width / 100f, 6f * (float)Height / 100f);
-			Vector2D topLeft = Vector2D.smethod_1(Vector2D.smethod_0(ToPixelOffset(shown), Vector2D.smethod_7(new Vector2D(Size), 2f)), Vector2D.smethod_7(handleSize, 2f));
-			Rectangle rect = new Rectangle(topLeft.method_3(), handleSize.method_5());
+			Vector2D topLeft = Vector2D.Subtract(Vector2D.Add(ToPixelOffset(shown), Vector2D.Divide(new Vector2D(Size), 2f)), Vector2D.Divide(handleSize, 2f));
+			Rectangle rect = new Rectangle(topLeft.ToPoint(), handleSize.ToSize());
 			graphics.FillEllipse(new SolidBrush(handleColor), rect);
 		}
 
 		private Vector2D ToPixelOffset(Vector2D vector)
 		{
-			return new Vector2D(vector.Single_0 * ((float)Width / 2f), vector.Single_1 * ((float)Height / 2f));
+			return new Vector2D(vector.X * ((float)Width / 2f), vector.Y * ((float)Height / 2f));
 		}
 
 		protected override void Dispose(bool disposing)

@@ -211,7 +211,7 @@ namespace LightingControls
 			Vector2D delta = new Vector2D(0f, (float)e.Delta);
 			if (this.bindings.InvertZoomY)
 			{
-				delta = Vector2D.smethod_2(delta);
+				delta = Vector2D.Negate(delta);
 			}
 			if (this.WheelScrolled != null)
 			{
@@ -222,7 +222,7 @@ namespace LightingControls
 
 		private void ShowCursorForm(Control control)
 		{
-			Form owner = ServiceLocator.smethod_1<IMainWindow>().MainForm;
+			Form owner = ServiceLocator.Resolve<IMainWindow>().MainForm;
 			this.cursorForm.Show(owner);
 			this.UpdateCursorImage();
 			Point screen = control.PointToScreen(this.anchor);
@@ -342,8 +342,8 @@ namespace LightingControls
 		private Vector2D SmoothVelocity(Vector2D delta, float seconds)
 		{
 			float elapsed = Math.Min(seconds, SmoothingWindow);
-			Vector2D previous = Vector2D.smethod_5(this.velocity, SmoothingWindow - elapsed);
-			Vector2D result = Vector2D.smethod_7(Vector2D.smethod_0(previous, delta), SmoothingWindow);
+			Vector2D previous = Vector2D.Multiply(this.velocity, SmoothingWindow - elapsed);
+			Vector2D result = Vector2D.Divide(Vector2D.Add(previous, delta), SmoothingWindow);
 			return result;
 		}
 
@@ -355,7 +355,7 @@ namespace LightingControls
 		private void OnInertiaTick(object sender, EventArgs e, float elapsed)
 		{
 			// Each tick replays the smoothed velocity scaled by the tick time, at the last anchor.
-			Vector2D step = Vector2D.smethod_5(this.velocity, elapsed);
+			Vector2D step = Vector2D.Multiply(this.velocity, elapsed);
 			this.RaiseDrag(this.inertiaDragMode, this.anchor, step);
 			this.inertiaControl.Invalidate();
 			float halfLife = 0f;
@@ -374,9 +374,9 @@ namespace LightingControls
 			// Exponential decay by half-life. Example: Alternate (0.025 s) with a 16 ms tick
 			// multiplies by 2^-0.64, about 0.64. Default never reaches here, since EndDrag skips
 			// the timer for it.
-			this.velocity = Vector2D.smethod_5(this.velocity, (float)Math.Pow(2.0, (double)(-elapsed / halfLife)));
+			this.velocity = Vector2D.Multiply(this.velocity, (float)Math.Pow(2.0, (double)(-elapsed / halfLife)));
 			// Stops once speed drops below 1, so the coast ends on its own.
-			if (this.velocity.method_1() < 1f)
+			if (this.velocity.Length() < 1f)
 			{
 				this.inertiaTimer.Stop();
 				this.inertiaDragMode = MouseNavigator.DragMode.None;
@@ -429,7 +429,7 @@ namespace LightingControls
 			{
 				if (this.bindings.InvertRotateX)
 				{
-					delta.Single_0 = -delta.Single_0;
+					delta.X = -delta.X;
 				}
 				this.Rotating(location, delta);
 				return;
@@ -448,17 +448,17 @@ namespace LightingControls
 			{
 				if (this.bindings.InvertZoomX)
 				{
-					delta.Single_0 = -delta.Single_0;
+					delta.X = -delta.X;
 				}
 				if (this.bindings.InvertZoomY)
 				{
-					delta.Single_1 = -delta.Single_1;
+					delta.Y = -delta.Y;
 				}
 				if (this.bindings.LockZoomX)
 				{
-					delta.Single_0 = 0f;
+					delta.X = 0f;
 				}
-				delta = Vector2D.smethod_5(delta, this.bindings.ZoomSpeed);
+				delta = Vector2D.Multiply(delta, this.bindings.ZoomSpeed);
 				this.Zooming(location, delta);
 			}
 		}

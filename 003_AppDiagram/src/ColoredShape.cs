@@ -30,7 +30,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new Bounds(Point2.smethod_1(this.Position, DiagramSettings.gstruct26_3), Point2.smethod_0(this.Size, Point2.smethod_5(DiagramSettings.gstruct26_3, 2f)));
+				return new Bounds(Point2.Subtract(this.Position, DiagramSettings.gstruct26_3), Point2.Add(this.Size, Point2.Multiply(DiagramSettings.gstruct26_3, 2f)));
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new Bounds(Point2.smethod_0(this.Position, DiagramSettings.gstruct26_3), Point2.smethod_1(this.Size, Point2.smethod_5(DiagramSettings.gstruct26_3, 2f)));
+				return new Bounds(Point2.Add(this.Position, DiagramSettings.gstruct26_3), Point2.Subtract(this.Size, Point2.Multiply(DiagramSettings.gstruct26_3, 2f)));
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace App.Diagram
 		/// The header bar along the top, inset by the margin and as tall as the default spacing, as
 		/// the canvas draws it; dragging it moves the group.
 		/// </summary>
-		public Bounds HeaderArea => new Bounds(Point2.smethod_0(this.Position, DiagramSettings.gstruct26_2), new Point2(this.Size.X - 2f * DiagramSettings.gstruct26_2.X, DiagramSettings.float_1));
+		public Bounds HeaderArea => new Bounds(Point2.Add(this.Position, DiagramSettings.gstruct26_2), new Point2(this.Size.X - 2f * DiagramSettings.gstruct26_2.X, DiagramSettings.float_1));
 
 		public Bounds GStruct23_1 => this.HeaderArea;
 
@@ -84,26 +84,26 @@ namespace App.Diagram
 			{
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3002))
 				{
-					writer.method_9(base.Position);
+					writer.WritePoint(base.Position);
 				}
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3003))
 				{
-					writer.method_9(base.Size);
+					writer.WritePoint(base.Size);
 				}
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3004))
 				{
-					writer.method_8(base.Label);
-					writer.method_8(base.Title);
+					writer.WriteString(base.Label);
+					writer.WriteString(base.Title);
 				}
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3005))
 				{
-					writer.method_12(this.Color);
+					writer.WriteColor(this.Color);
 				}
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3006))
 				{
 					// Visibility is stored inverted, as a hidden flag.
 					bool hidden = !base.IsVisible;
-					writer.method_3(hidden);
+					writer.WriteBoolean(hidden);
 				}
 			}
 		}
@@ -114,25 +114,25 @@ namespace App.Diagram
 			{
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3002))
 				{
-					base.Position = reader.method_9();
+					base.Position = reader.ReadPoint();
 				}
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3003))
 				{
-					base.Size = reader.method_9();
+					base.Size = reader.ReadPoint();
 				}
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3004))
 				{
-					base.Label = reader.method_8();
-					base.Title = reader.method_8();
+					base.Label = reader.ReadString();
+					base.Title = reader.ReadString();
 				}
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3005))
 				{
-					this.Color = reader.method_12();
+					this.Color = reader.ReadColor();
 				}
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3006))
 				{
 					// Undoes the inversion made when writing.
-					base.IsVisible = !reader.method_3();
+					base.IsVisible = !reader.ReadBoolean();
 				}
 			}
 		}

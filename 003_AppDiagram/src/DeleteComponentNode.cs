@@ -117,7 +117,7 @@ namespace App.Diagram
 
 		private void Notify(ComponentAction action, NodeModel target)
 		{
-			ServiceLocator.smethod_1<ICommandBus>().imethod_0(new NodeReference(action, target));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeReference(action, target));
 		}
 
 		private readonly List<ICommand> commands;

@@ -15,7 +15,7 @@ namespace App.Diagram
 		public Board Build(DataReader reader, NodeFactory factory, NodeSerializer.NodeCreator createNode, Func<NodeModel, NodeFactoryEntry> createEntry)
 		{
 			Board board = new Board();
-			reader.method_0<Channel>(board, Channel.Alpha);
+			reader.Register<Channel>(board, Channel.Alpha);
 			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1001))
 			{
 				ReadChildBoards(reader, factory, board, createNode, createEntry);
@@ -30,7 +30,7 @@ namespace App.Diagram
 
 		public void Attach(Board board, DataWriter writer)
 		{
-			writer.method_0<Channel>(board, Channel.Alpha);
+			writer.Register<Channel>(board, Channel.Alpha);
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1001))
 			{
 				List<NodeModel> list = CollectChildNodes(board);
@@ -45,7 +45,7 @@ namespace App.Diagram
 				// that Build reads them back.
 				list2.ForEach(delegate(WorldState region)
 				{
-					writer.method_0<Channel>(region, Channel.Beta);
+					writer.Register<Channel>(region, Channel.Beta);
 				});
 				WriteRegions(list2, writer);
 				List<ColoredShape> list3 = new List<ColoredShape>(board.Markers);
@@ -69,12 +69,12 @@ namespace App.Diagram
 
 		private void ReadChildBoards(DataReader reader, NodeFactory factory, Board board, NodeSerializer.NodeCreator createNode, Func<NodeModel, NodeFactoryEntry> createEntry)
 		{
-			bool flag = reader.method_1<ErrorCode>(ErrorCode.Code4001, Flag.const_1);
+			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code4001, Flag.const_1);
 			if (flag)
 			{
 				// Child boards are only written when there are any, so a missing tag means zero.
-				int num = reader.method_4();
-				reader.method_21<ErrorCode>(ErrorCode.Code4001);
+				int num = reader.ReadInt32();
+				reader.ExitSection<ErrorCode>(ErrorCode.Code4001);
 				NodeSerializer serializer = new NodeSerializer();
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code4002))
 				{
@@ -97,7 +97,7 @@ namespace App.Diagram
 			int num;
 			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1002))
 			{
-				num = reader.method_4();
+				num = reader.ReadInt32();
 			}
 			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1003))
 			{
@@ -105,7 +105,7 @@ namespace App.Diagram
 				// refer to regions that come later.
 				for (int i = 0; i < num; i++)
 				{
-					int id = reader.method_4();
+					int id = reader.ReadInt32();
 					WorldState region = factory.CreatePort(id);
 					bool flag = region == null;
 					if (flag)
@@ -115,7 +115,7 @@ namespace App.Diagram
 						throw new NodeNotSupportedException();
 					}
 					board.AddRegion(region);
-					reader.method_0<Channel>(region, Channel.Beta);
+					reader.Register<Channel>(region, Channel.Beta);
 				}
 			}
 			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1004))
@@ -129,11 +129,11 @@ namespace App.Diagram
 
 		private void ReadMarkers(DataReader reader, Board board)
 		{
-			bool flag = reader.method_1<ErrorCode>(ErrorCode.Code1006, Flag.const_1);
+			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code1006, Flag.const_1);
 			if (flag)
 			{
-				int num = reader.method_4();
-				reader.method_21<ErrorCode>(ErrorCode.Code1006);
+				int num = reader.ReadInt32();
+				reader.ExitSection<ErrorCode>(ErrorCode.Code1006);
 				for (int i = 0; i < num; i++)
 				{
 					// All markers are created first and then filled in collection order, which
@@ -158,7 +158,7 @@ namespace App.Diagram
 			{
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code4001))
 				{
-					writer.method_4(nodes.Count);
+					writer.WriteInt32(nodes.Count);
 				}
 				NodeSerializer serializer = new NodeSerializer();
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code4002))
@@ -175,13 +175,13 @@ namespace App.Diagram
 		{
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1002))
 			{
-				writer.method_4(regions.Count);
+				writer.WriteInt32(regions.Count);
 			}
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1003))
 			{
 				foreach (WorldState region in regions)
 				{
-					writer.method_4(region.GClass187_0.Int32_0);
+					writer.WriteInt32(region.GClass187_0.Int32_0);
 				}
 			}
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1004))
@@ -197,7 +197,7 @@ namespace App.Diagram
 		{
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1006))
 			{
-				writer.method_4(markers.Count);
+				writer.WriteInt32(markers.Count);
 			}
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1007))
 			{

@@ -26,12 +26,12 @@ namespace App.Diagram
             bool result;
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                float spread = nodes.Max(node => node.GStruct26_0.Single_1) - nodes.Min(node => node.GStruct26_0.Single_1);
+                float spread = nodes.Max(node => node.GStruct26_0.Y) - nodes.Min(node => node.GStruct26_0.Y);
                 result = (spread == 0f);
             }
             else
             {
-                float spread2 = nodes.Max(node => node.GStruct26_0.Single_0) - nodes.Min((WorldState node) => node.GStruct26_0.Single_0);
+                float spread2 = nodes.Max(node => node.GStruct26_0.X) - nodes.Min((WorldState node) => node.GStruct26_0.X);
                 result = (spread2 == 0f);
             }
             return result;
@@ -47,7 +47,7 @@ namespace App.Diagram
             float tolerance = 0.01f;
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_0 > right.GStruct26_0.Single_0) ? 1 : ((left.GStruct26_0.Single_0 < right.GStruct26_0.Single_0) ? -1 : 0));
+                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.X > right.GStruct26_0.X) ? 1 : ((left.GStruct26_0.X < right.GStruct26_0.X) ? -1 : 0));
                 // Fewer than three nodes give no pair of gaps to compare, so the loop is skipped
                 // and the result is true.
                 for (int i = 0; i < sorted.Count - 2; i++)
@@ -63,7 +63,7 @@ namespace App.Diagram
                 }
                 return true;
             }
-            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
+            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Y > right.GStruct26_0.Y) ? 1 : ((left.GStruct26_0.Y < right.GStruct26_0.Y) ? -1 : 0));
             for (int j = 0; j < sorted.Count - 2; j++)
             {
                 float gap2 = sorted[j + 1].GStruct23_0.Top - sorted[j].GStruct23_0.Bottom;
@@ -84,24 +84,24 @@ namespace App.Diagram
         {
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                float minY = nodes.Min(node => node.GStruct26_0.Single_1);
+                float minY = nodes.Min(node => node.GStruct26_0.Y);
                 using (List<WorldState>.Enumerator enumerator = nodes.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         WorldState node = enumerator.Current;
-                        node.GStruct26_0 = new ns1.Point2(node.GStruct26_0.Single_0, minY);
+                        node.GStruct26_0 = new ns1.Point2(node.GStruct26_0.X, minY);
                     }
                     return;
                 }
             }
-            float minX = nodes.Min((WorldState node) => node.GStruct26_0.Single_0);
+            float minX = nodes.Min((WorldState node) => node.GStruct26_0.X);
             using (List<WorldState>.Enumerator enumerator2 = nodes.GetEnumerator())
             {
                 while (enumerator2.MoveNext())
                 {
                     WorldState node2 = enumerator2.Current;
-                    node2.GStruct26_0 = new ns1.Point2(minX, node2.GStruct26_0.Single_1);
+                    node2.GStruct26_0 = new ns1.Point2(minX, node2.GStruct26_0.Y);
                 }
             }
         }
@@ -117,7 +117,7 @@ namespace App.Diagram
             {
                 // Sorting a copy keeps the caller's list order unchanged while nodes are placed
                 // left to right.
-                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_0 > right.GStruct26_0.Single_0) ? 1 : ((left.GStruct26_0.Single_0 < right.GStruct26_0.Single_0) ? -1 : 0));
+                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.X > right.GStruct26_0.X) ? 1 : ((left.GStruct26_0.X < right.GStruct26_0.X) ? -1 : 0));
                 float start = nodes.Min((WorldState node) => node.GStruct23_0.Left);
                 float extent = nodes.Max((WorldState node) => node.GStruct23_0.Right) - start;
                 float totalSize = nodes.Sum((WorldState node) => node.GStruct23_0.Width);
@@ -130,14 +130,14 @@ namespace App.Diagram
                     WorldState current = sorted[i];
                     // Position is written before the bounds are read, so the step uses the size
                     // from the node's current bounds.
-                    current.GStruct26_0 = new ns1.Point2(position, current.GStruct26_0.Single_1);
+                    current.GStruct26_0 = new ns1.Point2(position, current.GStruct26_0.Y);
                     float previous = position;
                     ns1.Bounds bounds = current.GStruct23_0;
                     position = previous + (bounds.Width + spacing);
                 }
                 return;
             }
-            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Single_1 > right.GStruct26_0.Single_1) ? 1 : ((left.GStruct26_0.Single_1 < right.GStruct26_0.Single_1) ? -1 : 0));
+            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Y > right.GStruct26_0.Y) ? 1 : ((left.GStruct26_0.Y < right.GStruct26_0.Y) ? -1 : 0));
             float startY = nodes.Min((WorldState node) => node.GStruct23_0.Top);
             float extentY = nodes.Max((WorldState node) => node.GStruct23_0.Bottom) - startY;
             float totalSizeY = nodes.Sum((WorldState node) => node.GStruct23_0.Height);
@@ -146,7 +146,7 @@ namespace App.Diagram
             for (int j = 0; j < sorted.Count; j++)
             {
                 WorldState current2 = sorted[j];
-                current2.GStruct26_0 = new ns1.Point2(current2.GStruct26_0.Single_0, positionY);
+                current2.GStruct26_0 = new ns1.Point2(current2.GStruct26_0.X, positionY);
                 float previousY = positionY;
                 ns1.Bounds bounds2 = current2.GStruct23_0;
                 positionY = previousY + (bounds2.Height + spacingY);
@@ -159,8 +159,8 @@ namespace App.Diagram
         /// </summary>
         public static LayoutHelper.Orientation GetOrientation(List<WorldState> nodes)
         {
-            float spreadX = nodes.Max(node => node.GStruct26_0.Single_0) - nodes.Min(node => node.GStruct26_0.Single_0);
-            float spreadY = nodes.Max(node => node.GStruct26_0.Single_1) - nodes.Min(node => node.GStruct26_0.Single_1);
+            float spreadX = nodes.Max(node => node.GStruct26_0.X) - nodes.Min(node => node.GStruct26_0.X);
+            float spreadY = nodes.Max(node => node.GStruct26_0.Y) - nodes.Min(node => node.GStruct26_0.Y);
             LayoutHelper.Orientation result;
             if (spreadX >= spreadY)
             {

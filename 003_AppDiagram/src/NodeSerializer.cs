@@ -26,23 +26,23 @@ namespace App.Diagram
 				{
 					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10002))
 					{
-						writer.method_4(node.Int32_0);
+						writer.WriteInt32(node.Int32_0);
 					}
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10003))
 				{
-					writer.method_8(node.String_1);
+					writer.WriteString(node.String_1);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10004))
 				{
-					writer.method_9(node.GStruct26_0);
+					writer.WritePoint(node.GStruct26_0);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10005))
 				{
-					writer.method_12(node.Color_0);
+					writer.WriteColor(node.Color_0);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10006))
@@ -52,17 +52,17 @@ namespace App.Diagram
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10007))
 				{
-					writer.method_8(node.String_2);
+					writer.WriteString(node.String_2);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10011))
 				{
-					writer.method_4(node.Int32_1);
+					writer.WriteInt32(node.Int32_1);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10012))
 				{
-					writer.method_8(node.String_3);
+					writer.WriteString(node.String_3);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10008))
@@ -74,7 +74,7 @@ namespace App.Diagram
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10013))
 				{
-					writer.method_15(node.Guid_0);
+					writer.WriteGuid(node.Guid_0);
 				}
 
 				// Only custom node models (005's ColorNode) write the optional block. It opens with a
@@ -83,12 +83,12 @@ namespace App.Diagram
 				{
 					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10014))
 					{
-						writer.method_3(true);
-						writer.method_3(node.Boolean_1);
+						writer.WriteBoolean(true);
+						writer.WriteBoolean(node.Boolean_1);
 					}
 				}
 			}
-			writer.method_0<Channel>(node, Channel.Gamma);
+			writer.Register<Channel>(node, Channel.Gamma);
 		}
 
 		public NodeModel ReadNode(DataReader reader, NodeSerializer.NodeCreator createNode, NodeFactory factory, IBuilder builder)
@@ -109,22 +109,22 @@ namespace App.Diagram
 			{
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10002))
 				{
-					id = reader.method_4();
+					id = reader.ReadInt32();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10003))
 				{
-					name = reader.method_8();
+					name = reader.ReadString();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10004))
 				{
-					size = reader.method_9();
+					size = reader.ReadPoint();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10005))
 				{
-					color = reader.method_12();
+					color = reader.ReadColor();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10006))
@@ -134,17 +134,17 @@ namespace App.Diagram
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10007))
 				{
-					text = reader.method_8();
+					text = reader.ReadString();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10011))
 				{
-					number = reader.method_4();
+					number = reader.ReadInt32();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10012))
 				{
-					text2 = reader.method_8();
+					text2 = reader.ReadString();
 				}
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10008))
@@ -154,17 +154,17 @@ namespace App.Diagram
 
 				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10013))
 				{
-					guid = reader.method_15();
+					guid = reader.ReadGuid();
 				}
 
 				// The block is optional, so data written without it still loads and both values
 				// stay false.
-				bool flag3 = reader.method_1<ErrorCode>(ErrorCode.Code10014, Flag.const_1);
+				bool flag3 = reader.TryEnterSection<ErrorCode>(ErrorCode.Code10014, Flag.const_1);
 				if (flag3)
 				{
-					flag = reader.method_3();
-					flag2 = reader.method_17(false);
-					reader.method_21<ErrorCode>(ErrorCode.Code10014);
+					flag = reader.ReadBoolean();
+					flag2 = reader.ReadBoolean(false);
+					reader.ExitSection<ErrorCode>(ErrorCode.Code10014);
 				}
 			}
 			NodeModel result = createNode(id, name, list, graph, size, guid, flag);
@@ -178,7 +178,7 @@ namespace App.Diagram
 			{
 				result.Boolean_1 = true;
 			}
-			reader.method_0<Channel>(result, Channel.Gamma);
+			reader.Register<Channel>(result, Channel.Gamma);
 			return result;
 		}
 
@@ -186,7 +186,7 @@ namespace App.Diagram
 		{
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10009))
 			{
-				writer.method_4(connectors.Count);
+				writer.WriteInt32(connectors.Count);
 			}
 			List<ConnectorModel> sorted = new List<ConnectorModel>(connectors);
 			// Sorting by id gives stable output whatever the in-memory order is. Subtraction can
@@ -211,7 +211,7 @@ namespace App.Diagram
 			int capacity;
 			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10009))
 			{
-				capacity = reader.method_4();
+				capacity = reader.ReadInt32();
 			}
 			// The count is the read value, so a negative count throws here before any connector is
 			// read.

@@ -36,7 +36,7 @@ namespace App.Diagram
 				// The callback runs before the node is read from the viewport source, so the node
 				// it reads is the one current after the callback.
 				this.onActivate();
-				this.node = (NodeItem)EventBus.smethod_1<ViewportEventSource>().Selection;
+				this.node = (NodeItem)EventBus.Resolve<ViewportEventSource>().Selection;
 				// The start position is kept so the move can be committed as a change from here on
 				// release.
 				this.startPosition = this.node.GStruct26_0;

@@ -52,15 +52,15 @@ namespace App.Diagram
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
 		{
 			NodeItem moved = this.node;
-			moved.GStruct26_0 = Vector2.smethod_0(moved.GStruct26_0, delta);
+			moved.GStruct26_0 = Vector2.Add(moved.GStruct26_0, delta);
 		}
 
 		public override void Begin(IDiagramItem target)
 		{
 			// A release at the start position records nothing.
-			if (Vector2.smethod_9(this.node.GStruct26_0, this.startPosition))
+			if (Vector2.NotEqual(this.node.GStruct26_0, this.startPosition))
 			{
-				EventBus.smethod_1<CommandExecutor>();
+				EventBus.Resolve<CommandExecutor>();
 				ConnectionItem connection = this.connectionProvider();
 				// When the provider returns a connection, the move is recorded together with it;
 				// otherwise as a plain node move.

@@ -116,10 +116,10 @@ namespace App.Diagram
 						if (border > 0f)
 						{
 							Brush brush = new SolidBrush(colors.OutlineColor);
-							Graphics.FillPie(brush, center.Single_0 - radius, center.Single_1 - radius, radius + radius, radius + radius, 0f, 360f);
+							Graphics.FillPie(brush, center.X - radius, center.Y - radius, radius + radius, radius + radius, 0f, 360f);
 						}
 						Brush brush2 = new SolidBrush(colors.FillColor);
-						Graphics.FillPie(brush2, center.Single_0 - radius + border, center.Single_1 - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 0f, 360f);
+						Graphics.FillPie(brush2, center.X - radius + border, center.Y - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 0f, 360f);
 						return;
 					}
 					// Otherwise the ring is split vertically: angles 90 to 270 fill the left half
@@ -128,13 +128,13 @@ namespace App.Diagram
 					{
 						Brush brush3 = new SolidBrush(colors.OutlineColor);
 						Brush brush4 = new SolidBrush(colors.SelectedColor);
-						Graphics.FillPie(brush3, center.Single_0 - radius, center.Single_1 - radius, radius + radius, radius + radius, 90f, 180f);
-						Graphics.FillPie(brush4, center.Single_0 - radius, center.Single_1 - radius, radius + radius, radius + radius, 270f, 180f);
+						Graphics.FillPie(brush3, center.X - radius, center.Y - radius, radius + radius, radius + radius, 90f, 180f);
+						Graphics.FillPie(brush4, center.X - radius, center.Y - radius, radius + radius, radius + radius, 270f, 180f);
 					}
 					Brush brush5 = new SolidBrush(colors.FillColor);
 					Brush brush6 = new SolidBrush(colors.HoverColor);
-					Graphics.FillPie(brush5, center.Single_0 - radius + border, center.Single_1 - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 90f, 180f);
-					Graphics.FillPie(brush6, center.Single_0 - radius + border, center.Single_1 - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 270f, 180f);
+					Graphics.FillPie(brush5, center.X - radius + border, center.Y - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 90f, 180f);
+					Graphics.FillPie(brush6, center.X - radius + border, center.Y - radius + border, (radius - border) + (radius - border), (radius - border) + (radius - border), 270f, 180f);
 					return;
 				}
 			}
@@ -150,7 +150,7 @@ namespace App.Diagram
 			ComputeRadii(model, false, out var radius, out _);
 			radius += 1f;
 			Color color = Settings.TitleColor;
-			float steps = model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio * Viewport.gstruct26_0.Single_0 * Settings.TitleMaxChars;
+			float steps = model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
 			// The step count never drops below TitleLineCount, so at low zoom the glow keeps a
 			// minimum width; amount scales it, for example amount 0.5 with 20 steps gives 10
 			// circles.
@@ -163,7 +163,7 @@ namespace App.Diagram
 				float alpha = amount / count;
 				Color glowColor = Color.FromArgb((int)(alpha * Settings.TitleMaxWidth), color.R, color.G, color.B);
 				Brush brush = new SolidBrush(glowColor);
-				Graphics.FillPie(brush, center.Single_0 - radius, center.Single_1 - radius, radius + radius, radius + radius, 0f, 360f);
+				Graphics.FillPie(brush, center.X - radius, center.Y - radius, radius + radius, radius + radius, 0f, 360f);
 				radius += 1f;
 			}
 		}
@@ -194,8 +194,8 @@ namespace App.Diagram
 			}
 			radius = radius * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
 			border = border * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
-			radius = radius * Viewport.gstruct26_0.Single_0;
-			border = border * Viewport.gstruct26_0.Single_0;
+			radius = radius * Viewport.gstruct26_0.X;
+			border = border * Viewport.gstruct26_0.X;
 		}
 	}
 	internal static class RenderItemExtensions
@@ -209,7 +209,7 @@ namespace App.Diagram
 		{
 			NodeItem node = model.GClass197_0;
 			RectF screenRect = viewport.method_13(((DiagramItemBase)node).GStruct23_0);
-			Vector2 result = Vector2.smethod_0(screenRect.Position, Vector2.smethod_3(screenRect.Size, model.GClass65_0.GStruct26_0));
+			Vector2 result = Vector2.Add(screenRect.Position, Vector2.Scale(screenRect.Size, model.GClass65_0.GStruct26_0));
 			return result;
 		}
 
@@ -314,7 +314,7 @@ namespace App.Diagram
 
 		protected IScale Scale => Node.GClass187_0.GInterface31_0;
 
-		protected float ScaledUnit => Scale.WidthRatio * Viewport.gstruct26_0.Single_0;
+		protected float ScaledUnit => Scale.WidthRatio * Viewport.gstruct26_0.X;
 
 		public ElementRenderer(NodeItem nodeItem, Viewport currentViewport, RenderSettings renderSettings)
 		{
@@ -415,10 +415,10 @@ namespace App.Diagram
 			float margin = Scaled(Settings.FooterHeight);
 			Vector2 position = Bounds.Position;
 			Vector2 size = Bounds.Size;
-			position.Single_0 -= margin;
-			position.Single_1 -= margin;
-			size.Single_0 += 2f * margin;
-			size.Single_1 += 2f * margin;
+			position.X -= margin;
+			position.Y -= margin;
+			size.X += 2f * margin;
+			size.Y += 2f * margin;
 			RectF frame = new RectF(position, size);
 			DrawHelper.smethod_15(Graphics, fill, frame.ToRectangleF(), cornerRadius);
 			float penWidth = Scaled(Settings.HeaderHeight);
@@ -433,7 +433,7 @@ namespace App.Diagram
 		{
 			Vector2 position = Bounds.Position;
 			Vector2 size = Bounds.Size;
-			size.Single_1 = headerHeight;
+			size.Y = headerHeight;
 			RectF header = new RectF(position, size);
 			Brush brush = new SolidBrush(color);
 			DrawHelper.smethod_14(Graphics, brush, header.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftTop | DrawHelper.Edge.RightTop);
@@ -447,8 +447,8 @@ namespace App.Diagram
 		{
 			Vector2 position = Bounds.Position;
 			Vector2 size = Bounds.Size;
-			size.Single_1 -= headerHeight;
-			position.Single_1 += headerHeight;
+			size.Y -= headerHeight;
+			position.Y += headerHeight;
 			RectF body = new RectF(position, size);
 			DrawHelper.smethod_14(Graphics, fill, body.ToRectangleF(), cornerRadius, DrawHelper.Edge.LeftBottom | DrawHelper.Edge.RightBottom);
 		}
@@ -469,8 +469,8 @@ namespace App.Diagram
 			float margin = Scaled(Settings.PinLabelOffset);
 			float width = Bounds.Width - 2f * margin;
 			float height = Scaled(Settings.PinLabelWidth);
-			float left = Bounds.BottomLeft.Single_0 + margin;
-			float top = Bounds.BottomLeft.Single_1 + inset;
+			float left = Bounds.BottomLeft.X + margin;
+			float top = Bounds.BottomLeft.Y + inset;
 			RectangleF background = new RectangleF(left, top, width, height);
 			Graphics.FillRectangle(new SolidBrush(Settings.TooltipBackColor), background);
 			float total = Node.GStruct29_0.Single_0;
@@ -596,8 +596,8 @@ namespace App.Diagram
 			Vector2 topTrim = Viewport.method_11(new Vector2(0f, Settings.PinRadius));
 			// Trims fixed world heights, converted to screen units, from the bottom and the top of
 			// the bounds to get the label area.
-			RectF trimmed = area.CutOff(null, bottomTrim.Single_1, RectF.Anchor.Bottom);
-			RectF labelArea = trimmed.CutOff(null, topTrim.Single_1, RectF.Anchor.Top);
+			RectF trimmed = area.CutOff(null, bottomTrim.Y, RectF.Anchor.Bottom);
+			RectF labelArea = trimmed.CutOff(null, topTrim.Y, RectF.Anchor.Top);
 			LabelLayout layout = new LabelLayout(Viewport, Graphics, labelArea, Node);
 			StringFormat format = new StringFormat
 			{
@@ -619,7 +619,7 @@ namespace App.Diagram
 				}
 				else
 				{
-					Graphics.DrawLine(new Pen(primaryColor), primaryRect.LeftMiddle.method_4(), primaryRect.RightMiddle.method_4());
+					Graphics.DrawLine(new Pen(primaryColor), primaryRect.LeftMiddle.ToPointF(), primaryRect.RightMiddle.ToPointF());
 				}
 			}
 			if (((DiagramItemBase)Node).String_0.Length <= 0)
@@ -636,7 +636,7 @@ namespace App.Diagram
 			}
 			else
 			{
-				Graphics.DrawLine(new Pen(secondaryColor), secondaryRect.LeftMiddle.method_4(), secondaryRect.RightMiddle.method_4());
+				Graphics.DrawLine(new Pen(secondaryColor), secondaryRect.LeftMiddle.ToPointF(), secondaryRect.RightMiddle.ToPointF());
 			}
 		}
 
@@ -666,7 +666,7 @@ namespace App.Diagram
 		{
 			int cornerRadius = (int)Scaled(Settings.NodeCornerRadius);
 			RectF outline = Bounds;
-			outline.Size = Vector2.smethod_0(outline.Size, new Vector2(1f, 1f));
+			outline.Size = Vector2.Add(outline.Size, new Vector2(1f, 1f));
 			Color color = Settings.NodeTextColor;
 			float steps = Scaled(Settings.NodeTextPadding);
 			steps = System.Math.Max(steps, Settings.PinSpacing);
@@ -687,7 +687,7 @@ namespace App.Diagram
 		/// </summary>
 		private float Scaled(float value)
 		{
-			return value * Scale.WidthRatio * Viewport.gstruct26_0.Single_0;
+			return value * Scale.WidthRatio * Viewport.gstruct26_0.X;
 		}
 	}
 	public sealed class TaggedValue

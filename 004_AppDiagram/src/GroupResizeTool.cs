@@ -55,11 +55,11 @@ namespace App.Diagram
 		{
 			// Only a real move is recorded: the live offset is undone first, then the controller
 			// applies the same offset as one undoable change.
-			if (Vector2.smethod_9(this.group.GStruct26_0, this.startPosition))
+			if (Vector2.NotEqual(this.group.GStruct26_0, this.startPosition))
 			{
 				Vector2 current = this.group.GStruct26_0;
 				this.RevertOffset();
-				Vector2 offset = Vector2.smethod_1(current, this.startPosition);
+				Vector2 offset = Vector2.Subtract(current, this.startPosition);
 				this.Controller.MoveGroup(this.group, offset);
 			}
 		}
@@ -83,7 +83,7 @@ namespace App.Diagram
 		private void RevertOffset()
 		{
 			GroupResizeTool.SubtractOffset shift = new GroupResizeTool.SubtractOffset();
-			shift.offset = Vector2.smethod_1(this.group.GStruct26_0, this.startPosition);
+			shift.offset = Vector2.Subtract(this.group.GStruct26_0, this.startPosition);
 			this.items.ForEach(new Action<DiagramItemBase>(shift.Apply));
 		}
 
@@ -93,7 +93,7 @@ namespace App.Diagram
 
 			internal void Apply(DiagramItemBase item)
 			{
-				item.GStruct26_0 = Vector2.smethod_0(item.GStruct26_0, this.offset);
+				item.GStruct26_0 = Vector2.Add(item.GStruct26_0, this.offset);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace App.Diagram
 
 			internal void Apply(DiagramItemBase item)
 			{
-				item.GStruct26_0 = Vector2.smethod_1(item.GStruct26_0, this.offset);
+				item.GStruct26_0 = Vector2.Subtract(item.GStruct26_0, this.offset);
 			}
 		}
 	}

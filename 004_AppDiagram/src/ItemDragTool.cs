@@ -187,7 +187,7 @@ namespace App.Diagram
 		{
 			// Detaches the connection once, on the first update whose position differs from the
 			// press point.
-			if (this.pendingDetach && Vector2.smethod_9(position, this.startPosition))
+			if (this.pendingDetach && Vector2.NotEqual(position, this.startPosition))
 			{
 				this.connection.method_2();
 				this.PostCommand(NodeChangeKind.const_16, this.connection);
@@ -262,7 +262,7 @@ namespace App.Diagram
 
 		public void PostCommand(NodeChangeKind kind, ConnectionItem link)
 		{
-			IChangeNotifier notifier = EventBus.smethod_1<IChangeNotifier>();
+			IChangeNotifier notifier = EventBus.Resolve<IChangeNotifier>();
 			notifier.imethod_0(new NodeChangeEvent(kind, link));
 		}
 

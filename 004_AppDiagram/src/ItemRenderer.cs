@@ -153,7 +153,7 @@ namespace App.Diagram
             // zoomed out. An intensity of zero or less draws no rings at all.
             int radius = (int)Scale(Settings.ScrollBarRadius);
             RectF rect = Bounds;
-            rect.Size = Vector2.smethod_0(rect.Size, new Vector2(1f, 1f));
+            rect.Size = Vector2.Add(rect.Size, new Vector2(1f, 1f));
             Color color = Settings.EmptyStateColor;
             float width = Scale(Settings.ContextMenuWidth);
             width = Math.Max(width, (float)Settings.ContextMenuPadding);
@@ -215,19 +215,19 @@ namespace App.Diagram
             // The header is inset from the top-left by the margin, and its width loses that margin
             // on both sides. For example, with width 200, margin 4 and scale 1, the header is 192
             // wide.
-            Vector2 origin = Vector2.smethod_0(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 origin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
 
-            Vector2 size = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+            Vector2 size = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.X * 2f), Scale(ModelConstants.float_1));
 
             Color startColor = Color.FromArgb(Settings.SelectionAlpha, Settings.SelectionFillColor);
             Color endColor = Color.FromArgb(Settings.TextPadding, Settings.SelectionOutlineColor);
 
             // The gradient rectangle is one pixel taller than the filled shape, to avoid a seam on
             // its last row.
-            System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new RectangleF(origin.Single_0, origin.Single_1, size.Single_0, size.Single_1 + 1f), startColor, endColor, Settings.SelectionAngle);
+            System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new RectangleF(origin.X, origin.Y, size.X, size.Y + 1f), startColor, endColor, Settings.SelectionAngle);
             int radius = (int)Scale(Settings.SelectionPadding);
 
-            DrawHelper.smethod_15(Canvas, brush, new RectangleF(origin.Single_0, origin.Single_1, size.Single_0, size.Single_1), radius);
+            DrawHelper.smethod_15(Canvas, brush, new RectangleF(origin.X, origin.Y, size.X, size.Y), radius);
         }
 
         private void DrawCornerMark()
@@ -240,12 +240,12 @@ namespace App.Diagram
             float width = Scale(Settings.ContextMenuBorderWidth);
 
             Pen pen = new Pen(color, width);
-            Vector2 outerStart = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0, 0f)));
-            Vector2 outerEnd = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1)));
-            Vector2 innerStart = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.Single_0 / 1.4f, 0f)));
-            Vector2 innerEnd = Vector2.smethod_1(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Single_1 / 1.4f)));
-            Canvas.DrawLine(pen, outerStart.method_3(), outerEnd.method_3());
-            Canvas.DrawLine(pen, innerStart.method_3(), innerEnd.method_3());
+            Vector2 outerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.X, 0f)));
+            Vector2 outerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Y)));
+            Vector2 innerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.X / 1.4f, 0f)));
+            Vector2 innerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Y / 1.4f)));
+            Canvas.DrawLine(pen, outerStart.ToPoint(), outerEnd.ToPoint());
+            Canvas.DrawLine(pen, innerStart.ToPoint(), innerEnd.ToPoint());
         }
 
         private Pen CreateBorderPen()
@@ -287,22 +287,22 @@ namespace App.Diagram
 
         private float Scale(float value)
         {
-            return value * View.gstruct26_0.Single_0;
+            return value * View.gstruct26_0.X;
         }
 
         private float ScaleFont(float value)
         {
             // The negated comparison also returns the unscaled value when the scale is NaN.
-            if (!(View.gstruct26_0.Single_0 >= 1f))
+            if (!(View.gstruct26_0.X >= 1f))
             {
                 return value;
             }
-            return View.gstruct26_0.Single_0 * value;
+            return View.gstruct26_0.X * value;
         }
 
         private Vector2 ScaleVector(Vector2 value)
         {
-            return Vector2.smethod_5(value, View.gstruct26_0.Single_0);
+            return Vector2.Multiply(value, View.gstruct26_0.X);
         }
 
         private RectF GetTitleRect()
@@ -310,7 +310,7 @@ namespace App.Diagram
             float factor = ScaleFont(1f);
             Vector2 size = new Vector2(Bounds.Width, ModelConstants.float_0 * factor);
 
-            Vector2 location = new Vector2(Bounds.Left, Bounds.Top - size.Single_1);
+            Vector2 location = new Vector2(Bounds.Left, Bounds.Top - size.Y);
 
             RectF result = new RectF(location, size);
             return result;
@@ -318,13 +318,13 @@ namespace App.Diagram
 
         private RectF GetDescriptionRect()
         {
-            Vector2 headerOrigin = Vector2.smethod_0(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
-            Vector2 headerSize = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.Single_0 * 2f), Scale(ModelConstants.float_1));
+            Vector2 headerOrigin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 headerSize = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.X * 2f), Scale(ModelConstants.float_1));
             Vector2 margin = ScaleVector(ModelConstants.gstruct26_2);
             // The description starts half a margin below the header. Its height is the box height
             // minus the header and two margins.
-            Vector2 location = new Vector2(headerOrigin.Single_0, headerOrigin.Single_1 + headerSize.Single_1 + margin.Single_1 / 2f);
-            Vector2 size = new Vector2(headerSize.Single_0, Bounds.Height - (headerSize.Single_1 + margin.Single_1 * 2f));
+            Vector2 location = new Vector2(headerOrigin.X, headerOrigin.Y + headerSize.Y + margin.Y / 2f);
+            Vector2 size = new Vector2(headerSize.X, Bounds.Height - (headerSize.Y + margin.Y * 2f));
             RectF result = new RectF(location, size);
             return result;
         }

@@ -106,7 +106,7 @@ namespace App.Diagram
         private float ScaleSize(float size)
         {
             // The size is scaled by both the item's own scale and the view zoom.
-            return size * nodeItem.GClass187_0.GInterface31_0.WidthRatio * view.gstruct26_0.Single_0;
+            return size * nodeItem.GClass187_0.GInterface31_0.WidthRatio * view.gstruct26_0.X;
         }
 
         private void Layout(RectF bounds, NodeItem node)

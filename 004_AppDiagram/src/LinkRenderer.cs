@@ -33,12 +33,12 @@ namespace App.Diagram
             RectF endRect = viewport.method_13(connection.GClass205_1.GClass197_0.GStruct23_0);
             Vector2 startAnchor = connection.GClass205_0.GClass65_0.GStruct26_0;
             Vector2 endAnchor = connection.GClass205_1.GClass65_0.GStruct26_0;
-            start = Vector2.smethod_0(startRect.Position, Vector2.smethod_3(startRect.Size, startAnchor));
-            end = Vector2.smethod_0(endRect.Position, Vector2.smethod_3(endRect.Size, endAnchor));
-            float distance = Vector2.smethod_19(start, end);
+            start = Vector2.Add(startRect.Position, Vector2.Scale(startRect.Size, startAnchor));
+            end = Vector2.Add(endRect.Position, Vector2.Scale(endRect.Size, endAnchor));
+            float distance = Vector2.Distance(start, end);
             float tangentLength = distance / 4f;
-            startTangent = Vector2.smethod_5(RenderItemExtensions.GetDirectionOffset(connection.GClass205_0), tangentLength);
-            endTangent = Vector2.smethod_5(RenderItemExtensions.GetDirectionOffset(connection.GClass205_1), tangentLength);
+            startTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.GClass205_0), tangentLength);
+            endTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.GClass205_1), tangentLength);
         }
 
         public void DrawLinkBundle(Graphics graphics, ConnectionItem connection, System.Drawing.Color color, System.Drawing.Color glowColor, float glow)
@@ -76,9 +76,9 @@ namespace App.Diagram
         {
             Canvas = graphics;
             Vector2 start = RenderItemExtensions.GetItemPosition(endpoint, View);
-            float distance = Vector2.smethod_19(start, target);
+            float distance = Vector2.Distance(start, target);
             float tangentLength = distance / 4f;
-            Vector2 startTangent = Vector2.smethod_5(RenderItemExtensions.GetDirectionOffset(endpoint), tangentLength);
+            Vector2 startTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(endpoint), tangentLength);
             float width = View.method_14(Settings.ItemOutlineWidth);
             // The free end has a zero tangent, so the curve bends only at the endpoint side.
             DrawCurve(start, target, startTangent, new Vector2(0f, 0f), Settings.SelectedItemColor, width);
@@ -122,7 +122,7 @@ namespace App.Diagram
 
         protected void DrawCurve(Vector2 from, Vector2 to, Vector2 fromTangent, Vector2 toTangent, System.Drawing.Color color, float width)
         {
-            float distance = Vector2.smethod_19(from, to);
+            float distance = Vector2.Distance(from, to);
             // There is roughly one segment per 2 pixels of distance, capped at MaxSegments. Curves
             // shorter than 4 pixels are skipped entirely.
             int segments = Math.Min((int)distance / 2, MaxSegments);
@@ -130,7 +130,7 @@ namespace App.Diagram
             {
                 return;
             }
-            BezierCurve curve = new BezierCurve(from, Vector2.smethod_0(from, fromTangent), Vector2.smethod_0(to, toTangent), to, segments);
+            BezierCurve curve = new BezierCurve(from, Vector2.Add(from, fromTangent), Vector2.Add(to, toTangent), to, segments);
             System.Drawing.Pen pen = new System.Drawing.Pen(color, width);
             using (new GraphicsStateScope(Canvas))
             {

@@ -274,7 +274,7 @@ namespace App.Diagram
 			// Refuses the selection before any component is built, showing a warning instead.
 			if (!((ViewController)gclass221_0).CanGroup(list))
 			{
-				EventBus.smethod_1<IMessageBoxService>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				EventBus.Resolve<IMessageBoxService>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is

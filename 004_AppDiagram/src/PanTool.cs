@@ -26,7 +26,7 @@ namespace App.Diagram
 		{
 			// Subtracts the drag delta from the viewport origin, so the content follows the
 			// cursor.
-			viewport.Position = Vector2.smethod_1(viewport.Position, delta);
+			viewport.Position = Vector2.Subtract(viewport.Position, delta);
 		}
 
 		public override bool CanUndo

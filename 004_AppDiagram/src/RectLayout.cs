@@ -25,10 +25,10 @@ namespace App.Diagram
 
             // The top edge sits four item heights above bounds.Bottom. That distance is scaled
             // by both the item and the view, but the size itself is scaled only by the view.
-            float top = bounds.Bottom - ScaleLength(size.Single_1 * 4f, scaleSource, viewport);
+            float top = bounds.Bottom - ScaleLength(size.Y * 4f, scaleSource, viewport);
 
             Vector2 origin = new Vector2(bounds.Right, top);
-            size = Vector2.smethod_5(size, viewport.gstruct26_0.Single_0);
+            size = Vector2.Multiply(size, viewport.gstruct26_0.X);
             RectF result = new RectF(origin, size);
             return result;
         }
@@ -48,7 +48,7 @@ namespace App.Diagram
 
         private static float ScaleLength(float length, IScale scaleSource, Viewport viewport)
         {
-            return length * scaleSource.WidthRatio * viewport.gstruct26_0.Single_0;
+            return length * scaleSource.WidthRatio * viewport.gstruct26_0.X;
         }
     }
 }

@@ -64,12 +64,12 @@ namespace App.Diagram
 					// Moving the left edge shifts the position by delta and shrinks the size by
 					// the same amount, keeping the right edge fixed; e.g. x 100, width 50, delta
 					// 10 gives x 110, width 40.
-					this.group.GStruct26_0 = Vector2.smethod_0(this.group.GStruct26_0, new Vector2(delta.Single_0, 0f));
-					this.group.GStruct26_1 = Vector2.smethod_1(this.group.GStruct26_1, new Vector2(delta.Single_0, 0f));
+					this.group.GStruct26_0 = Vector2.Add(this.group.GStruct26_0, new Vector2(delta.X, 0f));
+					this.group.GStruct26_1 = Vector2.Subtract(this.group.GStruct26_1, new Vector2(delta.X, 0f));
 				}
 				if ((this.edges & ResizeTool.ResizeEdges.Right) == ResizeTool.ResizeEdges.Right)
 				{
-					this.group.GStruct26_1 = Vector2.smethod_0(this.group.GStruct26_1, new Vector2(delta.Single_0, 0f));
+					this.group.GStruct26_1 = Vector2.Add(this.group.GStruct26_1, new Vector2(delta.X, 0f));
 				}
 			}
 			else
@@ -80,12 +80,12 @@ namespace App.Diagram
 			{
 				if ((this.edges & ResizeTool.ResizeEdges.Top) == ResizeTool.ResizeEdges.Top)
 				{
-					this.group.GStruct26_0 = Vector2.smethod_0(this.group.GStruct26_0, new Vector2(0f, delta.Single_1));
-					this.group.GStruct26_1 = Vector2.smethod_1(this.group.GStruct26_1, new Vector2(0f, delta.Single_1));
+					this.group.GStruct26_0 = Vector2.Add(this.group.GStruct26_0, new Vector2(0f, delta.Y));
+					this.group.GStruct26_1 = Vector2.Subtract(this.group.GStruct26_1, new Vector2(0f, delta.Y));
 				}
 				if ((this.edges & ResizeTool.ResizeEdges.Bottom) == ResizeTool.ResizeEdges.Bottom)
 				{
-					this.group.GStruct26_1 = Vector2.smethod_0(this.group.GStruct26_1, new Vector2(0f, delta.Single_1));
+					this.group.GStruct26_1 = Vector2.Add(this.group.GStruct26_1, new Vector2(0f, delta.Y));
 				}
 			}
 			else
@@ -94,16 +94,16 @@ namespace App.Diagram
 			}
 			// Below the minimum width the horizontal change from this step is undone and the axis
 			// locked.
-			if (this.group.GStruct26_1.Single_0 < ModelConstants.gstruct26_0.Single_0)
+			if (this.group.GStruct26_1.X < ModelConstants.gstruct26_0.X)
 			{
-				this.group.GStruct26_0 = new Vector2(oldPosition.Single_0, this.group.GStruct26_0.Single_1);
-				this.group.GStruct26_1 = new Vector2(oldSize.Single_0, this.group.GStruct26_1.Single_1);
+				this.group.GStruct26_0 = new Vector2(oldPosition.X, this.group.GStruct26_0.Y);
+				this.group.GStruct26_1 = new Vector2(oldSize.X, this.group.GStruct26_1.Y);
 				this.lockHorizontal = true;
 			}
-			if (this.group.GStruct26_1.Single_1 < ModelConstants.gstruct26_0.Single_1)
+			if (this.group.GStruct26_1.Y < ModelConstants.gstruct26_0.Y)
 			{
-				this.group.GStruct26_0 = new Vector2(this.group.GStruct26_0.Single_0, oldPosition.Single_1);
-				this.group.GStruct26_1 = new Vector2(this.group.GStruct26_1.Single_0, oldSize.Single_1);
+				this.group.GStruct26_0 = new Vector2(this.group.GStruct26_0.X, oldPosition.Y);
+				this.group.GStruct26_1 = new Vector2(this.group.GStruct26_1.X, oldSize.Y);
 				this.lockVertical = true;
 			}
 		}
@@ -114,7 +114,7 @@ namespace App.Diagram
 		/// </summary>
 		public override void Begin(IDiagramItem target)
 		{
-			if (Vector2.smethod_9(this.group.GStruct26_1, this.startSize))
+			if (Vector2.NotEqual(this.group.GStruct26_1, this.startSize))
 			{
 				Vector2 newPosition = this.group.GStruct26_0;
 				this.group.GStruct26_0 = this.startPosition;
@@ -143,19 +143,19 @@ namespace App.Diagram
 			this.edges = ResizeTool.ResizeEdges.None;
 			// A corner press sets two flags, e.g. above and left of the inner rectangle gives Top
 			// | Left.
-			if (position.Single_1 < this.group.GStruct23_3.Top)
+			if (position.Y < this.group.GStruct23_3.Top)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Top;
 			}
-			if (position.Single_1 > this.group.GStruct23_3.Bottom)
+			if (position.Y > this.group.GStruct23_3.Bottom)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Bottom;
 			}
-			if (position.Single_0 < this.group.GStruct23_3.Left)
+			if (position.X < this.group.GStruct23_3.Left)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Left;
 			}
-			if (position.Single_0 > this.group.GStruct23_3.Right)
+			if (position.X > this.group.GStruct23_3.Right)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Right;
 			}
@@ -168,11 +168,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Right) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_0 > this.group.GStruct23_0.Right;
+				return position.X > this.group.GStruct23_0.Right;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Left) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_0 < this.group.GStruct23_0.Left;
+				return position.X < this.group.GStruct23_0.Left;
 			}
 			return false;
 		}
@@ -181,11 +181,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Top) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_1 < this.group.GStruct23_0.Top;
+				return position.Y < this.group.GStruct23_0.Top;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Bottom) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Single_1 > this.group.GStruct23_0.Bottom;
+				return position.Y > this.group.GStruct23_0.Bottom;
 			}
 			return false;
 		}

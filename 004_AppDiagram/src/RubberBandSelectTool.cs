@@ -96,15 +96,15 @@ namespace App.Diagram
 			// Origin is the component-wise minimum and size the absolute difference, so dragging
 			// in any direction gives a positive rectangle; e.g. start (50,40), cursor (10,60)
 			// gives origin (10,40), size (40,20).
-			Vector2 origin = Vector2.smethod_14(this.screenStart, current);
-			Vector2 size = Vector2.smethod_17(Vector2.smethod_1(this.screenStart, current));
+			Vector2 origin = Vector2.Min(this.screenStart, current);
+			Vector2 size = Vector2.Abs(Vector2.Subtract(this.screenStart, current));
 			return new RectF(origin, size);
 		}
 
 		private RectF GetWorldRect(Vector2 position)
 		{
-			Vector2 origin = Vector2.smethod_14(this.worldStart, position);
-			Vector2 size = Vector2.smethod_17(Vector2.smethod_1(this.worldStart, position));
+			Vector2 origin = Vector2.Min(this.worldStart, position);
+			Vector2 size = Vector2.Abs(Vector2.Subtract(this.worldStart, position));
 			return new RectF(origin, size);
 		}
 	}

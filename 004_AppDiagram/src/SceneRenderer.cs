@@ -83,16 +83,16 @@ namespace App.Diagram
 			float bottom = (float)(Math.Floor((double)(area.Bottom / step)) + 1.0) * step;
 			Vector2 start = viewport.method_12(new Vector2(left, top));
 			Vector2 end = viewport.method_12(new Vector2(right, bottom));
-			float x = start.Single_0;
-			while (x < end.Single_0)
+			float x = start.X;
+			while (x < end.X)
 			{
-				graphics.DrawLine(pen, x, start.Single_1, x, end.Single_1);
+				graphics.DrawLine(pen, x, start.Y, x, end.Y);
 				x += screenStep;
 			}
-			float y = start.Single_1;
-			while (y < end.Single_1)
+			float y = start.Y;
+			while (y < end.Y)
 			{
-				graphics.DrawLine(pen, start.Single_0, y, end.Single_0, y);
+				graphics.DrawLine(pen, start.X, y, end.X, y);
 				y += screenStep;
 			}
 		}

@@ -46,8 +46,8 @@ namespace App.Diagram
 
 		private float ScaleRadius(RectF outer, float radius, RectF inner)
 		{
-			float outerDiagonal = Vector2.smethod_19(outer.Position, outer.BottomRight);
-			float innerDiagonal = Vector2.smethod_19(inner.Position, inner.BottomRight);
+			float outerDiagonal = Vector2.Distance(outer.Position, outer.BottomRight);
+			float innerDiagonal = Vector2.Distance(inner.Position, inner.BottomRight);
 			return innerDiagonal * radius / outerDiagonal;
 		}
 	}

@@ -69,13 +69,13 @@ namespace App.Diagram
 
 		private void ApplyProgress(float progress)
 		{
-			Vector2 center = Vector2.smethod_0(from.Center, Vector2.smethod_5(Vector2.smethod_1(to.Center, from.Center), progress));
+			Vector2 center = Vector2.Add(from.Center, Vector2.Multiply(Vector2.Subtract(to.Center, from.Center), progress));
 			// Width and height change geometrically, so the zoom feels even; going from 100 to
 			// 400, half-way gives 200 rather than 250.
 			float width = from.Width * (float)Math.Pow(to.Width / from.Width, progress);
 			float height = from.Height * (float)Math.Pow(to.Height / from.Height, progress);
 			Vector2 size = new Vector2(width, height);
-			RectF frame = new RectF(Vector2.smethod_1(center, Vector2.smethod_7(size, 2f)), size);
+			RectF frame = new RectF(Vector2.Subtract(center, Vector2.Divide(size, 2f)), size);
 			onUpdate(frame);
 			// Exactly 1 is reached only through the Math.Min clamp or a forced completion; this is
 			// the only place the timer stops.
@@ -88,7 +88,7 @@ namespace App.Diagram
 
 		private TimeSpan ComputeDuration()
 		{
-			float distance = Vector2.smethod_19(from.Center, to.Center);
+			float distance = Vector2.Distance(from.Center, to.Center);
 			// Cube root of the distance divided by 10: a move of 1000 units takes 1 second.
 			float moveTime = (float)Math.Pow(distance, 0.3333333432674408) / DistanceDivisor;
 			float zoomRatio = to.Width / from.Width;

@@ -512,7 +512,7 @@ namespace TerrainNodes {
 
         private IBounds Bounds {
             get {
-                return ServiceLocator.smethod_1<IBounds>();
+                return ServiceLocator.Resolve<IBounds>();
             }
         }
     }

@@ -38,13 +38,13 @@ public sealed class AngleNode : NodeBase4
     public override void Connect(DataWriter writer)
     {
         // Writes only Angle; the range and default are not written here.
-        writer.method_7(this.Angle);
+        writer.WriteSingle(this.Angle);
     }
 
     public override void Disconnect(DataReader reader)
     {
         // Must read the same single value that Connect writes, in the same order.
-        this.Angle = reader.method_7();
+        this.Angle = reader.ReadSingle();
     }
 
     // Properties

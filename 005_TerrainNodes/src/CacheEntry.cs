@@ -39,29 +39,29 @@ namespace TerrainNodes
 			int num = 0;
 			using (new SerializationScope(reader, this.idKey))
 			{
-				Key = reader.method_8();
+				Key = reader.ReadString();
 			}
 			using (new SerializationScope(reader, this.sizeKey))
 			{
-				Width = reader.method_4();
-				Height = reader.method_4();
+				Width = reader.ReadInt32();
+				Height = reader.ReadInt32();
 			}
 			using (new SerializationScope(reader, this.accessTimeKey))
 			{
-				LastUpdated = reader.method_11();
+				LastUpdated = reader.ReadDateTime();
 			}
 			using (new SerializationScope(reader, this.countKey))
 			{
-				num = reader.method_4();
+				num = reader.ReadInt32();
 			}
 			using (new SerializationScope(reader, this.fileInfoKey))
 			{
 				// The count scope is read before the file records because it bounds this loop.
 				for (int i = 0; i < num; i++)
 				{
-					string filePath = reader.method_8();
-					DateTime timestamp = reader.method_11();
-					long length = reader.method_6();
+					string filePath = reader.ReadString();
+					DateTime timestamp = reader.ReadDateTime();
+					long length = reader.ReadInt64();
 					this.files.Add(new CachedFile(filePath, timestamp, length));
 				}
 			}
@@ -76,29 +76,29 @@ namespace TerrainNodes
 			int count = this.files.Count;
 			using (new SerializationScope(writer, this.idKey))
 			{
-				writer.method_8(Key);
+				writer.WriteString(Key);
 			}
 			using (new SerializationScope(writer, this.sizeKey))
 			{
-				writer.method_4(Width);
-				writer.method_4(Height);
+				writer.WriteInt32(Width);
+				writer.WriteInt32(Height);
 			}
 			using (new SerializationScope(writer, this.accessTimeKey))
 			{
-				writer.method_11(LastUpdated);
+				writer.WriteDateTime(LastUpdated);
 			}
 			using (new SerializationScope(writer, this.countKey))
 			{
-				writer.method_4(count);
+				writer.WriteInt32(count);
 			}
 			using (new SerializationScope(writer, this.fileInfoKey))
 			{
 				for (int i = 0; i < count; i++)
 				{
 					CachedFile file = this.files[i];
-					writer.method_8(file.FilePath);
-					writer.method_11(file.Timestamp);
-					writer.method_6(file.Length);
+					writer.WriteString(file.FilePath);
+					writer.WriteDateTime(file.Timestamp);
+					writer.WriteInt64(file.Length);
 				}
 			}
 		}

@@ -32,13 +32,13 @@ public class CheckboxNode : NodeBase4
     public override void Connect(DataWriter writer)
     {
         // Writes only Checked, as one boolean.
-        writer.method_3(this.Checked);
+        writer.WriteBoolean(this.Checked);
     }
 
     public override void Disconnect(DataReader reader)
     {
         // Reads back the one boolean that Connect writes.
-        this.Checked = reader.method_3();
+        this.Checked = reader.ReadBoolean();
     }
 
     // Properties

@@ -283,7 +283,7 @@ namespace TerrainNodes
                 if (task.KindId == 1)
                 {
                     GridNative.GridHandle grid = this.method_47(TaskKind.const_1);
-                    Core.ServiceLocator.smethod_1<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.GClass198_0, grid, grid));
+                    Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.GClass198_0, grid, grid));
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace TerrainNodes
 		/// </summary>
 		protected void ApplyRamp()
 		{
-			ServiceLocator.smethod_1<IMessageBus>().imethod_0(new NodeCommand(CommandKind.const_11, Node));
+			ServiceLocator.Resolve<IMessageBus>().imethod_0(new NodeCommand(CommandKind.const_11, Node));
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace TerrainNodes
 
 		public ConnectorLayout()
 		{
-			ILayoutProvider provider = ServiceLocator.smethod_1<ILayoutProvider>();
+			ILayoutProvider provider = ServiceLocator.Resolve<ILayoutProvider>();
 			this.parameters = provider.ParameterBlock;
 		}
 
@@ -188,14 +188,14 @@ namespace TerrainNodes
 
 		private Bounds CreateBadgeRegion()
 		{
-			Point2 position = Point2.smethod_3(new Point2(this.parameters.Parameter15, this.ComputeHeight() - this.parameters.Parameter16), this.Size);
-			Point2 extent = Point2.smethod_3(new Point2(this.parameters.Parameter17, this.parameters.Parameter18), this.Size);
+			Point2 position = Point2.Scale(new Point2(this.parameters.Parameter15, this.ComputeHeight() - this.parameters.Parameter16), this.Size);
+			Point2 extent = Point2.Scale(new Point2(this.parameters.Parameter17, this.parameters.Parameter18), this.Size);
 			return this.Normalize(new Bounds(position, extent));
 		}
 
 		private float ComputeWidthRatio()
 		{
-			return this.Size.Single_0 / this.parameters.Parameter0;
+			return this.Size.X / this.parameters.Parameter0;
 		}
 
 		private Point2 ComputeSize()
@@ -213,7 +213,7 @@ namespace TerrainNodes
 		private Bounds Normalize(Bounds region)
 		{
 			Point2 scale = new Point2(this.parameters.Parameter0, this.ComputeHeight());
-			return new Bounds(Point2.smethod_6(region.Position, scale), Point2.smethod_6(region.Size, scale));
+			return new Bounds(Point2.Divide(region.Position, scale), Point2.Divide(region.Size, scale));
 		}
 
 		/// <summary>
@@ -238,7 +238,7 @@ namespace TerrainNodes
 
 		private void UpdateInverseSize()
 		{
-			this.InverseSize = new Point2(1f / this.Size.Single_0, 1f / this.Size.Single_1);
+			this.InverseSize = new Point2(1f / this.Size.X, 1f / this.Size.Y);
 		}
 
 		private void PlaceConnectors(IEnumerable<ConnectorDefinition> connectors)
@@ -254,7 +254,7 @@ namespace TerrainNodes
 			foreach (ConnectorDefinition current in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.GEnum18_0 == ConnectorDirection.const_0), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
 			{
 				Point2 position = new Point2(this.parameters.Parameter11, firstRowOffset + (float)firstIndex * (this.parameters.Parameter13 + 2f * this.parameters.Parameter14));
-				current.GStruct26_0 = Point2.smethod_6(position, scale);
+				current.GStruct26_0 = Point2.Divide(position, scale);
 				current.GEnum20_0 = ConnectorSide.const_0;
 				firstIndex++;
 			}
@@ -264,7 +264,7 @@ namespace TerrainNodes
 				// is 22.5, giving x = 22.5, 45, 67.5.
 				float spacing = this.parameters.Parameter0 / (float)(this.secondKindCount + 1);
 				current2.GStruct26_0 = new Point2(spacing + (float)secondIndex * spacing, this.parameters.Parameter10);
-				current2.GStruct26_0 = Point2.smethod_6(current2.GStruct26_0, scale);
+				current2.GStruct26_0 = Point2.Divide(current2.GStruct26_0, scale);
 				current2.GEnum20_0 = ConnectorSide.const_2;
 				secondIndex++;
 			}
@@ -273,7 +273,7 @@ namespace TerrainNodes
 				// Right-side connectors mirror the left ones at the same inset from the right edge
 				// and share the same row pitch.
 				Point2 position2 = new Point2(this.parameters.Parameter0 - this.parameters.Parameter11, firstRowOffset + (float)thirdIndex * (this.parameters.Parameter13 + 2f * this.parameters.Parameter14));
-				current3.GStruct26_0 = Point2.smethod_6(position2, scale);
+				current3.GStruct26_0 = Point2.Divide(position2, scale);
 				current3.GEnum20_0 = ConnectorSide.const_1;
 				thirdIndex++;
 			}

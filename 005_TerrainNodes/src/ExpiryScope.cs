@@ -20,13 +20,13 @@ namespace TerrainNodes
 			this.tracker = new ExpiryTracker(extension, lifetime);
 			// Must be matched by the unregister in Dispose, or the registry keeps the tracker
 			// alive.
-			ServiceLocator.smethod_1<IExpiryRegistry>().Register(this.tracker);
+			ServiceLocator.Resolve<IExpiryRegistry>().Register(this.tracker);
 		}
 
 		public void Dispose()
 		{
 			this.tracker.Dispose();
-			ServiceLocator.smethod_1<IExpiryRegistry>().Unregister(this.tracker);
+			ServiceLocator.Resolve<IExpiryRegistry>().Unregister(this.tracker);
 		}
 
 		public void Track(CacheEntry entry)

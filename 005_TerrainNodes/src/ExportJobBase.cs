@@ -81,7 +81,7 @@ namespace TerrainNodes
         {
             get
             {
-                return ServiceLocator.smethod_1<IThreadFactory>();
+                return ServiceLocator.Resolve<IThreadFactory>();
             }
         }
         public float Progress
@@ -148,7 +148,7 @@ namespace TerrainNodes
         }
         public ExportJobBase(NodeBase node, NodeCallback callback) : base(node, callback)
         {
-            IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
+            IEventBus eventBus = ServiceLocator.Resolve<IEventBus>();
             // The handler is removed in Dispose with a new delegate of the same method, which
             // matches because delegates compare by target and method.
             eventBus.EventRaised += new Action(this.OnSettingsChanged);
@@ -156,12 +156,12 @@ namespace TerrainNodes
         }
         public override void Dispose()
         {
-            ServiceLocator.smethod_1<IEventBus>().EventRaised -= new Action(this.OnSettingsChanged);
+            ServiceLocator.Resolve<IEventBus>().EventRaised -= new Action(this.OnSettingsChanged);
             base.Dispose();
         }
         private void OnSettingsChanged()
         {
-            IEventBus eventBus = ServiceLocator.smethod_1<IEventBus>();
+            IEventBus eventBus = ServiceLocator.Resolve<IEventBus>();
             this.exportFlags = eventBus.GetEventId(2);
         }
         public override ITask CreateExportTask()

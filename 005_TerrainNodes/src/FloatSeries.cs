@@ -20,14 +20,14 @@ namespace TerrainNodes
             int count;
             using (SerializationScope.smethod_1(reader, ParameterKey.const_17))
             {
-                count = reader.method_4();
+                count = reader.ReadInt32();
             }
             Allocate(count);
             using (SerializationScope.smethod_1(reader, ParameterKey.const_18))
             {
                 for (int i = 0; i < count; i++)
                 {
-                    Values[i] = reader.method_7();
+                    Values[i] = reader.ReadSingle();
                 }
             }
         }
@@ -38,13 +38,13 @@ namespace TerrainNodes
             {
                 // Values must already be allocated; a series that was never allocated or read has
                 // null Values.
-                writer.method_4(Values.Length);
+                writer.WriteInt32(Values.Length);
             }
             using (SerializationScope.smethod_0(writer, ParameterKey.const_18))
             {
                 foreach (float num in Values)
                 {
-                    writer.method_7(num);
+                    writer.WriteSingle(num);
                 }
             }
         }
@@ -141,10 +141,10 @@ namespace TerrainNodes
             Curve = null;
             // When the type key is absent the curve is read as a FloatSeries.
             CurveHolder.CurveKind type = CurveHolder.CurveKind.Series;
-            if (reader.method_1(ParameterKey.const_19, ReadFlags.const_1))
+            if (reader.TryEnterSection(ParameterKey.const_19, ReadFlags.const_1))
             {
-                type = (CurveHolder.CurveKind)reader.method_4();
-                reader.method_21(ParameterKey.const_19);
+                type = (CurveHolder.CurveKind)reader.ReadInt32();
+                reader.ExitSection(ParameterKey.const_19);
             }
             switch (type)
             {
@@ -165,7 +165,7 @@ namespace TerrainNodes
                 // Anything that is not a FloatSeries is written as Path, to match the rule used in
                 // CopyFrom.
                 CurveHolder.CurveKind id = (Curve is FloatSeries) ? CurveKind.Series : CurveKind.Path;
-                writer.method_4((int)id);
+                writer.WriteInt32((int)id);
             }
             ((IBatchInfo)Curve).Serialize(writer);
         }

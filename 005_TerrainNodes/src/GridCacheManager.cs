@@ -20,7 +20,7 @@ namespace TerrainNodes
         /// <summary>
         /// Resolved through ServiceLocator on every access. Methods below keep one local copy.
         /// </summary>
-        static IStorageSession Storage { get { return ServiceLocator.smethod_1<IStorageSession>(); } }
+        static IStorageSession Storage { get { return ServiceLocator.Resolve<IStorageSession>(); } }
 
         /// <summary>
         /// Fresh only if, for every subpart key, the entry exists and Move succeeds for this cell.

@@ -12,7 +12,7 @@ namespace Core {
         /// scale, then target centering, so rotation and scale pivot about the grid centers.
         /// </summary>
         public static Core.GridTransform BuildTransformMatrix(TileInfo source, TileInfo target, TransformParams parameters) {
-            Core.GridTransform targetCenter = Core.GridTransform.smethod_4(Point2.smethod_2(new Point2((target.Columns - 1) / 2f, (target.Rows - 1) / 2f)));
+            Core.GridTransform targetCenter = Core.GridTransform.smethod_4(Point2.Negate(new Point2((target.Columns - 1) / 2f, (target.Rows - 1) / 2f)));
             Core.GridTransform scale = Core.GridTransform.smethod_3(parameters.ScaleX, parameters.ScaleY);
             var cellRatio = target.CellSize / source.CellSize;
             Core.GridTransform cellScale = Core.GridTransform.smethod_3(cellRatio, cellRatio);

@@ -62,10 +62,10 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
 
         int key = KeyRegistry.smethod_0("UseHistogram");
         // UseHistogram is optional, so data without the key keeps the current value.
-        if (reader.method_1<int>(key, ReadFlags.Optional))
+        if (reader.TryEnterSection<int>(key, ReadFlags.Optional))
         {
-            this.UseHistogram = reader.method_3();
-            reader.method_21<int>(key);
+            this.UseHistogram = reader.ReadBoolean();
+            reader.ExitSection<int>(key);
         }
     }
 
@@ -86,7 +86,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
         scope = SerializationScope.smethod_0<int>(writer, KeyRegistry.smethod_0("UseHistogram"));
         try
         {
-            writer.method_3(this.UseHistogram);
+            writer.WriteBoolean(this.UseHistogram);
         }
         finally
         {

@@ -30,8 +30,8 @@ namespace TerrainNodes
 				this.requests.Add(new MaskLoader.MaskRequest(maskId, onLoaded));
 				return;
 			}
-			int count = reader.method_4();
-			byte[] bytes = reader.method_16(count);
+			int count = reader.ReadInt32();
+			byte[] bytes = reader.ReadBytes(count);
 			this.requests.Add(new MaskLoader.MaskRequest(maskId, bytes, onLoaded));
 		}
 
@@ -51,7 +51,7 @@ namespace TerrainNodes
 			{
 				if (this.LoadRequest(current) == MaskLoader.LoadResult.Failed)
 				{
-					string maskName = ServiceLocator.smethod_1<IMaskNamer>().GetMaskName(current.MaskId);
+					string maskName = ServiceLocator.Resolve<IMaskNamer>().GetMaskName(current.MaskId);
 					string item = string.Format(ErrorMessages.UnableToReadMaskFile, maskName);
 					list.Add(item);
 				}
@@ -105,7 +105,7 @@ namespace TerrainNodes
 			GridHandle mask;
 			if (this.Mode == LoadMode.const_0)
 			{
-				mask = GridOperations.LoadMask(ServiceLocator.smethod_1<IMaskNamer>().GetMaskName(request.MaskId));
+				mask = GridOperations.LoadMask(ServiceLocator.Resolve<IMaskNamer>().GetMaskName(request.MaskId));
 			}
 			else
 			{

@@ -260,7 +260,7 @@ namespace TerrainNodes
                 ConnectorKind exitKind = ResolveEntryKind(exitEntry);
                 NodeModelId id2 = exitModelIds[exitKind];
                 ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)gclass211_0.vmethod_3((int)id2);
-                exitNode.GStruct26_0 = GetExitPosition(index, bounds, exitNode.GStruct26_1.Single_0);
+                exitNode.GStruct26_0 = GetExitPosition(index, bounds, exitNode.GStruct26_1.X);
                 exitNode.Instance.Connector = cId2;
                 exitNode.String_0 = exitEntry.GClass65_0.String_0;
                 new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.IEnumerable_0).Int32_0), exitEntry.GClass205_1).method_1();
@@ -277,19 +277,19 @@ namespace TerrainNodes
             {
                 return;
             }
-            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Single_0), entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Single_1));
-            Point2 extent = Point2.smethod_1(new Point2(entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Single_0), entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Single_1)), min);
+            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.X), entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Y));
+            Point2 extent = Point2.Subtract(new Point2(entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.X), entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Y)), min);
             // Sorts along the axis with the larger spread, so proxies follow the layout of the
             // crossed links: vertical when the sources span at least as far in Y as in X,
             // otherwise horizontal. Ties go to Y.
-            if (extent.Single_1 >= extent.Single_0)
+            if (extent.Y >= extent.X)
             {
                 // The comparer truncates the float difference to int, so nodes less than one unit
                 // apart compare equal and their relative order is not guaranteed by List.Sort.
-                entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.Single_1 - second.GClass205_0.GClass197_0.GStruct26_0.Single_1));
+                entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.Y - second.GClass205_0.GClass197_0.GStruct26_0.Y));
                 return;
             }
-            entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.Single_0 - second.GClass205_0.GClass197_0.GStruct26_0.Single_0));
+            entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.X - second.GClass205_0.GClass197_0.GStruct26_0.X));
         }
 
         private Point2 GetEntryPosition(int index, Bounds bounds)

@@ -176,7 +176,7 @@ namespace TerrainNodes
         }
         public NoiseNodeBase(NodeBase node, NodeCallback callback) : base(node, callback)
         {
-            IEventBus @interface = ServiceLocator.smethod_1<IEventBus>();
+            IEventBus @interface = ServiceLocator.Resolve<IEventBus>();
             // Subscribed for the life of the node; Dispose unsubscribes so the bus does not keep
             // the node alive.
             @interface.EventRaised += new Action(this.RefreshSeed);
@@ -189,7 +189,7 @@ namespace TerrainNodes
         {
             // A new delegate over the same target and method is equal to the subscribed one, so
             // this removal works.
-            ServiceLocator.smethod_1<IEventBus>().EventRaised -= new Action(this.RefreshSeed);
+            ServiceLocator.Resolve<IEventBus>().EventRaised -= new Action(this.RefreshSeed);
             base.Dispose();
         }
         /// <summary>
@@ -306,7 +306,7 @@ namespace TerrainNodes
         /// </summary>
         private void RefreshSeed()
         {
-            IEventBus _ginterface = ServiceLocator.smethod_1<IEventBus>();
+            IEventBus _ginterface = ServiceLocator.Resolve<IEventBus>();
             //generation new seed for local instance of noise 
             this.CurrentSeed = _ginterface.GetEventId(1);
         }

@@ -49,6 +49,6 @@ namespace TerrainNodes
 			return new ActionTask("File name", UpdateState);
 		}
 
-		private IMessageBus MessageBus => ServiceLocator.smethod_1<IMessageBus>();
+		private IMessageBus MessageBus => ServiceLocator.Resolve<IMessageBus>();
 	}
 }

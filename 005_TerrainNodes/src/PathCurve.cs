@@ -32,7 +32,7 @@ namespace TerrainNodes
             int count;
             using (SerializationScope.smethod_1(reader, ParameterKey.const_23))
             {
-                count = reader.method_4();
+                count = reader.ReadInt32();
             }
 
             // Points are cleared only after the count has been read, so a failure while reading
@@ -44,10 +44,10 @@ namespace TerrainNodes
                 {
                     // Each point is stored as kind, position, incoming handle, outgoing handle, in
                     // the same order that Serialize writes them.
-                    BezierPoint.PointKind kind = (BezierPoint.PointKind)reader.method_4();
-                    Point2 position = reader.method_9();
-                    Point2 inHandle = reader.method_9();
-                    Point2 outHandle = reader.method_9();
+                    BezierPoint.PointKind kind = (BezierPoint.PointKind)reader.ReadInt32();
+                    Point2 position = reader.ReadPoint();
+                    Point2 inHandle = reader.ReadPoint();
+                    Point2 outHandle = reader.ReadPoint();
                     Points.Add(new BezierPoint(position, kind, inHandle, outHandle));
                 }
             }
@@ -57,7 +57,7 @@ namespace TerrainNodes
         {
             using (SerializationScope.smethod_0(writer, ParameterKey.const_23))
             {
-                writer.method_4(Points.Count);
+                writer.WriteInt32(Points.Count);
             }
 
             using (SerializationScope.smethod_0(writer, ParameterKey.const_24))
@@ -66,10 +66,10 @@ namespace TerrainNodes
                 // per-field keys.
                 foreach (BezierPoint ndata in Points)
                 {
-                    writer.method_4((int)ndata.Kind);
-                    writer.method_9(ndata.Position);
-                    writer.method_9(ndata.InHandle);
-                    writer.method_9(ndata.OutHandle);
+                    writer.WriteInt32((int)ndata.Kind);
+                    writer.WritePoint(ndata.Position);
+                    writer.WritePoint(ndata.InHandle);
+                    writer.WritePoint(ndata.OutHandle);
                 }
             }
         }
@@ -101,14 +101,14 @@ namespace TerrainNodes
                 if (flag)
                 {
                     BezierPoint ndata2 = Points[index + 1];
-                    // Segment length is the difference in Single_0 between neighbouring points,
+                    // Segment length is the difference in X between neighbouring points,
                     // not the distance between them; for positions at 0.2 and 0.5 it is 0.3.
-                    ndata.SegmentLength = ndata2.Position.Single_0 - ndata.Position.Single_0;
+                    ndata.SegmentLength = ndata2.Position.X - ndata.Position.X;
                     TotalLength += ndata.SegmentLength;
-                    Point2 direction = Point2.smethod_1(ndata2.Position, ndata.Position);
+                    Point2 direction = Point2.Subtract(ndata2.Position, ndata.Position);
                     if (ndata.Kind == BezierPoint.PointKind.Automatic)
                     {
-                        ndata.OutHandle = direction.method_2();
+                        ndata.OutHandle = direction.Normalized();
                     }
                 }
                 else if (flag2)
@@ -117,8 +117,8 @@ namespace TerrainNodes
                     if (ndata.Kind == BezierPoint.PointKind.Automatic)
                     {
                         BezierPoint ndata3 = Points[index - 1];
-                        Point2 direction = Point2.smethod_1(ndata.Position, ndata3.Position);
-                        ndata.InHandle = Point2.smethod_2(direction.method_2());
+                        Point2 direction = Point2.Subtract(ndata.Position, ndata3.Position);
+                        ndata.InHandle = Point2.Negate(direction.Normalized());
                     }
                 }
                 else
@@ -129,11 +129,11 @@ namespace TerrainNodes
                         BezierPoint ndata5 = Points[index - 1];
                         // An inner automatic point takes its handle direction from its previous
                         // and next neighbours, so the curve passes smoothly through it.
-                        Point2 direction = Point2.smethod_1(ndata4.Position, ndata5.Position);
-                        ndata.InHandle = Point2.smethod_2(direction.method_2());
-                        ndata.OutHandle = direction.method_2();
+                        Point2 direction = Point2.Subtract(ndata4.Position, ndata5.Position);
+                        ndata.InHandle = Point2.Negate(direction.Normalized());
+                        ndata.OutHandle = direction.Normalized();
                     }
-                    ndata.SegmentLength = ndata4.Position.Single_0 - ndata.Position.Single_0;
+                    ndata.SegmentLength = ndata4.Position.X - ndata.Position.X;
                     TotalLength += ndata.SegmentLength;
                 }
 
@@ -245,7 +245,7 @@ namespace TerrainNodes
         {
             Kind = BezierPoint.PointKind.Mirrored;
             Position = position;
-            InHandle = Point2.smethod_2(handle);
+            InHandle = Point2.Negate(handle);
             OutHandle = handle;
         }
 
@@ -283,9 +283,9 @@ namespace TerrainNodes
             {
                 // Handles are stored relative to Position; this returns the handle's absolute
                 // location.
-                return Point2.smethod_0(Position, InHandle);
+                return Point2.Add(Position, InHandle);
             }
-            return Point2.smethod_0(Position, OutHandle);
+            return Point2.Add(Position, OutHandle);
         }
 
 

@@ -77,7 +77,7 @@ namespace TerrainNodes
         /// </summary>
         void ClearCache()
         {
-            ServiceLocator.smethod_1<IMessageBus>().imethod_0(new NodeCommand(CommandKind.ClearCache, _mask));
+            ServiceLocator.Resolve<IMessageBus>().imethod_0(new NodeCommand(CommandKind.ClearCache, _mask));
         }
     }
 }

@@ -37,14 +37,14 @@ namespace TerrainNodes
             // loop before the item scope opens.
             using (SerializationScope.smethod_0(writer, ParameterKey.const_6))
             {
-                writer.method_4(Items.Count);
+                writer.WriteInt32(Items.Count);
             }
 
             using (SerializationScope.smethod_0(writer, ParameterKey.const_7))
             {
                 foreach (string str in Items)
                 {
-                    writer.method_8(str);
+                    writer.WriteString(str);
                 }
             }
         }
@@ -58,7 +58,7 @@ namespace TerrainNodes
             int count;
             using (SerializationScope.smethod_1(reader, ParameterKey.const_6))
             {
-                count = reader.method_4();
+                count = reader.ReadInt32();
             }
 
             using (SerializationScope.smethod_1(reader, ParameterKey.const_7))
@@ -67,7 +67,7 @@ namespace TerrainNodes
                 // opened but nothing is read.
                 for (int i = 0; i < count; i++)
                 {
-                    string item = reader.method_8();
+                    string item = reader.ReadString();
                     Items.Add(item);
                 }
             }

@@ -96,7 +96,7 @@ namespace TerrainNodes
         /// </summary>
         void ClearCache()
         {
-            ServiceLocator.smethod_1<IMessageBus>().imethod_0(new NodeCommand(CommandKind.ClearCache, _node));
+            ServiceLocator.Resolve<IMessageBus>().imethod_0(new NodeCommand(CommandKind.ClearCache, _node));
         }
     }
 }

@@ -27,10 +27,6 @@ namespace ns1
 		{
 		}
 
-		public float Single_0 { get => X; set => X = value; }
-
-		public float Single_1 { get => Y; set => Y = value; }
-
 		public float Length() => (float)Math.Sqrt(X * X + Y * Y);
 
 		public Point ToPoint() => new Point((int)X, (int)Y);
@@ -39,24 +35,16 @@ namespace ns1
 
 		public PointF ToPointF() => new PointF(X, Y);
 
-		public float method_1() => Length();
-
 		/// <summary>
 		/// The vector of length 1 in the same direction; the zero vector stays zero.
 		/// </summary>
-		public Point2 method_2()
+		public Point2 Normalized()
 		{
 			float length = Length();
 			return length > 0f ? new Point2(X / length, Y / length) : this;
 		}
 
 		public bool NearlyEquals(Point2 other, float tolerance) => Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance;
-
-		public Point method_3() => ToPoint();
-
-		public Size method_5() => ToSize();
-
-		public PointF method_4() => ToPointF();
 
 		public static Point2 Add(Point2 a, Point2 b) => new Point2(a.X + b.X, a.Y + b.Y);
 
@@ -108,30 +96,7 @@ namespace ns1
 
 		public static bool AreEqual(Point2 a, Point2 b) => a.X == b.X && a.Y == b.Y;
 
-		public static Point2 smethod_0(Point2 a, Point2 b) => Add(a, b);
-
-		public static Point2 smethod_1(Point2 a, Point2 b) => Subtract(a, b);
-
-		public static Point2 smethod_2(Point2 a) => Negate(a);
-
-		public static Point2 smethod_5(Point2 a, float factor) => Multiply(a, factor);
-
-		public static Point2 smethod_7(Point2 a, float divisor) => Divide(a, divisor);
-
-		/// <summary>
-		/// Each component divided by the other's, as a position is made a fraction of a size.
-		/// </summary>
-		public static Point2 smethod_6(Point2 a, Point2 b) => new Point2(a.X / b.X, a.Y / b.Y);
-
-		public static Point2 smethod_3(Point2 a, Point2 b) => Scale(a, b);
-
-		public static bool smethod_9(Point2 a, Point2 b) => !AreEqual(a, b);
-
-		public static Point2 smethod_14(Point2 a, Point2 b) => Min(a, b);
-
-		public static Point2 smethod_17(Point2 a) => Abs(a);
-
-		public static float smethod_19(Point2 a, Point2 b) => Distance(a, b);
+		public static bool NotEqual(Point2 a, Point2 b) => !AreEqual(a, b);
 
 		public static Point2 operator +(Point2 a, Point2 b) => Add(a, b);
 

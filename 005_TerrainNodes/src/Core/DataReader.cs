@@ -139,36 +139,8 @@ namespace Core
 			return bytes;
 		}
 
-		public void method_0<T>(object item, T channel) where T : IConvertible => Register(item, channel);
-
-		public bool method_1<T>(T key, ReadFlags flags) where T : IConvertible => TryEnterSection(key, flags);
-
 		public bool TryBeginSection<T>(T key, ReadFlags flags) where T : IConvertible => TryEnterSection(key, flags);
 
-		public void method_21<T>(T key) where T : IConvertible => ExitSection(key);
-
 		public void EndSection<T>(T key) where T : IConvertible => ExitSection(key);
-
-		public bool method_3() => ReadBoolean();
-
-		public int method_4() => ReadInt32();
-
-		public long method_6() => ReadInt64();
-
-		public float method_7() => ReadSingle();
-
-		public string method_8() => ReadString();
-
-		public Point2 method_9() => ReadPoint();
-
-		public DateTime method_11() => ReadDateTime();
-
-		public Color method_12() => ReadColor();
-
-		public Guid method_15() => ReadGuid();
-
-		public byte[] method_16(int count) => ReadBytes(count);
-
-		public bool method_17(bool defaultValue) => ReadBoolean(defaultValue);
 	}
 }

@@ -12,7 +12,7 @@ namespace Core
 	/// The project's tagged binary stream, written side (DataReader reads it back). Values are
 	/// little-endian; a string is an Int32 byte count (-1 for null) and its UTF-8 bytes. A section is
 	/// an Int32 key, an Int32 body length and the body, so a reader can skip what it does not know.
-	/// An object registered on a channel (method_0) is written elsewhere as a reference: the Int32
+	/// An object registered on a channel (Register) is written elsewhere as a reference: the Int32
 	/// channel (0 for null) and the Int32 order of registration on that channel. The stream must be
 	/// seekable, since each section's length is filled in when it closes.
 	/// </summary>
@@ -109,26 +109,6 @@ namespace Core
 		public void WriteGuid(Guid value) => writer.Write(value.ToByteArray());
 
 		public void WriteBytes(byte[] value) => writer.Write(value);
-
-		public void method_0<T>(object item, T channel) where T : IConvertible => Register(item, channel);
-
-		public void method_3(bool value) => WriteBoolean(value);
-
-		public void method_4(int value) => WriteInt32(value);
-
-		public void method_6(long value) => WriteInt64(value);
-
-		public void method_7(float value) => WriteSingle(value);
-
-		public void method_8(string value) => WriteString(value);
-
-		public void method_9(Point2 value) => WritePoint(value);
-
-		public void method_11(DateTime value) => WriteDateTime(value);
-
-		public void method_12(Color value) => WriteColor(value);
-
-		public void method_15(Guid value) => WriteGuid(value);
 
 		private sealed class IdentityComparer : IEqualityComparer<object>
 		{

@@ -27,6 +27,5 @@ namespace Core
 
 		public static T Get<T>() where T : class => Resolve<T>();
 
-		public static T smethod_1<T>() where T : class => Resolve<T>();
 	}
 }
