@@ -49,7 +49,7 @@ namespace App.Diagram
 				});
 				WriteRegions(list2, writer);
 				List<ColoredShape> list3 = new List<ColoredShape>(board.Markers);
-				list3.Sort((ColoredShape first, ColoredShape second) => Ordering.smethod_0(first.GStruct26_0, second.GStruct26_0));
+				list3.Sort((ColoredShape first, ColoredShape second) => Ordering.smethod_0(first.Position, second.Position));
 				WriteMarkers(list3, writer);
 			}
 		}
@@ -57,7 +57,7 @@ namespace App.Diagram
 		public static List<WorldState> SortPorts(IEnumerable<WorldState> regions)
 		{
 			List<WorldState> list = new List<WorldState>(regions);
-			list.Sort((WorldState first, WorldState second) => Ordering.smethod_0(first.GStruct26_0, second.GStruct26_0));
+			list.Sort((WorldState first, WorldState second) => Ordering.smethod_0(first.Position, second.Position));
 			return list;
 		}
 

@@ -26,12 +26,12 @@ namespace App.Diagram
             bool result;
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                float spread = nodes.Max(node => node.GStruct26_0.Y) - nodes.Min(node => node.GStruct26_0.Y);
+                float spread = nodes.Max(node => node.Position.Y) - nodes.Min(node => node.Position.Y);
                 result = (spread == 0f);
             }
             else
             {
-                float spread2 = nodes.Max(node => node.GStruct26_0.X) - nodes.Min((WorldState node) => node.GStruct26_0.X);
+                float spread2 = nodes.Max(node => node.Position.X) - nodes.Min((WorldState node) => node.Position.X);
                 result = (spread2 == 0f);
             }
             return result;
@@ -47,15 +47,15 @@ namespace App.Diagram
             float tolerance = 0.01f;
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.X > right.GStruct26_0.X) ? 1 : ((left.GStruct26_0.X < right.GStruct26_0.X) ? -1 : 0));
+                sorted.Sort((WorldState left, WorldState right) => (left.Position.X > right.Position.X) ? 1 : ((left.Position.X < right.Position.X) ? -1 : 0));
                 // Fewer than three nodes give no pair of gaps to compare, so the loop is skipped
                 // and the result is true.
                 for (int i = 0; i < sorted.Count - 2; i++)
                 {
                     // Gap is the next node's near edge minus this node's far edge, so node sizes
                     // do not affect the spacing.
-                    float gap = sorted[i + 1].GStruct23_0.Left - sorted[i].GStruct23_0.Right;
-                    float nextGap = sorted[i + 2].GStruct23_0.Left - sorted[i + 1].GStruct23_0.Right;
+                    float gap = sorted[i + 1].Area.Left - sorted[i].Area.Right;
+                    float nextGap = sorted[i + 2].Area.Left - sorted[i + 1].Area.Right;
                     if (!(Math.Abs(gap - nextGap) <= tolerance))
                     {
                         return false;
@@ -63,11 +63,11 @@ namespace App.Diagram
                 }
                 return true;
             }
-            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Y > right.GStruct26_0.Y) ? 1 : ((left.GStruct26_0.Y < right.GStruct26_0.Y) ? -1 : 0));
+            sorted.Sort((WorldState left, WorldState right) => (left.Position.Y > right.Position.Y) ? 1 : ((left.Position.Y < right.Position.Y) ? -1 : 0));
             for (int j = 0; j < sorted.Count - 2; j++)
             {
-                float gap2 = sorted[j + 1].GStruct23_0.Top - sorted[j].GStruct23_0.Bottom;
-                float nextGap2 = sorted[j + 2].GStruct23_0.Top - sorted[j + 1].GStruct23_0.Bottom;
+                float gap2 = sorted[j + 1].Area.Top - sorted[j].Area.Bottom;
+                float nextGap2 = sorted[j + 2].Area.Top - sorted[j + 1].Area.Bottom;
                 if (!(Math.Abs(gap2 - nextGap2) <= tolerance))
                 {
                     return false;
@@ -84,24 +84,24 @@ namespace App.Diagram
         {
             if (LayoutHelper.GetOrientation(nodes) == LayoutHelper.Orientation.Horizontal)
             {
-                float minY = nodes.Min(node => node.GStruct26_0.Y);
+                float minY = nodes.Min(node => node.Position.Y);
                 using (List<WorldState>.Enumerator enumerator = nodes.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         WorldState node = enumerator.Current;
-                        node.GStruct26_0 = new ns1.Point2(node.GStruct26_0.X, minY);
+                        node.Position = new ns1.Point2(node.Position.X, minY);
                     }
                     return;
                 }
             }
-            float minX = nodes.Min((WorldState node) => node.GStruct26_0.X);
+            float minX = nodes.Min((WorldState node) => node.Position.X);
             using (List<WorldState>.Enumerator enumerator2 = nodes.GetEnumerator())
             {
                 while (enumerator2.MoveNext())
                 {
                     WorldState node2 = enumerator2.Current;
-                    node2.GStruct26_0 = new ns1.Point2(minX, node2.GStruct26_0.Y);
+                    node2.Position = new ns1.Point2(minX, node2.Position.Y);
                 }
             }
         }
@@ -117,10 +117,10 @@ namespace App.Diagram
             {
                 // Sorting a copy keeps the caller's list order unchanged while nodes are placed
                 // left to right.
-                sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.X > right.GStruct26_0.X) ? 1 : ((left.GStruct26_0.X < right.GStruct26_0.X) ? -1 : 0));
-                float start = nodes.Min((WorldState node) => node.GStruct23_0.Left);
-                float extent = nodes.Max((WorldState node) => node.GStruct23_0.Right) - start;
-                float totalSize = nodes.Sum((WorldState node) => node.GStruct23_0.Width);
+                sorted.Sort((WorldState left, WorldState right) => (left.Position.X > right.Position.X) ? 1 : ((left.Position.X < right.Position.X) ? -1 : 0));
+                float start = nodes.Min((WorldState node) => node.Area.Left);
+                float extent = nodes.Max((WorldState node) => node.Area.Right) - start;
+                float totalSize = nodes.Sum((WorldState node) => node.Area.Width);
                 // A single node makes this divide by zero; float division then yields infinity or
                 // NaN rather than throwing.
                 float spacing = (extent - totalSize) / (float)(nodes.Count - 1);
@@ -130,25 +130,25 @@ namespace App.Diagram
                     WorldState current = sorted[i];
                     // Position is written before the bounds are read, so the step uses the size
                     // from the node's current bounds.
-                    current.GStruct26_0 = new ns1.Point2(position, current.GStruct26_0.Y);
+                    current.Position = new ns1.Point2(position, current.Position.Y);
                     float previous = position;
-                    ns1.Bounds bounds = current.GStruct23_0;
+                    ns1.Bounds bounds = current.Area;
                     position = previous + (bounds.Width + spacing);
                 }
                 return;
             }
-            sorted.Sort((WorldState left, WorldState right) => (left.GStruct26_0.Y > right.GStruct26_0.Y) ? 1 : ((left.GStruct26_0.Y < right.GStruct26_0.Y) ? -1 : 0));
-            float startY = nodes.Min((WorldState node) => node.GStruct23_0.Top);
-            float extentY = nodes.Max((WorldState node) => node.GStruct23_0.Bottom) - startY;
-            float totalSizeY = nodes.Sum((WorldState node) => node.GStruct23_0.Height);
+            sorted.Sort((WorldState left, WorldState right) => (left.Position.Y > right.Position.Y) ? 1 : ((left.Position.Y < right.Position.Y) ? -1 : 0));
+            float startY = nodes.Min((WorldState node) => node.Area.Top);
+            float extentY = nodes.Max((WorldState node) => node.Area.Bottom) - startY;
+            float totalSizeY = nodes.Sum((WorldState node) => node.Area.Height);
             float spacingY = (extentY - totalSizeY) / (float)(nodes.Count - 1);
             float positionY = startY;
             for (int j = 0; j < sorted.Count; j++)
             {
                 WorldState current2 = sorted[j];
-                current2.GStruct26_0 = new ns1.Point2(current2.GStruct26_0.X, positionY);
+                current2.Position = new ns1.Point2(current2.Position.X, positionY);
                 float previousY = positionY;
-                ns1.Bounds bounds2 = current2.GStruct23_0;
+                ns1.Bounds bounds2 = current2.Area;
                 positionY = previousY + (bounds2.Height + spacingY);
             }
         }
@@ -159,8 +159,8 @@ namespace App.Diagram
         /// </summary>
         public static LayoutHelper.Orientation GetOrientation(List<WorldState> nodes)
         {
-            float spreadX = nodes.Max(node => node.GStruct26_0.X) - nodes.Min(node => node.GStruct26_0.X);
-            float spreadY = nodes.Max(node => node.GStruct26_0.Y) - nodes.Min(node => node.GStruct26_0.Y);
+            float spreadX = nodes.Max(node => node.Position.X) - nodes.Min(node => node.Position.X);
+            float spreadY = nodes.Max(node => node.Position.Y) - nodes.Min(node => node.Position.Y);
             LayoutHelper.Orientation result;
             if (spreadX >= spreadY)
             {

@@ -70,13 +70,7 @@ namespace App.Diagram
 
 		public Bounds Bounds => this.Area;
 
-		public Bounds GStruct23_0 => this.Area;
-
 		public Point2 Location { get => this.Position; set => this.Position = value; }
-
-		public Point2 GStruct26_0 { get => this.Position; set => this.Position = value; }
-
-		public Point2 GStruct26_1 { get => this.Size; set => this.Size = value; }
 
 		/// <summary>
 		/// The size, under the name the node constructor gives it.
@@ -144,13 +138,8 @@ namespace App.Diagram
 		}
 
 		/// <summary>
-		/// The texts under the names the canvas gives them: a node's or group's name (Label) and
-		/// its comments (Title).
+		/// The texts under other names: a node's or group's name (Label) and its comments (Title).
 		/// </summary>
-		public string String_0 { get => this.Label; set => this.Label = value; }
-
-		public string String_1 { get => this.Title; set => this.Title = value; }
-
 		public string Name { get => this.Label; set => this.Label = value; }
 
 		public string Comments => this.Title;
@@ -158,12 +147,8 @@ namespace App.Diagram
 		public string Description { get => this.Title; set => this.Title = value; }
 
 		/// <summary>
-		/// Selected (IsMarked) and enabled (IsVisible), as the canvas reads them.
+		/// Enabled (IsVisible), as the canvas reads it.
 		/// </summary>
-		public bool Boolean_0 => this.IsMarked;
-
-		public bool Boolean_1 => this.IsVisible;
-
 		public bool IsEnabled => this.IsVisible;
 
 		public Guid Identifier

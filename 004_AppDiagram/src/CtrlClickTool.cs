@@ -39,7 +39,7 @@ namespace App.Diagram
 				this.node = (NodeItem)EventBus.Resolve<ViewportEventSource>().Selection;
 				// The start position is kept so the move can be committed as a change from here on
 				// release.
-				this.startPosition = this.node.GStruct26_0;
+				this.startPosition = this.node.Position;
 				return true;
 			}
 			return false;

@@ -43,7 +43,7 @@ namespace App.Diagram
 			if (selectedItem is NodeItem)
 			{
 				this.node = (NodeItem)selectedItem;
-				this.startPosition = this.node.GStruct26_0;
+				this.startPosition = this.node.Position;
 				return true;
 			}
 			return false;
@@ -52,13 +52,13 @@ namespace App.Diagram
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
 		{
 			NodeItem moved = this.node;
-			moved.GStruct26_0 = Vector2.Add(moved.GStruct26_0, delta);
+			moved.Position = Vector2.Add(moved.Position, delta);
 		}
 
 		public override void Begin(IDiagramItem target)
 		{
 			// A release at the start position records nothing.
-			if (Vector2.NotEqual(this.node.GStruct26_0, this.startPosition))
+			if (Vector2.NotEqual(this.node.Position, this.startPosition))
 			{
 				EventBus.Resolve<CommandExecutor>();
 				ConnectionItem connection = this.connectionProvider();
@@ -66,10 +66,10 @@ namespace App.Diagram
 				// otherwise as a plain node move.
 				if (ConnectionItem.smethod_1(connection, null))
 				{
-					this.Controller.MoveConnector(this.node, connection, this.startPosition, this.node.GStruct26_0);
+					this.Controller.MoveConnector(this.node, connection, this.startPosition, this.node.Position);
 					return;
 				}
-				this.Controller.MoveNode(this.node, this.startPosition, this.node.GStruct26_0);
+				this.Controller.MoveNode(this.node, this.startPosition, this.node.Position);
 			}
 		}
 

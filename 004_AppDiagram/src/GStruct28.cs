@@ -208,7 +208,7 @@ namespace App.Diagram
 		public static Vector2 GetItemPosition(this EndpointModel model, Viewport viewport)
 		{
 			NodeItem node = model.GClass197_0;
-			RectF screenRect = viewport.method_13(((DiagramItemBase)node).GStruct23_0);
+			RectF screenRect = viewport.method_13(((DiagramItemBase)node).Area);
 			Vector2 result = Vector2.Add(screenRect.Position, Vector2.Scale(screenRect.Size, model.GClass65_0.GStruct26_0));
 			return result;
 		}
@@ -363,7 +363,7 @@ namespace App.Diagram
 				{
 					DrawInvalidMarker();
 				}
-				if (Node.Boolean_3 && ((DiagramItemBase)Node).Boolean_1)
+				if (Node.Boolean_3 && ((DiagramItemBase)Node).IsVisible)
 				{
 					DrawProgressBar();
 				}
@@ -372,14 +372,14 @@ namespace App.Diagram
 					Color fillColor = GetFillColor();
 					// Body and header colours differ in this state, so the header keeps fillColor
 					// while the rest of the body gets LinkColor.
-					Color bodyColor = (((DiagramItemBase)Node).Boolean_0 ? Settings.LinkColor : fillColor);
+					Color bodyColor = (((DiagramItemBase)Node).IsMarked ? Settings.LinkColor : fillColor);
 					Brush fill = new SolidBrush(bodyColor);
 					int cornerRadius = (int)Scaled(Settings.NodeCornerRadius);
 					if (Node.Boolean_1)
 					{
 						DrawExpandedFrame(fill, cornerRadius);
 					}
-					else if (((DiagramItemBase)Node).Boolean_0 && Scale.HasRightConnectors)
+					else if (((DiagramItemBase)Node).IsMarked && Scale.HasRightConnectors)
 					{
 						float headerHeight = Scaled(Settings.MinNodeHeight);
 						DrawHeader(headerHeight, cornerRadius, fillColor);
@@ -389,7 +389,7 @@ namespace App.Diagram
 					{
 						DrawHelper.smethod_15(Graphics, fill, Bounds.ToRectangleF(), cornerRadius);
 					}
-					if (((DiagramItemBase)Node).String_1.Length > 0)
+					if (((DiagramItemBase)Node).Title.Length > 0)
 					{
 						DrawStartMarker();
 					}
@@ -539,7 +539,7 @@ namespace App.Diagram
 			{
 				return Settings.ErrorFillColor;
 			}
-			if (!((DiagramItemBase)Node).Boolean_1)
+			if (!((DiagramItemBase)Node).IsVisible)
 			{
 				return Settings.NodeFillColor;
 			}
@@ -553,13 +553,13 @@ namespace App.Diagram
 			// The order of checks matters, because the first matching state decides both the pen
 			// colour and the width setting. Every width is kept at MinPenWidth or more, so borders
 			// stay visible when zoomed out.
-			if (((DiagramItemBase)Node).Boolean_0)
+			if (((DiagramItemBase)Node).IsMarked)
 			{
 				float width = Scaled(Settings.LinkHighlightWidth);
 				float penWidth = System.Math.Max(width, MinPenWidth);
 				result = new Pen(Settings.LinkHighlightColor, penWidth);
 			}
-			else if (!((DiagramItemBase)Node).Boolean_1)
+			else if (!((DiagramItemBase)Node).IsVisible)
 			{
 				float width2 = Scaled(Settings.LinkWidth);
 				float penWidth2 = System.Math.Max(width2, MinPenWidth);
@@ -606,7 +606,7 @@ namespace App.Diagram
 			};
 			if (visual.String_0 != null)
 			{
-				int alpha = (((DiagramItemBase)Node).Boolean_1 ? layout.PrimaryColor.A : Settings.LabelMaxLength);
+				int alpha = (((DiagramItemBase)Node).IsVisible ? layout.PrimaryColor.A : Settings.LabelMaxLength);
 				Color primaryColor = Color.FromArgb(alpha, layout.PrimaryColor);
 				RectF primaryRect = new RectF(layout.PrimaryBounds);
 				// When the layout says the text does not fit, a line is drawn in place of the text
@@ -622,17 +622,17 @@ namespace App.Diagram
 					Graphics.DrawLine(new Pen(primaryColor), primaryRect.LeftMiddle.ToPointF(), primaryRect.RightMiddle.ToPointF());
 				}
 			}
-			if (((DiagramItemBase)Node).String_0.Length <= 0)
+			if (((DiagramItemBase)Node).Label.Length <= 0)
 			{
 				return;
 			}
-			int alpha2 = (((DiagramItemBase)Node).Boolean_1 ? layout.SecondaryColor.A : Settings.LabelMaxLength);
+			int alpha2 = (((DiagramItemBase)Node).IsVisible ? layout.SecondaryColor.A : Settings.LabelMaxLength);
 			Color secondaryColor = Color.FromArgb(alpha2, layout.SecondaryColor);
 			RectF secondaryRect = new RectF(layout.SecondaryBounds);
 			if (layout.FitsInside)
 			{
 				Brush brush2 = new SolidBrush(secondaryColor);
-				Graphics.DrawString(((DiagramItemBase)Node).String_0, layout.SecondaryFont, brush2, layout.SecondaryBounds, format);
+				Graphics.DrawString(((DiagramItemBase)Node).Label, layout.SecondaryFont, brush2, layout.SecondaryBounds, format);
 			}
 			else
 			{

@@ -31,14 +31,14 @@ namespace App.Diagram
 			if (selectedItem is GroupItem)
 			{
 				this.group = (GroupItem)selectedItem;
-				this.startPosition = this.group.GStruct26_0;
+				this.startPosition = this.group.Position;
 				if (!this.group.GStruct23_1.Contains(position))
 				{
 					return false;
 				}
 				// The item list is fixed at press; items entering or leaving the bounds during the
 				// drag are not added or removed.
-				this.items = new List<DiagramItemBase>(this.Controller.CurrentBoard.method_21(this.group.GStruct23_0));
+				this.items = new List<DiagramItemBase>(this.Controller.CurrentBoard.method_21(this.group.Area));
 				return true;
 			}
 			return false;
@@ -55,9 +55,9 @@ namespace App.Diagram
 		{
 			// Only a real move is recorded: the live offset is undone first, then the controller
 			// applies the same offset as one undoable change.
-			if (Vector2.NotEqual(this.group.GStruct26_0, this.startPosition))
+			if (Vector2.NotEqual(this.group.Position, this.startPosition))
 			{
-				Vector2 current = this.group.GStruct26_0;
+				Vector2 current = this.group.Position;
 				this.RevertOffset();
 				Vector2 offset = Vector2.Subtract(current, this.startPosition);
 				this.Controller.MoveGroup(this.group, offset);
@@ -83,7 +83,7 @@ namespace App.Diagram
 		private void RevertOffset()
 		{
 			GroupResizeTool.SubtractOffset shift = new GroupResizeTool.SubtractOffset();
-			shift.offset = Vector2.Subtract(this.group.GStruct26_0, this.startPosition);
+			shift.offset = Vector2.Subtract(this.group.Position, this.startPosition);
 			this.items.ForEach(new Action<DiagramItemBase>(shift.Apply));
 		}
 
@@ -93,7 +93,7 @@ namespace App.Diagram
 
 			internal void Apply(DiagramItemBase item)
 			{
-				item.GStruct26_0 = Vector2.Add(item.GStruct26_0, this.offset);
+				item.Position = Vector2.Add(item.Position, this.offset);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace App.Diagram
 
 			internal void Apply(DiagramItemBase item)
 			{
-				item.GStruct26_0 = Vector2.Subtract(item.GStruct26_0, this.offset);
+				item.Position = Vector2.Subtract(item.Position, this.offset);
 			}
 		}
 	}

@@ -193,7 +193,7 @@ namespace App.Diagram
             // TitleBounds is stored for later use; it sits directly above Bounds rather than
             // inside it.
             TitleBounds = GetTitleRect();
-            Canvas.DrawString(Group.String_0, font, brush, TitleBounds.ToRectangle(), format);
+            Canvas.DrawString(Group.Label, font, brush, TitleBounds.ToRectangle(), format);
         }
 
         private void DrawDescription()
@@ -207,7 +207,7 @@ namespace App.Diagram
             float fontSize = Scale(Settings.EmptyStateSpacing);
             Font font = new Font(Settings.EmptyStateMessage, fontSize, Settings.LabelFontStyle, GraphicsUnit.Pixel);
             RectF rect = GetDescriptionRect();
-            Canvas.DrawString(Group.String_1, font, brush, rect.ToRectangle(), format);
+            Canvas.DrawString(Group.Title, font, brush, rect.ToRectangle(), format);
         }
 
         private void DrawHeader()
@@ -234,7 +234,7 @@ namespace App.Diagram
         {
             // The corner mark is two parallel diagonal strokes measured back from BottomRight. The
             // inner stroke uses 1/1.4 of the outer offsets.
-            Color baseColor = (Group.Boolean_0 ? Settings.ContextMenuTextColor : Settings.ContextMenuColor);
+            Color baseColor = (Group.IsMarked ? Settings.ContextMenuTextColor : Settings.ContextMenuColor);
 
             Color color = Color.FromArgb(Settings.ContextMenuAlpha, baseColor);
             float width = Scale(Settings.ContextMenuBorderWidth);
@@ -253,13 +253,13 @@ namespace App.Diagram
             Pen result;
             // Boolean_0 takes priority over Boolean_1. Each of the three branches clamps its pen
             // width to at least float_2, so the border never disappears at low zoom.
-            if (Group.Boolean_0)
+            if (Group.IsMarked)
             {
                 float scaled = Scale(Settings.MaxScale);
                 float width = Math.Max(scaled, ModelConstants.float_2);
                 result = new Pen(Settings.CursorColor, width);
             }
-            else if (!Group.Boolean_1)
+            else if (!Group.IsVisible)
             {
                 float scaled = Scale(Settings.ScaleStep);
                 float width = Math.Max(scaled, ModelConstants.float_2);
@@ -279,8 +279,8 @@ namespace App.Diagram
         {
             // Boolean_0 chooses between two alphas, but when Boolean_1 is false ScrollBarMinLength
             // replaces that choice.
-            int alpha = (Group.Boolean_0 ? Settings.ScrollBarWidth : Settings.CursorSize);
-            alpha = (Group.Boolean_1 ? alpha : Settings.ScrollBarMinLength);
+            int alpha = (Group.IsMarked ? Settings.ScrollBarWidth : Settings.CursorSize);
+            alpha = (Group.IsVisible ? alpha : Settings.ScrollBarMinLength);
             Color result = Color.FromArgb(alpha, Group.Color_0);
             return result;
         }

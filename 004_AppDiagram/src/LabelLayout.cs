@@ -113,7 +113,7 @@ namespace App.Diagram
         {
             ElementVisual visual = node.GClass185_0 ?? node.GClass187_0.GClass185_0;
             string title = visual.String_0;
-            string text = node.String_0;
+            string text = node.Label;
             // When both a title and text are present, the bounds are split using the visual's two
             // sub-rectangles.
             bool hasTitle = title != null && title.Length > 0;

@@ -29,8 +29,8 @@ namespace App.Diagram
         /// </summary>
         public static void ComputeEndpoints(ConnectionItem connection, Viewport viewport, out Vector2 start, out Vector2 end, out Vector2 startTangent, out Vector2 endTangent)
         {
-            RectF startRect = viewport.method_13(connection.GClass205_0.GClass197_0.GStruct23_0);
-            RectF endRect = viewport.method_13(connection.GClass205_1.GClass197_0.GStruct23_0);
+            RectF startRect = viewport.method_13(connection.GClass205_0.GClass197_0.Area);
+            RectF endRect = viewport.method_13(connection.GClass205_1.GClass197_0.Area);
             Vector2 startAnchor = connection.GClass205_0.GClass65_0.GStruct26_0;
             Vector2 endAnchor = connection.GClass205_1.GClass65_0.GStruct26_0;
             start = Vector2.Add(startRect.Position, Vector2.Scale(startRect.Size, startAnchor));

@@ -41,7 +41,7 @@ namespace App.Diagram
 				this.items = new List<DiagramItemBase>(((ItemCollection)resolved).ReadOnlyCollection_0);
 				// The first item stands for the whole set: its displacement is taken as the
 				// displacement of all.
-				this.startPosition = this.items[0].GStruct26_0;
+				this.startPosition = this.items[0].Position;
 				return true;
 			}
 			return false;
@@ -52,18 +52,18 @@ namespace App.Diagram
 			foreach (DiagramItemBase item in this.items)
 			{
 				DiagramItemBase moved = item;
-				moved.GStruct26_0 = Vector2.Add(moved.GStruct26_0, delta);
+				moved.Position = Vector2.Add(moved.Position, delta);
 			}
 		}
 
 		public override void Begin(IDiagramItem target)
 		{
-			if (Vector2.NotEqual(this.items[0].GStruct26_0, this.startPosition))
+			if (Vector2.NotEqual(this.items[0].Position, this.startPosition))
 			{
 				// Shifts every item back by the total before the controller reapplies it, so the
 				// move happens only through the undoable change.
 				MultiMoveTool.AddDelta shift = new MultiMoveTool.AddDelta();
-				shift.delta = Vector2.Subtract(this.items[0].GStruct26_0, this.startPosition);
+				shift.delta = Vector2.Subtract(this.items[0].Position, this.startPosition);
 				this.items.ForEach(new Action<DiagramItemBase>(shift.Shift));
 				this.Controller.MoveItems(this.items, shift.delta);
 			}
@@ -101,7 +101,7 @@ namespace App.Diagram
 
 			internal void Shift(DiagramItemBase item)
 			{
-				item.GStruct26_0 = Vector2.Subtract(item.GStruct26_0, this.delta);
+				item.Position = Vector2.Subtract(item.Position, this.delta);
 			}
 		}
 	}

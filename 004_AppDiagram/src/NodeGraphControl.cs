@@ -234,7 +234,7 @@ namespace App.Diagram
 			}
 			GroupItem newGroup = new GroupItem
 			{
-				String_0 = GroupName.Unique(((DocumentEditor)gclass221_0).CurrentBoard),
+				Label = GroupName.Unique(((DocumentEditor)gclass221_0).CurrentBoard),
 				Color_0 = GroupColor.Default()
 			};
 			GroupItem group = newGroup;
@@ -249,8 +249,8 @@ namespace App.Diagram
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				group.String_0 = groupEditForm.GroupName;
-				group.String_1 = groupEditForm.GroupComments;
+				group.Label = groupEditForm.GroupName;
+				group.Title = groupEditForm.GroupComments;
 				group.Color_0 = groupEditForm.GroupColor;
 				((ViewController)gclass221_0).FitGroupToItems(group, position, list);
 			}
@@ -331,7 +331,7 @@ namespace App.Diagram
 				contextMenuStrip.Items.Add(toolStripMenuItem3);
 				// The entry reads as an edit when the node already has a comment and as an add
 				// when it is null or empty.
-				string text = ((!string.IsNullOrEmpty(node.String_1)) ? CursorResources.EditCommentEntry : CursorResources.AddCommentEntry);
+				string text = ((!string.IsNullOrEmpty(node.Title)) ? CursorResources.EditCommentEntry : CursorResources.AddCommentEntry);
 				ToolStripMenuItem toolStripMenuItem4 = new ToolStripMenuItem(text, null, OnEditCommentClick)
 				{
 					Tag = node
@@ -409,7 +409,7 @@ namespace App.Diagram
 			ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(text2, null, value2);
 			contextMenu.Items.Add(toolStripMenuItem);
 			GroupItem group = item as GroupItem;
-			ToolStripMenuItem value3 = (group.Boolean_1 ? new ToolStripMenuItem(CursorResources.DisableGroupEntry, null, OnDisableGroupClick) : new ToolStripMenuItem(CursorResources.EnableGroupEntry, null, OnEnableGroupClick));
+			ToolStripMenuItem value3 = (group.IsVisible ? new ToolStripMenuItem(CursorResources.DisableGroupEntry, null, OnDisableGroupClick) : new ToolStripMenuItem(CursorResources.EnableGroupEntry, null, OnEnableGroupClick));
 			contextMenu.Items.Add(value3);
 		}
 

@@ -40,8 +40,8 @@ namespace App.Diagram
 					if (candidate.GStruct23_2.Contains(position))
 					{
 						this.group = candidate;
-						this.startPosition = this.group.GStruct26_0;
-						this.startSize = this.group.GStruct26_1;
+						this.startPosition = this.group.Position;
+						this.startSize = this.group.Size;
 						this.DetectEdges(position);
 						return true;
 					}
@@ -53,8 +53,8 @@ namespace App.Diagram
 
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
 		{
-			Vector2 oldPosition = this.group.GStruct26_0;
-			Vector2 oldSize = this.group.GStruct26_1;
+			Vector2 oldPosition = this.group.Position;
+			Vector2 oldSize = this.group.Size;
 			// A locked axis stays frozen until the cursor passes back beyond the limit, so the
 			// edge does not jump when it resumes.
 			if (!this.lockHorizontal)
@@ -64,12 +64,12 @@ namespace App.Diagram
 					// Moving the left edge shifts the position by delta and shrinks the size by
 					// the same amount, keeping the right edge fixed; e.g. x 100, width 50, delta
 					// 10 gives x 110, width 40.
-					this.group.GStruct26_0 = Vector2.Add(this.group.GStruct26_0, new Vector2(delta.X, 0f));
-					this.group.GStruct26_1 = Vector2.Subtract(this.group.GStruct26_1, new Vector2(delta.X, 0f));
+					this.group.Position = Vector2.Add(this.group.Position, new Vector2(delta.X, 0f));
+					this.group.Size = Vector2.Subtract(this.group.Size, new Vector2(delta.X, 0f));
 				}
 				if ((this.edges & ResizeTool.ResizeEdges.Right) == ResizeTool.ResizeEdges.Right)
 				{
-					this.group.GStruct26_1 = Vector2.Add(this.group.GStruct26_1, new Vector2(delta.X, 0f));
+					this.group.Size = Vector2.Add(this.group.Size, new Vector2(delta.X, 0f));
 				}
 			}
 			else
@@ -80,12 +80,12 @@ namespace App.Diagram
 			{
 				if ((this.edges & ResizeTool.ResizeEdges.Top) == ResizeTool.ResizeEdges.Top)
 				{
-					this.group.GStruct26_0 = Vector2.Add(this.group.GStruct26_0, new Vector2(0f, delta.Y));
-					this.group.GStruct26_1 = Vector2.Subtract(this.group.GStruct26_1, new Vector2(0f, delta.Y));
+					this.group.Position = Vector2.Add(this.group.Position, new Vector2(0f, delta.Y));
+					this.group.Size = Vector2.Subtract(this.group.Size, new Vector2(0f, delta.Y));
 				}
 				if ((this.edges & ResizeTool.ResizeEdges.Bottom) == ResizeTool.ResizeEdges.Bottom)
 				{
-					this.group.GStruct26_1 = Vector2.Add(this.group.GStruct26_1, new Vector2(0f, delta.Y));
+					this.group.Size = Vector2.Add(this.group.Size, new Vector2(0f, delta.Y));
 				}
 			}
 			else
@@ -94,16 +94,16 @@ namespace App.Diagram
 			}
 			// Below the minimum width the horizontal change from this step is undone and the axis
 			// locked.
-			if (this.group.GStruct26_1.X < ModelConstants.gstruct26_0.X)
+			if (this.group.Size.X < ModelConstants.gstruct26_0.X)
 			{
-				this.group.GStruct26_0 = new Vector2(oldPosition.X, this.group.GStruct26_0.Y);
-				this.group.GStruct26_1 = new Vector2(oldSize.X, this.group.GStruct26_1.Y);
+				this.group.Position = new Vector2(oldPosition.X, this.group.Position.Y);
+				this.group.Size = new Vector2(oldSize.X, this.group.Size.Y);
 				this.lockHorizontal = true;
 			}
-			if (this.group.GStruct26_1.Y < ModelConstants.gstruct26_0.Y)
+			if (this.group.Size.Y < ModelConstants.gstruct26_0.Y)
 			{
-				this.group.GStruct26_0 = new Vector2(this.group.GStruct26_0.X, oldPosition.Y);
-				this.group.GStruct26_1 = new Vector2(this.group.GStruct26_1.X, oldSize.Y);
+				this.group.Position = new Vector2(this.group.Position.X, oldPosition.Y);
+				this.group.Size = new Vector2(this.group.Size.X, oldSize.Y);
 				this.lockVertical = true;
 			}
 		}
@@ -114,11 +114,11 @@ namespace App.Diagram
 		/// </summary>
 		public override void Begin(IDiagramItem target)
 		{
-			if (Vector2.NotEqual(this.group.GStruct26_1, this.startSize))
+			if (Vector2.NotEqual(this.group.Size, this.startSize))
 			{
-				Vector2 newPosition = this.group.GStruct26_0;
-				this.group.GStruct26_0 = this.startPosition;
-				this.Controller.ResizeGroup(this.group, this.startPosition, newPosition, this.startSize, this.group.GStruct26_1);
+				Vector2 newPosition = this.group.Position;
+				this.group.Position = this.startPosition;
+				this.Controller.ResizeGroup(this.group, this.startPosition, newPosition, this.startSize, this.group.Size);
 			}
 		}
 
@@ -168,11 +168,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Right) != ResizeTool.ResizeEdges.None)
 			{
-				return position.X > this.group.GStruct23_0.Right;
+				return position.X > this.group.Area.Right;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Left) != ResizeTool.ResizeEdges.None)
 			{
-				return position.X < this.group.GStruct23_0.Left;
+				return position.X < this.group.Area.Left;
 			}
 			return false;
 		}
@@ -181,11 +181,11 @@ namespace App.Diagram
 		{
 			if ((this.edges & ResizeTool.ResizeEdges.Top) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Y < this.group.GStruct23_0.Top;
+				return position.Y < this.group.Area.Top;
 			}
 			if ((this.edges & ResizeTool.ResizeEdges.Bottom) != ResizeTool.ResizeEdges.None)
 			{
-				return position.Y > this.group.GStruct23_0.Bottom;
+				return position.Y > this.group.Area.Bottom;
 			}
 			return false;
 		}

@@ -140,7 +140,7 @@ namespace App.Diagram
 			TaggedValue highlight = highlights.Find((TaggedValue c) => c.Value == (object)group);
 			bool isHighlighted;
 			float weight = (isHighlighted = (highlight != null)) ? highlight.Weight : 0f;
-			RectF bounds = viewport.method_13(((DiagramItemBase)group).GStruct23_0);
+			RectF bounds = viewport.method_13(((DiagramItemBase)group).Area);
 			// Items outside the clip rectangle are skipped; their pins are skipped along with
 			// them.
 			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
@@ -154,7 +154,7 @@ namespace App.Diagram
 			TaggedValue highlight = highlights.Find((TaggedValue c) => c.Value == (object)node);
 			bool isHighlighted;
 			float weight = (isHighlighted = (highlight != null)) ? highlight.Weight : 0f;
-			RectF bounds = viewport.method_13(((DiagramItemBase)node).GStruct23_0);
+			RectF bounds = viewport.method_13(((DiagramItemBase)node).Area);
 			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
 			{
 				new ElementRenderer(node, viewport, settings).Draw(graphics, bounds, isHighlighted, weight);

@@ -30,11 +30,11 @@ namespace App.Diagram
 			// edge; for 44 wide, the knob is 17.6 wide and the gap is about 2.6.
 			float onLeft = bounds.Left + (bounds.Width - knobWidth) - knobWidth * 0.15f;
 			float offLeft = bounds.Left + knobWidth * 0.15f;
-			RectF knob = new RectF(((DiagramItemBase)Node).Boolean_1 ? onLeft : offLeft, knobTop, knobWidth, knobHeight);
+			RectF knob = new RectF(((DiagramItemBase)Node).IsVisible ? onLeft : offLeft, knobTop, knobWidth, knobHeight);
 			// The return value is not assigned, so knob keeps its size unless Inflate changes it
 			// in place.
 			knob.Inflate(new Vector2(3f, 3f));
-			Color color = ((DiagramItemBase)Node).Boolean_1 ? Settings.SwitchOnColor : Settings.SwitchOffColor;
+			Color color = ((DiagramItemBase)Node).IsVisible ? Settings.SwitchOnColor : Settings.SwitchOffColor;
 			Brush brush = new SolidBrush(color);
 			DrawHelper.smethod_10(graphics, brush, track.Left, track.Top, track.Width, track.Height, radius);
 			brush = new SolidBrush(Settings.KnobColor);

@@ -18,7 +18,7 @@ namespace App.Diagram
 		public override void Draw(Graphics graphics, RectF bounds)
 		{
 			// The node's boolean state picks the on or off colour.
-			Color color = ((DiagramItemBase)Node).Boolean_1 ? Settings.ToggleOnColor : Settings.ToggleOffColor;
+			Color color = ((DiagramItemBase)Node).IsVisible ? Settings.ToggleOnColor : Settings.ToggleOffColor;
 			Brush brush = new SolidBrush(color);
 			graphics.FillEllipse(brush, bounds.Left, bounds.Top, bounds.Width, bounds.Height * 0.6666667f);
 			PointF[] points = new PointF[3]

@@ -278,8 +278,8 @@ namespace TerrainNodes
 		{
 			GraphNode clone = CreateComponentNode(source.Model);
 			method_27(clone, source);
-			clone.String_0 = source.String_0;
-			clone.String_1 = source.String_1;
+			clone.Label = source.Label;
+			clone.Title = source.Title;
 			return clone;
 		}
 

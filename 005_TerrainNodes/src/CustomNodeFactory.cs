@@ -161,8 +161,8 @@ namespace TerrainNodes
       // After method_27 runs, the two string properties are copied by hand so the clone keeps the
       // source's values for them.
       this.method_27(clone, source);
-      ((Shape) clone).String_0 = ((Shape) source).String_0;
-      ((Shape) clone).String_1 = ((Shape) source).String_1;
+      ((Shape) clone).Label = ((Shape) source).Label;
+      ((Shape) clone).Title = ((Shape) source).Title;
       return clone;
     }
 

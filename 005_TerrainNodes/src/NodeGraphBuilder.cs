@@ -236,9 +236,9 @@ namespace TerrainNodes
                 ConnectorKind kind = ResolveEntryKind(entry);
                 NodeModelId id = entryModelIds[kind];
                 ActivatedNode<ExtendedNode> entryNode = (ActivatedNode<ExtendedNode>)gclass211_0.vmethod_3((int)id);
-                entryNode.GStruct26_0 = GetEntryPosition(index, bounds);
+                entryNode.Position = GetEntryPosition(index, bounds);
                 entryNode.Instance.Connector = cId;
-                entryNode.String_0 = entry.GClass65_0.String_0;
+                entryNode.Label = entry.GClass65_0.String_0;
                 ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.IEnumerable_0).Int32_0);
                 pendingEndpoints[entry.GClass205_0].ForEach(delegate (ConnectorLink target)
                 {
@@ -260,9 +260,9 @@ namespace TerrainNodes
                 ConnectorKind exitKind = ResolveEntryKind(exitEntry);
                 NodeModelId id2 = exitModelIds[exitKind];
                 ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)gclass211_0.vmethod_3((int)id2);
-                exitNode.GStruct26_0 = GetExitPosition(index, bounds, exitNode.GStruct26_1.X);
+                exitNode.Position = GetExitPosition(index, bounds, exitNode.Size.X);
                 exitNode.Instance.Connector = cId2;
-                exitNode.String_0 = exitEntry.GClass65_0.String_0;
+                exitNode.Label = exitEntry.GClass65_0.String_0;
                 new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.IEnumerable_0).Int32_0), exitEntry.GClass205_1).method_1();
                 gclass206_0.method_4(exitNode);
                 index++;
@@ -277,8 +277,8 @@ namespace TerrainNodes
             {
                 return;
             }
-            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.X), entries.Min(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Y));
-            Point2 extent = Point2.Subtract(new Point2(entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.X), entries.Max(entry => entry.GClass205_0.GClass197_0.GStruct26_0.Y)), min);
+            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.GClass197_0.Position.X), entries.Min(entry => entry.GClass205_0.GClass197_0.Position.Y));
+            Point2 extent = Point2.Subtract(new Point2(entries.Max(entry => entry.GClass205_0.GClass197_0.Position.X), entries.Max(entry => entry.GClass205_0.GClass197_0.Position.Y)), min);
             // Sorts along the axis with the larger spread, so proxies follow the layout of the
             // crossed links: vertical when the sources span at least as far in Y as in X,
             // otherwise horizontal. Ties go to Y.
@@ -286,10 +286,10 @@ namespace TerrainNodes
             {
                 // The comparer truncates the float difference to int, so nodes less than one unit
                 // apart compare equal and their relative order is not guaranteed by List.Sort.
-                entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.Y - second.GClass205_0.GClass197_0.GStruct26_0.Y));
+                entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.Position.Y - second.GClass205_0.GClass197_0.Position.Y));
                 return;
             }
-            entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.GStruct26_0.X - second.GClass205_0.GClass197_0.GStruct26_0.X));
+            entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.Position.X - second.GClass205_0.GClass197_0.Position.X));
         }
 
         private Point2 GetEntryPosition(int index, Bounds bounds)

@@ -21,11 +21,11 @@ namespace TerrainNodes
             // With no owner there is no list of names to compare against, so the name is left
             // unchanged.
             if (this.OwnerNode is null) return;
-            this._node.String_0 = this.SanitizeName(this._node.String_0);
+            this._node.Label = this.SanitizeName(this._node.Label);
             // An empty or taken name after cleaning is replaced with a default name.
-            if (this._node.String_0 == "" || this.IsNameTaken(this._node.String_0))
+            if (this._node.Label == "" || this.IsNameTaken(this._node.Label))
             {
-                this._node.String_0 = this.CreateDefaultName();
+                this._node.Label = this.CreateDefaultName();
             }
             return;
         }
@@ -84,7 +84,7 @@ namespace TerrainNodes
         private bool IsNameTaken(string name)
         {
             // The comparison ignores case, so "Input" and "input" count as the same name.
-            return this.OtherNodes.Any(x => x.String_0.Equals(name, StringComparison.OrdinalIgnoreCase));
+            return this.OtherNodes.Any(x => x.Label.Equals(name, StringComparison.OrdinalIgnoreCase));
         }
         private IEnumerable<GraphNode> OtherNodes
         {

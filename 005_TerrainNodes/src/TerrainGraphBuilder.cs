@@ -127,14 +127,14 @@ namespace TerrainNodes
             ActivatedNode<FractalNode> strength = (ActivatedNode<FractalNode>)gclass211_0.vmethod_3(30007);
             ActivatedNode<ScatterNode> output = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30005);
             NodeBase processor = (NodeBase)gclass211_0.vmethod_3(30002);
-            input.String_0 = ColorNodeDisplayNames.Input;
-            strength.String_0 = ColorNodeDisplayNames.Strength;
+            input.Label = ColorNodeDisplayNames.Input;
+            strength.Label = ColorNodeDisplayNames.Strength;
             strength.Instance.Title = ColorNodeDisplayNames.Strength;
-            output.String_0 = ColorNodeDisplayNames.Output;
-            input.GStruct26_0 = new Point2(0f, -50f);
-            strength.GStruct26_0 = new Point2(0f, 50f);
-            processor.GStruct26_0 = new Point2(200f, 0f);
-            output.GStruct26_0 = new Point2(400f, 0f);
+            output.Label = ColorNodeDisplayNames.Output;
+            input.Position = new Point2(0f, -50f);
+            strength.Position = new Point2(0f, 50f);
+            processor.Position = new Point2(200f, 0f);
+            output.Position = new Point2(400f, 0f);
             // These ids bind each inner node to a connector of the outer node, so they must match
             // the list from BuildConnectors for Basic mode.
             input.Instance.Connector = ConnectorId.ComponentFirstMandatoryInput;
@@ -150,7 +150,7 @@ namespace TerrainNodes
             // only after all of them are in place.
             layout.Arrange(processor.IEnumerable_0);
             processor.GClass185_0 = new NodeHeader(processor.GClass187_0.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
-            processor.GStruct26_1 = layout.GStruct26_1;
+            processor.Size = layout.GStruct26_1;
             new ConnectionCommand(new ConnectorLink(input, 2001), new ConnectorLink(processor, 9001)).method_1();
             new ConnectionCommand(new ConnectorLink(strength, 8011), new ConnectorLink(processor, 9002)).method_1();
             new ConnectionCommand(new ConnectorLink(output, 1001), new ConnectorLink(processor, 9101)).method_1();
@@ -168,11 +168,11 @@ namespace TerrainNodes
             ActivatedNode<ScatterNode> outputA = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30016);
             ActivatedNode<ScatterNode> outputB = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30016);
             NodeBase generator = (NodeBase)gclass211_0.vmethod_3(30015);
-            outputA.String_0 = "A";
-            outputB.String_0 = "B";
-            generator.GStruct26_0 = new Point2(0f, 0f);
-            outputA.GStruct26_0 = new Point2(200f, 0f);
-            outputB.GStruct26_0 = new Point2(200f, 200f);
+            outputA.Label = "A";
+            outputB.Label = "B";
+            generator.Position = new Point2(0f, 0f);
+            outputA.Position = new Point2(200f, 0f);
+            outputB.Position = new Point2(200f, 200f);
             outputA.Instance.Connector = ConnectorId.ComponentFirstOutput;
             // 12402 matches the id of outer connector "B" in BuildConnectors.
             outputB.Instance.Connector = (ConnectorId)12402;
@@ -181,7 +181,7 @@ namespace TerrainNodes
             ConnectorLayout layout = new ConnectorLayout();
             layout.Arrange(generator.IEnumerable_0);
             generator.GClass185_0 = new NodeHeader(generator.GClass187_0.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
-            generator.GStruct26_1 = layout.GStruct26_1;
+            generator.Size = layout.GStruct26_1;
             // Each output node is linked through its own 8001 to a different generator connector,
             // 9101 for A and 9102 for B.
             new ConnectionCommand(new ConnectorLink(outputA, 8001), new ConnectorLink(generator, 9101)).method_1();
