@@ -24,7 +24,7 @@ namespace App.Diagram
 				nestedBoards.ForEach(delegate(Board graphModel)
 				{
 					List<WorldState> list = (from nodeModel in graphModel.Regions
-					where nodeModel.GClass187_0 == model
+					where nodeModel.Source == model
 					select nodeModel).ToList<WorldState>();
 					// Boards without matching regions add no command.
 					bool isEmpty = list.Count == 0;

@@ -181,7 +181,7 @@ namespace App.Diagram
 			{
 				foreach (WorldState region in regions)
 				{
-					writer.WriteInt32(region.GClass187_0.Int32_0);
+					writer.WriteInt32(region.Source.Int32_0);
 				}
 			}
 			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1004))
@@ -276,9 +276,9 @@ namespace App.Diagram
 			{
 				// Only regions with GClass190_0 set are followed; their GClass187_0 is cast to
 				// NodeModel.
-				if (region.GClass190_0 != null)
+				if (region.Binding != null)
 				{
-					NodeModel node = (NodeModel)region.GClass187_0;
+					NodeModel node = (NodeModel)region.Source;
 					if (node.Boolean_3)
 					{
 						yield return node;

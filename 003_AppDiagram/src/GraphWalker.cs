@@ -69,11 +69,11 @@ namespace App.Diagram
 			}
 			// A node with a nested board also walks every region of that board, after its forward
 			// links.
-			if (node.GClass190_0 != null)
+			if (node.Binding != null)
 			{
 				// The cast assumes the nested object is always a Board; any other type throws
 				// InvalidCastException.
-				Board innerBoard = (Board)node.GClass190_0.GInterface30_0;
+				Board innerBoard = (Board)node.Binding.GInterface30_0;
 				foreach (WorldState item in innerBoard.Regions)
 				{
 					yield return item;

@@ -88,7 +88,7 @@ namespace App.Diagram
             });
         }
 
-        public string Description => string.Format(Messages.MoveNode, node.GClass187_0.String_0);
+        public string Description => string.Format(Messages.MoveNode, node.Source.String_0);
 
         private ConnectorModel FindInputPort(SlotPair link)
         {

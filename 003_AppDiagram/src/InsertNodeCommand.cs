@@ -116,7 +116,7 @@ namespace App.Diagram
 			get
 			{
 				string createNode = Messages.CreateNode;
-				string arg = this.node.GClass187_0.String_0;
+				string arg = this.node.Source.String_0;
 				string result = string.Format(createNode, arg);
 				return result;
 			}

@@ -56,7 +56,7 @@ namespace App.Diagram
 
 		public virtual WorldState ClonePort(WorldState port)
 		{
-			NodeFactoryEntry entry = entries.Find(candidate => candidate.Node.Int32_0 == port.GClass187_0.Int32_0);
+			NodeFactoryEntry entry = entries.Find(candidate => candidate.Node.Int32_0 == port.Source.Int32_0);
 			if (entry != null)
 			{
 				WorldState result = entry.PortCloner(port);

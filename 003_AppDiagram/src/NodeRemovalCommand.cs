@@ -85,6 +85,6 @@ namespace App.Diagram
             }
         }
 
-        public virtual string Description => string.Format(Messages.CopyNode, node.GClass187_0.String_0);
+        public virtual string Description => string.Format(Messages.CopyNode, node.Source.String_0);
     }
 }

@@ -75,8 +75,6 @@ namespace App.Diagram
 
 		public Binding Binding { get; private set; }
 
-		public NodeBase GClass187_0 => this.Source;
-
 		public NodeBase Definition => this.Source;
 
 		public NodeBase TargetOwner => this.Source;
@@ -84,8 +82,6 @@ namespace App.Diagram
 		/// <summary>
 		/// The graph of a component node; null for other nodes.
 		/// </summary>
-		public Binding GClass190_0 => this.Binding;
-
 		public Binding Owner => this.Binding;
 
 		public Binding Target => this.Binding;
@@ -102,16 +98,9 @@ namespace App.Diagram
 		public NodeBase Template => this.Source;
 
 		/// <summary>
-		/// The view is locked to this node.
-		/// </summary>
-		public bool Boolean_1 => this.IsLocked;
-
-		/// <summary>
 		/// Nodes of a type that can be enabled and disabled carry the switch that does it.
 		/// </summary>
 		public bool HasToggleButton => this.SourceIsActive;
-
-		public bool Boolean_2 => this.HasToggleButton;
 
 		/// <summary>
 		/// The node's task state as the canvas shows it: whether it shows its progress (GStruct29_0),
@@ -122,10 +111,6 @@ namespace App.Diagram
 		public TaskProgress GStruct29_0 { get; set; }
 
 		public bool Boolean_12 { get; set; } = true;
-
-		public IEnumerable<ConnectorModel> IEnumerable_1 => this.ActiveNodes;
-
-		public IEnumerable<ConnectorModel> IEnumerable_8 => this.BackwardLinkedNodes;
 
 		public IEnumerable<ConnectorModel> AllNodes
 		{
@@ -390,12 +375,6 @@ namespace App.Diagram
 			}
 			return null;
 		}
-
-		public IEnumerable<Slot> method_3<T>(T id) where T : IConvertible => this.FindLinks(id);
-
-		public Slot method_4<T>(T id) where T : IConvertible => this.FindFirstLink(id);
-
-		public bool method_9(int nodeId) => this.IsMarked2(nodeId);
 
 		public virtual void AddNode(ConnectorModel node)
 		{

@@ -962,7 +962,7 @@ namespace App.Diagram
                 // The button hit test works in screen space. It is skipped when MaxNodeWidth
                 // projects to no more than GridSpacing pixels, presumably because the button is
                 // too small to click at that zoom.
-                var buttonScale = node.GClass187_0.GInterface31_0.WidthRatio * worldToScreen.scale.X;
+                var buttonScale = node.Source.GInterface31_0.WidthRatio * worldToScreen.scale.X;
                 var maxWidth = layoutSettings.MaxNodeWidth;
                 var screenSize = worldToScreen.TransformVector(new Vector2(maxWidth, 0f));
                 var screenWidth = screenSize.X;

@@ -150,7 +150,7 @@ namespace App.Diagram
 			ComputeRadii(model, false, out var radius, out _);
 			radius += 1f;
 			Color color = Settings.TitleColor;
-			float steps = model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
+			float steps = model.GClass197_0.Source.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
 			// The step count never drops below TitleLineCount, so at low zoom the glow keeps a
 			// minimum width; amount scales it, for example amount 0.5 with 20 steps gives 10
 			// circles.
@@ -192,8 +192,8 @@ namespace App.Diagram
 			{
 				radius = Settings.ValueFontSize;
 			}
-			radius = radius * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
-			border = border * model.GClass197_0.GClass187_0.GInterface31_0.WidthRatio;
+			radius = radius * model.GClass197_0.Source.GInterface31_0.WidthRatio;
+			border = border * model.GClass197_0.Source.GInterface31_0.WidthRatio;
 			radius = radius * Viewport.gstruct26_0.X;
 			border = border * Viewport.gstruct26_0.X;
 		}
@@ -312,7 +312,7 @@ namespace App.Diagram
 			}
 		}
 
-		protected IScale Scale => Node.GClass187_0.GInterface31_0;
+		protected IScale Scale => Node.Source.GInterface31_0;
 
 		protected float ScaledUnit => Scale.WidthRatio * Viewport.gstruct26_0.X;
 
@@ -341,7 +341,7 @@ namespace App.Diagram
 		{
 			// The node's own visual overrides the shared one; with neither present, nothing is
 			// drawn, shadow included.
-			ElementVisual visual = Node.GClass185_0 ?? Node.GClass187_0.GClass185_0;
+			ElementVisual visual = Node.GClass185_0 ?? Node.Source.GClass185_0;
 			if (visual is null)
 			{
 				return;
@@ -375,7 +375,7 @@ namespace App.Diagram
 					Color bodyColor = (((DiagramItemBase)Node).IsMarked ? Settings.LinkColor : fillColor);
 					Brush fill = new SolidBrush(bodyColor);
 					int cornerRadius = (int)Scaled(Settings.NodeCornerRadius);
-					if (Node.Boolean_1)
+					if (Node.IsLocked)
 					{
 						DrawExpandedFrame(fill, cornerRadius);
 					}
@@ -393,7 +393,7 @@ namespace App.Diagram
 					{
 						DrawStartMarker();
 					}
-					if (Node.Boolean_2)
+					if (Node.HasToggleButton)
 					{
 						DrawEndMarker();
 					}
@@ -531,7 +531,7 @@ namespace App.Diagram
 
 		private Color GetFillColor()
 		{
-			if (Node.Boolean_1)
+			if (Node.IsLocked)
 			{
 				return Settings.PanelColor;
 			}
@@ -569,7 +569,7 @@ namespace App.Diagram
 			{
 				float width3 = Scaled(Settings.BorderWidth);
 				float penWidth3 = System.Math.Max(width3, MinPenWidth);
-				result = new Pen(Node.GClass187_0.Color_0, penWidth3);
+				result = new Pen(Node.Source.Color_0, penWidth3);
 			}
 			else
 			{

@@ -61,7 +61,7 @@ namespace App.Diagram
 			if (hit.Boolean_0 && hit.GClass65_0.GEnum18_0 != ItemKind.const_2)
 			{
 				this.linkMode = ItemDragTool.LinkMode.Link;
-				this.connection = new ConnectionItem(hit, hit.GClass197_0.method_4<int>(hit.Int32_0));
+				this.connection = new ConnectionItem(hit, hit.GClass197_0.FindFirstLink<int>(hit.Int32_0));
 				this.Endpoint = this.connection.method_0(hit);
 				// The existing connection stays put until the cursor actually moves; a press with
 				// no drag leaves it attached.
@@ -99,7 +99,7 @@ namespace App.Diagram
 					ConnectionItem link = new ConnectionItem(this.Endpoint, other);
 					bool chained = other.Boolean_0 && other.GClass65_0.GEnum18_0 != ItemKind.const_2;
 					bool hasChain = chained;
-					ConnectionItem chainedLink = chained ? new ConnectionItem(other, new EndpointModel(other.GClass197_0.method_4<int>(other.Int32_0))) : null;
+					ConnectionItem chainedLink = chained ? new ConnectionItem(other, new EndpointModel(other.GClass197_0.FindFirstLink<int>(other.Int32_0))) : null;
 					if (this.linkMode == ItemDragTool.LinkMode.Move)
 					{
 						// Dropping onto the endpoint the chained connection already reaches would

@@ -106,12 +106,12 @@ namespace App.Diagram
         private float ScaleSize(float size)
         {
             // The size is scaled by both the item's own scale and the view zoom.
-            return size * nodeItem.GClass187_0.GInterface31_0.WidthRatio * view.gstruct26_0.X;
+            return size * nodeItem.Source.GInterface31_0.WidthRatio * view.gstruct26_0.X;
         }
 
         private void Layout(RectF bounds, NodeItem node)
         {
-            ElementVisual visual = node.GClass185_0 ?? node.GClass187_0.GClass185_0;
+            ElementVisual visual = node.GClass185_0 ?? node.Source.GClass185_0;
             string title = visual.String_0;
             string text = node.Label;
             // When both a title and text are present, the bounds are split using the visual's two
@@ -141,7 +141,7 @@ namespace App.Diagram
                     System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
                     // A single-character title on a node without GClass190_0 is drawn 2.2 times
                     // larger and in bold.
-                    if (nodeItem.GClass190_0 == null && title.Length == 1)
+                    if (nodeItem.Binding == null && title.Length == 1)
                     {
                         fontSize *= SingleCharScale;
                         fontStyle = System.Drawing.FontStyle.Bold;

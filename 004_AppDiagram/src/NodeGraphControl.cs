@@ -425,7 +425,7 @@ namespace App.Diagram
 				NodeItem node = item as NodeItem;
 				if (node != null)
 				{
-					if (node.Boolean_1)
+					if (node.IsLocked)
 					{
 						contextMenu.Items.Add(new ToolStripMenuItem(CursorResources.UnlockView, null, OnUnlockViewClick));
 					}

@@ -119,11 +119,11 @@ namespace App.Diagram
 			ConnectionItem selectedLink = selectedItem as ConnectionItem;
 			foreach (NodeItem item in model.ReadOnlyCollection_0)
 			{
-				foreach (int pinId in item.IEnumerable_8.Select((PinModel c) => c.Int32_0))
+				foreach (int pinId in item.BackwardLinkedNodes.Select((PinModel c) => c.Int32_0))
 				{
 					// One link bundle is drawn per linked input pin, from the node the link enters,
 					// so each one is drawn once.
-					ConnectionItem link = new ConnectionItem(new EndpointModel(item, pinId), item.method_4<int>(pinId));
+					ConnectionItem link = new ConnectionItem(new EndpointModel(item, pinId), item.FindFirstLink<int>(pinId));
 					bool isSelected = ConnectionItem.smethod_0(selectedLink, link);
 					TaggedValue highlight = highlights.FirstOrDefault((TaggedValue g) => link.Equals(g.Value));
 					float weight = highlight?.Weight ?? 0f;
@@ -164,10 +164,10 @@ namespace App.Diagram
 
 		private void DrawPins(NodeItem node)
 		{
-			foreach (PinModel item in node.IEnumerable_1)
+			foreach (PinModel item in node.ActiveNodes)
 			{
-				bool hasLink = node.method_3<int>(item.Int32_0) != null;
-				bool isActive = node.method_9(item.Int32_0);
+				bool hasLink = node.FindLinks<int>(item.Int32_0) != null;
+				bool isActive = node.IsMarked2(item.Int32_0);
 				bool isLeft = item.GEnum18_0 == ItemKind.Left;
 				DrawPin(new EndpointModel(node, item.Int32_0), hasLink, isActive, isLeft);
 			}

@@ -198,7 +198,7 @@ namespace TerrainNodes
             // Runs before the copy loop so the clone holds only the source's connectors, not the
             // model defaults followed by a second set.
             node.Clear();
-            foreach (ConnectorDefinition connector in source.IEnumerable_0)
+            foreach (ConnectorDefinition connector in source.AllNodes)
             {
                 // Each connector is copied with the copy constructor, so clone and source hold
                 // separate definitions.

@@ -103,7 +103,7 @@ namespace TerrainNodes
 			if (output.Boolean_0 && GridOperations.GetGridFutureCompletionRate(output).Equals(1f))
 			{
 				GClass198_0.GEnum125_0 = NodeState.Changed;
-				return GClass198_0.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
+				return GClass198_0.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
 			return base.PropagateChange(connectorId);
 		}
@@ -114,7 +114,7 @@ namespace TerrainNodes
 			if (GClass198_0.GEnum125_0 == NodeState.Changed && GridOperations.GetGridFutureCompletionRate(PrimaryColorMap) < 1f)
 			{
 				GClass198_0.GEnum125_0 = NodeState.Pending;
-				return GClass198_0.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
+				return GClass198_0.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
 			return base.GetOutputLinks(connectorId);
 		}

@@ -57,7 +57,7 @@ namespace TerrainNodes
 
         public override void UpdateGridSettings()
         {
-            if (this.UseColorMap && this.GClass198_0.method_0(this.PrimaryOutputConnector) && this.AllowsColorMapping())
+            if (this.UseColorMap && this.GClass198_0.ContainsNode(this.PrimaryOutputConnector) && this.AllowsColorMapping())
             {
                 // The previous color map is leased before the base update so its reference count
                 // keeps it alive while sizes are compared, and is released when the lease is
@@ -231,7 +231,7 @@ namespace TerrainNodes
                         {
                             this.GClass198_0.GEnum125_0 = NodeState.Changed;
                         }
-                        return this.GClass198_0.method_3(this.PrimaryOutputConnector);
+                        return this.GClass198_0.FindLinks(this.PrimaryOutputConnector);
                     }
                 }
             }
@@ -251,7 +251,7 @@ namespace TerrainNodes
                         this.GClass198_0.GEnum125_0 = NodeState.Pending;
                     }
                 }
-                return this.GClass198_0.method_3(this.PrimaryOutputConnector);
+                return this.GClass198_0.FindLinks(this.PrimaryOutputConnector);
             }
             return base.GetOutputLinks(connectorId);
         }

@@ -36,7 +36,7 @@ namespace TerrainNodes
 
 		public override ns1.ISelection GetSettings()
 		{
-			IEnumerable<ConnectorLink> enumerable = Node.method_3<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+			IEnumerable<ConnectorLink> enumerable = Node.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
 			if (enumerable != null)
 			{
 				return enumerable.First().GClass197_0;
@@ -190,7 +190,7 @@ namespace TerrainNodes
 		{
 			// When either height connector is linked, const_0 is forced regardless of the ramp's
 			// own setting.
-			if (!(Node.method_2<ConnectorId>(ConnectorId.MinHeight) ? true : Node.method_2<ConnectorId>(ConnectorId.MaxHeight)))
+			if (!(Node.ContainsLinks<ConnectorId>(ConnectorId.MinHeight) ? true : Node.ContainsLinks<ConnectorId>(ConnectorId.MaxHeight)))
 			{
 				return ramp.Interpolation;
 			}

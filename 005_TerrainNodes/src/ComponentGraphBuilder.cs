@@ -264,9 +264,9 @@ namespace TerrainNodes
 			node.StateSaving += new Action<NodeBase, DataReader>(method_29);
 			// These three steps run in this order on the same GInterface30_0 of the new node. The
 			// first two also read from the model's GInterface30_0 and the node's mapper instance.
-			method_30(node.GClass190_0.GInterface30_0, entryModel.GInterface30_0, node.Instance);
-			method_31(node.GClass190_0.GInterface30_0, entryModel.GInterface30_0, node.Instance);
-			method_32(node.GClass190_0.GInterface30_0);
+			method_30(node.Binding.GInterface30_0, entryModel.GInterface30_0, node.Instance);
+			method_31(node.Binding.GInterface30_0, entryModel.GInterface30_0, node.Instance);
+			method_32(node.Binding.GInterface30_0);
 			return node;
 		}
 

@@ -177,10 +177,10 @@ namespace TerrainNodes
       // The calls below run in a fixed order: method_30, then the interface connector copy, then
       // method_31 and method_32, all on the new node's GInterface30_0 with the model's as source
       // where one is given.
-      this.method_30(activatedNode.GClass190_0.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
-      this.CopyInterfaceConnectors(activatedNode.GClass190_0.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0);
-      this.method_31(activatedNode.GClass190_0.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
-      this.method_32(activatedNode.GClass190_0.GInterface30_0);
+      this.method_30(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
+      this.CopyInterfaceConnectors(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0);
+      this.method_31(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
+      this.method_32(activatedNode.Binding.GInterface30_0);
       return (GraphNode) activatedNode;
     }
 
@@ -193,8 +193,8 @@ namespace TerrainNodes
       GraphNode targetNode = NodeSequenceExtensions.ToNodesFromReadOnlyList(targetContainer).First<NodeBase>((Func<NodeBase, bool>) (node => node.GInterface61_0 is IGridCell));
       // Only definitions with Boolean_3 set are copied, and each is passed through the
       // ConnectorDefinition constructor rather than shared with the source node.
-      foreach (ConnectorDefinition connector in sourceNode.IEnumerable_0.Where<ConnectorDefinition>((Func<ConnectorDefinition, bool>) (definition => definition.Boolean_3)))
-        targetNode.vmethod_1(new ConnectorDefinition(connector));
+      foreach (ConnectorDefinition connector in sourceNode.AllNodes.Where<ConnectorDefinition>((Func<ConnectorDefinition, bool>) (definition => definition.Boolean_3)))
+        targetNode.AddNode(new ConnectorDefinition(connector));
     }
 
     private NodeModel CreateInterfaceNodeModel(NodeModelId nodeModelId, string displayName, ConnectorDefinition connector)

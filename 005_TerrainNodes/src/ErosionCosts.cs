@@ -19,9 +19,9 @@ namespace TerrainNodes
         private static float GetModelCost(GraphNode node)
         {
             // Node types missing from the table cost nothing.
-            if (costs.ContainsKey((NodeModelId)node.GClass187_0.Int32_0))
+            if (costs.ContainsKey((NodeModelId)node.Source.Int32_0))
             {
-                return costs[(NodeModelId)node.GClass187_0.Int32_0];
+                return costs[(NodeModelId)node.Source.Int32_0];
             }
 
             return 0f;
@@ -31,7 +31,7 @@ namespace TerrainNodes
         {
             // When GClass190_0 is set, the linked cost is used in place of the table, and it is
             // currently zero.
-            if (node.GClass190_0 != null)
+            if (node.Binding != null)
             {
                 return GetLinkedCost(node);
             }

@@ -128,14 +128,14 @@ namespace TerrainNodes
             {
                 // Uses only the first connector definition of the node; an empty sequence makes
                 // First throw.
-                return (ConnectorId)base.GClass198_0.IEnumerable_4.First<ConnectorDefinition>().Int32_0;
+                return (ConnectorId)base.GClass198_0.ForwardNodes.First<ConnectorDefinition>().Int32_0;
             }
         }
         protected NodeBase SourceNode
         {
             get
             {
-                ConnectorLink link = base.GClass198_0.method_4<ConnectorId>(this.ConnectorIdentifier);
+                ConnectorLink link = base.GClass198_0.FindFirstLink<ConnectorId>(this.ConnectorIdentifier);
                 return (link == null) ? null : ConnectorExtensions2.ToNode(link);
             }
         }

@@ -140,7 +140,7 @@ namespace TerrainNodes
 				}
 				// Matches a node whose flow output holds the saved grid directly or through its
 				// color map.
-				Func<NodeBase, bool> predicate = (NodeBase node) => System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(node.IEnumerable_6, (ConnectorDefinition connector) => ConnectorExtensions.IsFlowKind(connector)), (ConnectorDefinition connector) =>
+				Func<NodeBase, bool> predicate = (NodeBase node) => System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(node.ForwardNodesKind2, (ConnectorDefinition connector) => ConnectorExtensions.IsFlowKind(connector)), (ConnectorDefinition connector) =>
 				{
 					GridHandle grid = (GridHandle)node.GetValue<int>(connector.Int32_0);
 					return GridHandle.smethod_0(grid, savedGrid) || (grid.Boolean_0 && GridKinds.smethod_6(grid) && GridHandle.smethod_0(GridOperations.GetGridColorMap(grid), savedGrid));
@@ -153,7 +153,7 @@ namespace TerrainNodes
 					// The visited set is cleared before and after so link cycles stop the walk and
 					// no state leaks between nodes.
 					this.visitedLinks.Clear();
-					MoreEnumerable.ForEach<ConnectorLink>(node2.IEnumerable_17, new Action<ConnectorLink>(this.VisitLink));
+					MoreEnumerable.ForEach<ConnectorLink>(node2.AllLinks, new Action<ConnectorLink>(this.VisitLink));
 					this.visitedLinks.Clear();
 				}
 				else

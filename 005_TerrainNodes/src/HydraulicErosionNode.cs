@@ -390,8 +390,8 @@ namespace TerrainNodes
 			float scaledCost = WeightedScaler.Scale(totalCost, completedIterations, iterationCount, gridAverageEnergyPerCell, 0.1f, 0.9f);
 			return new GraphNode.CostEstimate
 			{
-				Single_0 = totalCost,
-				Single_1 = scaledCost
+				GridCost = totalCost,
+				MemoryCost = scaledCost
 			};
 		}
 

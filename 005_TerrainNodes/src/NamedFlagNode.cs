@@ -13,7 +13,7 @@ namespace TerrainNodes
             // The name is fixed before anything else reads it.
             new NodeNameSanitizer(node).EnsureValidName();
             // Reads only the first connector; an empty list throws.
-            IsEnabled = ConnectorExtensions.IsFlowKind(base.GClass198_0.IEnumerable_3.First());
+            IsEnabled = ConnectorExtensions.IsFlowKind(base.GClass198_0.ForwardNodes.First());
         }
     }
 }

@@ -118,13 +118,13 @@ namespace TerrainNodes
         /// </summary>
         public object GetValue<T>(T key) where T : IConvertible
         {
-            if (base.method_1<T>(key).GEnum18_0 == ConnectorDirection.Output)
+            if (base.GetNode<T>(key).GEnum18_0 == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 this.values.TryGetValue(index, out var value);
                 return value;
             }
-            ConnectorLink link = base.method_4<T>(key);
+            ConnectorLink link = base.FindFirstLink<T>(key);
             if (ConnectorLink.smethod_3(link, null))
             {
                 // Recurses into the source node using the id of the linked output connector.
@@ -212,7 +212,7 @@ namespace TerrainNodes
         /// </summary>
         public override void RemoveNode<T>(T key)
         {
-            if (base.method_1<T>(key).GEnum18_0 == ConnectorDirection.Output)
+            if (base.GetNode<T>(key).GEnum18_0 == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 if (this.values.TryGetValue(index, out var value))
@@ -558,7 +558,7 @@ namespace TerrainNodes
         private void Initialize()
         {
             this.State = NodeState.const_0;
-            foreach (ConnectorDefinition connector in this.IEnumerable_0)
+            foreach (ConnectorDefinition connector in this.AllNodes)
             {
                 if (connector.GEnum18_0 == ConnectorDirection.Output)
                 {
@@ -592,7 +592,7 @@ namespace TerrainNodes
             Enum70 state = this.GetGridState();
             // Only flow connectors with a valid grid are updated; GetGrid casts, so a non-grid
             // value on a flow connector throws.
-            foreach (GridNative.GridHandle item in from grid in from connector in this.IEnumerable_6
+            foreach (GridNative.GridHandle item in from grid in from connector in this.ForwardNodesKind2
                 where ConnectorExtensions.IsFlowKind(connector)
                     select this.GetGrid(connector)
                 where grid.Boolean_0

@@ -239,7 +239,7 @@ namespace TerrainNodes
                 entryNode.Position = GetEntryPosition(index, bounds);
                 entryNode.Instance.Connector = cId;
                 entryNode.Label = entry.GClass65_0.String_0;
-                ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.IEnumerable_0).Int32_0);
+                ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.AllNodes).Int32_0);
                 pendingEndpoints[entry.GClass205_0].ForEach(delegate (ConnectorLink target)
                 {
                     // Targets are mapped through copiedNodes, because pendingEndpoints holds links
@@ -263,7 +263,7 @@ namespace TerrainNodes
                 exitNode.Position = GetExitPosition(index, bounds, exitNode.Size.X);
                 exitNode.Instance.Connector = cId2;
                 exitNode.Label = exitEntry.GClass65_0.String_0;
-                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.IEnumerable_0).Int32_0), exitEntry.GClass205_1).method_1();
+                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Int32_0), exitEntry.GClass205_1).method_1();
                 gclass206_0.method_4(exitNode);
                 index++;
             }
@@ -344,12 +344,12 @@ namespace TerrainNodes
 
         private void CollectExternalLinks(GraphNode node, HashSet<GraphNode> innerNodes)
         {
-            foreach (ConnectorDefinition connector in node.IEnumerable_7)
+            foreach (ConnectorDefinition connector in node.NodesWithLinks)
             {
                 ConnectorLink link = new ConnectorLink(node, connector.Int32_0);
                 // Only links whose other end lies outside the selection are kept; links between
                 // selected nodes stay inside the component.
-                List<ConnectorLink> externalLinks = (from other in Enumerable.ToList(node.method_3<int>(connector.Int32_0))
+                List<ConnectorLink> externalLinks = (from other in Enumerable.ToList(node.FindLinks<int>(connector.Int32_0))
                                                      where !innerNodes.Contains(other.GClass197_0)
                                                      select other).ToList();
                 if (connector.GEnum18_0 == ConnectorDirection.Output)

@@ -97,7 +97,7 @@ namespace TerrainNodes
         {
             get
             {
-                return (GraphContainer)OwnerNode.GClass190_0.GInterface30_0;
+                return (GraphContainer)OwnerNode.Binding.GInterface30_0;
             }
         }
         private bool IsOtherNode(GraphNode node)

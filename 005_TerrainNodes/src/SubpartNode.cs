@@ -37,7 +37,7 @@ namespace TerrainNodes
         {
             // Only inputs that are both linked and carry a grid value are checked; an empty set
             // passes All, so the accurate subpart is then returned.
-            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.method_2(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
+            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.ContainsLinks(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
             GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
             // If every input can supply the accurate subpart it is kept; otherwise it is deleted
             // here so it is not leaked and the caller gets the original subpart back.
@@ -70,7 +70,7 @@ namespace TerrainNodes
         {
             // Without a matching flow connector there is nothing to wait for, so the subpart
             // counts as up to date.
-            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.GClass198_0.method_1(this.FlowConnectorId.Value))), subpart);
+            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.GClass198_0.GetNode(this.FlowConnectorId.Value))), subpart);
         }
 
         public override ITask CombineInputTasks(TaskKind kind, GridNative.GridSubpart subpart)
@@ -78,7 +78,7 @@ namespace TerrainNodes
             // One task per flow-kind connector; a single task is returned as is rather than
             // wrapped.
             List<ITask> list = new List<ITask>(
-                from connector in this.GClass198_0.IEnumerable_6
+                from connector in this.GClass198_0.ForwardNodesKind2
                 where ConnectorExtensions.IsFlowKind(connector)
                 select this.CreateInputTask(connector, subpart));
             if (list.Count == 1)
@@ -107,7 +107,7 @@ namespace TerrainNodes
             }
             else if (this.FlowConnectorId != null)
             {
-                result = (ConnectorExtensions.GetConnectorKind(connector) == ConnectorExtensions.GetConnectorKind(this.GClass198_0.method_1(this.FlowConnectorId.Value)));
+                result = (ConnectorExtensions.GetConnectorKind(connector) == ConnectorExtensions.GetConnectorKind(this.GClass198_0.GetNode(this.FlowConnectorId.Value)));
             }
             else
             {
@@ -132,7 +132,7 @@ namespace TerrainNodes
                 {
                     // While the node is disabled, the flow connector is the only input, and none at all
                     // when it is absent or of another kind.
-                    result = new[] { this.GClass198_0.method_1(this.FlowConnectorId.Value) };
+                    result = new[] { this.GClass198_0.GetNode(this.FlowConnectorId.Value) };
                 }
                 else
                 {
@@ -161,7 +161,7 @@ namespace TerrainNodes
         /// The connector checked depends on the first set flag of Boolean_13, Boolean_14,
         /// Boolean_15, with 11002 as the fallback.
         /// </summary>
-        protected virtual bool IsConnectorPresent => this.IsSameKindAsConnector(this.GClass198_0.method_1(Boolean_13 ? (NodeAssembly.Data.Nodes.ConnectorId)2001 :
+        protected virtual bool IsConnectorPresent => this.IsSameKindAsConnector(this.GClass198_0.GetNode(Boolean_13 ? (NodeAssembly.Data.Nodes.ConnectorId)2001 :
                                                                        (Boolean_14 ? (NodeAssembly.Data.Nodes.ConnectorId)4001 :
                                                                             (Boolean_15 ? (NodeAssembly.Data.Nodes.ConnectorId)10002 : (NodeAssembly.Data.Nodes.ConnectorId)11002))));
         // helpers
@@ -207,13 +207,13 @@ namespace TerrainNodes
         /// Null when no flow-kind connector exists; callers reading .Value rely on
         /// IsConnectorPresent or a null check first.
         /// </summary>
-        private System.Nullable<NodeAssembly.Data.Nodes.ConnectorId> FlowConnectorId => this.GClass198_0.IEnumerable_4.Where(connector => ConnectorExtensions.IsFlowKind(connector))
+        private System.Nullable<NodeAssembly.Data.Nodes.ConnectorId> FlowConnectorId => this.GClass198_0.ForwardNodes.Where(connector => ConnectorExtensions.IsFlowKind(connector))
                                                                                           .Select(connector => (System.Nullable<NodeAssembly.Data.Nodes.ConnectorId>)ConnectorExtensions.GetConnectorId(connector))
                                                                                           .FirstOrDefault();
 
-        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.method_2(connector.Int32_0);
+        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.ContainsLinks(connector.Int32_0);
 
-        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.method_4(connector.Int32_0);
+        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.FindFirstLink(connector.Int32_0);
 
         private readonly ColorRampEntry defaultColor = new ColorRampEntry(1f, 1f, 1f);
     }

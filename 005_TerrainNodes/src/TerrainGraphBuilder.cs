@@ -142,14 +142,14 @@ namespace TerrainNodes
             output.Instance.Connector = ConnectorId.ComponentFirstOutput;
             // The processor's connector ids 9001, 9002 and 9101 are the targets of the connection
             // commands below, so they must be added before those commands run.
-            processor.vmethod_1(new ConnectorDefinition(ConnectorNames.OneInputTerrain, 9001, ConnectorDirection.SocketInputTerrain, 0, default(Point2), ConnectorFlags.Mandatory));
-            processor.vmethod_1(new ConnectorDefinition(ConnectorNames.OneParameter, 9002, ConnectorDirection.SocketInputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
-            processor.vmethod_1(new ConnectorDefinition(ConnectorNames.OneOutputTerrain, 9101, ConnectorDirection.SocketOutputTerrain, 0, default(Point2), ConnectorFlags.Mandatory));
+            processor.AddNode(new ConnectorDefinition(ConnectorNames.OneInputTerrain, 9001, ConnectorDirection.SocketInputTerrain, 0, default(Point2), ConnectorFlags.Mandatory));
+            processor.AddNode(new ConnectorDefinition(ConnectorNames.OneParameter, 9002, ConnectorDirection.SocketInputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
+            processor.AddNode(new ConnectorDefinition(ConnectorNames.OneOutputTerrain, 9101, ConnectorDirection.SocketOutputTerrain, 0, default(Point2), ConnectorFlags.Mandatory));
             ConnectorLayout layout = new ConnectorLayout();
             // The header and size depend on the connectors just added, so the layout is arranged
             // only after all of them are in place.
-            layout.Arrange(processor.IEnumerable_0);
-            processor.GClass185_0 = new NodeHeader(processor.GClass187_0.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
+            layout.Arrange(processor.AllNodes);
+            processor.GClass185_0 = new NodeHeader(processor.Source.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
             processor.Size = layout.GStruct26_1;
             new ConnectionCommand(new ConnectorLink(input, 2001), new ConnectorLink(processor, 9001)).method_1();
             new ConnectionCommand(new ConnectorLink(strength, 8011), new ConnectorLink(processor, 9002)).method_1();
@@ -176,11 +176,11 @@ namespace TerrainNodes
             outputA.Instance.Connector = ConnectorId.ComponentFirstOutput;
             // 12402 matches the id of outer connector "B" in BuildConnectors.
             outputB.Instance.Connector = (ConnectorId)12402;
-            generator.vmethod_1(new ConnectorDefinition("A", 9101, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
-            generator.vmethod_1(new ConnectorDefinition("B", 9102, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
+            generator.AddNode(new ConnectorDefinition("A", 9101, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
+            generator.AddNode(new ConnectorDefinition("B", 9102, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
             ConnectorLayout layout = new ConnectorLayout();
-            layout.Arrange(generator.IEnumerable_0);
-            generator.GClass185_0 = new NodeHeader(generator.GClass187_0.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
+            layout.Arrange(generator.AllNodes);
+            generator.GClass185_0 = new NodeHeader(generator.Source.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
             generator.Size = layout.GStruct26_1;
             // Each output node is linked through its own 8001 to a different generator connector,
             // 9101 for A and 9102 for B.

@@ -19,9 +19,9 @@ namespace App.Diagram
 		public IEnumerator<Board> GetEnumerator()
 		{
 			yield return this.board;
-			foreach (WorldState region in this.board.Regions.Where(region => region.GClass190_0 != null))
+			foreach (WorldState region in this.board.Regions.Where(region => region.Binding != null))
 			{
-				foreach (Board nested in new BoardEnumerable((Board)region.GClass190_0.GInterface30_0))
+				foreach (Board nested in new BoardEnumerable((Board)region.Binding.GInterface30_0))
 				{
 					yield return nested;
 				}
@@ -65,12 +65,12 @@ namespace App.Diagram
 		/// </summary>
 		public static IEnumerable<NodeModel> GetNodeModels(WorldState node)
 		{
-			if (node.GClass190_0 == null)
+			if (node.Binding == null)
 			{
 				yield break;
 			}
-			yield return (NodeModel)node.GClass187_0;
-			foreach (WorldState region in ((Board)node.GClass190_0.GInterface30_0).Regions)
+			yield return (NodeModel)node.Source;
+			foreach (WorldState region in ((Board)node.Binding.GInterface30_0).Regions)
 			{
 				foreach (NodeModel model in GetNodeModels(region))
 				{

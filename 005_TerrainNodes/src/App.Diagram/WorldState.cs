@@ -35,11 +35,6 @@ namespace App.Diagram
 
 			public float Memory { get => MemoryCost; set => MemoryCost = value; }
 
-			// The simulation nodes' names: the cost of the whole computation, and the part of it done.
-			public float Single_0 { get => GridCost; set => GridCost = value; }
-
-			public float Single_1 { get => MemoryCost; set => MemoryCost = value; }
-
 			public float Cost { get => GridCost; set => GridCost = value; }
 
 			public float AdjustedCost { get => MemoryCost; set => MemoryCost = value; }
@@ -129,17 +124,7 @@ namespace App.Diagram
 
 		public IEnumerable<Slot> OutputLinks => OutgoingLinks;
 
-		public IEnumerable<ConnectorModel> IEnumerable_0 => AllNodes;
-
-		public IEnumerable<ConnectorModel> IEnumerable_4 => ForwardNodes;
-
-		public IEnumerable<ConnectorModel> IEnumerable_6 => ForwardNodesKind2;
-
-		public IEnumerable<Slot> IEnumerable_17 => AllLinks;
-
 		public void AddConnector(ConnectorModel connector) => AddNode(connector);
-
-		public void vmethod_1(ConnectorModel connector) => AddNode(connector);
 
 		/// <summary>
 		/// The graph a component node holds (its copy of its model's graph).
@@ -162,10 +147,6 @@ namespace App.Diagram
 		}
 
 		public IEnumerable<ConnectorModel> LinkedConnectors => NodesWithLinks;
-
-		public IEnumerable<ConnectorModel> IEnumerable_3 => ForwardNodes;
-
-		public IEnumerable<ConnectorModel> IEnumerable_7 => NodesWithLinks;
 
 		public IEnumerable<ConnectorModel> Definitions => AllNodes;
 
@@ -194,8 +175,6 @@ namespace App.Diagram
 
 		public IEnumerable<Slot> SourceLinks => InputLinks;
 
-		public IEnumerable<Slot> IEnumerable_18 => InputLinks;
-
 		public ConnectorModel GetDefinition<T>(T id) where T : IConvertible => GetNode(id);
 
 		public Slot GetInputLink<T>(T id) where T : IConvertible => FindFirstLink(id);
@@ -215,12 +194,6 @@ namespace App.Diagram
 		public Slot GetLink<T>(T id) where T : IConvertible => FindFirstLink(id);
 
 		public IEnumerable<Slot> GetLinks<T>(T id) where T : IConvertible => FindLinks(id) ?? Enumerable.Empty<Slot>();
-
-		public bool method_0<T>(T id) where T : IConvertible => ContainsNode(id);
-
-		public ConnectorModel method_1<T>(T id) where T : IConvertible => GetNode(id);
-
-		public bool method_2<T>(T id) where T : IConvertible => ContainsLinks(id);
 
 	}
 }

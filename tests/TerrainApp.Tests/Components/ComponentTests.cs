@@ -91,7 +91,7 @@ namespace TerrainApp.Tests.Components
 			form.DialogResult = DialogResult.OK;
 			typeof(Form).GetMethod("OnFormClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new FormClosingEventArgs(CloseReason.UserClosing, false) });
 			app.Controller.AddToGroup(model, selection);
-			Assert.Equal("Ridges", Document.Regions.Single(node => node.Source == model).GClass187_0.GClass185_0.String_0);
+			Assert.Equal("Ridges", Document.Regions.Single(node => node.Source == model).Source.GClass185_0.String_0);
 		}
 
 		[Fact]

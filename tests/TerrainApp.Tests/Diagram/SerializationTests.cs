@@ -67,10 +67,10 @@ namespace TerrainApp.Tests.Diagram
 			Assert.Equal(new[] { "Leaf", "Custom" }, loaded.ChildBoards.Select(model => model.Name));
 			Assert.IsType<Graph.ColorNode>(loaded.ChildBoards[1]);
 			Assert.True(loaded.ChildBoards[1].Boolean_1);
-			Assert.Equal(50, ((Board)loaded.ChildBoards[1].Graph).Regions.Single().GClass187_0.Int32_0);
+			Assert.Equal(50, ((Board)loaded.ChildBoards[1].Graph).Regions.Single().Source.Int32_0);
 			Assert.Single(((Board)loaded.ChildBoards[0].Graph).Regions);
 			WorldState loadedDynamic = loaded.Regions.Single(node => node.ContainsNode(7));
-			Assert.Equal(loaded.Regions.Single(node => node.GClass187_0.Int32_0 == 51), loadedDynamic.FindFirstLink(7).Owner);
+			Assert.Equal(loaded.Regions.Single(node => node.Source.Int32_0 == 51), loadedDynamic.FindFirstLink(7).Owner);
 			Assert.False(((Shape)loadedDynamic).IsVisible);
 			Assert.Equal("Group", loaded.Markers.Single().Label);
 		}
