@@ -331,12 +331,6 @@ namespace App.Diagram
             }
         }
 
-        public ReadOnlyCollection<WorldState> ReadOnlyCollection_0 => Regions;
-
-        public ReadOnlyCollection<ColoredShape> ReadOnlyCollection_1 => Markers;
-
-        public List<Shape> method_21(Bounds area) => EntriesIn(area);
-
         public ReadOnlyCollection<ColoredShape> Markers
         {
             get

@@ -52,19 +52,11 @@ namespace App.Diagram
 		/// </summary>
 		public Bounds HeaderArea => new Bounds(Point2.Add(this.Position, DiagramSettings.gstruct26_2), new Point2(this.Size.X - 2f * DiagramSettings.gstruct26_2.X, DiagramSettings.float_1));
 
-		public Bounds GStruct23_1 => this.HeaderArea;
-
-		public Bounds GStruct23_2 => this.OuterArea;
-
-		public Bounds GStruct23_3 => this.InnerArea;
-
 		public Bounds HeaderBounds => this.HeaderArea;
 
 		public Bounds OuterBounds => this.OuterArea;
 
 		public Bounds InnerBounds => this.InnerArea;
-
-		public Color Color_0 { get => this.Color; set => this.Color = value; }
 
 		public ColoredShape()
 		{

@@ -44,7 +44,7 @@ namespace App.Diagram
             string text = "";
             foreach (SlotPair link in links)
             {
-                string pairText = string.Format("({0}, {1})", link.GClass205_0.GClass197_0.Source.String_0, link.GClass205_1.GClass197_0.Source.String_0);
+                string pairText = string.Format("({0}, {1})", link.PipeSegment1.Edge.Source.Name, link.PipeSegment2.Edge.Source.Name);
                 if (text == "")
                 {
                     text = pairText;

@@ -47,7 +47,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return string.Format(Messages.CreateComponentNodeModel, this.model.String_1);
+				return string.Format(Messages.CreateComponentNodeModel, this.model.Name);
 			}
 		}
 

@@ -66,7 +66,7 @@ namespace App.Diagram
 			{
 				string createNode = Messages.CreateNode;
 				// The description uses the name of the node's type object.
-				string text = string.Format(createNode, this.node.Source.String_0);
+				string text = string.Format(createNode, this.node.Source.Name);
 				return text;
 			}
 		}

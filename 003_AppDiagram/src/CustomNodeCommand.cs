@@ -59,7 +59,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return "Create custom node model " + this.nodeModel.String_1 + " [internal]";
+				return "Create custom node model " + this.nodeModel.Name + " [internal]";
 			}
 		}
 	}

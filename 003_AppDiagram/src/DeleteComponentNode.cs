@@ -103,7 +103,7 @@ namespace App.Diagram
 					}
 				});
 				// The model's own resource is released last, after the nested region commands.
-				this.model.GInterface30_0.Dispose();
+				this.model.Graph.Dispose();
 			}
 		}
 
@@ -111,7 +111,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return string.Format(Messages.DeleteComponentNodeModel, this.model.String_1);
+				return string.Format(Messages.DeleteComponentNodeModel, this.model.Name);
 			}
 		}
 

@@ -220,17 +220,17 @@ namespace App.Diagram
 			List<Tuple<int, Slot>> list = new List<Tuple<int, Slot>>();
 			foreach (ConnectorModel connector in region.NodesWithLinks)
 			{
-				Slot slot = new Slot(region, connector.Int32_0);
-				foreach (Slot linked in region.FindLinks(connector.Int32_0))
+				Slot slot = new Slot(region, connector.Id);
+				foreach (Slot linked in region.FindLinks(connector.Id))
 				{
-					WorldState other = linked.GClass197_0;
+					WorldState other = linked.Edge;
 					int index = linked.Index;
 					// A link is kept only when the other region has the node, has links on it, and
 					// links back to this exact slot.
 					bool flag = !other.ContainsNode(index) || !other.ContainsLinks(index) || !other.FindLinks(index).Contains(slot);
 					if (flag)
 					{
-						list.Add(Tuple.Create<int, Slot>(connector.Int32_0, linked));
+						list.Add(Tuple.Create<int, Slot>(connector.Id, linked));
 					}
 				}
 			}
@@ -254,11 +254,11 @@ namespace App.Diagram
 			// beneath them, and then every expanded node with Boolean_2 set. The set drops
 			// duplicates.
 			foreach (NodeModel node in from child in board.ChildBoards
-										 where !child.Boolean_2 && child.Boolean_3
+										 where !child.Boolean_2 && child.IsVisible
 										 select child)
 			{
 				hashSet.Add(node);
-				EnumerateExpandedNodes(node.GInterface30_0).ForEach(delegate(NodeModel nested)
+				EnumerateExpandedNodes(node.Graph).ForEach(delegate(NodeModel nested)
 				{
 					hashSet.Add(nested);
 				});
@@ -279,10 +279,10 @@ namespace App.Diagram
 				if (region.Binding != null)
 				{
 					NodeModel node = (NodeModel)region.Source;
-					if (node.Boolean_3)
+					if (node.IsVisible)
 					{
 						yield return node;
-						foreach (NodeModel nested in EnumerateExpandedNodes(node.GInterface30_0))
+						foreach (NodeModel nested in EnumerateExpandedNodes(node.Graph))
 						{
 							yield return nested;
 						}

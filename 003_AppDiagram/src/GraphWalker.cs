@@ -64,7 +64,7 @@ namespace App.Diagram
 		{
 			foreach (Slot current in node.ForwardLinks)
 			{
-				WorldState target = current.GClass197_0;
+				WorldState target = current.Edge;
 				yield return target;
 			}
 			// A node with a nested board also walks every region of that board, after its forward
@@ -73,7 +73,7 @@ namespace App.Diagram
 			{
 				// The cast assumes the nested object is always a Board; any other type throws
 				// InvalidCastException.
-				Board innerBoard = (Board)node.Binding.GInterface30_0;
+				Board innerBoard = (Board)node.Binding.Graph;
 				foreach (WorldState item in innerBoard.Regions)
 				{
 					yield return item;

@@ -22,9 +22,9 @@ namespace App.Diagram
 		{
 			foreach (ConnectorModel current in this.state.AllNodes)
 			{
-				if (current.GEnum18_0 == this.kind)
+				if (current.Kind == this.kind)
 				{
-					IEnumerable<Slot> links = this.state.FindLinks<int>(current.Int32_0);
+					IEnumerable<Slot> links = this.state.FindLinks<int>(current.Id);
 					// Connectors whose lookup returns null are skipped, so the count of groups can
 					// be smaller than the count of matching connectors.
 					if (links != null)

@@ -23,10 +23,10 @@ namespace App.Diagram
         public InsertNodeAtPositionCommand(WorldState node, SlotPair link, Point2 fromPosition, Point2 toPosition)
         {
             this.node = node;
-            sourceNode = link.GClass205_0.GClass197_0;
-            sourcePortId = link.GClass205_0.GClass65_0.Guid_0;
-            targetNode = link.GClass205_1.GClass197_0;
-            targetPortId = link.GClass205_1.GClass65_0.Guid_0;
+            sourceNode = link.PipeSegment1.Edge;
+            sourcePortId = link.PipeSegment1.Vertex.Guid_0;
+            targetNode = link.PipeSegment2.Edge;
+            targetPortId = link.PipeSegment2.Vertex.Guid_0;
             this.fromPosition = fromPosition;
             this.toPosition = toPosition;
             commands = new List<ICommand>();
@@ -53,12 +53,12 @@ namespace App.Diagram
             commands.Add(new NodeMoveCommand(node, fromPosition, toPosition));
             // A null link here throws on the next line when either stored port is no longer found.
             SlotPair link = FindOriginalLink();
-            Slot source = link.GClass205_0;
-            Slot target = link.GClass205_1;
+            Slot source = link.PipeSegment1;
+            Slot target = link.PipeSegment2;
             commands.Add(new NodeState(link, NodeState.NodeStateKind.const_0, true, false));
             // Null ports from either finder throw when Int32_0 is read.
-            Slot inputSlot = new Slot(node, FindInputPort(link).Int32_0);
-            Slot outputSlot = new Slot(node, FindOutputPort(link).Int32_0);
+            Slot inputSlot = new Slot(node, FindInputPort(link).Id);
+            Slot outputSlot = new Slot(node, FindOutputPort(link).Id);
             SlotPair incoming = new SlotPair(source, inputSlot);
             SlotPair outgoing = new SlotPair(target, outputSlot);
             commands.Add(new CreateLinksCommand(new[]
@@ -88,18 +88,18 @@ namespace App.Diagram
             });
         }
 
-        public string Description => string.Format(Messages.MoveNode, node.Source.String_0);
+        public string Description => string.Format(Messages.MoveNode, node.Source.Name);
 
         private ConnectorModel FindInputPort(SlotPair link)
         {
-            return node.ForwardLinkedNodes.Where(port => port.Boolean_0 && !node.ContainsLinks<int>(port.Int32_0) && Slot.AreOpposed(link.GClass205_0, new Slot(node, port.Int32_0))).FirstOrDefault();
+            return node.ForwardLinkedNodes.Where(port => port.IsActive && !node.ContainsLinks<int>(port.Id) && Slot.AreOpposed(link.PipeSegment1, new Slot(node, port.Id))).FirstOrDefault();
         }
 
         private ConnectorModel FindOutputPort(SlotPair link)
         {
             // Output port must be free, have Boolean_0 set, and be opposed to the link's target
             // slot.
-            return node.ForwardNodesKind2.Where(port => port.Boolean_0 && !node.ContainsLinks<int>(port.Int32_0) && Slot.AreOpposed(new Slot(node, port.Int32_0), link.GClass205_1)).FirstOrDefault();
+            return node.ForwardNodesKind2.Where(port => port.IsActive && !node.ContainsLinks<int>(port.Id) && Slot.AreOpposed(new Slot(node, port.Id), link.PipeSegment2)).FirstOrDefault();
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace App.Diagram
         {
             var sourcePort = sourceNode.AllNodes.FirstOrDefault(new Func<ConnectorModel, bool>(IsSourcePort));
             var targetPort = targetNode.AllNodes.FirstOrDefault(new Func<ConnectorModel, bool>(IsTargetPort));
-            return sourcePort != null && targetPort != null ? new SlotPair(new Slot(sourceNode, sourcePort.Int32_0), new Slot(targetNode, targetPort.Int32_0)) : null;
+            return sourcePort != null && targetPort != null ? new SlotPair(new Slot(sourceNode, sourcePort.Id), new Slot(targetNode, targetPort.Id)) : null;
         }
 
         private bool IsSourcePort(ConnectorModel port)

@@ -34,10 +34,10 @@ namespace App.Diagram
 		{
 			this.board = board;
 			this.node = node;
-			this.sourceNode = link.GClass205_0.GClass197_0;
-			this.sourcePortId = link.GClass205_0.GClass65_0.Guid_0;
-			this.targetNode = link.GClass205_1.GClass197_0;
-			this.targetPortId = link.GClass205_1.GClass65_0.Guid_0;
+			this.sourceNode = link.PipeSegment1.Edge;
+			this.sourcePortId = link.PipeSegment1.Vertex.Guid_0;
+			this.targetNode = link.PipeSegment2.Edge;
+			this.targetPortId = link.PipeSegment2.Vertex.Guid_0;
 			this.commands = new List<ICommand>();
 		}
 
@@ -60,13 +60,13 @@ namespace App.Diagram
 		{
 			// A null result, when either port is no longer found, makes the next line throw.
 			SlotPair link = this.FindOriginalLink();
-			Slot source = link.GClass205_0;
-			Slot target = link.GClass205_1;
+			Slot source = link.PipeSegment1;
+			Slot target = link.PipeSegment2;
 			this.commands.Add(new NodeState(link, NodeState.NodeStateKind.const_0, true, false));
 			this.commands.Add(new CreateNode2(this.board, this.node));
 			// FindInputPort returns null when no free matching port exists, which throws here.
-			Slot inputSlot = new Slot(this.node, this.FindInputPort(link).Int32_0);
-			Slot outputSlot = new Slot(this.node, this.FindOutputPort(link).Int32_0);
+			Slot inputSlot = new Slot(this.node, this.FindInputPort(link).Id);
+			Slot outputSlot = new Slot(this.node, this.FindOutputPort(link).Id);
 			SlotPair incoming = new SlotPair(source, inputSlot);
 			SlotPair outgoing = new SlotPair(target, outputSlot);
 			this.commands.Add(new CreateLinksCommand(new SlotPair[]
@@ -116,7 +116,7 @@ namespace App.Diagram
 			get
 			{
 				string createNode = Messages.CreateNode;
-				string arg = this.node.Source.String_0;
+				string arg = this.node.Source.Name;
 				string result = string.Format(createNode, arg);
 				return result;
 			}
@@ -129,14 +129,14 @@ namespace App.Diagram
 		private ConnectorModel FindInputPort(SlotPair link)
 		{
 			ConnectorModel result;
-			result = this.node.ForwardLinkedNodes.Where(port => port.Boolean_0 && !this.node.ContainsLinks<int>(port.Int32_0) && Slot.AreOpposed(link.GClass205_0, new Slot(this.node, port.Int32_0))).FirstOrDefault<ConnectorModel>();
+			result = this.node.ForwardLinkedNodes.Where(port => port.IsActive && !this.node.ContainsLinks<int>(port.Id) && Slot.AreOpposed(link.PipeSegment1, new Slot(this.node, port.Id))).FirstOrDefault<ConnectorModel>();
 			return result;
 		}
 
 		private ConnectorModel FindOutputPort(SlotPair link)
 		{
 			ConnectorModel result;
-			result = this.node.ForwardNodesKind2.Where(port => port.Boolean_0 && !this.node.ContainsLinks<int>(port.Int32_0) && Slot.AreOpposed(new Slot(this.node, port.Int32_0), link.GClass205_1)).FirstOrDefault<ConnectorModel>();
+			result = this.node.ForwardNodesKind2.Where(port => port.IsActive && !this.node.ContainsLinks<int>(port.Id) && Slot.AreOpposed(new Slot(this.node, port.Id), link.PipeSegment2)).FirstOrDefault<ConnectorModel>();
 			return result;
 		}
 
@@ -150,7 +150,7 @@ namespace App.Diagram
 			SlotPair result;
 			if (sourcePort != null && targetPort != null)
 			{
-				result = new SlotPair(new Slot(this.sourceNode, sourcePort.Int32_0), new Slot(this.targetNode, targetPort.Int32_0));
+				result = new SlotPair(new Slot(this.sourceNode, sourcePort.Id), new Slot(this.targetNode, targetPort.Id));
 			}
 			else
 			{

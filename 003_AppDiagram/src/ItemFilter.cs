@@ -38,9 +38,9 @@ namespace App.Diagram
 		{
 			foreach (ConnectorModel current in this.state.AllNodes)
 			{
-				if (current.GEnum18_0 == this.firstKind || current.GEnum18_0 == this.secondKind)
+				if (current.Kind == this.firstKind || current.Kind == this.secondKind)
 				{
-					bool hasLinks = this.state.ContainsLinks<int>(current.Int32_0);
+					bool hasLinks = this.state.ContainsLinks<int>(current.Id);
 					bool linked = hasLinks;
 					// None yields linked connectors, Include unlinked ones, and Exclude every
 					// connector of the kinds.

@@ -85,6 +85,6 @@ namespace App.Diagram
             }
         }
 
-        public virtual string Description => string.Format(Messages.CopyNode, node.Source.String_0);
+        public virtual string Description => string.Format(Messages.CopyNode, node.Source.Name);
     }
 }

@@ -32,12 +32,12 @@ namespace App.Diagram
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10003))
 				{
-					writer.WriteString(node.String_1);
+					writer.WriteString(node.Name);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10004))
 				{
-					writer.WritePoint(node.GStruct26_0);
+					writer.WritePoint(node.Position);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10005))
@@ -47,7 +47,7 @@ namespace App.Diagram
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10006))
 				{
-					WriteConnectors(node.List_0, writer);
+					WriteConnectors(node.Connectors, writer);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10007))
@@ -69,7 +69,7 @@ namespace App.Diagram
 				{
 					// The nested board is written through the builder so it comes out with the
 					// same recursive layout that ReadGraph expects.
-					builder.Attach((Board)node.GInterface30_0, writer);
+					builder.Attach((Board)node.Graph, writer);
 				}
 
 				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10013))
@@ -191,7 +191,7 @@ namespace App.Diagram
 			List<ConnectorModel> sorted = new List<ConnectorModel>(connectors);
 			// Sorting by id gives stable output whatever the in-memory order is. Subtraction can
 			// overflow for ids of opposite sign and extreme size.
-			sorted.Sort((ConnectorModel first, ConnectorModel second) => first.Int32_0 - second.Int32_0);
+			sorted.Sort((ConnectorModel first, ConnectorModel second) => first.Id - second.Id);
 			sorted.ForEach(delegate(ConnectorModel connector)
 			{
 				WriteConnector(connector, writer);

@@ -62,7 +62,7 @@ namespace App.Diagram
 		{
 			public NodeStyleSnapshot(NodeModel model)
 			{
-				this.Name = model.String_1;
+				this.Name = model.Name;
 				this.Caption = model.String_2;
 				this.Color = model.Color_0;
 				this.Size = model.Int32_1;
@@ -71,7 +71,7 @@ namespace App.Diagram
 
 			public void ApplyTo(NodeModel model)
 			{
-				model.String_1 = this.Name;
+				model.Name = this.Name;
 				model.String_2 = this.Caption;
 				model.Color_0 = this.Color;
 				model.Int32_1 = this.Size;

@@ -119,7 +119,7 @@ namespace App.Diagram
 		private void CollectLinks(WorldState newNode, WorldState oldNode)
 		{
 			using (IEnumerator<int> enumerator = (from j in oldNode.NodesWithLinks
-				select j.Int32_0).GetEnumerator())
+				select j.Id).GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -141,10 +141,10 @@ namespace App.Diagram
 			ConnectorModel connector = oldNode.GetNode<int>(portIndex);
 			// Connectors of the same kind with the flag set are sorted the same way on both nodes,
 			// so a position in one list maps to the same position in the other.
-			List<ConnectorModel> list = oldNode.AllNodes.Where((ConnectorModel link) => connector.GEnum18_0 == link.GEnum18_0 && link.Boolean_0).ToList<ConnectorModel>();
+			List<ConnectorModel> list = oldNode.AllNodes.Where((ConnectorModel link) => connector.Kind == link.Kind && link.IsActive).ToList<ConnectorModel>();
 			list.Sort(LayoutComparers.CreateComparer());
 			int index = list.IndexOf(connector);
-			List<ConnectorModel> list2 = newNode.AllNodes.Where((ConnectorModel link) => connector.GEnum18_0 == link.GEnum18_0 && link.Boolean_0).ToList<ConnectorModel>();
+			List<ConnectorModel> list2 = newNode.AllNodes.Where((ConnectorModel link) => connector.Kind == link.Kind && link.IsActive).ToList<ConnectorModel>();
 			list2.Sort(LayoutComparers.CreateComparer());
 			// If the new node has fewer such connectors, the link has no counterpart and is
 			// dropped.
@@ -155,7 +155,7 @@ namespace App.Diagram
 			ConnectorModel candidate = list2.ElementAt(index);
 			// A match at the same position still counts only when its second number equals the old
 			// one.
-			bool flag = candidate.Int32_1 != connector.Int32_1;
+			bool flag = candidate.Channel != connector.Channel;
 			ConnectorModel result;
 			if (flag)
 			{
@@ -176,7 +176,7 @@ namespace App.Diagram
 			bool flag = connector != null;
 			if (flag)
 			{
-				SlotPair item2 = new SlotPair(new Slot(newNode, connector.Int32_0), slot);
+				SlotPair item2 = new SlotPair(new Slot(newNode, connector.Id), slot);
 				this.newLinks.Add(item2);
 			}
 		}

@@ -189,17 +189,9 @@ namespace App.Diagram
 
         public WorldState Region => Edge;
 
-        public WorldState GClass197_0 => Edge;
-
-        public ConnectorModel GClass65_0 => Vertex;
-
         public WorldState Node => Edge;
 
         public ConnectorModel Pin => Vertex;
-
-        public int Int32_0 => Index;
-
-        public bool Boolean_0 => IsFilled;
 
         public bool IsConnected => IsFilled;
 
@@ -347,16 +339,6 @@ namespace App.Diagram
         }
 
         public Slot First => PipeSegment1;
-
-        public Slot GClass205_0 => PipeSegment1;
-
-        public Slot GClass205_1 => PipeSegment2;
-
-        public Slot method_0(Slot endpoint) => GetOther(endpoint);
-
-        public void method_1() => Connect();
-
-        public void method_2() => Disconnect();
 
         public static bool smethod_0(SlotPair left, SlotPair right) => left == right;
 

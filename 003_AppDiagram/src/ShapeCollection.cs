@@ -20,8 +20,6 @@ namespace App.Diagram
 			}
 		}
 
-		public ReadOnlyCollection<Shape> ReadOnlyCollection_0 => this.Items;
-
 		public ShapeCollection(IEnumerable<Shape> shapes)
 		{
 			// Copies the sequence, so later changes to the source do not affect this collection.

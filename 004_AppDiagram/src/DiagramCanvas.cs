@@ -1152,8 +1152,8 @@ namespace App.Diagram
             // The node fits into the link only when it has a free input that can take the link's
             // start and a free output that can feed its end, and only while the deferred-link tool
             // is active.
-            var inputMatches = node.ForwardNodes.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(connection.GClass205_0, new EndpointModel(node, pin.Index)));
-            var outputMatches = node.ForwardNodesKind1.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(new EndpointModel(node, pin.Index), connection.GClass205_1));
+            var inputMatches = node.ForwardNodes.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(connection.PipeSegment1, new EndpointModel(node, pin.Index)));
+            var outputMatches = node.ForwardNodesKind1.Any((pin) => !node.ContainsLinks(pin.Index) && EndpointModel.AreOpposed(new EndpointModel(node, pin.Index), connection.PipeSegment2));
             return activeTool is DeferredLinkTool && inputMatches && outputMatches;
         }
 

@@ -89,7 +89,7 @@ namespace App.Diagram
 			// keyed by a value of the point's model.
 			if (Settings.portColorProvider != null)
 			{
-				colors = Settings.portColorProvider(Endpoint.GClass65_0.Int32_1);
+				colors = Settings.portColorProvider(Endpoint.Vertex.Channel);
 			}
 			else
 			{
@@ -150,7 +150,7 @@ namespace App.Diagram
 			ComputeRadii(model, false, out var radius, out _);
 			radius += 1f;
 			Color color = Settings.TitleColor;
-			float steps = model.GClass197_0.Source.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
+			float steps = model.Edge.Source.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
 			// The step count never drops below TitleLineCount, so at low zoom the glow keeps a
 			// minimum width; amount scales it, for example amount 0.5 with 20 steps gives 10
 			// circles.
@@ -175,7 +175,7 @@ namespace App.Diagram
 		/// </summary>
 		protected void ComputeRadii(EndpointModel model, bool highlighted, out float radius, out float border)
 		{
-			ItemKind kind = model.GClass65_0.GEnum18_0;
+			ItemKind kind = model.Vertex.Kind;
 			// A highlighted point uses the icon stroke width as its border instead of the outline
 			// width.
 			border = (highlighted ? Settings.IconStrokeWidth : Settings.OutlineWidth);
@@ -192,8 +192,8 @@ namespace App.Diagram
 			{
 				radius = Settings.ValueFontSize;
 			}
-			radius = radius * model.GClass197_0.Source.GInterface31_0.WidthRatio;
-			border = border * model.GClass197_0.Source.GInterface31_0.WidthRatio;
+			radius = radius * model.Edge.Source.GInterface31_0.WidthRatio;
+			border = border * model.Edge.Source.GInterface31_0.WidthRatio;
 			radius = radius * Viewport.gstruct26_0.X;
 			border = border * Viewport.gstruct26_0.X;
 		}
@@ -207,15 +207,15 @@ namespace App.Diagram
 		/// </summary>
 		public static Vector2 GetItemPosition(this EndpointModel model, Viewport viewport)
 		{
-			NodeItem node = model.GClass197_0;
+			NodeItem node = model.Edge;
 			RectF screenRect = viewport.method_13(((DiagramItemBase)node).Area);
-			Vector2 result = Vector2.Add(screenRect.Position, Vector2.Scale(screenRect.Size, model.GClass65_0.GStruct26_0));
+			Vector2 result = Vector2.Add(screenRect.Position, Vector2.Scale(screenRect.Size, model.Vertex.Position));
 			return result;
 		}
 
 		public static Vector2 GetDirectionOffset(this EndpointModel model)
 		{
-			switch (model.GClass65_0.GEnum20_0)
+			switch (model.Vertex.GEnum20_0)
 			{
 			case Direction.Left:
 				return new Vector2(-1f, 0f);

@@ -32,13 +32,13 @@ namespace App.Diagram
 			{
 				this.group = (GroupItem)selectedItem;
 				this.startPosition = this.group.Position;
-				if (!this.group.GStruct23_1.Contains(position))
+				if (!this.group.HeaderArea.Contains(position))
 				{
 					return false;
 				}
 				// The item list is fixed at press; items entering or leaving the bounds during the
 				// drag are not added or removed.
-				this.items = new List<DiagramItemBase>(this.Controller.CurrentBoard.method_21(this.group.Area));
+				this.items = new List<DiagramItemBase>(this.Controller.CurrentBoard.EntriesIn(this.group.Area));
 				return true;
 			}
 			return false;

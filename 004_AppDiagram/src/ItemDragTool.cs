@@ -54,15 +54,15 @@ namespace App.Diagram
 				return false;
 			}
 			EndpointModel hit = (EndpointModel)hitItem;
-			if (!hit.GClass65_0.Boolean_1)
+			if (!hit.Vertex.IsPinned)
 			{
 				return false;
 			}
-			if (hit.Boolean_0 && hit.GClass65_0.GEnum18_0 != ItemKind.const_2)
+			if (hit.IsFilled && hit.Vertex.Kind != ItemKind.const_2)
 			{
 				this.linkMode = ItemDragTool.LinkMode.Link;
-				this.connection = new ConnectionItem(hit, hit.GClass197_0.FindFirstLink<int>(hit.Int32_0));
-				this.Endpoint = this.connection.method_0(hit);
+				this.connection = new ConnectionItem(hit, hit.Edge.FindFirstLink<int>(hit.Index));
+				this.Endpoint = this.connection.GetOther(hit);
 				// The existing connection stays put until the cursor actually moves; a press with
 				// no drag leaves it attached.
 				this.pendingDetach = true;
@@ -97,9 +97,9 @@ namespace App.Diagram
 				if (this.Controller.CompareRanges(this.Endpoint, other))
 				{
 					ConnectionItem link = new ConnectionItem(this.Endpoint, other);
-					bool chained = other.Boolean_0 && other.GClass65_0.GEnum18_0 != ItemKind.const_2;
+					bool chained = other.IsFilled && other.Vertex.Kind != ItemKind.const_2;
 					bool hasChain = chained;
-					ConnectionItem chainedLink = chained ? new ConnectionItem(other, new EndpointModel(other.GClass197_0.FindFirstLink<int>(other.Int32_0))) : null;
+					ConnectionItem chainedLink = chained ? new ConnectionItem(other, new EndpointModel(other.Edge.FindFirstLink<int>(other.Index))) : null;
 					if (this.linkMode == ItemDragTool.LinkMode.Move)
 					{
 						// Dropping onto the endpoint the chained connection already reaches would
@@ -112,7 +112,7 @@ namespace App.Diagram
 						{
 							// The old chained connection is detached and announced before the
 							// controller records the replacing pair.
-							chainedLink.method_2();
+							chainedLink.Disconnect();
 							this.PostCommand(NodeChangeKind.const_16, chainedLink);
 							this.Controller.ConnectPorts(link, chainedLink);
 							return;
@@ -126,13 +126,13 @@ namespace App.Diagram
 						// of recording a new one.
 						if (this.SameEndpoints(link, this.connection))
 						{
-							this.connection.method_1();
+							this.connection.Connect();
 							this.PostCommand(NodeChangeKind.const_15, this.connection);
 							return;
 						}
 						if (hasChain)
 						{
-							chainedLink.method_2();
+							chainedLink.Disconnect();
 							this.PostCommand(NodeChangeKind.const_16, chainedLink);
 							this.Controller.ConnectThreePorts(this.connection, link, chainedLink);
 							return;
@@ -165,7 +165,7 @@ namespace App.Diagram
 			{
 				return;
 			}
-			this.connection.method_1();
+			this.connection.Connect();
 			this.PostCommand(NodeChangeKind.const_15, this.connection);
 		}
 
@@ -189,7 +189,7 @@ namespace App.Diagram
 			// press point.
 			if (this.pendingDetach && Vector2.NotEqual(position, this.startPosition))
 			{
-				this.connection.method_2();
+				this.connection.Disconnect();
 				this.PostCommand(NodeChangeKind.const_16, this.connection);
 				this.pendingDetach = false;
 			}
@@ -198,7 +198,7 @@ namespace App.Diagram
 				EndpointModel other = hitItem as EndpointModel;
 				// Shows the no-drop cursor only over another eligible endpoint that the controller
 				// would refuse to link.
-				if (other.GClass65_0.Boolean_1 && !(this.Endpoint).Equals(other) && !this.Controller.CompareRanges(this.Endpoint, other))
+				if (other.Vertex.IsPinned && !(this.Endpoint).Equals(other) && !this.Controller.CompareRanges(this.Endpoint, other))
 				{
 					Cursor.Current = Cursors.No;
 					return;
@@ -268,7 +268,7 @@ namespace App.Diagram
 
 		private bool SameEndpoints(ConnectionItem first, ConnectionItem second)
 		{
-			return EndpointModel.smethod_2(first.GClass205_0, second.GClass205_0) && EndpointModel.smethod_2(first.GClass205_1, second.GClass205_1);
+			return EndpointModel.smethod_2(first.PipeSegment1, second.PipeSegment1) && EndpointModel.smethod_2(first.PipeSegment2, second.PipeSegment2);
 		}
 
 		private enum LinkMode

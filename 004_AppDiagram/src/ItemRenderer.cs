@@ -281,7 +281,7 @@ namespace App.Diagram
             // replaces that choice.
             int alpha = (Group.IsMarked ? Settings.ScrollBarWidth : Settings.CursorSize);
             alpha = (Group.IsVisible ? alpha : Settings.ScrollBarMinLength);
-            Color result = Color.FromArgb(alpha, Group.Color_0);
+            Color result = Color.FromArgb(alpha, Group.Color);
             return result;
         }
 

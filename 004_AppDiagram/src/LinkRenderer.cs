@@ -29,16 +29,16 @@ namespace App.Diagram
         /// </summary>
         public static void ComputeEndpoints(ConnectionItem connection, Viewport viewport, out Vector2 start, out Vector2 end, out Vector2 startTangent, out Vector2 endTangent)
         {
-            RectF startRect = viewport.method_13(connection.GClass205_0.GClass197_0.Area);
-            RectF endRect = viewport.method_13(connection.GClass205_1.GClass197_0.Area);
-            Vector2 startAnchor = connection.GClass205_0.GClass65_0.GStruct26_0;
-            Vector2 endAnchor = connection.GClass205_1.GClass65_0.GStruct26_0;
+            RectF startRect = viewport.method_13(connection.PipeSegment1.Edge.Area);
+            RectF endRect = viewport.method_13(connection.PipeSegment2.Edge.Area);
+            Vector2 startAnchor = connection.PipeSegment1.Vertex.Position;
+            Vector2 endAnchor = connection.PipeSegment2.Vertex.Position;
             start = Vector2.Add(startRect.Position, Vector2.Scale(startRect.Size, startAnchor));
             end = Vector2.Add(endRect.Position, Vector2.Scale(endRect.Size, endAnchor));
             float distance = Vector2.Distance(start, end);
             float tangentLength = distance / 4f;
-            startTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.GClass205_0), tangentLength);
-            endTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.GClass205_1), tangentLength);
+            startTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.PipeSegment1), tangentLength);
+            endTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(connection.PipeSegment2), tangentLength);
         }
 
         public void DrawLinkBundle(Graphics graphics, ConnectionItem connection, System.Drawing.Color color, System.Drawing.Color glowColor, float glow)

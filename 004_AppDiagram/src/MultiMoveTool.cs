@@ -31,14 +31,14 @@ namespace App.Diagram
 			}
 			ItemCollection collection = selectedItem as ItemCollection;
 			// A press outside the current collection does not start a group move.
-			if (collection != null && !collection.ReadOnlyCollection_0.Any(new Func<DiagramItemBase, bool>(matcher.Matches)))
+			if (collection != null && !collection.Items.Any(new Func<DiagramItemBase, bool>(matcher.Matches)))
 			{
 				return false;
 			}
 			IDiagramItem resolved = this.Controller.ExpandSelection(selectedItem);
 			if (resolved is ItemCollection)
 			{
-				this.items = new List<DiagramItemBase>(((ItemCollection)resolved).ReadOnlyCollection_0);
+				this.items = new List<DiagramItemBase>(((ItemCollection)resolved).Items);
 				// The first item stands for the whole set: its displacement is taken as the
 				// displacement of all.
 				this.startPosition = this.items[0].Position;

@@ -224,7 +224,7 @@ namespace App.Diagram
 			if (selection is ItemCollection)
 			{
 				ItemCollection collection = selection as ItemCollection;
-				list = collection.ReadOnlyCollection_0.ToList();
+				list = collection.Items.ToList();
 			}
 			else if (((DiagramModel2)gclass221_0).GInterface6_0 is DiagramItemBase)
 			{
@@ -235,7 +235,7 @@ namespace App.Diagram
 			GroupItem newGroup = new GroupItem
 			{
 				Label = GroupName.Unique(((DocumentEditor)gclass221_0).CurrentBoard),
-				Color_0 = GroupColor.Default()
+				Color = GroupColor.Default()
 			};
 			GroupItem group = newGroup;
 			// Opens the dialog in creation mode; edits are copied onto the group only on OK, so
@@ -251,7 +251,7 @@ namespace App.Diagram
 			{
 				group.Label = groupEditForm.GroupName;
 				group.Title = groupEditForm.GroupComments;
-				group.Color_0 = groupEditForm.GroupColor;
+				group.Color = groupEditForm.GroupColor;
 				((ViewController)gclass221_0).FitGroupToItems(group, position, list);
 			}
 		}
@@ -269,7 +269,7 @@ namespace App.Diagram
 				// Any selection that is not a single node is cast to ItemCollection; a selection
 				// of another type throws here, and a null selection throws when its items are
 				// read.
-				list.AddRange(((ItemCollection)selection).ReadOnlyCollection_0);
+				list.AddRange(((ItemCollection)selection).Items);
 			}
 			// Refuses the selection before any component is built, showing a warning instead.
 			if (!((ViewController)gclass221_0).CanGroup(list))

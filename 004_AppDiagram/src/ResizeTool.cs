@@ -35,9 +35,9 @@ namespace App.Diagram
 				GroupItem candidate = (GroupItem)selectedItem;
 				// Presses inside the inner rectangle are left to other tools; only the band
 				// between the two rectangles starts a resize.
-				if (!candidate.GStruct23_3.Contains(position))
+				if (!candidate.InnerArea.Contains(position))
 				{
-					if (candidate.GStruct23_2.Contains(position))
+					if (candidate.OuterArea.Contains(position))
 					{
 						this.group = candidate;
 						this.startPosition = this.group.Position;
@@ -143,19 +143,19 @@ namespace App.Diagram
 			this.edges = ResizeTool.ResizeEdges.None;
 			// A corner press sets two flags, e.g. above and left of the inner rectangle gives Top
 			// | Left.
-			if (position.Y < this.group.GStruct23_3.Top)
+			if (position.Y < this.group.InnerArea.Top)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Top;
 			}
-			if (position.Y > this.group.GStruct23_3.Bottom)
+			if (position.Y > this.group.InnerArea.Bottom)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Bottom;
 			}
-			if (position.X < this.group.GStruct23_3.Left)
+			if (position.X < this.group.InnerArea.Left)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Left;
 			}
-			if (position.X > this.group.GStruct23_3.Right)
+			if (position.X > this.group.InnerArea.Right)
 			{
 				this.edges |= ResizeTool.ResizeEdges.Right;
 			}

@@ -66,7 +66,7 @@ namespace App.Diagram
 		public override void UpdateBounds(ref RectF viewport, Vector2 position, Vector2 delta, IDiagramItem hitItem)
 		{
 			RectF selection = this.GetWorldRect(position);
-			List<DiagramItemBase> found = this.Model.method_21(selection);
+			List<DiagramItemBase> found = this.Model.EntriesIn(selection);
 			// Two or more hits become a collection, one hit selects that item, none clears the
 			// selection.
 			if (found.Count > 1)

@@ -99,7 +99,7 @@ namespace App.Diagram
 
 		private void DrawGroups()
 		{
-			foreach (GroupItem group in model.ReadOnlyCollection_1)
+			foreach (GroupItem group in model.Markers)
 			{
 				DrawGroup(group);
 			}
@@ -107,7 +107,7 @@ namespace App.Diagram
 
 		private void DrawNodes()
 		{
-			foreach (NodeItem node in model.ReadOnlyCollection_0)
+			foreach (NodeItem node in model.Regions)
 			{
 				DrawNode(node);
 			}
@@ -117,9 +117,9 @@ namespace App.Diagram
 		{
 			LinkRenderer linkRenderer = new LinkRenderer(viewport, settings);
 			ConnectionItem selectedLink = selectedItem as ConnectionItem;
-			foreach (NodeItem item in model.ReadOnlyCollection_0)
+			foreach (NodeItem item in model.Regions)
 			{
-				foreach (int pinId in item.BackwardLinkedNodes.Select((PinModel c) => c.Int32_0))
+				foreach (int pinId in item.BackwardLinkedNodes.Select((PinModel c) => c.Id))
 				{
 					// One link bundle is drawn per linked input pin, from the node the link enters,
 					// so each one is drawn once.
@@ -166,10 +166,10 @@ namespace App.Diagram
 		{
 			foreach (PinModel item in node.ActiveNodes)
 			{
-				bool hasLink = node.FindLinks<int>(item.Int32_0) != null;
-				bool isActive = node.IsMarked2(item.Int32_0);
-				bool isLeft = item.GEnum18_0 == ItemKind.Left;
-				DrawPin(new EndpointModel(node, item.Int32_0), hasLink, isActive, isLeft);
+				bool hasLink = node.FindLinks<int>(item.Id) != null;
+				bool isActive = node.IsMarked2(item.Id);
+				bool isLeft = item.Kind == ItemKind.Left;
+				DrawPin(new EndpointModel(node, item.Id), hasLink, isActive, isLeft);
 			}
 		}
 
@@ -179,7 +179,7 @@ namespace App.Diagram
 			float weight = 0f;
 			// Only endpoints whose flag is set can be highlighted; for the others the weight stays
 			// 0.
-			if (endpoint.GClass65_0.Boolean_1)
+			if (endpoint.Vertex.IsPinned)
 			{
 				TaggedValue highlight = highlights.Find((TaggedValue c) => ((object)endpoint).Equals(c.Value));
 				if (highlight != null)

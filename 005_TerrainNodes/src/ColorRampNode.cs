@@ -39,7 +39,7 @@ namespace TerrainNodes
 			IEnumerable<ConnectorLink> enumerable = Node.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
 			if (enumerable != null)
 			{
-				return enumerable.First().GClass197_0;
+				return enumerable.First().Edge;
 			}
 			return base.GetSettings();
 		}

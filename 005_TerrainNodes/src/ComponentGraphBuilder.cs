@@ -264,9 +264,9 @@ namespace TerrainNodes
 			node.StateSaving += new Action<NodeBase, DataReader>(method_29);
 			// These three steps run in this order on the same GInterface30_0 of the new node. The
 			// first two also read from the model's GInterface30_0 and the node's mapper instance.
-			method_30(node.Binding.GInterface30_0, entryModel.GInterface30_0, node.Instance);
-			method_31(node.Binding.GInterface30_0, entryModel.GInterface30_0, node.Instance);
-			method_32(node.Binding.GInterface30_0);
+			method_30(node.Binding.Graph, entryModel.Graph, node.Instance);
+			method_31(node.Binding.Graph, entryModel.Graph, node.Instance);
+			method_32(node.Binding.Graph);
 			return node;
 		}
 
@@ -328,7 +328,7 @@ namespace TerrainNodes
 			});
 			// Boolean_0 is cleared on every entry and exit model, unlike the parameter models
 			// built through method_33 and the manipulator path, which leave it untouched.
-			model.Boolean_0 = false;
+			model.IsActive = false;
 			return model;
 		}
 

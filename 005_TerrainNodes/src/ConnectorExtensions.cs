@@ -15,7 +15,7 @@ namespace TerrainNodes
         {
             // Casts the raw integer directly, so an unknown value produces an enum value with no
             // name rather than an error.
-            return (NodeAssembly.Data.Nodes.ConnectorId)connector.Int32_0;
+            return (NodeAssembly.Data.Nodes.ConnectorId)connector.Id;
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace TerrainNodes
         /// <returns>The kind of the connector.</returns>
         public static ConnectorKind GetConnectorKind(this ConnectorDefinition connector)
         {
-            return (ConnectorKind)connector.Int32_1;
+            return (ConnectorKind)connector.Channel;
         }
 
         public static bool IsPrimaryKind(this ConnectorDefinition connector)

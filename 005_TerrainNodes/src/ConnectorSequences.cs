@@ -20,9 +20,9 @@ namespace TerrainNodes
 
 		private static IEnumerable<Tuple<int, int>> GetKindIndexPairs(NodeModel model)
 		{
-			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.List_0, (ConnectorDefinition connector) => connector.GEnum18_0 == ConnectorDirection.const_0 || connector.GEnum18_0 == ConnectorDirection.const_2));
+			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.Connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_0 || connector.Kind == ConnectorDirection.const_2));
 			list.Sort(App.Diagram.LayoutComparers.CreateComparer());
-			return System.Linq.Enumerable.Select(list, (ConnectorDefinition connector) => new Tuple<int, int>((int)connector.GEnum18_0, connector.Int32_1));
+			return System.Linq.Enumerable.Select(list, (ConnectorDefinition connector) => new Tuple<int, int>((int)connector.Kind, connector.Channel));
 		}
 	}
 }

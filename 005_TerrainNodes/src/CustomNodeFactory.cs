@@ -177,10 +177,10 @@ namespace TerrainNodes
       // The calls below run in a fixed order: method_30, then the interface connector copy, then
       // method_31 and method_32, all on the new node's GInterface30_0 with the model's as source
       // where one is given.
-      this.method_30(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
-      this.CopyInterfaceConnectors(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0);
-      this.method_31(activatedNode.Binding.GInterface30_0, ((ComponentEntryModel) colorNode).GInterface30_0, activatedNode.Instance);
-      this.method_32(activatedNode.Binding.GInterface30_0);
+      this.method_30(activatedNode.Binding.Graph, ((ComponentEntryModel) colorNode).Graph, activatedNode.Instance);
+      this.CopyInterfaceConnectors(activatedNode.Binding.Graph, ((ComponentEntryModel) colorNode).Graph);
+      this.method_31(activatedNode.Binding.Graph, ((ComponentEntryModel) colorNode).Graph, activatedNode.Instance);
+      this.method_32(activatedNode.Binding.Graph);
       return (GraphNode) activatedNode;
     }
 
@@ -193,7 +193,7 @@ namespace TerrainNodes
       GraphNode targetNode = NodeSequenceExtensions.ToNodesFromReadOnlyList(targetContainer).First<NodeBase>((Func<NodeBase, bool>) (node => node.GInterface61_0 is IGridCell));
       // Only definitions with Boolean_3 set are copied, and each is passed through the
       // ConnectorDefinition constructor rather than shared with the source node.
-      foreach (ConnectorDefinition connector in sourceNode.AllNodes.Where<ConnectorDefinition>((Func<ConnectorDefinition, bool>) (definition => definition.Boolean_3)))
+      foreach (ConnectorDefinition connector in sourceNode.AllNodes.Where<ConnectorDefinition>((Func<ConnectorDefinition, bool>) (definition => definition.IsVisible)))
         targetNode.AddNode(new ConnectorDefinition(connector));
     }
 
@@ -206,7 +206,7 @@ namespace TerrainNodes
       });
       // Entry and exit models get Boolean_0 set to false right after creation; this is the only
       // difference from a plain model built by method_6.
-      nodeModel.Boolean_0 = false;
+      nodeModel.IsActive = false;
       return nodeModel;
     }
 

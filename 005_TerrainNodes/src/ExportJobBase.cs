@@ -128,7 +128,7 @@ namespace TerrainNodes
             {
                 // Uses only the first connector definition of the node; an empty sequence makes
                 // First throw.
-                return (ConnectorId)base.GClass198_0.ForwardNodes.First<ConnectorDefinition>().Int32_0;
+                return (ConnectorId)base.GClass198_0.ForwardNodes.First<ConnectorDefinition>().Id;
             }
         }
         protected NodeBase SourceNode

@@ -16,22 +16,22 @@ namespace TerrainNodes
         /// </summary>
         public static IEnumerable<NodeBase> ToNodesFromReadOnlyList(this GraphContainer container)
         {
-            return container.ReadOnlyCollection_0.Select((node) => (NodeBase)node);
+            return container.Regions.Select((node) => (NodeBase)node);
         }
 
         public static IEnumerable<NodeBase> ToNodesFromEnumerable(this GraphContainer container)
         {
-            return from node in container.IEnumerable_1 select (NodeBase)node;
+            return from node in container.RegionWalk select (NodeBase)node;
         }
 
         public static IEnumerable<NodeBase> ToNodesFromSecondEnumerable(this GraphContainer container)
         {
-            return from node in container.IEnumerable_2 select (NodeBase)node;
+            return from node in container.RegionSnapshot select (NodeBase)node;
         }
 
         public static IEnumerable<NodeBase> ToNodesFromLastReadOnlyList(this GraphContainer container)
         {
-            return container.ReadOnlyCollection_3.Select((node) => (NodeBase)node);
+            return container.DetachedRegions.Select((node) => (NodeBase)node);
         }
 
     }
@@ -43,12 +43,12 @@ namespace TerrainNodes
         /// </summary>
         public static ConnectorId ToConnectorId(this ConnectorLink link)
         {
-            return (ConnectorId)link.Int32_0;
+            return (ConnectorId)link.Index;
         }
 
         public static NodeBase ToNode(this ConnectorLink link)
         {
-            return (NodeBase)link.GClass197_0;
+            return (NodeBase)link.Edge;
         }
 
     }

@@ -142,7 +142,7 @@ namespace TerrainNodes
 				// color map.
 				Func<NodeBase, bool> predicate = (NodeBase node) => System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(node.ForwardNodesKind2, (ConnectorDefinition connector) => ConnectorExtensions.IsFlowKind(connector)), (ConnectorDefinition connector) =>
 				{
-					GridHandle grid = (GridHandle)node.GetValue<int>(connector.Int32_0);
+					GridHandle grid = (GridHandle)node.GetValue<int>(connector.Id);
 					return GridHandle.smethod_0(grid, savedGrid) || (grid.Boolean_0 && GridKinds.smethod_6(grid) && GridHandle.smethod_0(GridOperations.GetGridColorMap(grid), savedGrid));
 				});
 				NodeBase node2 = System.Linq.Enumerable.FirstOrDefault(NodeSequenceExtensions.ToNodesFromSecondEnumerable(this.container), predicate);
@@ -182,11 +182,11 @@ namespace TerrainNodes
 				return;
 			}
 			this.visitedLinks.Add(link);
-			IExportExecution execution = this.editor.GetExecution(link.GClass197_0);
+			IExportExecution execution = this.editor.GetExecution(link.Edge);
 			IGraphNodeOps nodeOps = execution as IGraphNodeOps;
 			if (nodeOps != null)
 			{
-				IEnumerable<ConnectorLink> links = nodeOps.GetOutputLinks((ConnectorId)link.Int32_0);
+				IEnumerable<ConnectorLink> links = nodeOps.GetOutputLinks((ConnectorId)link.Index);
 				if (links != null)
 				{
 					MoreEnumerable.ForEach<ConnectorLink>(links, new Action<ConnectorLink>(this.VisitLink));

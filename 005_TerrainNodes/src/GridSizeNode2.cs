@@ -94,7 +94,7 @@ namespace TerrainNodes
 
         public override IEnumerable<NodeBase> GetNodes(GraphNode node)
         {
-            if (base.GClass198_0.InputLinks.Any(_data => _data.GClass197_0 == node))
+            if (base.GClass198_0.InputLinks.Any(_data => _data.Edge == node))
             {
                 NodeBase[] _ports = base.GetNodes(node).ToArray();
                 // When the base finds no inputs for a node that is wired here, the grid input is

@@ -118,7 +118,7 @@ namespace TerrainNodes
         /// </summary>
         public object GetValue<T>(T key) where T : IConvertible
         {
-            if (base.GetNode<T>(key).GEnum18_0 == ConnectorDirection.Output)
+            if (base.GetNode<T>(key).Kind == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 this.values.TryGetValue(index, out var value);
@@ -128,7 +128,7 @@ namespace TerrainNodes
             if (ConnectorLink.smethod_3(link, null))
             {
                 // Recurses into the source node using the id of the linked output connector.
-                return ConnectorExtensions2.ToNode(link).GetValue<int>(link.GClass65_0.Int32_0);
+                return ConnectorExtensions2.ToNode(link).GetValue<int>(link.Vertex.Id);
             }
             return null;
         }
@@ -200,7 +200,7 @@ namespace TerrainNodes
         public override void AddNode(ConnectorDefinition connector)
         {
             base.AddNode(connector);
-            if (connector.GEnum18_0 == ConnectorDirection.Output)
+            if (connector.Kind == ConnectorDirection.Output)
             {
                 this.InitializeConnectorValue(connector);
             }
@@ -212,7 +212,7 @@ namespace TerrainNodes
         /// </summary>
         public override void RemoveNode<T>(T key)
         {
-            if (base.GetNode<T>(key).GEnum18_0 == ConnectorDirection.Output)
+            if (base.GetNode<T>(key).Kind == ConnectorDirection.Output)
             {
                 int index = key.ToInt32(CultureInfo.CurrentCulture);
                 if (this.values.TryGetValue(index, out var value))
@@ -243,16 +243,16 @@ namespace TerrainNodes
         /// </summary>
         public override void SetNodeLevel(ConnectorDefinition connector, int index)
         {
-            if (connector.GEnum18_0 == ConnectorDirection.Output && this.values.TryGetValue(connector.Int32_0, out var value))
+            if (connector.Kind == ConnectorDirection.Output && this.values.TryGetValue(connector.Id, out var value))
             {
                 if (this.KeepGridsAlive)
                 {
                     this.ReleaseValue(value);
                 }
-                this.values.Remove(connector.Int32_0);
+                this.values.Remove(connector.Id);
             }
             base.SetNodeLevel(connector, index);
-            if (connector.GEnum18_0 == ConnectorDirection.Output)
+            if (connector.Kind == ConnectorDirection.Output)
             {
                 this.InitializeConnectorValue(connector);
             }
@@ -264,15 +264,15 @@ namespace TerrainNodes
         /// </summary>
         public virtual void SwapNodeValues(ConnectorDefinition first, ConnectorDefinition second)
         {
-            int firstId = first.Int32_0;
-            int secondId = second.Int32_0;
+            int firstId = first.Id;
+            int secondId = second.Id;
             bool hasFirst = false;
             bool hasSecond = false;
             object firstValue = null;
             object secondValue = null;
             // Only the first connector's direction is checked; both are treated as outputs or both
             // as inputs.
-            if (first.GEnum18_0 == ConnectorDirection.Output)
+            if (first.Kind == ConnectorDirection.Output)
             {
                 hasFirst = this.values.TryGetValue(firstId, out firstValue);
                 hasSecond = this.values.TryGetValue(secondId, out secondValue);
@@ -284,7 +284,7 @@ namespace TerrainNodes
             // Values still held at the old ids are dropped even when KeepGridsAlive is false.
             this.values.Remove(firstId);
             this.values.Remove(secondId);
-            if (first.GEnum18_0 == ConnectorDirection.Output)
+            if (first.Kind == ConnectorDirection.Output)
             {
                 if (hasSecond)
                 {
@@ -560,7 +560,7 @@ namespace TerrainNodes
             this.State = NodeState.const_0;
             foreach (ConnectorDefinition connector in this.AllNodes)
             {
-                if (connector.GEnum18_0 == ConnectorDirection.Output)
+                if (connector.Kind == ConnectorDirection.Output)
                 {
                     this.InitializeConnectorValue(connector);
                 }
@@ -578,12 +578,12 @@ namespace TerrainNodes
             ConnectorKind kind = ConnectorExtensions.GetConnectorKind(connector);
             if (ConnectorExtensions.IsFlowKind(connector))
             {
-                this.values[connector.Int32_0] = GridNative.GridHandle.GStruct0_0;
+                this.values[connector.Id] = GridNative.GridHandle.GStruct0_0;
                 return;
             }
             if (kind == ConnectorKind.const_2)
             {
-                this.values[connector.Int32_0] = new GridNative.ColorRampResult();
+                this.values[connector.Id] = new GridNative.ColorRampResult();
             }
         }
 
@@ -646,7 +646,7 @@ namespace TerrainNodes
 
         private GridNative.GridHandle GetGrid(ConnectorDefinition connector)
         {
-            return (GridNative.GridHandle)this.GetValue<int>(connector.Int32_0);
+            return (GridNative.GridHandle)this.GetValue<int>(connector.Id);
         }
     }
 }

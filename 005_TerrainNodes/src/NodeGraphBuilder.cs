@@ -148,15 +148,15 @@ namespace TerrainNodes
         {
             // The original's container is read, never changed; the clone gets freshly copied nodes
             // and connections.
-            GraphContainer container = (GraphContainer)original.GInterface30_0;
+            GraphContainer container = (GraphContainer)original.Graph;
             gclass206_0 = new GraphContainer();
-            CopyNodes(container.ReadOnlyCollection_0);
-            CopyNodes(container.ReadOnlyCollection_1);
+            CopyNodes(container.Regions);
+            CopyNodes(container.Markers);
             ReplayConnections();
             // The identifier is kept only when asked; otherwise null is passed in its place.
-            return new ComponentEntryModel(original.GClass186_0, id, original.String_1, original.List_0.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, original.GStruct26_0, keepIdentifier ? new Guid?(original.Guid_0) : null)
+            return new ComponentEntryModel(original.Category, id, original.Name, original.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, original.Position, keepIdentifier ? new Guid?(original.Guid_0) : null)
             {
-                Boolean_0 = original.Boolean_0,
+                IsActive = original.IsActive,
                 Int32_1 = original.Int32_1,
                 String_3 = original.String_3,
                 Color_0 = original.Color_0,
@@ -203,12 +203,12 @@ namespace TerrainNodes
             Dictionary<ConnectorLink, ConnectorId> dictionary2 = MapExitConnectors();
             List<ConnectionCommand> list = new List<ConnectionCommand>();
             list.AddRange(from command in entryLinks
-                          select new ConnectionCommand(command.GClass205_0, new ConnectorLink(componentNode, (int)dictionary[command.GClass205_0])));
+                          select new ConnectionCommand(command.PipeSegment1, new ConnectorLink(componentNode, (int)dictionary[command.PipeSegment1])));
             list.AddRange(from command in exitLinks
-                          select new ConnectionCommand(new ConnectorLink(componentNode, (int)dictionary2[command.GClass205_0]), command.GClass205_1));
+                          select new ConnectionCommand(new ConnectorLink(componentNode, (int)dictionary2[command.PipeSegment1]), command.PipeSegment2));
             // Links are deduplicated by source and target pair, so a link counted from both sides
             // yields one command.
-            return Enumerable.ToList(MoreEnumerable.DistinctBy(list, command => new Tuple<ConnectorLink, ConnectorLink>(command.GClass205_0, command.GClass205_1)));
+            return Enumerable.ToList(MoreEnumerable.DistinctBy(list, command => new Tuple<ConnectorLink, ConnectorLink>(command.PipeSegment1, command.PipeSegment2)));
         }
 
         private void ClearState()
@@ -224,7 +224,7 @@ namespace TerrainNodes
             SortByPosition(inputEntries);
             // Bounds are taken before any proxy node is added, so placing proxies does not widen
             // the area they are placed against.
-            Bounds bounds = gclass206_0.method_14();
+            Bounds bounds = gclass206_0.ComputeBounds();
             int index = 0;
             foreach (ConnectionEntry entry in regularEntries)
             {
@@ -232,22 +232,22 @@ namespace TerrainNodes
                 // they are 12001, 12002 and 12003. MapEntryConnectors must assign the same
                 // numbering.
                 ConnectorId cId = (ConnectorId)(12001 + index);
-                entry.GClass65_0.Int32_0 = (int)cId;
+                entry.GClass65_0.Id = (int)cId;
                 ConnectorKind kind = ResolveEntryKind(entry);
                 NodeModelId id = entryModelIds[kind];
                 ActivatedNode<ExtendedNode> entryNode = (ActivatedNode<ExtendedNode>)gclass211_0.vmethod_3((int)id);
                 entryNode.Position = GetEntryPosition(index, bounds);
                 entryNode.Instance.Connector = cId;
-                entryNode.Label = entry.GClass65_0.String_0;
-                ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.AllNodes).Int32_0);
+                entryNode.Label = entry.GClass65_0.Name;
+                ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.AllNodes).Id);
                 pendingEndpoints[entry.GClass205_0].ForEach(delegate (ConnectorLink target)
                 {
                     // Targets are mapped through copiedNodes, because pendingEndpoints holds links
                     // to the selected nodes, not their copies.
-                    ConnectionCommand command = new ConnectionCommand(entryLink, new ConnectorLink(copiedNodes[target.GClass197_0], target.Int32_0));
-                    command.method_1();
+                    ConnectionCommand command = new ConnectionCommand(entryLink, new ConnectorLink(copiedNodes[target.Edge], target.Index));
+                    command.Connect();
                 });
-                gclass206_0.method_4(entryNode);
+                gclass206_0.AddRegion(entryNode);
                 index++;
             }
             index = 0;
@@ -256,15 +256,15 @@ namespace TerrainNodes
                 // Exit connector ids start at 12401, so up to 400 entries fit before the two
                 // ranges would overlap.
                 ConnectorId cId2 = (ConnectorId)(12401 + index);
-                exitEntry.GClass65_0.Int32_0 = (int)cId2;
+                exitEntry.GClass65_0.Id = (int)cId2;
                 ConnectorKind exitKind = ResolveEntryKind(exitEntry);
                 NodeModelId id2 = exitModelIds[exitKind];
                 ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)gclass211_0.vmethod_3((int)id2);
                 exitNode.Position = GetExitPosition(index, bounds, exitNode.Size.X);
                 exitNode.Instance.Connector = cId2;
-                exitNode.Label = exitEntry.GClass65_0.String_0;
-                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Int32_0), exitEntry.GClass205_1).method_1();
-                gclass206_0.method_4(exitNode);
+                exitNode.Label = exitEntry.GClass65_0.Name;
+                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Id), exitEntry.GClass205_1).Connect();
+                gclass206_0.AddRegion(exitNode);
                 index++;
             }
         }
@@ -277,8 +277,8 @@ namespace TerrainNodes
             {
                 return;
             }
-            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.GClass197_0.Position.X), entries.Min(entry => entry.GClass205_0.GClass197_0.Position.Y));
-            Point2 extent = Point2.Subtract(new Point2(entries.Max(entry => entry.GClass205_0.GClass197_0.Position.X), entries.Max(entry => entry.GClass205_0.GClass197_0.Position.Y)), min);
+            Point2 min = new Point2(entries.Min(entry => entry.GClass205_0.Edge.Position.X), entries.Min(entry => entry.GClass205_0.Edge.Position.Y));
+            Point2 extent = Point2.Subtract(new Point2(entries.Max(entry => entry.GClass205_0.Edge.Position.X), entries.Max(entry => entry.GClass205_0.Edge.Position.Y)), min);
             // Sorts along the axis with the larger spread, so proxies follow the layout of the
             // crossed links: vertical when the sources span at least as far in Y as in X,
             // otherwise horizontal. Ties go to Y.
@@ -286,10 +286,10 @@ namespace TerrainNodes
             {
                 // The comparer truncates the float difference to int, so nodes less than one unit
                 // apart compare equal and their relative order is not guaranteed by List.Sort.
-                entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.Position.Y - second.GClass205_0.GClass197_0.Position.Y));
+                entries.Sort((first, second) => (int)(first.GClass205_0.Edge.Position.Y - second.GClass205_0.Edge.Position.Y));
                 return;
             }
-            entries.Sort((first, second) => (int)(first.GClass205_0.GClass197_0.Position.X - second.GClass205_0.GClass197_0.Position.X));
+            entries.Sort((first, second) => (int)(first.GClass205_0.Edge.Position.X - second.GClass205_0.Edge.Position.X));
         }
 
         private Point2 GetEntryPosition(int index, Bounds bounds)
@@ -346,13 +346,13 @@ namespace TerrainNodes
         {
             foreach (ConnectorDefinition connector in node.NodesWithLinks)
             {
-                ConnectorLink link = new ConnectorLink(node, connector.Int32_0);
+                ConnectorLink link = new ConnectorLink(node, connector.Id);
                 // Only links whose other end lies outside the selection are kept; links between
                 // selected nodes stay inside the component.
-                List<ConnectorLink> externalLinks = (from other in Enumerable.ToList(node.FindLinks<int>(connector.Int32_0))
-                                                     where !innerNodes.Contains(other.GClass197_0)
+                List<ConnectorLink> externalLinks = (from other in Enumerable.ToList(node.FindLinks<int>(connector.Id))
+                                                     where !innerNodes.Contains(other.Edge)
                                                      select other).ToList();
-                if (connector.GEnum18_0 == ConnectorDirection.Output)
+                if (connector.Kind == ConnectorDirection.Output)
                 {
                     foreach (ConnectorLink target in externalLinks)
                     {
@@ -398,14 +398,14 @@ namespace TerrainNodes
             foreach (KeyValuePair<ConnectorLink, List<ConnectorLink>> keyValuePair in pendingEndpoints)
             {
                 ConnectorLink key = keyValuePair.Key;
-                ConnectorDefinition definition = key.GClass65_0;
+                ConnectorDefinition definition = key.Vertex;
                 ConnectorDirection direction = ConnectorDirection.Input;
-                ConnectorKind kind = (ConnectorKind)definition.Int32_1;
+                ConnectorKind kind = (ConnectorKind)definition.Channel;
                 if (kind == ConnectorKind.FloatOrMask)
                 {
                     // A FloatOrMask source is narrowed by its current value: a grid value makes
                     // the proxy a Mask entry, anything else a Float entry.
-                    if (((NodeBase)key.GClass197_0).IsGridValue<int>(definition.Int32_0))
+                    if (((NodeBase)key.Edge).IsGridValue<int>(definition.Id))
                     {
                         kind = ConnectorKind.Mask;
                     }
@@ -416,13 +416,13 @@ namespace TerrainNodes
                 }
                 // Each distinct external source gets one entry, even when it feeds several inner
                 // connectors; the fan-out is kept in pendingEndpoints.
-                AddEntry(new ConnectorDefinition(definition.String_0, 0, direction, (int)kind, default(Point2), ConnectorFlags.None), key, null);
+                AddEntry(new ConnectorDefinition(definition.Name, 0, direction, (int)kind, default(Point2), ConnectorFlags.None), key, null);
             }
             foreach (KeyValuePair<ConnectorLink, List<ConnectorLink>> keyValuePair2 in exitTargets)
             {
                 ConnectorLink key2 = keyValuePair2.Key;
-                ConnectorDefinition definition2 = key2.GClass65_0;
-                AddEntry(new ConnectorDefinition(definition2.String_0, 0, definition2.GEnum18_0, definition2.Int32_1, default(Point2), ConnectorFlags.None), null, key2);
+                ConnectorDefinition definition2 = key2.Vertex;
+                AddEntry(new ConnectorDefinition(definition2.Name, 0, definition2.Kind, definition2.Channel, default(Point2), ConnectorFlags.None), null, key2);
             }
         }
     }

@@ -90,14 +90,14 @@ namespace TerrainNodes
         {
             get
             {
-                return Container.ReadOnlyCollection_0.Where(this.IsOtherNode);
+                return Container.Regions.Where(this.IsOtherNode);
             }
         }
         private GraphContainer Container
         {
             get
             {
-                return (GraphContainer)OwnerNode.Binding.GInterface30_0;
+                return (GraphContainer)OwnerNode.Binding.Graph;
             }
         }
         private bool IsOtherNode(GraphNode node)

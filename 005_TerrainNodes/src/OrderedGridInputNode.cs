@@ -196,16 +196,16 @@ namespace TerrainNodes
 			/// </summary>
 			public int Compare(ConnectorDefinition x, ConnectorDefinition y)
 			{
-				if (x.Int32_0 == this.sourceId)
+				if (x.Id == this.sourceId)
 				{
-					if (y.Int32_0 == this.firstId || (y.Int32_0 == this.secondId))
+					if (y.Id == this.firstId || (y.Id == this.secondId))
 					{
 						return -1;
 					}
 				}
-				if (y.Int32_0 == this.sourceId)
+				if (y.Id == this.sourceId)
 				{
-					if (x.Int32_0 == this.firstId || (x.Int32_0 == this.secondId))
+					if (x.Id == this.firstId || (x.Id == this.secondId))
 					{
 						return 1;
 					}

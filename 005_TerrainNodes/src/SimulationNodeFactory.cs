@@ -94,7 +94,7 @@ namespace TerrainNodes
             // This connector has an empty name. Only connectors with Boolean_0 cleared are built
             // this way here.
             ConnectorDefinition withoutLayers = this.CreateConnector(string.Empty, ConnectorId.OutputTerrainWithoutLayers, ConnectorDirection.Output, ConnectorKind.Terrain);
-            withoutLayers.Boolean_0 = false;
+            withoutLayers.IsActive = false;
             return new List<ConnectorDefinition>
             {
                 this.CreateConnector(ConnectorNames.TheTerrainToErode, ConnectorId.PrimaryInputTerrain, ConnectorDirection.Input, ConnectorKind.Terrain),
@@ -116,11 +116,11 @@ namespace TerrainNodes
         private List<ConnectorDefinition> CreateFlowSimulationConnectors()
         {
             ConnectorDefinition outputTerrain = this.CreateConnector(ConnectorNames.OutputTerrain, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain);
-            outputTerrain.Boolean_0 = false;
+            outputTerrain.IsActive = false;
             // Every OutputTerrainUpToWater connector in this factory is unnamed and has Boolean_0
             // cleared.
             ConnectorDefinition upToWater = this.CreateConnector(string.Empty, ConnectorId.OutputTerrainUpToWater, ConnectorDirection.Output, ConnectorKind.Terrain);
-            upToWater.Boolean_0 = false;
+            upToWater.IsActive = false;
             return new List<ConnectorDefinition>
             {
                 this.CreateConnector(ConnectorNames.FirstInputTerrain, ConnectorId.PrimaryInputTerrain, ConnectorDirection.Input, ConnectorKind.Terrain),
@@ -142,9 +142,9 @@ namespace TerrainNodes
         private List<ConnectorDefinition> CreateHydraulicErosionConnectors()
         {
             ConnectorDefinition withoutLayers = this.CreateConnector(string.Empty, ConnectorId.OutputTerrainWithoutLayers, ConnectorDirection.Output, ConnectorKind.Terrain);
-            withoutLayers.Boolean_0 = false;
+            withoutLayers.IsActive = false;
             ConnectorDefinition upToWater = this.CreateConnector(string.Empty, ConnectorId.OutputTerrainUpToWater, ConnectorDirection.Output, ConnectorKind.Terrain);
-            upToWater.Boolean_0 = false;
+            upToWater.IsActive = false;
             return new List<ConnectorDefinition>
             {
                 this.CreateConnector(ConnectorNames.TheTerrainToErode, ConnectorId.PrimaryInputTerrain, ConnectorDirection.Input, ConnectorKind.Terrain),
@@ -188,7 +188,7 @@ namespace TerrainNodes
         private List<ConnectorDefinition> CreateSedimentSmoothingConnectors()
         {
             ConnectorDefinition upToWater = this.CreateConnector(string.Empty, ConnectorId.OutputTerrainUpToWater, ConnectorDirection.Output, ConnectorKind.Terrain);
-            upToWater.Boolean_0 = false;
+            upToWater.IsActive = false;
             return new List<ConnectorDefinition>
             {
                 this.CreateConnector(ConnectorNames.TheTerrainToErode, ConnectorId.PrimaryInputTerrain, ConnectorDirection.Input, ConnectorKind.Terrain),

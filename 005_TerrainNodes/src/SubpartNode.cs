@@ -37,7 +37,7 @@ namespace TerrainNodes
         {
             // Only inputs that are both linked and carry a grid value are checked; an empty set
             // passes All, so the accurate subpart is then returned.
-            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.ContainsLinks(connector.Int32_0) && this.GClass198_0.IsGridValue(connector.Int32_0));
+            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.ContainsLinks(connector.Id) && this.GClass198_0.IsGridValue(connector.Id));
             GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
             // If every input can supply the accurate subpart it is kept; otherwise it is deleted
             // here so it is not leaked and the caller gets the original subpart back.
@@ -91,7 +91,7 @@ namespace TerrainNodes
         /// <summary>
         /// While the node is disabled, only connectors whose direction equals the enum default are kept.
         /// </summary>
-        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).IsEnabled ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.GEnum18_0 == default(ConnectorDirection));
+        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).IsEnabled ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.Kind == default(ConnectorDirection));
 
         /// <summary>
         /// False for connectors listed in ConnectorList and when there is no flow connector;
@@ -211,9 +211,9 @@ namespace TerrainNodes
                                                                                           .Select(connector => (System.Nullable<NodeAssembly.Data.Nodes.ConnectorId>)ConnectorExtensions.GetConnectorId(connector))
                                                                                           .FirstOrDefault();
 
-        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.ContainsLinks(connector.Int32_0);
+        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.ContainsLinks(connector.Id);
 
-        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.FindFirstLink(connector.Int32_0);
+        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.FindFirstLink(connector.Id);
 
         private readonly ColorRampEntry defaultColor = new ColorRampEntry(1f, 1f, 1f);
     }

@@ -42,20 +42,20 @@ namespace TerrainNodes
         /// </summary>
         public ColorNode CopyNode(ColorNode source, int id, bool keepIdentifier)
         {
-            GraphContainer sourceGraph = (GraphContainer)source.GInterface30_0;
+            GraphContainer sourceGraph = (GraphContainer)source.Graph;
             // CopyNodes and ReplayConnections work on this field, so it must be a fresh container
             // before they run, or the copy would land in the previous result.
             gclass206_0 = new GraphContainer();
-            CopyNodes(sourceGraph.ReadOnlyCollection_0);
-            CopyNodes(sourceGraph.ReadOnlyCollection_1);
+            CopyNodes(sourceGraph.Regions);
+            CopyNodes(sourceGraph.Markers);
             // Connections are replayed only after both node collections are copied, because each
             // link needs both of its ends to exist in the new graph.
             ReplayConnections();
             // With keepIdentifier false the copy gets a null Guid instead of the source's, so the
             // two nodes do not share an identifier.
-            return new ColorNode(source.GClass186_0, id, source.String_1, source.List_0.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, source.GStruct26_0, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
+            return new ColorNode(source.Category, id, source.Name, source.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, source.Position, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
             {
-                Boolean_0 = source.Boolean_0,
+                IsActive = source.IsActive,
                 Int32_1 = source.Int32_1,
                 String_3 = source.String_3,
                 Color_0 = source.Color_0,
@@ -149,12 +149,12 @@ namespace TerrainNodes
             // The header and size depend on the connectors just added, so the layout is arranged
             // only after all of them are in place.
             layout.Arrange(processor.AllNodes);
-            processor.GClass185_0 = new NodeHeader(processor.Source.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
+            processor.GClass185_0 = new NodeHeader(processor.Source.Name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
             processor.Size = layout.GStruct26_1;
-            new ConnectionCommand(new ConnectorLink(input, 2001), new ConnectorLink(processor, 9001)).method_1();
-            new ConnectionCommand(new ConnectorLink(strength, 8011), new ConnectorLink(processor, 9002)).method_1();
-            new ConnectionCommand(new ConnectorLink(output, 1001), new ConnectorLink(processor, 9101)).method_1();
-            graph.method_7(new GraphNode[] { input, strength, processor, output });
+            new ConnectionCommand(new ConnectorLink(input, 2001), new ConnectorLink(processor, 9001)).Connect();
+            new ConnectionCommand(new ConnectorLink(strength, 8011), new ConnectorLink(processor, 9002)).Connect();
+            new ConnectionCommand(new ConnectorLink(output, 1001), new ConnectorLink(processor, 9101)).Connect();
+            graph.AddRegions(new GraphNode[] { input, strength, processor, output });
             return graph;
         }
 
@@ -180,13 +180,13 @@ namespace TerrainNodes
             generator.AddNode(new ConnectorDefinition("B", 9102, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
             ConnectorLayout layout = new ConnectorLayout();
             layout.Arrange(generator.AllNodes);
-            generator.GClass185_0 = new NodeHeader(generator.Source.String_0, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
+            generator.GClass185_0 = new NodeHeader(generator.Source.Name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
             generator.Size = layout.GStruct26_1;
             // Each output node is linked through its own 8001 to a different generator connector,
             // 9101 for A and 9102 for B.
-            new ConnectionCommand(new ConnectorLink(outputA, 8001), new ConnectorLink(generator, 9101)).method_1();
-            new ConnectionCommand(new ConnectorLink(outputB, 8001), new ConnectorLink(generator, 9102)).method_1();
-            graph.method_7(new GraphNode[] { generator, outputA, outputB });
+            new ConnectionCommand(new ConnectorLink(outputA, 8001), new ConnectorLink(generator, 9101)).Connect();
+            new ConnectionCommand(new ConnectorLink(outputB, 8001), new ConnectorLink(generator, 9102)).Connect();
+            graph.AddRegions(new GraphNode[] { generator, outputA, outputB });
             return graph;
         }
 

@@ -15,8 +15,6 @@ namespace App.Diagram
 
 		public IGraph Graph { get; }
 
-		public IGraph GInterface30_0 => Graph;
-
 		public IGraph Content => Graph;
 
 		public IGraph Container => Graph;

@@ -21,7 +21,7 @@ namespace App.Diagram
 			yield return this.board;
 			foreach (WorldState region in this.board.Regions.Where(region => region.Binding != null))
 			{
-				foreach (Board nested in new BoardEnumerable((Board)region.Binding.GInterface30_0))
+				foreach (Board nested in new BoardEnumerable((Board)region.Binding.Graph))
 				{
 					yield return nested;
 				}
@@ -70,7 +70,7 @@ namespace App.Diagram
 				yield break;
 			}
 			yield return (NodeModel)node.Source;
-			foreach (WorldState region in ((Board)node.Binding.GInterface30_0).Regions)
+			foreach (WorldState region in ((Board)node.Binding.Graph).Regions)
 			{
 				foreach (NodeModel model in GetNodeModels(region))
 				{

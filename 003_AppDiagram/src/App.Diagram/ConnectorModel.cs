@@ -69,32 +69,16 @@ namespace App.Diagram
 		/// </summary>
 		public bool IsPersisted => IsVisible;
 
-		public bool Boolean_3 => IsVisible;
-
-		public int Int32_0 { get => Id; set => Id = value; }
-
-		public int Int32_1 => Channel;
-
-		public string String_0 => Name;
-
-		public ElementKind GEnum18_0 => Kind;
-
 		public Point2 Offset => Position;
-
-		public bool Boolean_0 { get => IsActive; set => IsActive = value; }
 
 		public bool IsEnabled => IsActive;
 
 		/// <summary>
 		/// Whether wires can be dragged from and to it.
 		/// </summary>
-		public bool Boolean_1 => IsPinned;
-
 		public bool IsInteractive => IsPinned;
 
 		public string Description => Name;
-
-		public Point2 GStruct26_0 { get => Position; set => Position = value; }
 
 		/// <summary>
 		/// The side it sits on: as the node's layout sets it, else by kind (inputs left, parameter

@@ -16,7 +16,7 @@ namespace App.Diagram
 			this.node = node;
 		}
 
-		public override string Description => string.Format(Messages.CopyNode, this.node.Source.String_0);
+		public override string Description => string.Format(Messages.CopyNode, this.node.Source.Name);
 	}
 
 	/// <summary>

@@ -22,15 +22,9 @@ namespace App.Diagram
 
 		public string Name { get; set; }
 
-		public string String_0 { get => Name; set => Name = value; }
-
 		public Point2 Position { get; set; }
 
-		public Point2 GStruct26_0 { get => Position; set => Position = value; }
-
 		public List<ConnectorModel> Connectors { get; }
-
-		public List<ConnectorModel> List_0 => Connectors;
 
 		public bool IsActive { get; set; } = true;
 

@@ -32,8 +32,6 @@ namespace App.Diagram
 
 		public Link Category { get; }
 
-		public Link GClass186_0 => Category;
-
 		public int Id => Int32_0;
 
 		public int TypeId => Int32_0;
@@ -43,11 +41,6 @@ namespace App.Diagram
 		public Guid UniqueId => Guid_0;
 
 		public IGraph InnerGraph => Graph;
-
-		/// <summary>
-		/// Whether nodes of this type can be enabled and disabled.
-		/// </summary>
-		public bool Boolean_0 { get => IsActive; set => IsActive = value; }
 
 		/// <summary>
 		/// The node type whose name a node's tooltip shows.
@@ -60,13 +53,9 @@ namespace App.Diagram
 
 		public IGraph Port => Graph;
 
-		public IGraph GInterface30_0 => Graph;
-
 		public Guid Guid_0 { get; set; }
 
 		public Guid Identifier => Guid_0;
-
-		public string String_1 { get => Name; set => Name = value; }
 
 		public string String_2 { get; set; }
 
@@ -80,8 +69,6 @@ namespace App.Diagram
 		public bool Boolean_1 { get; set; }
 
 		public bool Boolean_2 { get; set; }
-
-		public bool Boolean_3 { get => IsVisible; set => IsVisible = value; }
 
 		public bool SourceIsVisible => IsVisible;
 

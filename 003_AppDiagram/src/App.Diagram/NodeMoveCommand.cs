@@ -41,7 +41,7 @@ namespace App.Diagram
 			this.MoveTo(this.from);
 		}
 
-		public string Description => string.Format(Messages.MoveNode, this.node.Source.String_0);
+		public string Description => string.Format(Messages.MoveNode, this.node.Source.Name);
 
 		private void MoveTo(Point2 position)
 		{

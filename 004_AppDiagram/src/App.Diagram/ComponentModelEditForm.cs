@@ -35,7 +35,7 @@ namespace App.Diagram
 		public ComponentModelEditForm(NodeModel component, GEnum31 mode, IEnumerable<Link> categories, int categoryId, List<Color> palette, bool allowRevert)
 		{
 			this.component = component;
-			Text = mode == GEnum31.const_0 ? CursorResources.ComponentCreation : component.String_1;
+			Text = mode == GEnum31.const_0 ? CursorResources.ComponentCreation : component.Name;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterParent;
 			MinimizeBox = MaximizeBox = false;
@@ -70,7 +70,7 @@ namespace App.Diagram
 
 		private void ShowValues(int categoryId)
 		{
-			nameBox.Text = component.String_1;
+			nameBox.Text = component.Name;
 			categoryBox.SelectedItem = categoryBox.Items.Cast<Link>().FirstOrDefault(category => category.Id == categoryId);
 			ShowColor(component.Color_0);
 		}
@@ -83,7 +83,7 @@ namespace App.Diagram
 
 		private void StoreValues()
 		{
-			component.String_1 = nameBox.Text;
+			component.Name = nameBox.Text;
 			// Its nodes' header shows the name too.
 			component.GClass185_0.String_0 = nameBox.Text;
 			if (categoryBox.SelectedItem is Link category)

@@ -9,11 +9,6 @@ namespace App.Diagram
 	/// </summary>
 	public partial class Board
 	{
-		public ReadOnlyCollection<WorldState> ReadOnlyCollection_3 => DetachedRegions;
-
-		public IEnumerable<WorldState> IEnumerable_1 => RegionWalk;
-
-		public IEnumerable<WorldState> IEnumerable_2 => RegionSnapshot;
 
 		public IEnumerable<Board> Graphs => NestedBoards;
 
@@ -34,13 +29,7 @@ namespace App.Diagram
 
 		public void Add(Shape item) => AddEntry(item);
 
-		public void method_4(WorldState node) => AddRegion(node);
-
-		public void method_7(IEnumerable<WorldState> nodes) => AddRegions(nodes);
-
 		public void AddNodes(IEnumerable<WorldState> nodes) => AddRegions(nodes);
-
-		public Bounds method_14() => ComputeBounds();
 
 		public void AddEntry(NodeModel model) => AddChildBoard(model);
 

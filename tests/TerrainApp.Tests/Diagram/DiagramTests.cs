@@ -219,10 +219,10 @@ namespace TerrainApp.Tests.Diagram
 			factory.Add(ComponentEntry(model));
 			executor.Execute(new CreateComponentNode(board, model));
 			NodeStyleEdit.NodeStyleSnapshot old = new NodeStyleEdit.NodeStyleSnapshot(model);
-			model.String_1 = "Dunes";
+			model.Name = "Dunes";
 			executor.Execute(new NodeStyleEdit(model, old, new NodeStyleEdit.NodeStyleSnapshot(model)));
 			executor.Undo();
-			Assert.Equal("Hills", model.String_1);
+			Assert.Equal("Hills", model.Name);
 			executor.Redo();
 			WorldState a = Add(0, 0), b = Add(200, 0), c = Add(400, 0);
 			executor.Execute(new CreateLinksCommand(new[] { Wire(a, b), Wire(b, c) }));
@@ -236,7 +236,7 @@ namespace TerrainApp.Tests.Diagram
 			executor.Undo();
 			Assert.Equal(new[] { model }, board.ChildBoards);
 			Assert.Equal(new[] { a, c, instance }, board.Regions);
-			Assert.Equal("Dunes", model.String_1);
+			Assert.Equal("Dunes", model.Name);
 			factory.RemoveById(40);
 		}
 
