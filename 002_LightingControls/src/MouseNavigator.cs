@@ -295,7 +295,7 @@ namespace LightingControls
 				{
 					this.inertiaDragMode = this.dragMode;
 					this.inertiaControl = control;
-					this.inertiaTimer.method_0();
+					this.inertiaTimer.StartTimer();
 				}
 				this.dragMode = MouseNavigator.DragMode.None;
 				Cursor.Current = Cursors.Default;

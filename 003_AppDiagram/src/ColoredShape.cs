@@ -30,7 +30,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new Bounds(Point2.Subtract(this.Position, DiagramSettings.gstruct26_3), Point2.Add(this.Size, Point2.Multiply(DiagramSettings.gstruct26_3, 2f)));
+				return new Bounds(Point2.Subtract(this.Position, DiagramSettings.DefaultPadding), Point2.Add(this.Size, Point2.Multiply(DiagramSettings.DefaultPadding, 2f)));
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace App.Diagram
 		{
 			get
 			{
-				return new Bounds(Point2.Add(this.Position, DiagramSettings.gstruct26_3), Point2.Subtract(this.Size, Point2.Multiply(DiagramSettings.gstruct26_3, 2f)));
+				return new Bounds(Point2.Add(this.Position, DiagramSettings.DefaultPadding), Point2.Subtract(this.Size, Point2.Multiply(DiagramSettings.DefaultPadding, 2f)));
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace App.Diagram
 		/// The header bar along the top, inset by the margin and as tall as the default spacing, as
 		/// the canvas draws it; dragging it moves the group.
 		/// </summary>
-		public Bounds HeaderArea => new Bounds(Point2.Add(this.Position, DiagramSettings.gstruct26_2), new Point2(this.Size.X - 2f * DiagramSettings.gstruct26_2.X, DiagramSettings.float_1));
+		public Bounds HeaderArea => new Bounds(Point2.Add(this.Position, DiagramSettings.DefaultMargin), new Point2(this.Size.X - 2f * DiagramSettings.DefaultMargin.X, DiagramSettings.DefaultSpacingY));
 
 		public Bounds HeaderBounds => this.HeaderArea;
 
@@ -60,7 +60,7 @@ namespace App.Diagram
 
 		public ColoredShape()
 		{
-			this.Size = DiagramSettings.gstruct26_0;
+			this.Size = DiagramSettings.DefaultNodeSize;
 			// Texts start empty rather than null, so writing a new shape has strings to store.
 			base.Label = "";
 			base.Title = "";
@@ -72,26 +72,26 @@ namespace App.Diagram
 		/// </summary>
 		public void WriteTo(DataWriter writer)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3001))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3001))
 			{
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3002))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3002))
 				{
 					writer.WritePoint(base.Position);
 				}
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3003))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3003))
 				{
 					writer.WritePoint(base.Size);
 				}
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3004))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3004))
 				{
 					writer.WriteString(base.Label);
 					writer.WriteString(base.Title);
 				}
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3005))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3005))
 				{
 					writer.WriteColor(this.Color);
 				}
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code3006))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code3006))
 				{
 					// Visibility is stored inverted, as a hidden flag.
 					bool hidden = !base.IsVisible;
@@ -102,26 +102,26 @@ namespace App.Diagram
 
 		public void ReadFrom(DataReader reader)
 		{
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3001))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3001))
 			{
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3002))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3002))
 				{
 					base.Position = reader.ReadPoint();
 				}
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3003))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3003))
 				{
 					base.Size = reader.ReadPoint();
 				}
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3004))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3004))
 				{
 					base.Label = reader.ReadString();
 					base.Title = reader.ReadString();
 				}
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3005))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3005))
 				{
 					this.Color = reader.ReadColor();
 				}
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code3006))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code3006))
 				{
 					// Undoes the inversion made when writing.
 					base.IsVisible = !reader.ReadBoolean();

@@ -16,7 +16,7 @@ namespace App.Diagram
 		{
 			Board board = new Board();
 			reader.Register<Channel>(board, Channel.Alpha);
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1001))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code1001))
 			{
 				ReadChildBoards(reader, factory, board, createNode, createEntry);
 				ReadRegions(reader, factory, board);
@@ -31,7 +31,7 @@ namespace App.Diagram
 		public void Attach(Board board, DataWriter writer)
 		{
 			writer.Register<Channel>(board, Channel.Alpha);
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1001))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1001))
 			{
 				List<NodeModel> list = CollectChildNodes(board);
 				// Child nodes are topologically sorted so that, on load, each one is added to the
@@ -49,7 +49,7 @@ namespace App.Diagram
 				});
 				WriteRegions(list2, writer);
 				List<ColoredShape> list3 = new List<ColoredShape>(board.Markers);
-				list3.Sort((ColoredShape first, ColoredShape second) => Ordering.smethod_0(first.Position, second.Position));
+				list3.Sort((ColoredShape first, ColoredShape second) => Ordering.Compare(first.Position, second.Position));
 				WriteMarkers(list3, writer);
 			}
 		}
@@ -57,7 +57,7 @@ namespace App.Diagram
 		public static List<WorldState> SortPorts(IEnumerable<WorldState> regions)
 		{
 			List<WorldState> list = new List<WorldState>(regions);
-			list.Sort((WorldState first, WorldState second) => Ordering.smethod_0(first.Position, second.Position));
+			list.Sort((WorldState first, WorldState second) => Ordering.Compare(first.Position, second.Position));
 			return list;
 		}
 
@@ -76,7 +76,7 @@ namespace App.Diagram
 				int num = reader.ReadInt32();
 				reader.ExitSection<ErrorCode>(ErrorCode.Code4001);
 				NodeSerializer serializer = new NodeSerializer();
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code4002))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code4002))
 				{
 					for (int i = 0; i < num; i++)
 					{
@@ -95,11 +95,11 @@ namespace App.Diagram
 		private void ReadRegions(DataReader reader, NodeFactory factory, Board board)
 		{
 			int num;
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1002))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code1002))
 			{
 				num = reader.ReadInt32();
 			}
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1003))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code1003))
 			{
 				// Every region id is read before any region body, since link data in a body can
 				// refer to regions that come later.
@@ -118,7 +118,7 @@ namespace App.Diagram
 					reader.Register<Channel>(region, Channel.Beta);
 				}
 			}
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1004))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code1004))
 			{
 				foreach (WorldState region in board.Regions)
 				{
@@ -141,7 +141,7 @@ namespace App.Diagram
 					ColoredShape item = new ColoredShape();
 					board.AddMarker(item);
 				}
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code1007))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code1007))
 				{
 					foreach (ColoredShape marker in board.Markers)
 					{
@@ -156,12 +156,12 @@ namespace App.Diagram
 			bool flag = nodes.Count == 0;
 			if (!flag)
 			{
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code4001))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code4001))
 				{
 					writer.WriteInt32(nodes.Count);
 				}
 				NodeSerializer serializer = new NodeSerializer();
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code4002))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code4002))
 				{
 					foreach (NodeModel node in nodes)
 					{
@@ -173,18 +173,18 @@ namespace App.Diagram
 
 		private void WriteRegions(List<WorldState> regions, DataWriter writer)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1002))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1002))
 			{
 				writer.WriteInt32(regions.Count);
 			}
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1003))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1003))
 			{
 				foreach (WorldState region in regions)
 				{
 					writer.WriteInt32(region.Source.Int32_0);
 				}
 			}
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1004))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1004))
 			{
 				foreach (WorldState region in regions)
 				{
@@ -195,11 +195,11 @@ namespace App.Diagram
 
 		private void WriteMarkers(List<ColoredShape> markers, DataWriter writer)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1006))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1006))
 			{
 				writer.WriteInt32(markers.Count);
 			}
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code1007))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code1007))
 			{
 				foreach (ColoredShape marker in markers)
 				{

@@ -19,18 +19,6 @@ namespace App.Diagram {
 
         public static readonly float DefaultBorderWidth = 2f;
 
-        public static Point2 gstruct26_0 => DefaultNodeSize;
-
-        public static Point2 gstruct26_2 => DefaultMargin;
-
-        public static Point2 gstruct26_3 => DefaultPadding;
-
-        public static float float_0 => DefaultSpacingX;
-
-        public static float float_1 => DefaultSpacingY;
-
-        public static float float_2 => DefaultBorderWidth;
-
         public static Point2 GroupPadding => DefaultPadding;
     }
 }

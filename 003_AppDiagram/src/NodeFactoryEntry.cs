@@ -24,10 +24,6 @@ namespace App.Diagram
 			private set;
 		}
 
-		public NodeBase GClass187_0 => Node;
-
-		public GDelegate13 GDelegate13_0 => PortCloner;
-
 		public GDelegate13 PortCloner
 		{
 			get;

@@ -18,61 +18,61 @@ namespace App.Diagram
 		/// </summary>
 		public void WriteNode(NodeModel node, DataWriter writer, IBuilder builder, bool writeId = true)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10001))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10001))
 			{
 
 				bool flag = writeId;
 				if (flag)
 				{
-					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10002))
+					using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10002))
 					{
 						writer.WriteInt32(node.Int32_0);
 					}
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10003))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10003))
 				{
 					writer.WriteString(node.Name);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10004))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10004))
 				{
 					writer.WritePoint(node.Position);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10005))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10005))
 				{
 					writer.WriteColor(node.Color_0);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10006))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10006))
 				{
 					WriteConnectors(node.Connectors, writer);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10007))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10007))
 				{
 					writer.WriteString(node.String_2);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10011))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10011))
 				{
 					writer.WriteInt32(node.Int32_1);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10012))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10012))
 				{
 					writer.WriteString(node.String_3);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10008))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10008))
 				{
 					// The nested board is written through the builder so it comes out with the
 					// same recursive layout that ReadGraph expects.
 					builder.Attach((Board)node.Graph, writer);
 				}
 
-				using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10013))
+				using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10013))
 				{
 					writer.WriteGuid(node.Guid_0);
 				}
@@ -81,7 +81,7 @@ namespace App.Diagram
 				// leading true, which the reader passes on as isCustomNodeModel.
 				if (node is Graph.ColorNode)
 				{
-					using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10014))
+					using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10014))
 					{
 						writer.WriteBoolean(true);
 						writer.WriteBoolean(node.Boolean_1);
@@ -105,54 +105,54 @@ namespace App.Diagram
 			Guid guid = Guid.Empty;
 			bool flag = false;
 			bool flag2 = false;
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10001))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10001))
 			{
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10002))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10002))
 				{
 					id = reader.ReadInt32();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10003))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10003))
 				{
 					name = reader.ReadString();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10004))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10004))
 				{
 					size = reader.ReadPoint();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10005))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10005))
 				{
 					color = reader.ReadColor();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10006))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10006))
 				{
 					list = ReadConnectors(reader);
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10007))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10007))
 				{
 					text = reader.ReadString();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10011))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10011))
 				{
 					number = reader.ReadInt32();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10012))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10012))
 				{
 					text2 = reader.ReadString();
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10008))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10008))
 				{
 					graph = ReadGraph(reader, factory, builder);
 				}
 
-				using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10013))
+				using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10013))
 				{
 					guid = reader.ReadGuid();
 				}
@@ -184,7 +184,7 @@ namespace App.Diagram
 
 		private void WriteConnectors(List<ConnectorModel> connectors, DataWriter writer)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10009))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10009))
 			{
 				writer.WriteInt32(connectors.Count);
 			}
@@ -200,7 +200,7 @@ namespace App.Diagram
 
 		private void WriteConnector(ConnectorModel connector, DataWriter writer)
 		{
-			using (Scope.smethod_0<ErrorCode>(writer, ErrorCode.Code10010))
+			using (Scope.BeginWrite<ErrorCode>(writer, ErrorCode.Code10010))
 			{
 				connector.imethod_1(writer);
 			}
@@ -209,7 +209,7 @@ namespace App.Diagram
 		private List<ConnectorModel> ReadConnectors(DataReader reader)
 		{
 			int capacity;
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10009))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10009))
 			{
 				capacity = reader.ReadInt32();
 			}
@@ -226,7 +226,7 @@ namespace App.Diagram
 		private ConnectorModel ReadConnector(DataReader reader)
 		{
 			ConnectorModel connector = new ConnectorModel(null, 0, ElementKind.const_2, 0, default(Point2), Toggle.Off);
-			using (Scope.smethod_1<ErrorCode>(reader, ErrorCode.Code10010))
+			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10010))
 			{
 				connector.imethod_0(reader);
 			}

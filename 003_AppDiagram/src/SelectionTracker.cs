@@ -224,8 +224,6 @@ namespace App.Diagram
 
 		public ns1.ISelection SelectedItem { get => Selection; set => Selection = value; }
 
-		public ns1.ISelection GInterface6_0 { get => Selection; set => Selection = value; }
-
 		public List<WorldState> SelectedLeaves
 		{
 			get

@@ -208,7 +208,7 @@ namespace App.Diagram
 		public static Vector2 GetItemPosition(this EndpointModel model, Viewport viewport)
 		{
 			NodeItem node = model.Edge;
-			RectF screenRect = viewport.method_13(((DiagramItemBase)node).Area);
+			RectF screenRect = viewport.TransformRect(((DiagramItemBase)node).Area);
 			Vector2 result = Vector2.Add(screenRect.Position, Vector2.Scale(screenRect.Size, model.Vertex.Position));
 			return result;
 		}
@@ -592,8 +592,8 @@ namespace App.Diagram
 		private void DrawLabels(ElementVisual visual)
 		{
 			RectF area = Bounds;
-			Vector2 bottomTrim = Viewport.method_11(new Vector2(0f, Settings.MaxNodeHeight));
-			Vector2 topTrim = Viewport.method_11(new Vector2(0f, Settings.PinRadius));
+			Vector2 bottomTrim = Viewport.TransformVector(new Vector2(0f, Settings.MaxNodeHeight));
+			Vector2 topTrim = Viewport.TransformVector(new Vector2(0f, Settings.PinRadius));
 			// Trims fixed world heights, converted to screen units, from the bottom and the top of
 			// the bounds to get the label area.
 			RectF trimmed = area.CutOff(null, bottomTrim.Y, RectF.Anchor.Bottom);

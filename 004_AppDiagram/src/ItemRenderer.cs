@@ -215,9 +215,9 @@ namespace App.Diagram
             // The header is inset from the top-left by the margin, and its width loses that margin
             // on both sides. For example, with width 200, margin 4 and scale 1, the header is 192
             // wide.
-            Vector2 origin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
+            Vector2 origin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.DefaultMargin));
 
-            Vector2 size = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.X * 2f), Scale(ModelConstants.float_1));
+            Vector2 size = new Vector2(Bounds.Width - Scale(ModelConstants.DefaultMargin.X * 2f), Scale(ModelConstants.DefaultSpacingY));
 
             Color startColor = Color.FromArgb(Settings.SelectionAlpha, Settings.SelectionFillColor);
             Color endColor = Color.FromArgb(Settings.TextPadding, Settings.SelectionOutlineColor);
@@ -240,10 +240,10 @@ namespace App.Diagram
             float width = Scale(Settings.ContextMenuBorderWidth);
 
             Pen pen = new Pen(color, width);
-            Vector2 outerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.X, 0f)));
-            Vector2 outerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Y)));
-            Vector2 innerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.gstruct26_0.X / 1.4f, 0f)));
-            Vector2 innerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.gstruct26_0.Y / 1.4f)));
+            Vector2 outerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.DefaultMargin.X, 0f)));
+            Vector2 outerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.DefaultMargin.Y)));
+            Vector2 innerStart = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(Settings.DefaultMargin.X / 1.4f, 0f)));
+            Vector2 innerEnd = Vector2.Subtract(Bounds.BottomRight, ScaleVector(new Vector2(0f, Settings.DefaultMargin.Y / 1.4f)));
             Canvas.DrawLine(pen, outerStart.ToPoint(), outerEnd.ToPoint());
             Canvas.DrawLine(pen, innerStart.ToPoint(), innerEnd.ToPoint());
         }
@@ -256,19 +256,19 @@ namespace App.Diagram
             if (Group.IsMarked)
             {
                 float scaled = Scale(Settings.MaxScale);
-                float width = Math.Max(scaled, ModelConstants.float_2);
+                float width = Math.Max(scaled, ModelConstants.DefaultBorderWidth);
                 result = new Pen(Settings.CursorColor, width);
             }
             else if (!Group.IsVisible)
             {
                 float scaled = Scale(Settings.ScaleStep);
-                float width = Math.Max(scaled, ModelConstants.float_2);
+                float width = Math.Max(scaled, ModelConstants.DefaultBorderWidth);
                 result = new Pen(Settings.CursorFillColor, width);
             }
             else
             {
                 float scaled = Scale(Settings.MinScale);
-                float width = Math.Max(scaled, ModelConstants.float_2);
+                float width = Math.Max(scaled, ModelConstants.DefaultBorderWidth);
                 Color color = Color.FromArgb((int)Settings.CursorAlpha, Settings.CursorOutlineColor);
                 result = new Pen(color, width);
             }
@@ -308,7 +308,7 @@ namespace App.Diagram
         private RectF GetTitleRect()
         {
             float factor = ScaleFont(1f);
-            Vector2 size = new Vector2(Bounds.Width, ModelConstants.float_0 * factor);
+            Vector2 size = new Vector2(Bounds.Width, ModelConstants.DefaultSpacingX * factor);
 
             Vector2 location = new Vector2(Bounds.Left, Bounds.Top - size.Y);
 
@@ -318,9 +318,9 @@ namespace App.Diagram
 
         private RectF GetDescriptionRect()
         {
-            Vector2 headerOrigin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.gstruct26_2));
-            Vector2 headerSize = new Vector2(Bounds.Width - Scale(ModelConstants.gstruct26_2.X * 2f), Scale(ModelConstants.float_1));
-            Vector2 margin = ScaleVector(ModelConstants.gstruct26_2);
+            Vector2 headerOrigin = Vector2.Add(Bounds.Position, ScaleVector(ModelConstants.DefaultMargin));
+            Vector2 headerSize = new Vector2(Bounds.Width - Scale(ModelConstants.DefaultMargin.X * 2f), Scale(ModelConstants.DefaultSpacingY));
+            Vector2 margin = ScaleVector(ModelConstants.DefaultMargin);
             // The description starts half a margin below the header. Its height is the box height
             // minus the header and two margins.
             Vector2 location = new Vector2(headerOrigin.X, headerOrigin.Y + headerSize.Y + margin.Y / 2f);

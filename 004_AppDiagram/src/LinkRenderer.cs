@@ -29,8 +29,8 @@ namespace App.Diagram
         /// </summary>
         public static void ComputeEndpoints(ConnectionItem connection, Viewport viewport, out Vector2 start, out Vector2 end, out Vector2 startTangent, out Vector2 endTangent)
         {
-            RectF startRect = viewport.method_13(connection.PipeSegment1.Edge.Area);
-            RectF endRect = viewport.method_13(connection.PipeSegment2.Edge.Area);
+            RectF startRect = viewport.TransformRect(connection.PipeSegment1.Edge.Area);
+            RectF endRect = viewport.TransformRect(connection.PipeSegment2.Edge.Area);
             Vector2 startAnchor = connection.PipeSegment1.Vertex.Position;
             Vector2 endAnchor = connection.PipeSegment2.Vertex.Position;
             start = Vector2.Add(startRect.Position, Vector2.Scale(startRect.Size, startAnchor));
@@ -48,11 +48,11 @@ namespace App.Diagram
             Vector2 end;
             Vector2 startTangent;
             Vector2 endTangent;
-            float width = View.method_14(Settings.ItemOutlineWidth);
+            float width = View.TransformLength(Settings.ItemOutlineWidth);
             ComputeEndpoints(connection, View, out start, out end, out startTangent, out endTangent);
             if (glow > 0f)
             {
-                float glowWidth = View.method_14(Settings.ItemMaxCount);
+                float glowWidth = View.TransformLength(Settings.ItemMaxCount);
                 glowWidth = Math.Max(glowWidth, (float)Settings.ItemPadding);
                 float spread = glowWidth * glow;
                 int steps = 10;
@@ -79,7 +79,7 @@ namespace App.Diagram
             float distance = Vector2.Distance(start, target);
             float tangentLength = distance / 4f;
             Vector2 startTangent = Vector2.Multiply(RenderItemExtensions.GetDirectionOffset(endpoint), tangentLength);
-            float width = View.method_14(Settings.ItemOutlineWidth);
+            float width = View.TransformLength(Settings.ItemOutlineWidth);
             // The free end has a zero tangent, so the curve bends only at the endpoint side.
             DrawCurve(start, target, startTangent, new Vector2(0f, 0f), Settings.SelectedItemColor, width);
         }

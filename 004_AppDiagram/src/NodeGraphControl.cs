@@ -220,13 +220,13 @@ namespace App.Diagram
 			// Stays null when nothing is selected or the selection is neither a collection nor a
 			// single item; the group is then created with no members.
 			List<DiagramItemBase> list = null;
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).GInterface6_0;
+			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
 			if (selection is ItemCollection)
 			{
 				ItemCollection collection = selection as ItemCollection;
 				list = collection.Items.ToList();
 			}
-			else if (((DiagramModel2)gclass221_0).GInterface6_0 is DiagramItemBase)
+			else if (((DiagramModel2)gclass221_0).Selection is DiagramItemBase)
 			{
 				List<DiagramItemBase> list2 = new List<DiagramItemBase>();
 				list2.Add(selection as DiagramItemBase);
@@ -259,7 +259,7 @@ namespace App.Diagram
 		public void CreateComponent(bool showEditForm = true)
 		{
 			List<DiagramItemBase> list = new List<DiagramItemBase>();
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).GInterface6_0;
+			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
 			if (selection is NodeItem)
 			{
 				list.Add((NodeItem)selection);
@@ -302,7 +302,7 @@ namespace App.Diagram
 		protected virtual void ShowContextMenu(Point location)
 		{
 			ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).GInterface6_0;
+			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
 			AddLockViewMenuItems(contextMenuStrip, selection);
 			bool flag = ((LayoutController)gclass221_0).CanAlign();
 			bool flag2 = ((LayoutController)gclass221_0).CanSpace();
@@ -341,7 +341,7 @@ namespace App.Diagram
 			}
 			// Converts the screen point to diagram space; it is stored on the create-group entry
 			// so the new group appears where the menu was opened.
-			Vector2 localPosition = gclass140_1.method_12(new Vector2(location));
+			Vector2 localPosition = gclass140_1.TransformPoint(new Vector2(location));
 			AddGroupMenuItems(contextMenuStrip, ginterface6_0, selection, localPosition);
 			if (((ViewController)gclass221_0).HasNodes)
 			{

@@ -273,7 +273,5 @@ namespace App.Diagram
 		/// Default spacing in world units on both axes.
 		/// </summary>
 		public Vector2 DefaultMargin = new Vector2(20f, 20f);
-
-		public Vector2 gstruct26_0 => DefaultMargin;
 	}
 }

@@ -94,13 +94,13 @@ namespace App.Diagram
 			}
 			// Below the minimum width the horizontal change from this step is undone and the axis
 			// locked.
-			if (this.group.Size.X < ModelConstants.gstruct26_0.X)
+			if (this.group.Size.X < ModelConstants.DefaultNodeSize.X)
 			{
 				this.group.Position = new Vector2(oldPosition.X, this.group.Position.Y);
 				this.group.Size = new Vector2(oldSize.X, this.group.Size.Y);
 				this.lockHorizontal = true;
 			}
-			if (this.group.Size.Y < ModelConstants.gstruct26_0.Y)
+			if (this.group.Size.Y < ModelConstants.DefaultNodeSize.Y)
 			{
 				this.group.Position = new Vector2(this.group.Position.X, oldPosition.Y);
 				this.group.Size = new Vector2(this.group.Size.X, oldSize.Y);

@@ -71,15 +71,15 @@ namespace App.Diagram
 			// selection.
 			if (found.Count > 1)
 			{
-				this.Controller.GInterface6_0 = new ItemCollection(found);
+				this.Controller.Selection = new ItemCollection(found);
 				return;
 			}
 			if (found.Count == 1)
 			{
-				this.Controller.GInterface6_0 = found[0];
+				this.Controller.Selection = found[0];
 				return;
 			}
-			this.Controller.GInterface6_0 = null;
+			this.Controller.Selection = null;
 		}
 
 		/// <summary>

@@ -66,23 +66,23 @@ namespace App.Diagram
 			// 50 (25 px).
 			float step = 25f;
 			Pen pen = new Pen(settings.GridColor, 1f);
-			Viewport inverse = viewport.method_10();
-			float screenStep = viewport.method_14(step);
+			Viewport inverse = viewport.Invert();
+			float screenStep = viewport.TransformLength(step);
 			while (screenStep <= 20f)
 			{
 				step *= 2f;
-				screenStep = viewport.method_14(step);
+				screenStep = viewport.TransformLength(step);
 			}
 			RectF bounds = new RectF(graphics.ClipBounds);
-			RectF area = inverse.method_13(bounds);
+			RectF area = inverse.TransformRect(bounds);
 			// Snaps the visible area outward to whole grid cells so lines stay put while panning;
 			// with step 50 and left edge 130, the first line sits at 100.
 			float left = (float)Math.Floor((double)(area.Left / step)) * step;
 			float right = (float)(Math.Floor((double)(area.Right / step)) + 1.0) * step;
 			float top = (float)Math.Floor((double)(area.Top / step)) * step;
 			float bottom = (float)(Math.Floor((double)(area.Bottom / step)) + 1.0) * step;
-			Vector2 start = viewport.method_12(new Vector2(left, top));
-			Vector2 end = viewport.method_12(new Vector2(right, bottom));
+			Vector2 start = viewport.TransformPoint(new Vector2(left, top));
+			Vector2 end = viewport.TransformPoint(new Vector2(right, bottom));
 			float x = start.X;
 			while (x < end.X)
 			{
@@ -140,7 +140,7 @@ namespace App.Diagram
 			TaggedValue highlight = highlights.Find((TaggedValue c) => c.Value == (object)group);
 			bool isHighlighted;
 			float weight = (isHighlighted = (highlight != null)) ? highlight.Weight : 0f;
-			RectF bounds = viewport.method_13(((DiagramItemBase)group).Area);
+			RectF bounds = viewport.TransformRect(((DiagramItemBase)group).Area);
 			// Items outside the clip rectangle are skipped; their pins are skipped along with
 			// them.
 			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
@@ -154,7 +154,7 @@ namespace App.Diagram
 			TaggedValue highlight = highlights.Find((TaggedValue c) => c.Value == (object)node);
 			bool isHighlighted;
 			float weight = (isHighlighted = (highlight != null)) ? highlight.Weight : 0f;
-			RectF bounds = viewport.method_13(((DiagramItemBase)node).Area);
+			RectF bounds = viewport.TransformRect(((DiagramItemBase)node).Area);
 			if (graphics.ClipBounds.IntersectsWith(bounds.ToRectangleF()))
 			{
 				new ElementRenderer(node, viewport, settings).Draw(graphics, bounds, isHighlighted, weight);

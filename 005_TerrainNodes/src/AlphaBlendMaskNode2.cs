@@ -26,7 +26,7 @@ namespace TerrainNodes {
         /// lookups below run only for grid tasks.
         /// </summary>
         public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart) {
-            var structInSurface = this.GStruct0_4;
+            var structInSurface = this.PrimaryOutput;
             var structInSurface2 = this.imethod_33(this.ImageConnector);
             var structInSurface3 = this.imethod_33(this.MaskConnector);
             var structInSurface4 = this.GetPrimaryMask(this.SourceConnector);
@@ -38,8 +38,8 @@ namespace TerrainNodes {
 
             // Both the mask and output transforms are inverted via method_10 before being passed
             // to the blend task.
-            var maskTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.MaskConnector).method_10();
-            var outputTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.SourceConnector).method_10();
+            var maskTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.MaskConnector).Inverse();
+            var outputTransform = this.ComputeGridTransform(TaskKind.Grid, TaskKind.Grid, this.SourceConnector).Inverse();
 
             var task = GridTaskRunner.CreateAlphaBlendUsingMaskTask(structInSurface, structInSurface2,
                 structInSurface3, structInSurface4, subpart, maskTransform, outputTransform);
@@ -66,7 +66,7 @@ namespace TerrainNodes {
             var structInSurface = this.imethod_33(this.ImageConnector);
             var structInSurface2 = this.imethod_33(this.MaskConnector);
             var structInSurface3 = this.imethod_33(this.SourceConnector);
-            var structInSurface4 = this.GStruct0_4;
+            var structInSurface4 = this.PrimaryOutput;
             var structInSurface5 = GridOperations.GetGridColorMap(structInSurface);
             var structInSurface6 = GridOperations.GetGridColorMap(structInSurface2);
             var structInSurface7 = GridOperations.GetGridColorMap(structInSurface4);

@@ -15,16 +15,16 @@ namespace TerrainNodes
 
 
         public override TaskKind GetUpdateKind() {
-            if (UseColorMap && Boolean_13) {
+            if (UseColorMap && HasPrimaryTerrain) {
                 var gridHandle = GStruct0_0;
                 var colorMap = GridOperations.GetGridColorMap(gridHandle);
                 // Without Boolean_0 on the color map, the base decision applies.
-                if (!colorMap.Boolean_0) {
+                if (!colorMap.IsValid) {
                     return base.GetUpdateKind();
                 }
                 // A GEnum91_0 result gives const_0. Any other result gives const_1, which the two
                 // overrides below treat as pass-through.
-                if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, GClass198_0.GStruct16_0) == 0) {
+                if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, Node.Request) == 0) {
                     return TaskKind.const_0;
                 }
                 return TaskKind.const_1;

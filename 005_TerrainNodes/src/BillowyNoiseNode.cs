@@ -16,7 +16,7 @@ namespace TerrainNodes
         protected PerlinNoise Settings
         {
             // Cast with no type check; the constructor only accepts nodes holding PerlinNoise.
-            get { return (PerlinNoise)GClass198_0.GInterface61_0; }
+            get { return (PerlinNoise)Node.NodeData; }
         }
         public BillowyNoiseNode(ActivatedNode<PerlinNoise> node, NodeCallback callback) : base(node, callback)
         {
@@ -33,7 +33,7 @@ namespace TerrainNodes
             var task = GridTaskRunner.CreateBillowyNoiseTask(
                 _gridBehaviour, Frequency, heightMargin, globalBehaviour, globalGrid
                 , AttenuationFactor, DetailLevelCount, heightSeq.Length, heightSeq
-                , OffsetX, OffsetY, AngleConverter.smethod_0(Rotation)
+                , OffsetX, OffsetY, AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, Enabled, memoryMappingInfo);
 
             return method_42(execution, task);

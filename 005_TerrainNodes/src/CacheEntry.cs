@@ -129,15 +129,15 @@ namespace TerrainNodes
 			}
 		}
 
-		private readonly int idKey = KeyRegistry.smethod_0("Id");
+		private readonly int idKey = KeyRegistry.GetKey("Id");
 
-		private readonly int countKey = KeyRegistry.smethod_0("Count");
+		private readonly int countKey = KeyRegistry.GetKey("Count");
 
-		private readonly int sizeKey = KeyRegistry.smethod_0("Size");
+		private readonly int sizeKey = KeyRegistry.GetKey("Size");
 
-		private readonly int accessTimeKey = KeyRegistry.smethod_0("Access time");
+		private readonly int accessTimeKey = KeyRegistry.GetKey("Access time");
 
-		private readonly int fileInfoKey = KeyRegistry.smethod_0("FileInfo");
+		private readonly int fileInfoKey = KeyRegistry.GetKey("FileInfo");
 
 		private List<CachedFile> files = new List<CachedFile>();
 	}

@@ -23,7 +23,7 @@ namespace TerrainNodes
         /// <summary>
         /// Collection of values for nodes.
         /// </summary>
-        protected VoronoiNoise Vertex { get { return (VoronoiNoise)GClass198_0.GInterface61_0; } }
+        protected VoronoiNoise Vertex { get { return (VoronoiNoise)Node.NodeData; } }
         public CellularNoiseNode(ActivatedNode<VoronoiNoise> node, NodeCallback callback) : base(node, callback)
         {
 
@@ -46,7 +46,7 @@ namespace TerrainNodes
                 , DetailLevelCount, _heightSeq.Length, _heightSeq
                 , Clustering, ComputationType, DistanceType
                 , OffsetX, OffsetY
-                , AngleConverter.smethod_0(Rotation)
+                , AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, memoryMappingInfo);
 
             return base.method_42(execution, task);
@@ -79,7 +79,7 @@ namespace TerrainNodes
         /// </summary>
         public float ComputeClustering(ISizeLimits limits)
         {
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.Clustering, Vertex.Opacity, 0, 1);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.Clustering, Vertex.Opacity, 0, 1);
         }
         /// <summary>
         /// Clamped to 0..6, matching Min/MaxComputationType.

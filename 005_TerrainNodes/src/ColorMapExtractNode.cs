@@ -26,7 +26,7 @@ namespace TerrainNodes
 		{
 			// Only an existing output handle needs checking.
 			GridHandle handle = PrimaryColorMap;
-			if (handle.Boolean_0)
+			if (handle.IsValid)
 			{
 				if (!HasInputColorMap(ConnectorId.PrimaryInputTerrain))
 				{
@@ -47,7 +47,7 @@ namespace TerrainNodes
 		{
 			base.UpdateState();
 			// Invalid when the input terrain has no color map: there is none to extract.
-			if (Node.GEnum125_0 != NodeState.Invalid && Node.IsEnabled && !GridOperations.GetGridColorMap(GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain)).Boolean_0)
+			if (Node.GEnum125_0 != NodeState.Invalid && Node.IsEnabled && !GridOperations.GetGridColorMap(GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain)).IsValid)
 			{
 				Node.GEnum125_0 = NodeState.Invalid;
 			}
@@ -60,19 +60,19 @@ namespace TerrainNodes
 			// Exact comparison with 1 means the map is changed only once fully complete.
 			if (GridOperations.GetGridFutureCompletionRate(gridColorMap).Equals(1f))
 			{
-				GClass198_0.GEnum125_0 = NodeState.Changed;
+				Node.GEnum125_0 = NodeState.Changed;
 			}
 		}
 
 		public override void UpdateGridSettings()
 		{
 			GridHandle input = GetConnectorGridOrDefault(ConnectorId.PrimaryInputTerrain);
-			GridHandle inputColorMap = (input.Boolean_0 ? GridOperations.GetGridColorMap(input) : GridHandle.GStruct0_0);
+			GridHandle inputColorMap = (input.IsValid ? GridOperations.GetGridColorMap(input) : GridHandle.GStruct0_0);
 			GridHandle output = PrimaryColorMap;
 			TileInfo tileInfo = NodeDefaults.DefaultTile;
 			// A fresh color map of the default tile size is created when the output is missing or
 			// matches the input's color map.
-			if ((inputColorMap.Boolean_0 && GridHandle.smethod_0(inputColorMap, output)) || !output.Boolean_0)
+			if ((inputColorMap.IsValid && GridHandle.smethod_0(inputColorMap, output)) || !output.IsValid)
 			{
 				SetConnectorGrid(ConnectorId.PrimaryOutputColorMap, GridOperations.CreateColorMap(tileInfo.Columns, tileInfo.Rows));
 			}
@@ -100,10 +100,10 @@ namespace TerrainNodes
 		public override IEnumerable<ConnectorLink> PropagateChange(ConnectorId connectorId)
 		{
 			GridHandle output = PrimaryColorMap;
-			if (output.Boolean_0 && GridOperations.GetGridFutureCompletionRate(output).Equals(1f))
+			if (output.IsValid && GridOperations.GetGridFutureCompletionRate(output).Equals(1f))
 			{
-				GClass198_0.GEnum125_0 = NodeState.Changed;
-				return GClass198_0.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
+				Node.GEnum125_0 = NodeState.Changed;
+				return Node.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
 			return base.PropagateChange(connectorId);
 		}
@@ -111,10 +111,10 @@ namespace TerrainNodes
 		public override IEnumerable<ConnectorLink> GetOutputLinks(ConnectorId connectorId)
 		{
 			// A changed state with an unfinished color map is moved back to pending.
-			if (GClass198_0.GEnum125_0 == NodeState.Changed && GridOperations.GetGridFutureCompletionRate(PrimaryColorMap) < 1f)
+			if (Node.GEnum125_0 == NodeState.Changed && GridOperations.GetGridFutureCompletionRate(PrimaryColorMap) < 1f)
 			{
-				GClass198_0.GEnum125_0 = NodeState.Pending;
-				return GClass198_0.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
+				Node.GEnum125_0 = NodeState.Pending;
+				return Node.FindLinks<ConnectorId>(ConnectorId.PrimaryOutputColorMap);
 			}
 			return base.GetOutputLinks(connectorId);
 		}
@@ -142,17 +142,17 @@ namespace TerrainNodes
 
 		private bool HasInputColorMap(ConnectorId connectorId)
 		{
-			object obj = GClass198_0.GetValue<ConnectorId>(connectorId);
+			object obj = Node.GetValue<ConnectorId>(connectorId);
 			if (obj == null)
 			{
 				return false;
 			}
 			GridHandle handle = (GridHandle)obj;
-			if (!handle.Boolean_0)
+			if (!handle.IsValid)
 			{
 				return false;
 			}
-			return GridOperations.GetGridColorMap(handle).Boolean_0;
+			return GridOperations.GetGridColorMap(handle).IsValid;
 		}
 
 		protected GridHandle GetInputColorMap(ConnectorId connectorId)

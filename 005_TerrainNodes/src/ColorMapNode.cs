@@ -16,12 +16,12 @@ namespace TerrainNodes
         public ColorMapNode(NodeBase node, NodeCallback callback) : base(node, callback)
         {
             // UseColorMap starts from Boolean_13 but can be changed later through its setter.
-            this.UseColorMap = this.Boolean_13;
+            this.UseColorMap = this.HasPrimaryTerrain;
         }
 
         public ColorMapNode(NodeBase node, NodeCallback callback, NodeAssembly.Data.Nodes.ConnectorId firstConnector, NodeAssembly.Data.Nodes.ConnectorId secondConnector, NodeAssembly.Data.Nodes.ConnectorId thirdConnector) : base(node, callback, firstConnector, secondConnector, thirdConnector)
         {
-            this.UseColorMap = this.Boolean_13;
+            this.UseColorMap = this.HasPrimaryTerrain;
         }
 
         public override void ApplyColorMapAvailability()
@@ -31,13 +31,13 @@ namespace TerrainNodes
             {
                 return;
             }
-            GridNative.GridHandle grid = this.GStruct0_4;
-            if (!grid.Boolean_0)
+            GridNative.GridHandle grid = this.PrimaryOutput;
+            if (!grid.IsValid)
             {
                 return;
             }
             GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
-            if (!colorMap.Boolean_0)
+            if (!colorMap.IsValid)
             {
                 return;
             }
@@ -57,14 +57,14 @@ namespace TerrainNodes
 
         public override void UpdateGridSettings()
         {
-            if (this.UseColorMap && this.GClass198_0.ContainsNode(this.PrimaryOutputConnector) && this.AllowsColorMapping())
+            if (this.UseColorMap && this.Node.ContainsNode(this.PrimaryOutputConnector) && this.AllowsColorMapping())
             {
                 // The previous color map is leased before the base update so its reference count
                 // keeps it alive while sizes are compared, and is released when the lease is
                 // disposed.
                 GridNative.GridHandle output = this.GStruct0_0;
                 GridNative.GridHandle previousColorMap;
-                if (!output.Boolean_0)
+                if (!output.IsValid)
                 {
                     previousColorMap = default(GridNative.GridHandle);
                 }
@@ -76,7 +76,7 @@ namespace TerrainNodes
                 {
                     base.UpdateGridSettings();
                     GridNative.GridHandle inputColorMap = GridNative.GridOperations.GetGridColorMap(this.imethod_33(this.PrimaryInputConnector));
-                    if (inputColorMap.Boolean_0)
+                    if (inputColorMap.IsValid)
                     {
                         GridNative.GridHandle target = this.GStruct0_0;
                         int width = GridNative.GridOperations.GetGridWidth(inputColorMap);
@@ -113,17 +113,17 @@ namespace TerrainNodes
 
         public override TaskKind GetUpdateKind()
         {
-            if (this.UseColorMap && Boolean_13)
+            if (this.UseColorMap && HasPrimaryTerrain)
             {
                 GridNative.GridHandle grid = this.GStruct0_0;
                 GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
-                if (!colorMap.Boolean_0)
+                if (!colorMap.IsValid)
                 {
                     return base.GetUpdateKind();
                 }
                 // A nonzero result from ComputeGridToUpdate selects the color-map task kind
                 // const_1; zero selects const_0.
-                if (GridNative.GridOperations.ComputeGridToUpdate(grid, colorMap, this.GClass198_0.GStruct16_0) != 0)
+                if (GridNative.GridOperations.ComputeGridToUpdate(grid, colorMap, this.Node.Request) != 0)
                 {
                     return TaskKind.const_1;
                 }
@@ -218,10 +218,10 @@ namespace TerrainNodes
             if (this.UseColorMap)
             {
                 GridNative.GridHandle grid = this.GStruct0_0;
-                if (grid.Boolean_0)
+                if (grid.IsValid)
                 {
                     GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(grid);
-                    if (colorMap.Boolean_0)
+                    if (colorMap.IsValid)
                     {
                         float gridRate = GridNative.GridOperations.GetGridFutureCompletionRate(grid);
                         float colorMapRate = GridNative.GridOperations.GetGridFutureCompletionRate(colorMap);
@@ -229,9 +229,9 @@ namespace TerrainNodes
                         // will be fully complete, with the rates exactly 1.
                         if (gridRate == 1f && colorMapRate == 1f)
                         {
-                            this.GClass198_0.GEnum125_0 = NodeState.Changed;
+                            this.Node.GEnum125_0 = NodeState.Changed;
                         }
-                        return this.GClass198_0.FindLinks(this.PrimaryOutputConnector);
+                        return this.Node.FindLinks(this.PrimaryOutputConnector);
                     }
                 }
             }
@@ -243,15 +243,15 @@ namespace TerrainNodes
             if (this.UseColorMap)
             {
                 // Drops a Changed node back to Pending while its color map is still incomplete.
-                if (this.GClass198_0.GEnum125_0 == NodeState.Changed)
+                if (this.Node.GEnum125_0 == NodeState.Changed)
                 {
                     GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(this.GStruct0_0);
-                    if (colorMap.Boolean_0 && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) < 1f)
+                    if (colorMap.IsValid && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) < 1f)
                     {
-                        this.GClass198_0.GEnum125_0 = NodeState.Pending;
+                        this.Node.GEnum125_0 = NodeState.Pending;
                     }
                 }
-                return this.GClass198_0.FindLinks(this.PrimaryOutputConnector);
+                return this.Node.FindLinks(this.PrimaryOutputConnector);
             }
             return base.GetOutputLinks(connectorId);
         }
@@ -283,7 +283,7 @@ namespace TerrainNodes
                 if (task.KindId == 1)
                 {
                     GridNative.GridHandle grid = this.method_47(TaskKind.const_1);
-                    Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.GClass198_0, grid, grid));
+                    Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.Node, grid, grid));
                 }
             }
         }
@@ -301,30 +301,30 @@ namespace TerrainNodes
 
         protected void RefreshCompletionState()
         {
-            if (this.GClass198_0.GEnum125_0 == NodeState.Changed)
+            if (this.Node.GEnum125_0 == NodeState.Changed)
             {
-                GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(this.GStruct0_4);
-                if (colorMap.Boolean_0 && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) != 1f)
+                GridNative.GridHandle colorMap = GridNative.GridOperations.GetGridColorMap(this.PrimaryOutput);
+                if (colorMap.IsValid && GridNative.GridOperations.GetGridFutureCompletionRate(colorMap) != 1f)
                 {
-                    this.GClass198_0.GEnum125_0 = NodeState.Pending;
+                    this.Node.GEnum125_0 = NodeState.Pending;
                 }
             }
         }
 
         protected bool HasColorMapValue(NodeAssembly.Data.Nodes.ConnectorId connectorId)
         {
-            object value = this.GClass198_0.GetValue(connectorId);
+            object value = this.Node.GetValue(connectorId);
             // Null, invalid and color-map-less grids all count as having no color map value.
             if (value == null)
             {
                 return false;
             }
             GridNative.GridHandle grid = (GridNative.GridHandle)value;
-            if (!grid.Boolean_0)
+            if (!grid.IsValid)
             {
                 return false;
             }
-            return GridNative.GridOperations.GetGridColorMap(grid).Boolean_0;
+            return GridNative.GridOperations.GetGridColorMap(grid).IsValid;
         }
 
         protected GridNative.GridHandle GetColorMapFor(NodeAssembly.Data.Nodes.ConnectorId connectorId) => GridNative.GridOperations.GetGridColorMap(this.imethod_33(connectorId));
@@ -367,7 +367,7 @@ namespace TerrainNodes
             public ColorMapLease(GridNative.GridHandle grid)
             {
                 this.Grid = grid;
-                if (grid.Boolean_0)
+                if (grid.IsValid)
                 {
                     GridNative.GridOperations.IncreaseRgbGridRefCount(grid);
                 }
@@ -379,7 +379,7 @@ namespace TerrainNodes
             /// </summary>
             public void Dispose()
             {
-                if (this.Grid.Boolean_0)
+                if (this.Grid.IsValid)
                 {
                     GridNative.GridOperations.ReleaseRgbGrid(this.Grid);
                 }
@@ -389,7 +389,7 @@ namespace TerrainNodes
             {
                 get
                 {
-                    return this.Grid.Boolean_0;
+                    return this.Grid.IsValid;
                 }
             }
 

@@ -178,12 +178,12 @@ namespace TerrainNodes
 		public float GetMaxHeight(ColorRamp ramp)
 		{
 			// Connector value or ramp value, limited to MinLimit..MaxLimit.
-			return method_7(ConnectorId.MaxHeight, ramp.MaxValue, -20000f, 30000f);
+			return GetConnectorValue(ConnectorId.MaxHeight, ramp.MaxValue, -20000f, 30000f);
 		}
 
 		public float GetMinHeight(ColorRamp ramp)
 		{
-			return method_7(ConnectorId.MinHeight, ramp.MinValue, -20000f, 30000f);
+			return GetConnectorValue(ConnectorId.MinHeight, ramp.MinValue, -20000f, 30000f);
 		}
 
 		public RampInterpolation GetFalloffMode(ColorRamp ramp)
@@ -215,18 +215,18 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return (ColorRampResult)GClass198_0.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+				return (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
 			}
 			set
 			{
 				// The previous native ramp is deleted before being replaced so it is not left
 				// allocated.
-				ColorRampResult current = (ColorRampResult)GClass198_0.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
+				ColorRampResult current = (ColorRampResult)Node.GetValue<ConnectorId>(ConnectorId.PrimaryOutputColorRamp);
 				if (HandleValidity.smethod_0(current))
 				{
 					GridOperations.DeleteTerrainColorRamp(current);
 				}
-				GClass198_0.SetValue(ConnectorId.PrimaryOutputColorRamp, value);
+				Node.SetValue(ConnectorId.PrimaryOutputColorRamp, value);
 			}
 		}
 

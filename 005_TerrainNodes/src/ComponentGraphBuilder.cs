@@ -302,11 +302,11 @@ namespace TerrainNodes
 			NodeDescriptor descriptor = new NodeDescriptor(model, nodeModel =>
 			{
 				ActivatedNode<Manipulator> node = method_9<Manipulator>(nodeModel);
-				node.Instance.GEnum112_0 = kind;
-				node.Instance.Single_0 = minValue;
-				node.Instance.Single_1 = maxValue;
-				node.Instance.Int32_0 = precision;
-				node.Instance.Single_2 = defaultValue;
+				node.Instance.ManipulatorKind = kind;
+				node.Instance.MinimumValue = minValue;
+				node.Instance.MaximumValue = maxValue;
+				node.Instance.DecimalPlaces = precision;
+				node.Instance.DefaultValue = defaultValue;
 				return node;
 			}, new CloneNodeHandler(method_34<Manipulator>));
 			// The `as` cast yields null if the node is not an ActivatedNode<Manipulator>. Bindings

@@ -19,7 +19,7 @@ namespace TerrainNodes {
             : base(settings, callback, firstConnectorId, secondConnectorId, outputConnectorId) {}
 
         public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart) {
-            var structInSurface = this.GStruct0_4;
+            var structInSurface = this.PrimaryOutput;
             var structInSurface2 = this.imethod_33(this.FirstConnector);
             var structInSurface3 = this.imethod_33(this.SecondConnector);
             var structInSurface4 = this.method_26(this.ConnectorId_0);
@@ -32,8 +32,8 @@ namespace TerrainNodes {
 
             // Only the second input gets a transform; the first is passed untransformed and read
             // in the output's own frame.
-            var secondTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.SecondConnector).method_10();
-            var outputTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.ConnectorId_0).method_10();
+            var secondTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.SecondConnector).Inverse();
+            var outputTransform = this.ResolveInputTask(TaskKind.Grid, TaskKind.Grid, this.ConnectorId_0).Inverse();
             // Coefficients weight the two inputs; TileX and TileY select wrapping of the second
             // input in each direction.
             var task = GridTaskRunner.CreateComposeGridUsingMaskTask(structInSurface, structInSurface2,
@@ -68,7 +68,7 @@ namespace TerrainNodes {
             var structInSurface = this.imethod_33(this.FirstConnector);
             var structInSurface2 = this.imethod_33(this.SecondConnector);
             var structInSurface3 = this.imethod_33(this.ConnectorId_0);
-            var structInSurface4 = this.GStruct0_4;
+            var structInSurface4 = this.PrimaryOutput;
             var structInSurface5 = GridOperations.GetGridColorMap(structInSurface);
             var structInSurface6 = GridOperations.GetGridColorMap(structInSurface2);
             var structInSurface7 = GridOperations.GetGridColorMap(structInSurface4);

@@ -58,7 +58,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return Boolean_13;
+				return HasPrimaryTerrain;
 			}
 		}
 
@@ -103,13 +103,13 @@ namespace TerrainNodes
 			GridTransform transform = this.ComputeGridTransform(outputKind, inputKind, connector);
 			// The two transform flags are passed straight through. Subclasses set them before
 			// inputs are resolved.
-			return GridTaskRunner.CreateInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.method_10(), subpart, TransformFlagOne, TransformFlagTwo);
+			return GridTaskRunner.CreateInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
 		}
 
 		protected GridSubpart CreateCompleteGridSubpart(TaskKind outputKind, TaskKind inputKind, ConnectorId connector, GridSubpart subpart)
 		{
 			GridTransform transform = this.ComputeGridTransform(outputKind, inputKind, connector);
-			return GridTaskRunner.CreateCompleteInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.method_10(), subpart, TransformFlagOne, TransformFlagTwo);
+			return GridTaskRunner.CreateCompleteInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
 		}
 
 		protected GridStatus ResolveGridTransform(ConnectorId connector, float defaultValue, out float value, out GridHandle grid, out GridTransform transform)
@@ -121,12 +121,12 @@ namespace TerrainNodes
 				// A grid is present on the connector, so a transform from its size to this node's
 				// grid size is built.
 				grid = this.vmethod_3(connector, default(GridHandle));
-				GridHandle ownGrid = this.GStruct0_4;
+				GridHandle ownGrid = this.PrimaryOutput;
 				int width = GridOperations.GetGridWidth(grid);
 				int height = GridOperations.GetGridHeight(grid);
 				int width2 = GridOperations.GetGridWidth(ownGrid);
 				int height2 = GridOperations.GetGridHeight(ownGrid);
-				transform = this.BuildGridTransform(width, height, width2, height2).method_10();
+				transform = this.BuildGridTransform(width, height, width2, height2).Inverse();
 				return GridStatus.Found;
 			}
 			// NotFound leaves transform null, so callers must check the returned status before
@@ -155,7 +155,7 @@ namespace TerrainNodes
 			float x_ratio = (targetWidth - 1f) / (sourceWidth - 1f);
 			float y_ratio = (targetHeight - 1f) / (sourceHeight - 1f);
 			GridTransform transform = new GridTransform();
-			transform.method_1(x_ratio, y_ratio);
+			transform.ApplyScale(x_ratio, y_ratio);
 			return transform;
 		}
 

@@ -76,14 +76,6 @@ namespace TerrainNodes
 
 		public Bounds HeaderTextLocation => this.PreviewRegion;
 
-		public Bounds GStruct23_0 => this.HeaderLocation;
-
-		public Bounds GStruct23_1 => this.HeaderSize;
-
-		public Bounds GStruct23_2 => this.HeaderTextLocation;
-
-		public Point2 GStruct26_1 => this.Size;
-
 		public Point2 Size
 		{
 			get

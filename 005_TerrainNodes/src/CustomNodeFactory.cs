@@ -189,8 +189,8 @@ namespace TerrainNodes
       GraphContainer targetContainer = (GraphContainer) target;
       // Both containers are searched for the first node whose GInterface61_0 is an IGridCell;
       // First throws if either container has no such node.
-      NodeBase sourceNode = NodeSequenceExtensions.ToNodesFromReadOnlyList((GraphContainer) source).First<NodeBase>((Func<NodeBase, bool>) (node => node.GInterface61_0 is IGridCell));
-      GraphNode targetNode = NodeSequenceExtensions.ToNodesFromReadOnlyList(targetContainer).First<NodeBase>((Func<NodeBase, bool>) (node => node.GInterface61_0 is IGridCell));
+      NodeBase sourceNode = NodeSequenceExtensions.ToNodesFromReadOnlyList((GraphContainer) source).First<NodeBase>((Func<NodeBase, bool>) (node => node.NodeData is IGridCell));
+      GraphNode targetNode = NodeSequenceExtensions.ToNodesFromReadOnlyList(targetContainer).First<NodeBase>((Func<NodeBase, bool>) (node => node.NodeData is IGridCell));
       // Only definitions with Boolean_3 set are copied, and each is passed through the
       // ConnectorDefinition constructor rather than shared with the source node.
       foreach (ConnectorDefinition connector in sourceNode.AllNodes.Where<ConnectorDefinition>((Func<ConnectorDefinition, bool>) (definition => definition.IsVisible)))
@@ -269,7 +269,7 @@ namespace TerrainNodes
       NodeDescriptor descriptor = new NodeDescriptor(nodeModel, (ConnectorCreator)(model =>
       {
         ActivatedNode<ClampNode> activatedNode = this.method_9<ClampNode>(model);
-        activatedNode.Instance.GEnum112_0 = manipulatorKind;
+        activatedNode.Instance.ManipulatorKind = manipulatorKind;
         activatedNode.Instance.MinimumValue = minValue;
         activatedNode.Instance.MaximumValue = maxValue;
         activatedNode.Instance.DecimalPlaces = decimals;

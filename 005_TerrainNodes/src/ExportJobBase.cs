@@ -128,14 +128,14 @@ namespace TerrainNodes
             {
                 // Uses only the first connector definition of the node; an empty sequence makes
                 // First throw.
-                return (ConnectorId)base.GClass198_0.ForwardNodes.First<ConnectorDefinition>().Id;
+                return (ConnectorId)base.Node.ForwardNodes.First<ConnectorDefinition>().Id;
             }
         }
         protected NodeBase SourceNode
         {
             get
             {
-                ConnectorLink link = base.GClass198_0.FindFirstLink<ConnectorId>(this.ConnectorIdentifier);
+                ConnectorLink link = base.Node.FindFirstLink<ConnectorId>(this.ConnectorIdentifier);
                 return (link == null) ? null : ConnectorExtensions2.ToNode(link);
             }
         }
@@ -170,11 +170,11 @@ namespace TerrainNodes
         }
         private void MarkChanged()
         {
-            base.GClass198_0.GEnum125_0 = NodeState.Changed;
+            base.Node.GEnum125_0 = NodeState.Changed;
         }
         public override ITask CreateLiveTask()
         {
-            return new JobBase.ExportStatusCommand(base.GClass198_0);
+            return new JobBase.ExportStatusCommand(base.Node);
         }
         public virtual void OnExportStarting()
         {
@@ -186,9 +186,9 @@ namespace TerrainNodes
         {
             // Moves this node from Changed to Pending once the source node is no longer Changed;
             // a node without a source stays as it is.
-            if (base.GClass198_0.GEnum125_0 == NodeState.Changed && this.SourceNode != null && this.SourceNode.GEnum125_0 != NodeState.Changed)
+            if (base.Node.GEnum125_0 == NodeState.Changed && this.SourceNode != null && this.SourceNode.GEnum125_0 != NodeState.Changed)
             {
-                base.GClass198_0.GEnum125_0 = NodeState.Pending;
+                base.Node.GEnum125_0 = NodeState.Pending;
             }
         }
         public void StopWorker()

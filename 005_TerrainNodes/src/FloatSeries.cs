@@ -18,12 +18,12 @@ namespace TerrainNodes
         public void Deserialize(DataReader reader)
         {
             int count;
-            using (SerializationScope.smethod_1(reader, ParameterKey.const_17))
+            using (SerializationScope.BeginRead(reader, ParameterKey.const_17))
             {
                 count = reader.ReadInt32();
             }
             Allocate(count);
-            using (SerializationScope.smethod_1(reader, ParameterKey.const_18))
+            using (SerializationScope.BeginRead(reader, ParameterKey.const_18))
             {
                 for (int i = 0; i < count; i++)
                 {
@@ -34,13 +34,13 @@ namespace TerrainNodes
 
         public void Serialize(DataWriter writer)
         {
-            using (SerializationScope.smethod_0(writer, ParameterKey.const_17))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.const_17))
             {
                 // Values must already be allocated; a series that was never allocated or read has
                 // null Values.
                 writer.WriteInt32(Values.Length);
             }
-            using (SerializationScope.smethod_0(writer, ParameterKey.const_18))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.const_18))
             {
                 foreach (float num in Values)
                 {
@@ -160,7 +160,7 @@ namespace TerrainNodes
 
         public void WriteCurve(DataWriter writer)
         {
-            using (SerializationScope.smethod_0(writer, ParameterKey.const_19))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.const_19))
             {
                 // Anything that is not a FloatSeries is written as Path, to match the rule used in
                 // CopyFrom.

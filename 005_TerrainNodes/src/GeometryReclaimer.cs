@@ -134,7 +134,7 @@ namespace TerrainNodes
 			// A false result means nothing more can be saved, which ends ReclaimAll.
 			if (GridOperations.SaveMemory(out savedGrid))
 			{
-				if (!savedGrid.Boolean_0)
+				if (!savedGrid.IsValid)
 				{
 					return GeometryReclaimer.ReclaimResult.Continue;
 				}
@@ -143,7 +143,7 @@ namespace TerrainNodes
 				Func<NodeBase, bool> predicate = (NodeBase node) => System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(node.ForwardNodesKind2, (ConnectorDefinition connector) => ConnectorExtensions.IsFlowKind(connector)), (ConnectorDefinition connector) =>
 				{
 					GridHandle grid = (GridHandle)node.GetValue<int>(connector.Id);
-					return GridHandle.smethod_0(grid, savedGrid) || (grid.Boolean_0 && GridKinds.smethod_6(grid) && GridHandle.smethod_0(GridOperations.GetGridColorMap(grid), savedGrid));
+					return GridHandle.smethod_0(grid, savedGrid) || (grid.IsValid && GridKinds.IsTerrain(grid) && GridHandle.smethod_0(GridOperations.GetGridColorMap(grid), savedGrid));
 				});
 				NodeBase node2 = System.Linq.Enumerable.FirstOrDefault(NodeSequenceExtensions.ToNodesFromSecondEnumerable(this.container), predicate);
 				if (node2 != null)

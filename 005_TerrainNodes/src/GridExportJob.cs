@@ -50,14 +50,14 @@ namespace TerrainNodes
         {
             get
             {
-                return PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
+                return PathUtility.NormalizePath(this.ResolveOutputPath(this.SettingsNode.Instance));
             }
         }
         public override string OutputPath
         {
             get
             {
-                return GridLayout.smethod_1(this.TileFilePath, this.tileX, this.tileY);
+                return GridLayout.ExpandPlaceholders(this.TileFilePath, this.tileX, this.tileY);
             }
         }
         protected override int TotalUnits
@@ -82,7 +82,7 @@ namespace TerrainNodes
         }
         public bool IsValidPath(string path)
         {
-            return GridLayout.smethod_0(path);
+            return GridLayout.HasXYPlaceholders(path);
         }
         public uint GetFileWidth(TiledHeightmapExportSettings settings)
         {
@@ -103,8 +103,8 @@ namespace TerrainNodes
             int gridWidth = GridOperations.GetGridWidth(grid);
             int gridHeight = GridOperations.GetGridHeight(grid);
             int overlap = settings.Overlapping;
-            int item = GridLayout.smethod_5(gridWidth, settings.FileWidth, overlap);
-            int item2 = GridLayout.smethod_5(gridHeight, settings.FileHeight, overlap);
+            int item = GridLayout.CountTilesNeeded(gridWidth, settings.FileWidth, overlap);
+            int item2 = GridLayout.CountTilesNeeded(gridHeight, settings.FileHeight, overlap);
             return Tuple.Create<int, int>(item, item2);
         }
         public override void StartExport(Action onFailure)
@@ -116,8 +116,8 @@ namespace TerrainNodes
         private bool ExportTiles()
         {
             GridHandle grid = this.InputGrid;
-            string tileFilePath = PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
-            string channelName = EnumNames.smethod_0<ChannelKind>(this.SettingsNode.Instance.FileFormat);
+            string tileFilePath = PathUtility.NormalizePath(this.ResolveOutputPath(this.SettingsNode.Instance));
+            string channelName = EnumNames.GetName<ChannelKind>(this.SettingsNode.Instance.FileFormat);
             bool enabled = true;
             float minValue;
             float maxValue;
@@ -164,8 +164,8 @@ namespace TerrainNodes
                     {
                         return false;
                     }
-                    Tuple<int, int> tuple2 = GridLayout.smethod_6(j, i, this.SettingsNode.Instance);
-                    Tuple<int, int> tuple3 = GridLayout.smethod_7(j, i, this.SourceNode, this.InputGrid, this.SettingsNode.Instance);
+                    Tuple<int, int> tuple2 = GridLayout.ComputeTileOffset(j, i, this.SettingsNode.Instance);
+                    Tuple<int, int> tuple3 = GridLayout.ComputeTileExtent(j, i, this.SourceNode, this.InputGrid, this.SettingsNode.Instance);
                     if (!GridOperations.ExportPartOfGrid(grid, tuple2.Item1, tuple2.Item2, tuple3.Item1, tuple3.Item2, text, channelName, enabled, minValue, maxValue, ref this.doneUnits, ref this.stopRequested, this.exportFlags))
                     {
                         return false;

@@ -178,17 +178,7 @@ namespace TerrainNodes
         // The names the import and export nodes give the members above.
         public static bool IsTilePattern(string path) => HasXYPlaceholders(path);
 
-        public static bool smethod_0(string path) => HasXYPlaceholders(path);
-
         public static string FormatTilePath(string template, int x, int y) => ExpandPlaceholders(template, x, y);
-
-        public static string smethod_1(string template, int x, int y) => ExpandPlaceholders(template, x, y);
-
-        public static int smethod_5(int total, int tileSize, int overlap) => CountTilesNeeded(total, tileSize, overlap);
-
-        public static System.Tuple<int, int> smethod_6(int tileX, int tileY, ITiledSettings settings) => ComputeTileOffset(tileX, tileY, settings);
-
-        public static System.Tuple<int, int> smethod_7(int tileX, int tileY, NodeBase node, GridHandle grid, ITiledSettings settings) => ComputeTileExtent(tileX, tileY, node, grid, settings);
 
         private static List<int> ExtractNumbers(string path)
         {

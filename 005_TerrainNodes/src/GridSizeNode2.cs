@@ -18,17 +18,17 @@ namespace TerrainNodes
         /// base handling.
         /// </summary>
         private readonly HashSet<ConnectorId> _GridParameterId = new HashSet<ConnectorId> { ConnectorId.GridWidth, ConnectorId.GridHeight, ConnectorId.GridCellSize };
-        private IGridCell GridCell { get { return (IGridCell)this.GridNode.GInterface61_0; } }
+        private IGridCell GridCell { get { return (IGridCell)this.GridNode.NodeData; } }
         /// <summary>
         /// Throws if no input holds an IGridCell, so the node needs a grid input from its creation
         /// on.
         /// </summary>
-        private NodeBase GridNode { get { return AllInputs.First(x => x.GInterface61_0 is IGridCell); } }
+        private NodeBase GridNode { get { return AllInputs.First(x => x.NodeData is IGridCell); } }
         public GridSizeNode2(NodeBase node, NodeCallback callback) : base(node, callback)
         {
 
             // Runs in the constructor, so a missing grid input fails when the node is created.
-            this.GridCell.Node = base.GClass198_0;
+            this.GridCell.Node = base.Node;
             if (GridCell.IsVisible)
             {
                 this.Boolean_0 = false;
@@ -63,8 +63,8 @@ namespace TerrainNodes
             {
                 NodeBase _global = this.GridNode;
                 // It ensures compatibility with the type of global node and method.
-                IGridCell _entity = (IGridCell)Activator.CreateInstance(_global.GInterface61_0.GetType());
-                ((ICopyable)_entity).CopyFrom((ICopyable)_global.GInterface61_0);
+                IGridCell _entity = (IGridCell)Activator.CreateInstance(_global.NodeData.GetType());
+                ((ICopyable)_entity).CopyFrom((ICopyable)_global.NodeData);
                 // Row and Column cut the float down to an int, so 12.9 becomes 12.
                 float _val = (float)_connectorOfValue.Value;
                 switch (_connectorOfValue.Connector)
@@ -81,7 +81,7 @@ namespace TerrainNodes
                 }
                 // The edit goes to the grid input, not to this node, so undo restores the grid's
                 // settings.
-                return new GridOverrideValue(_global, _global.GInterface61_0, _entity, useCopy);
+                return new GridOverrideValue(_global, _global.NodeData, _entity, useCopy);
             }
             return base.CreateParameterCommand(target, useCopy);
         }
@@ -94,7 +94,7 @@ namespace TerrainNodes
 
         public override IEnumerable<NodeBase> GetNodes(GraphNode node)
         {
-            if (base.GClass198_0.InputLinks.Any(_data => _data.Edge == node))
+            if (base.Node.InputLinks.Any(_data => _data.Edge == node))
             {
                 NodeBase[] _ports = base.GetNodes(node).ToArray();
                 // When the base finds no inputs for a node that is wired here, the grid input is

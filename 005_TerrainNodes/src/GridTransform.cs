@@ -12,13 +12,13 @@ namespace Core {
         /// scale, then target centering, so rotation and scale pivot about the grid centers.
         /// </summary>
         public static Core.GridTransform BuildTransformMatrix(TileInfo source, TileInfo target, TransformParams parameters) {
-            Core.GridTransform targetCenter = Core.GridTransform.smethod_4(Point2.Negate(new Point2((target.Columns - 1) / 2f, (target.Rows - 1) / 2f)));
-            Core.GridTransform scale = Core.GridTransform.smethod_3(parameters.ScaleX, parameters.ScaleY);
+            Core.GridTransform targetCenter = Core.GridTransform.CreateTranslation(Point2.Negate(new Point2((target.Columns - 1) / 2f, (target.Rows - 1) / 2f)));
+            Core.GridTransform scale = Core.GridTransform.CreateScale(parameters.ScaleX, parameters.ScaleY);
             var cellRatio = target.CellSize / source.CellSize;
-            Core.GridTransform cellScale = Core.GridTransform.smethod_3(cellRatio, cellRatio);
-            Core.GridTransform rotation = Core.GridTransform.smethod_1(parameters.Rotation);
-            Core.GridTransform aspect = Core.GridTransform.smethod_3(parameters.AspectX, parameters.AspectY);
-            Core.GridTransform sourceCenter = Core.GridTransform.smethod_4(new Point2((source.Columns - 1) / 2f, (source.Rows - 1) / 2f));
+            Core.GridTransform cellScale = Core.GridTransform.CreateScale(cellRatio, cellRatio);
+            Core.GridTransform rotation = Core.GridTransform.CreateRotation(parameters.Rotation);
+            Core.GridTransform aspect = Core.GridTransform.CreateScale(parameters.AspectX, parameters.AspectY);
+            Core.GridTransform sourceCenter = Core.GridTransform.CreateTranslation(new Point2((source.Columns - 1) / 2f, (source.Rows - 1) / 2f));
             // Translation 1 on a 256-column source moves 128 cells, half the grid.
             var translationX = parameters.TranslationX / 2f * source.Columns;
             var translationY = parameters.TranslationY / 2f * source.Rows;
@@ -29,7 +29,7 @@ namespace Core {
                         Core.GridTransform.smethod_8(
                             Core.GridTransform.smethod_8(
                                 Core.GridTransform.smethod_8(
-                                    Core.GridTransform.smethod_8(Core.GridTransform.smethod_4(new Point2(translationX, translationY)),
+                                    Core.GridTransform.smethod_8(Core.GridTransform.CreateTranslation(new Point2(translationX, translationY)),
                                         sourceCenter), aspect), rotation), cellScale), scale), targetCenter);
 
             return result;

@@ -53,7 +53,7 @@ namespace TerrainNodes {
             };
 
             // Returns the inverse of the built matrix.
-            return GridTransform.BuildTransformMatrix(colorMapTile, targetTile, parameters).method_10();
+            return GridTransform.BuildTransformMatrix(colorMapTile, targetTile, parameters).Inverse();
         }
     }
 }

@@ -414,16 +414,6 @@ namespace TerrainNodes
         // The names the component builders and controllers give the members below.
         public ManipulatorKind Kind => ManipulatorKind;
 
-        public ManipulatorKind GEnum112_0 { get => ManipulatorKind; set => ManipulatorKind = value; }
-
-        public float Single_0 { get => MinimumValue; set => MinimumValue = value; }
-
-        public float Single_1 { get => MaximumValue; set => MaximumValue = value; }
-
-        public float Single_2 { get => DefaultValue; set => DefaultValue = value; }
-
-        public int Int32_0 { get => DecimalPlaces; set => DecimalPlaces = value; }
-
         /// <summary>
         /// A value edited as an angle in degrees is the rotation handle's.
         /// </summary>

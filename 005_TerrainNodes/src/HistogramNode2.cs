@@ -55,12 +55,12 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public void Deserialize(DataReader reader)
     {
         // The curve is read inside its own scope, matching the order Serialize writes it in.
-        using (SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_16))
+        using (SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_16))
         {
             Curve.ReadCurve(reader);
         }
 
-        int key = KeyRegistry.smethod_0("UseHistogram");
+        int key = KeyRegistry.GetKey("UseHistogram");
         // UseHistogram is optional, so data without the key keeps the current value.
         if (reader.TryEnterSection<int>(key, ReadFlags.Optional))
         {
@@ -72,7 +72,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public void Serialize(DataWriter writer)
     {
         SerializationScope? scope =
-            SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_16);
+            SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_16);
         try
         {
             Curve.WriteCurve(writer);
@@ -83,7 +83,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
             if (scope != null) ((IDisposable)scope).Dispose();
         }
 
-        scope = SerializationScope.smethod_0<int>(writer, KeyRegistry.smethod_0("UseHistogram"));
+        scope = SerializationScope.BeginWrite<int>(writer, KeyRegistry.GetKey("UseHistogram"));
         try
         {
             writer.WriteBoolean(this.UseHistogram);

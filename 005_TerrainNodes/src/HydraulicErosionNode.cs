@@ -39,8 +39,8 @@ namespace TerrainNodes
 
 		public void ScheduleTask(IGraphNode graphNode)
 		{
-			IAction action = new NodeToggle(base.GClass198_0, base.GClass198_0.GInterface61_0, graphNode);
-			base.GClass48_0.method_0(action);
+			IAction action = new NodeToggle(base.Node, base.Node.NodeData, graphNode);
+			base.GClass48_0.Execute(action);
 		}
 
 		public override void Invalidate()
@@ -76,13 +76,13 @@ namespace TerrainNodes
 				return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
 			}
 			GridHandle inputGrid = this.imethod_33(connectorId);
-			GridHandle targetGrid = this.GStruct0_4;
+			GridHandle targetGrid = this.PrimaryOutput;
 			GridSubpart result;
 			// Connectors in HashSet_0 are read through their transform into the target grid's
 			// space; any other connector is read directly.
 			if (kind == TaskKind.Default && this.HashSet_0.Contains(connectorId))
 			{
-				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).method_10();
+				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 				result = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(targetGrid, inputGrid, transform, subpart);
 			}
 			else
@@ -94,7 +94,7 @@ namespace TerrainNodes
 
 		public override bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
 		{
-			GridHandle targetGrid = this.GStruct0_4;
+			GridHandle targetGrid = this.PrimaryOutput;
 			// Checks the primary terrain before the optional inputs. Any single input that cannot
 			// be read blocks the task.
 			if (!GridTaskRunner.CanCreateHydraulicErosionTaskForInput(this.PrimaryInputTerrain, subpart, this.simulation))
@@ -108,7 +108,7 @@ namespace TerrainNodes
 				if (this.method_17(connectorId))
 				{
 					GridHandle inputGrid = this.imethod_33(connectorId);
-					GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).method_10();
+					GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 					if (!GridTaskRunner.CanCreateIterativeSimulationTaskForOptionalInput(targetGrid, inputGrid, transform, subpart))
 					{
 						return false;
@@ -125,7 +125,7 @@ namespace TerrainNodes
 			GridOperations.GetGridHeight(primaryInput);
 			GridHandle baseGrid = this.GStruct0_0;
 			GridHandle defaultGrid = ((NodeDefaults)this).GStruct0_0;
-			GridHandle secondaryGrid = this.GStruct0_1;
+			GridHandle secondaryGrid = this.OutputGrid;
 			// The simulation is built only when the handle is invalid, so later tasks reuse it
 			// until Reset or Dispose deletes it.
 			if (!HandleValidity.smethod_0(this.simulation))
@@ -166,7 +166,7 @@ namespace TerrainNodes
 		{
 			// The average is truncated, so with a target of 10, an average of 9.7 becomes 9 and
 			// still needs more iterations.
-			return (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4) < this.GetIterationCount(this.SettingsNode.Instance);
+			return (int)GridOperations.GetGridAverageFutureIterationCount(this.PrimaryOutput) < this.GetIterationCount(this.SettingsNode.Instance);
 		}
 
 		public override void Suspend()
@@ -197,7 +197,7 @@ namespace TerrainNodes
 			if (this.IsSuspended)
 			{
 				this.Resume();
-				GridSubpart coarseSubpart = GridOperations.CreateCoarseSubpartCoveringEntireGrid(this.GStruct0_4);
+				GridSubpart coarseSubpart = GridOperations.CreateCoarseSubpartCoveringEntireGrid(this.PrimaryOutput);
 				ITask task = this.BeginTask(TaskKind.Default, coarseSubpart);
 				task.imethod_1();
 				// Busy-waits on the calling thread until the task reports done.
@@ -236,7 +236,7 @@ namespace TerrainNodes
 		{
 			// The time step comes only from settings and is never driven by a connector. Its upper
 			// bound is 0.2.
-			return MathUtil.smethod_2(settings.TimeIncrement, this.MinTimeStep, this.MaxTimeStep);
+			return MathUtil.Clamp(settings.TimeIncrement, this.MinTimeStep, this.MaxTimeStep);
 		}
 
 		public bool IsDepositionEnabled(RainErosionSettings settings)
@@ -247,22 +247,22 @@ namespace TerrainNodes
 
 		public float GetPseudoViscosity(RainErosionSettings settings)
 		{
-			return this.method_7(ConnectorId.PseudoViscosity, settings.PseudoViscosity, this.MinPseudoViscosity, this.MaxPseudoViscosity);
+			return this.GetConnectorValue(ConnectorId.PseudoViscosity, settings.PseudoViscosity, this.MinPseudoViscosity, this.MaxPseudoViscosity);
 		}
 
 		public float GetRainFlux(RainErosionSettings settings)
 		{
-			return this.method_7(ConnectorId.RainFlux, settings.RainRate, this.MinRainFlux, this.MaxRainFlux);
+			return this.GetConnectorValue(ConnectorId.RainFlux, settings.RainRate, this.MinRainFlux, this.MaxRainFlux);
 		}
 
 		public float GetRainErosionPower(RainErosionSettings settings)
 		{
-			return this.method_7(ConnectorId.RainErosionPower, settings.RainErosionPower, this.MinRainErosionPower, this.MaxRainErosionPower);
+			return this.GetConnectorValue(ConnectorId.RainErosionPower, settings.RainErosionPower, this.MinRainErosionPower, this.MaxRainErosionPower);
 		}
 
 		public float GetHydraulicErosionPower(RainErosionSettings settings)
 		{
-			return this.method_7(ConnectorId.HydraulicErosionPower, settings.HydraulicErosionPower, this.MinHydraulicErosionPower, this.MaxHydraulicErosionPower);
+			return this.GetConnectorValue(ConnectorId.HydraulicErosionPower, settings.HydraulicErosionPower, this.MinHydraulicErosionPower, this.MaxHydraulicErosionPower);
 		}
 
 		public bool IsSuspended
@@ -379,11 +379,11 @@ namespace TerrainNodes
 
 		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
-			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.GClass198_0);
-			float gridArea = GridKinds.smethod_0(this.GStruct0_4) * GridKinds.smethod_1(this.GStruct0_4);
+			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.Node);
+			float gridArea = GridKinds.GetWidth(this.PrimaryOutput) * GridKinds.GetHeight(this.PrimaryOutput);
 			float totalCost = gridAverageEnergyPerIteration * gridArea;
-			float gridAverageEnergyPerCell = GridKinds.smethod_11(this.GStruct0_4);
-			int completedIterations = (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4);
+			float gridAverageEnergyPerCell = GridKinds.GetLayerOpacity(this.PrimaryOutput);
+			int completedIterations = (int)GridOperations.GetGridAverageFutureIterationCount(this.PrimaryOutput);
 			int iterationCount = this.GetIterationCount(this.SettingsNode.Instance);
 			// Weights totalCost by progress, for example completed 50 of 100 iterations, with
 			// factors 0.1 and 0.9.
@@ -402,7 +402,7 @@ namespace TerrainNodes
 			GridHandle sedimentElevation = this.method_25(ConnectorId.SedimentElevation);
 			GridHandle waterElevation = this.method_25(ConnectorId.WaterElevation);
 			GridHandle defaultGrid = ((NodeDefaults)this).GStruct0_0;
-			GridHandle secondaryGrid = this.GStruct0_1;
+			GridHandle secondaryGrid = this.OutputGrid;
 			GridHandle waterAccumulation = this.method_25(ConnectorId.WaterAccumulation);
 			GridOperations.GetGridWidth(primaryInput);
 			GridOperations.GetGridHeight(primaryInput);

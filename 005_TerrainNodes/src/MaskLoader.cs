@@ -61,7 +61,7 @@ namespace TerrainNodes
 				// Each callback gets its own locked copy, so callbacks never share the stored
 				// grid; an unknown or invalid id yields the default handle.
 				GridHandle mask = GridHandle.GStruct0_0;
-				if (this.loadedMasks.TryGetValue(current2.MaskId, out mask) && mask.Boolean_0)
+				if (this.loadedMasks.TryGetValue(current2.MaskId, out mask) && mask.IsValid)
 				{
 					mask = GridOperations.CopyMask(mask);
 					GridOperations.LockGrid(mask);
@@ -111,7 +111,7 @@ namespace TerrainNodes
 			{
 				mask = GridOperations.LoadMaskFromMemory(request.MaskBytes, request.MaskBytes.Length);
 			}
-			if (mask.Boolean_0)
+			if (mask.IsValid)
 			{
 				GridOperations.LockGrid(mask);
 			}
@@ -123,7 +123,7 @@ namespace TerrainNodes
 				// OnLoaded runs for failed loads too and must handle an invalid handle.
 				request.OnLoaded(mask);
 			}
-			if (!mask.Boolean_0)
+			if (!mask.IsValid)
 			{
 				return MaskLoader.LoadResult.Failed;
 			}

@@ -29,7 +29,7 @@ namespace TerrainNodes
         {
             get
             {
-                return PathUtility.smethod_3(this.ResolveOutputPath(this.SettingsNode.Instance));
+                return PathUtility.NormalizePath(this.ResolveOutputPath(this.SettingsNode.Instance));
             }
         }
         protected override int TotalUnits

@@ -13,7 +13,7 @@ namespace TerrainNodes
             // The name is fixed before anything else reads it.
             new NodeNameSanitizer(node).EnsureValidName();
             // Reads only the first connector; an empty list throws.
-            IsEnabled = ConnectorExtensions.IsFlowKind(base.GClass198_0.ForwardNodes.First());
+            IsEnabled = ConnectorExtensions.IsFlowKind(base.Node.ForwardNodes.First());
         }
     }
 }

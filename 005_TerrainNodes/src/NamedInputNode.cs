@@ -10,7 +10,7 @@ namespace TerrainNodes
         {
             // The title is set after the name is cleaned, so it shows the final unique name.
             new NodeNameSanitizer(node).EnsureValidName();
-            ((INodeEditor)(IPreviewable)node.GInterface61_0).Title = node.Label;
+            ((INodeEditor)(IPreviewable)node.NodeData).Title = node.Label;
         }
     }
 }

@@ -71,13 +71,13 @@ namespace TerrainNodes
         /// </summary>
         public override void Read(Core.DataReader reader)
         {
-            using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_1))
+            using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_1))
             {
-                using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_2))
+                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_2))
                 {
                     ((Core.IBatchInfo)this.NodeData).Deserialize(reader);
                 }
-                using (Core.SerializationScope.smethod_1<ParameterKey>(reader, ParameterKey.const_3))
+                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_3))
                 {
                     base.Read(reader);
                 }
@@ -93,13 +93,13 @@ namespace TerrainNodes
 
         public override void Write(Core.DataWriter writer)
         {
-            using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_1))
+            using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_1))
             {
-                using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_2))
+                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_2))
                 {
                     ((Core.IBatchInfo)this.NodeData).Serialize(writer);
                 }
-                using (Core.SerializationScope.smethod_0<ParameterKey>(writer, ParameterKey.const_3))
+                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_3))
                 {
                     base.Write(writer);
                 }
@@ -164,7 +164,7 @@ namespace TerrainNodes
             if (value is GridNative.GridHandle grid)
             {
                 // Only a valid grid gets the node's current display state.
-                if (grid.Boolean_0)
+                if (grid.IsValid)
                 {
                     Enum70 state = this.GetGridState();
                     GridNative.GridOperations.SetGridState(grid, (int)state);
@@ -301,8 +301,6 @@ namespace TerrainNodes
         }
 
         // The names sibling files give the node's settings, state and request.
-        public IGraphNode GInterface61_0 => this.NodeData;
-
         public IGraphNode Settings => this.NodeData;
 
         public IGraphNode Data => this.NodeData;
@@ -324,8 +322,6 @@ namespace TerrainNodes
             get => this.State;
             set => this.State = value;
         }
-
-        public GridNative.GridRequest GStruct16_0 => this.Request;
 
         /// <summary>
         /// The scheduler computes the nodes that are not paused after the selected ones, and the
@@ -595,7 +591,7 @@ namespace TerrainNodes
             foreach (GridNative.GridHandle item in from grid in from connector in this.ForwardNodesKind2
                 where ConnectorExtensions.IsFlowKind(connector)
                     select this.GetGrid(connector)
-                where grid.Boolean_0
+                where grid.IsValid
                     select grid)
             {
                 GridNative.GridOperations.SetGridState(item, (int)state);
@@ -623,9 +619,9 @@ namespace TerrainNodes
         {
             if (value is GridNative.GridHandle grid)
             {
-                if (grid.Boolean_0)
+                if (grid.IsValid)
                 {
-                    if (GridNative.GridKinds.smethod_10(grid))
+                    if (GridNative.GridKinds.IsRgb(grid))
                     {
                         GridNative.GridOperations.ReleaseRgbGrid(grid);
                         return;

@@ -135,15 +135,7 @@ namespace TerrainNodes
         }
 
         // The names sibling files give the members below.
-        public bool Boolean_13 => HasPrimaryTerrain;
-
-        public bool Boolean_14 => HasPrimaryMask;
-
-        public bool Boolean_15 => HasPrimaryColorMap;
-
         public GridHandle GStruct0_0 => PrimaryTerrain;
-
-        public GridHandle GStruct0_4 => PrimaryOutput;
 
         public GridHandle OutputGrid => PrimaryOutput;
 

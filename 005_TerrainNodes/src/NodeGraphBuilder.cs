@@ -119,13 +119,13 @@ namespace TerrainNodes
             // Port definitions list regular entries first, then input entries, in their sorted
             // order.
             List<ConnectorDefinition> portsInformation = new List<ConnectorDefinition>(from entry in regularEntries.Concat(inputEntries)
-                                                                                       select entry.GClass65_0);
+                                                                                       select entry.Definition);
             layout.Arrange(portsInformation);
-            ComponentEntryModel model = new ComponentEntryModel(category, id, title, portsInformation, gclass206_0, layout.GStruct26_1)
+            ComponentEntryModel model = new ComponentEntryModel(category, id, title, portsInformation, gclass206_0, layout.Size)
             {
                 GInterface31_0 = layout
             };
-            model.GClass185_0 = new NodeHeader(title, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2, null, 0f, default(Color));
+            model.GClass185_0 = new NodeHeader(title, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation, null, 0f, default(Color));
             model.Int32_1 = 13;
             // State is cleared only on success; an exception above leaves entries and copied nodes
             // in place for the next call.
@@ -137,10 +137,10 @@ namespace TerrainNodes
         {
             ConnectorLayout layout = new ConnectorLayout();
             layout.Arrange(connectors);
-            return new ComponentEntryModel(category, id, title, connectors, source, layout.GStruct26_1, identifier)
+            return new ComponentEntryModel(category, id, title, connectors, source, layout.Size, identifier)
             {
                 GInterface31_0 = layout,
-                GClass185_0 = new NodeHeader(title, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2, null, 0f, default(Color))
+                GClass185_0 = new NodeHeader(title, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation, null, 0f, default(Color))
             };
         }
 
@@ -194,7 +194,7 @@ namespace TerrainNodes
                 // Each input entry was registered from an exitTargets key, so the lookup finds a
                 // list with at least one target. The entry is repointed to its first external
                 // target only.
-                ConnectorLink target = Enumerable.First(exitTargets[entry.GClass205_1]);
+                ConnectorLink target = Enumerable.First(exitTargets[entry.Target]);
                 entry.GClass205_0 = target;
             });
             // The maps are built after the entry loop above, which depends on exitTargets already
@@ -232,13 +232,13 @@ namespace TerrainNodes
                 // they are 12001, 12002 and 12003. MapEntryConnectors must assign the same
                 // numbering.
                 ConnectorId cId = (ConnectorId)(12001 + index);
-                entry.GClass65_0.Id = (int)cId;
+                entry.Definition.Id = (int)cId;
                 ConnectorKind kind = ResolveEntryKind(entry);
                 NodeModelId id = entryModelIds[kind];
                 ActivatedNode<ExtendedNode> entryNode = (ActivatedNode<ExtendedNode>)gclass211_0.vmethod_3((int)id);
                 entryNode.Position = GetEntryPosition(index, bounds);
                 entryNode.Instance.Connector = cId;
-                entryNode.Label = entry.GClass65_0.Name;
+                entryNode.Label = entry.Definition.Name;
                 ConnectorLink entryLink = new ConnectorLink(entryNode, Enumerable.First(entryNode.AllNodes).Id);
                 pendingEndpoints[entry.GClass205_0].ForEach(delegate (ConnectorLink target)
                 {
@@ -256,14 +256,14 @@ namespace TerrainNodes
                 // Exit connector ids start at 12401, so up to 400 entries fit before the two
                 // ranges would overlap.
                 ConnectorId cId2 = (ConnectorId)(12401 + index);
-                exitEntry.GClass65_0.Id = (int)cId2;
+                exitEntry.Definition.Id = (int)cId2;
                 ConnectorKind exitKind = ResolveEntryKind(exitEntry);
                 NodeModelId id2 = exitModelIds[exitKind];
                 ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)gclass211_0.vmethod_3((int)id2);
                 exitNode.Position = GetExitPosition(index, bounds, exitNode.Size.X);
                 exitNode.Instance.Connector = cId2;
-                exitNode.Label = exitEntry.GClass65_0.Name;
-                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Id), exitEntry.GClass205_1).Connect();
+                exitNode.Label = exitEntry.Definition.Name;
+                new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Id), exitEntry.Target).Connect();
                 gclass206_0.AddRegion(exitNode);
                 index++;
             }
@@ -334,7 +334,7 @@ namespace TerrainNodes
             int num = 0;
             foreach (ConnectionEntry entry in inputEntries)
             {
-                ConnectorLink key = entry.GClass205_1;
+                ConnectorLink key = entry.Target;
                 ConnectorId value = (ConnectorId)(12401 + num);
                 dictionary[key] = value;
                 num++;

@@ -284,15 +284,11 @@ namespace TerrainNodes
 				}
 			}
 
-			public ConnectorDefinition GClass65_0 => this.Definition;
-
 			public ConnectorLink GClass205_0
 			{
 				get => this.Source;
 				set => this.Source = value;
 			}
-
-			public ConnectorLink GClass205_1 => this.Target;
 
 			public ConnectorLink Target
 			{

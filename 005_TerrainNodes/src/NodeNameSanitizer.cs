@@ -47,7 +47,7 @@ namespace TerrainNodes
         }
         private string CreateDefaultName()
         {
-            IGraphNode value = this._node.GInterface61_0;
+            IGraphNode value = this._node.NodeData;
             if (value is DepositionNode)
             {
                 return this.CreateUniqueName(ColorNodeDisplayNames.Input, ColorNodeDisplayNames.InputN);
@@ -109,7 +109,7 @@ namespace TerrainNodes
         {
             get
             {
-                return ((IConnectorLink)((IParameterized)this._node.GInterface61_0)).Node;
+                return ((IConnectorLink)((IParameterized)this._node.NodeData)).Node;
             }
         }
     }

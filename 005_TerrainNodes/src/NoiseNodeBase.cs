@@ -172,7 +172,7 @@ namespace TerrainNodes
         protected OctaveNoise OctaveSettings
         {
             // Cast with no type check; a node whose value is not OctaveNoise throws here.
-            get{ return (OctaveNoise)GClass198_0.GInterface61_0;}
+            get{ return (OctaveNoise)Node.NodeData;}
         }
         public NoiseNodeBase(NodeBase node, NodeCallback callback) : base(node, callback)
         {
@@ -200,9 +200,9 @@ namespace TerrainNodes
             base.CopyInputSettings(node);
             // Other setting types are skipped after the base copy, leaving the octave values as
             // they were.
-            if (node.GInterface61_0 is OctaveNoise)
+            if (node.NodeData is OctaveNoise)
             {
-                OctaveNoise _source = (OctaveNoise)node.GInterface61_0;
+                OctaveNoise _source = (OctaveNoise)node.NodeData;
                 this.OctaveSettings.X = _source.X;
                 this.OctaveSettings.Y = _source.Y;
                 this.OctaveSettings.Z = _source.Z;
@@ -221,7 +221,7 @@ namespace TerrainNodes
             // The stored X is the reciprocal of the scale; for example 0.01 gives a scale of 100.
             // Clamped to 2..3000.
             float _val = 1 / segment.X;
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.Scale, _val, 2, MaxScale);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.Scale, _val, 2, MaxScale);
         }
         /// <summary>
         /// Method for calculating height.
@@ -231,7 +231,7 @@ namespace TerrainNodes
             // The stored Y is height times scale, so it is divided back; this reads Scale, which
             // evaluates ComputeScale again.
             float _val = segment.Y / this.Scale;
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.Height, _val, MinHeight, 10);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.Height, _val, MinHeight, 10);
         }
         /// <summary>
         /// Method for calculating the level of detail.
@@ -239,7 +239,7 @@ namespace TerrainNodes
         public int ComputeDetailLevels(IPathSegment segment)
         {
             // Clamped to 1..10 before the cast to int.
-            return (int)this.method_7(NodeAssembly.Data.Nodes.ConnectorId.DetailLevelCount, segment.Index, 1, 10);
+            return (int)this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.DetailLevelCount, segment.Index, 1, 10);
         }
         /// <summary>
         /// Method for calculating the decay ratio.
@@ -248,21 +248,21 @@ namespace TerrainNodes
         {
             // The stored Z is a keep ratio; for example 0.7 gives 30%, clamped to 10..90.
             float _val = (1 - segment.Z) * 100;
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.DetailAttenuation, _val, 10, MaxAttenuation);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.DetailAttenuation, _val, 10, MaxAttenuation);
         }
         /// <summary>
         /// Method for calculating the x-axis offset.
         /// </summary>
         public float ComputeTranslationX(IColorSource source)
         {
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.TranslationX, source.Red, MinTranslation, MaxTranslation);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.TranslationX, source.Red, MinTranslation, MaxTranslation);
         }
         /// <summary>
         /// Method for calculating the y-axis offset.
         /// </summary>
         public float ComputeTranslationY(IColorSource source)
         {
-            return this.method_7(NodeAssembly.Data.Nodes.ConnectorId.TranslationY, source.Green, MinTranslation, MaxTranslation);
+            return this.GetConnectorValue(NodeAssembly.Data.Nodes.ConnectorId.TranslationY, source.Green, MinTranslation, MaxTranslation);
         }
         /// <summary>
         /// Method for calculating the angle of rotation.

@@ -25,7 +25,7 @@ namespace TerrainNodes
 		{
 			base.vmethod_1(descriptor);
 			// A later mapping for the same id replaces the earlier one.
-			this.IdMap[id] = descriptor.GClass187_0.Int32_0;
+			this.IdMap[id] = descriptor.Node.Int32_0;
 		}
 
 		public override bool Contains(int id)
@@ -40,12 +40,12 @@ namespace TerrainNodes
 
 		public override GraphNode ClonePort(GraphNode node)
 		{
-			NodeDescriptor descriptor = this.list_0.Find((NodeDescriptor candidate) => candidate.GClass187_0.Int32_0 == this.MapId(node.Source.Int32_0));
+			NodeDescriptor descriptor = this.list_0.Find((NodeDescriptor candidate) => candidate.Node.Int32_0 == this.MapId(node.Source.Int32_0));
 			if (descriptor == null)
 			{
 				return null;
 			}
-			return descriptor.GDelegate13_0(node);
+			return descriptor.PortCloner(node);
 		}
 
 		public int FindKeyByValue(int value)

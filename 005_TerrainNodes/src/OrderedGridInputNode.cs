@@ -163,7 +163,7 @@ namespace TerrainNodes
 		/// </summary>
 		protected bool IsSubpartReady(TaskKind outputKind, TaskKind inputKind, GridSubpart subpart, ConnectorSide side)
 		{
-			object obj = GClass198_0.GetValue<ConnectorId>(this.SourceConnector);
+			object obj = Node.GetValue<ConnectorId>(this.SourceConnector);
 			if (obj == null)
 			{
 				return false;

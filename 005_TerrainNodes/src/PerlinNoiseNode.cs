@@ -16,7 +16,7 @@ namespace TerrainNodes
         protected NoiseSettings Settings
         {
             // Cast with no type check; the constructor only accepts nodes holding NoiseSettings.
-            get { return (NoiseSettings)GClass198_0.GInterface61_0; }
+            get { return (NoiseSettings)Node.NodeData; }
         }
         public PerlinNoiseNode(ActivatedNode<NoiseSettings> node, NodeCallback callback) : base(node, callback)
         {
@@ -34,7 +34,7 @@ namespace TerrainNodes
             var task = GridTaskRunner.CreatePerlinNoiseTask(
                 _gridBehaviour, Frequency, _heightMargin, globalBehaviour, globalGrid
                 , AttenuationFactor, DetailLevelCount, _heightSeq.Length, _heightSeq
-                , OffsetX, OffsetY, AngleConverter.smethod_0(Rotation)
+                , OffsetX, OffsetY, AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, Enabled, memoryMappingInfo);
 
             return method_42(execution, task);

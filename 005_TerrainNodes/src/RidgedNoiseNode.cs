@@ -15,7 +15,7 @@ namespace TerrainNodes
         protected GradientNoise Settings
         {
             // Cast with no type check; the constructor only accepts nodes holding GradientNoise.
-            get { return (GradientNoise)GClass198_0.GInterface61_0; }
+            get { return (GradientNoise)Node.NodeData; }
         }
         public RidgedNoiseNode(ActivatedNode<GradientNoise> node, NodeCallback callback) : base(node, callback)
         {
@@ -34,7 +34,7 @@ namespace TerrainNodes
             var task = GridTaskRunner.CreateRidgedNoiseTask(
                 _gridBehavior, Frequency, _heightMargin, globalBehaviour, globalGrid
                 , AttenuationFactor, DetailLevelCount, _heightSeq.Length, _heightSeq
-                , OffsetX, OffsetY, AngleConverter.smethod_0(Rotation)
+                , OffsetX, OffsetY, AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, Enabled, memoryMappingInfo);
 
             return method_42(execution, task);

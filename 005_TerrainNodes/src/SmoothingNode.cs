@@ -31,8 +31,8 @@ namespace TerrainNodes
 
 		public void ScheduleTask(IGraphNode graphNode)
 		{
-			IAction action = new NodeToggle(base.GClass198_0, base.GClass198_0.GInterface61_0, graphNode);
-			base.GClass48_0.method_0(action);
+			IAction action = new NodeToggle(base.Node, base.Node.NodeData, graphNode);
+			base.GClass48_0.Execute(action);
 		}
 
 		public override void Invalidate()
@@ -63,13 +63,13 @@ namespace TerrainNodes
 				return base.ResolveNeighborhoodSubpart(ref kind, subpart, connectorId);
 			}
 			GridHandle inputGrid = this.imethod_33(connectorId);
-			GridHandle targetGrid = this.GStruct0_4;
+			GridHandle targetGrid = this.PrimaryOutput;
 			GridSubpart result;
 			// Connectors in HashSet_0 are read through their transform into the target grid's
 			// space; any other connector is read directly.
 			if (kind == TaskKind.Default && this.HashSet_0.Contains(connectorId))
 			{
-				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).method_10();
+				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 				result = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(targetGrid, inputGrid, transform, subpart);
 			}
 			else
@@ -81,7 +81,7 @@ namespace TerrainNodes
 
 		public override bool CanApplySubpart(TaskKind kind, GridSubpart subpart)
 		{
-			GridHandle targetGrid = this.GStruct0_4;
+			GridHandle targetGrid = this.PrimaryOutput;
 			// Checks the primary terrain before the optional inputs. Any single input that cannot
 			// be read blocks the task.
 			if (!GridTaskRunner.CanCreateSedimentalSmoothingTaskForInput(this.PrimaryInputTerrain, subpart, this.simulation))
@@ -95,7 +95,7 @@ namespace TerrainNodes
 				if (this.method_17(connectorId))
 				{
 					GridHandle inputGrid = this.imethod_33(connectorId);
-					GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).method_10();
+					GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 					if (!GridTaskRunner.CanCreateIterativeSimulationTaskForOptionalInput(targetGrid, inputGrid, transform, subpart))
 					{
 						return false;
@@ -151,7 +151,7 @@ namespace TerrainNodes
 		{
 			// The average is truncated, so with a target of 10, an average of 9.7 becomes 9 and
 			// still needs more iterations.
-			return (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4) < this.GetIterationCount(this.SettingsNode.Instance);
+			return (int)GridOperations.GetGridAverageFutureIterationCount(this.PrimaryOutput) < this.GetIterationCount(this.SettingsNode.Instance);
 		}
 
 		public override void Suspend()
@@ -182,7 +182,7 @@ namespace TerrainNodes
 			if (this.IsSuspended)
 			{
 				this.Resume();
-				GridSubpart coarseSubpart = GridOperations.CreateCoarseSubpartCoveringEntireGrid(this.GStruct0_4);
+				GridSubpart coarseSubpart = GridOperations.CreateCoarseSubpartCoveringEntireGrid(this.PrimaryOutput);
 				ITask task = this.BeginTask(TaskKind.Default, coarseSubpart);
 				task.imethod_1();
 				// Busy-waits on the calling thread until the task reports done.
@@ -219,12 +219,12 @@ namespace TerrainNodes
 
 		public float GetStrength(DiffusionSettings settings)
 		{
-			return this.method_7(ConnectorId.Strength, settings.Strength, this.MinStrength, this.MaxStrength);
+			return this.GetConnectorValue(ConnectorId.Strength, settings.Strength, this.MinStrength, this.MaxStrength);
 		}
 
 		public float GetDiffusion(DiffusionSettings settings)
 		{
-			return this.method_7(ConnectorId.Diffusion, settings.Diffusion, this.MinDiffusion, this.MaxDiffusion);
+			return this.GetConnectorValue(ConnectorId.Diffusion, settings.Diffusion, this.MinDiffusion, this.MaxDiffusion);
 		}
 
 		public int GetCycleCount(DiffusionSettings settings)
@@ -314,11 +314,11 @@ namespace TerrainNodes
 
 		protected override GraphNode.CostEstimate ComputeStateSpan()
 		{
-			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.GClass198_0);
-			float gridArea = GridKinds.smethod_0(this.GStruct0_4) * GridKinds.smethod_1(this.GStruct0_4);
+			float gridAverageEnergyPerIteration = ErosionCosts.GetErosionCost(base.Node);
+			float gridArea = GridKinds.GetWidth(this.PrimaryOutput) * GridKinds.GetHeight(this.PrimaryOutput);
 			float totalCost = gridAverageEnergyPerIteration * gridArea;
-			float gridAverageEnergyPerCell = GridKinds.smethod_11(this.GStruct0_4);
-			int completedIterations = (int)GridOperations.GetGridAverageFutureIterationCount(this.GStruct0_4);
+			float gridAverageEnergyPerCell = GridKinds.GetLayerOpacity(this.PrimaryOutput);
+			int completedIterations = (int)GridOperations.GetGridAverageFutureIterationCount(this.PrimaryOutput);
 			int iterationCount = this.GetIterationCount(this.SettingsNode.Instance);
 			// Weights totalCost by progress, for example completed 50 of 100 iterations, with
 			// factors 0.1 and 0.9.

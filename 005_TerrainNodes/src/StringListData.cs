@@ -35,12 +35,12 @@ namespace TerrainNodes
         {
             // The count is written in its own scope before the items so that reading can size the
             // loop before the item scope opens.
-            using (SerializationScope.smethod_0(writer, ParameterKey.const_6))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.const_6))
             {
                 writer.WriteInt32(Items.Count);
             }
 
-            using (SerializationScope.smethod_0(writer, ParameterKey.const_7))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.const_7))
             {
                 foreach (string str in Items)
                 {
@@ -56,12 +56,12 @@ namespace TerrainNodes
             // Clearing first means a load replaces the list rather than appending to it.
             Items.Clear();
             int count;
-            using (SerializationScope.smethod_1(reader, ParameterKey.const_6))
+            using (SerializationScope.BeginRead(reader, ParameterKey.const_6))
             {
                 count = reader.ReadInt32();
             }
 
-            using (SerializationScope.smethod_1(reader, ParameterKey.const_7))
+            using (SerializationScope.BeginRead(reader, ParameterKey.const_7))
             {
                 // Reads exactly the stored count; with a count of zero the item scope is still
                 // opened but nothing is read.

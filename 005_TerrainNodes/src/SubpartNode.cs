@@ -37,7 +37,7 @@ namespace TerrainNodes
         {
             // Only inputs that are both linked and carry a grid value are checked; an empty set
             // passes All, so the accurate subpart is then returned.
-            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.GClass198_0.ContainsLinks(connector.Id) && this.GClass198_0.IsGridValue(connector.Id));
+            IEnumerable<ConnectorDefinition> inputs = this.ConnectorInputs.Where(connector => this.Node.ContainsLinks(connector.Id) && this.Node.IsGridValue(connector.Id));
             GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
             // If every input can supply the accurate subpart it is kept; otherwise it is deleted
             // here so it is not leaked and the caller gets the original subpart back.
@@ -70,7 +70,7 @@ namespace TerrainNodes
         {
             // Without a matching flow connector there is nothing to wait for, so the subpart
             // counts as up to date.
-            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.GClass198_0.GetNode(this.FlowConnectorId.Value))), subpart);
+            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.Node.GetNode(this.FlowConnectorId.Value))), subpart);
         }
 
         public override ITask CombineInputTasks(TaskKind kind, GridNative.GridSubpart subpart)
@@ -78,7 +78,7 @@ namespace TerrainNodes
             // One task per flow-kind connector; a single task is returned as is rather than
             // wrapped.
             List<ITask> list = new List<ITask>(
-                from connector in this.GClass198_0.ForwardNodesKind2
+                from connector in this.Node.ForwardNodesKind2
                 where ConnectorExtensions.IsFlowKind(connector)
                 select this.CreateInputTask(connector, subpart));
             if (list.Count == 1)
@@ -91,7 +91,7 @@ namespace TerrainNodes
         /// <summary>
         /// While the node is disabled, only connectors whose direction equals the enum default are kept.
         /// </summary>
-        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.GClass198_0).IsEnabled ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.Kind == default(ConnectorDirection));
+        public override IEnumerable<ConnectorDefinition> FilteredInputs => ((GraphNode)this.Node).IsEnabled ? base.FilteredInputs : base.FilteredInputs.Where(connector => connector.Kind == default(ConnectorDirection));
 
         /// <summary>
         /// False for connectors listed in ConnectorList and when there is no flow connector;
@@ -107,7 +107,7 @@ namespace TerrainNodes
             }
             else if (this.FlowConnectorId != null)
             {
-                result = (ConnectorExtensions.GetConnectorKind(connector) == ConnectorExtensions.GetConnectorKind(this.GClass198_0.GetNode(this.FlowConnectorId.Value)));
+                result = (ConnectorExtensions.GetConnectorKind(connector) == ConnectorExtensions.GetConnectorKind(this.Node.GetNode(this.FlowConnectorId.Value)));
             }
             else
             {
@@ -124,7 +124,7 @@ namespace TerrainNodes
             {
                 IEnumerable<ConnectorDefinition> result;
 
-                if (((GraphNode)this.GClass198_0).IsEnabled)
+                if (((GraphNode)this.Node).IsEnabled)
                 {
                     result = base.ConnectorInputs;
                 }
@@ -132,7 +132,7 @@ namespace TerrainNodes
                 {
                     // While the node is disabled, the flow connector is the only input, and none at all
                     // when it is absent or of another kind.
-                    result = new[] { this.GClass198_0.GetNode(this.FlowConnectorId.Value) };
+                    result = new[] { this.Node.GetNode(this.FlowConnectorId.Value) };
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace TerrainNodes
         {
             get
             {
-                return ((GraphNode)this.GClass198_0).IsEnabled ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
+                return ((GraphNode)this.Node).IsEnabled ? base.MappedOutputs : this.ConnectorInputs.Where(this.IsLinked).Select(this.GetLink);
             }
         }
 
@@ -161,9 +161,9 @@ namespace TerrainNodes
         /// The connector checked depends on the first set flag of Boolean_13, Boolean_14,
         /// Boolean_15, with 11002 as the fallback.
         /// </summary>
-        protected virtual bool IsConnectorPresent => this.IsSameKindAsConnector(this.GClass198_0.GetNode(Boolean_13 ? (NodeAssembly.Data.Nodes.ConnectorId)2001 :
-                                                                       (Boolean_14 ? (NodeAssembly.Data.Nodes.ConnectorId)4001 :
-                                                                            (Boolean_15 ? (NodeAssembly.Data.Nodes.ConnectorId)10002 : (NodeAssembly.Data.Nodes.ConnectorId)11002))));
+        protected virtual bool IsConnectorPresent => this.IsSameKindAsConnector(this.Node.GetNode(HasPrimaryTerrain ? (NodeAssembly.Data.Nodes.ConnectorId)2001 :
+                                                                       (HasPrimaryMask ? (NodeAssembly.Data.Nodes.ConnectorId)4001 :
+                                                                            (HasPrimaryColorMap ? (NodeAssembly.Data.Nodes.ConnectorId)10002 : (NodeAssembly.Data.Nodes.ConnectorId)11002))));
         // helpers
         private ITask CreateInputTask(ConnectorDefinition connector, GridNative.GridSubpart subpart)
         {
@@ -174,7 +174,7 @@ namespace TerrainNodes
             if (this.IsSameKindAsConnector(connector))
             {
                 GridNative.GridHandle target = this.imethod_33(this.FlowConnectorId.Value);
-                if (!GridNative.GridKinds.smethod_6(target) && !GridNative.GridKinds.smethod_7(target))
+                if (!GridNative.GridKinds.IsTerrain(target) && !GridNative.GridKinds.IsMask(target))
                 {
                     result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
                     return result;
@@ -182,15 +182,15 @@ namespace TerrainNodes
 
                 result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
             }
-            else if (!GridNative.GridKinds.smethod_6(source) && !GridNative.GridKinds.smethod_7(source))
+            else if (!GridNative.GridKinds.IsTerrain(source) && !GridNative.GridKinds.IsMask(source))
             {
-                if (GridNative.GridKinds.smethod_8(source))
+                if (GridNative.GridKinds.IsColorMap(source))
                 {
-                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.GStruct0_4, subpart, this.defaultColor));
+                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.PrimaryOutput, subpart, this.defaultColor));
                     return result;
                 }
 
-                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.GStruct0_4, subpart));
+                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.PrimaryOutput, subpart));
             }
             else
             {
@@ -207,13 +207,13 @@ namespace TerrainNodes
         /// Null when no flow-kind connector exists; callers reading .Value rely on
         /// IsConnectorPresent or a null check first.
         /// </summary>
-        private System.Nullable<NodeAssembly.Data.Nodes.ConnectorId> FlowConnectorId => this.GClass198_0.ForwardNodes.Where(connector => ConnectorExtensions.IsFlowKind(connector))
+        private System.Nullable<NodeAssembly.Data.Nodes.ConnectorId> FlowConnectorId => this.Node.ForwardNodes.Where(connector => ConnectorExtensions.IsFlowKind(connector))
                                                                                           .Select(connector => (System.Nullable<NodeAssembly.Data.Nodes.ConnectorId>)ConnectorExtensions.GetConnectorId(connector))
                                                                                           .FirstOrDefault();
 
-        private bool IsLinked(ConnectorDefinition connector) => this.GClass198_0.ContainsLinks(connector.Id);
+        private bool IsLinked(ConnectorDefinition connector) => this.Node.ContainsLinks(connector.Id);
 
-        private ConnectorLink GetLink(ConnectorDefinition connector) => this.GClass198_0.FindFirstLink(connector.Id);
+        private ConnectorLink GetLink(ConnectorDefinition connector) => this.Node.FindFirstLink(connector.Id);
 
         private readonly ColorRampEntry defaultColor = new ColorRampEntry(1f, 1f, 1f);
     }

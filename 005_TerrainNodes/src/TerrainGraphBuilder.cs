@@ -26,10 +26,10 @@ namespace TerrainNodes
             layout.Arrange(list);
             // The node size comes from the layout, so Arrange must run on the connector list
             // before this line.
-            return new ColorNode(category, id, name, list, graph, layout.GStruct26_1, null)
+            return new ColorNode(category, id, name, list, graph, layout.Size, null)
             {
                 GInterface31_0 = layout,
-                GClass185_0 = new NodeHeader(name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2),
+                GClass185_0 = new NodeHeader(name, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation),
                 Int32_1 = 16,
                 Boolean_1 = mode == BuildMode.Advanced
             };
@@ -74,10 +74,10 @@ namespace TerrainNodes
         {
             ConnectorLayout layout = new ConnectorLayout();
             layout.Arrange(connectors);
-            return new ColorNode(category, id, name, connectors, connectionSource, layout.GStruct26_1, identifier)
+            return new ColorNode(category, id, name, connectors, connectionSource, layout.Size, identifier)
             {
                 GInterface31_0 = layout,
-                GClass185_0 = new NodeHeader(name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2)
+                GClass185_0 = new NodeHeader(name, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation)
             };
         }
 
@@ -149,8 +149,8 @@ namespace TerrainNodes
             // The header and size depend on the connectors just added, so the layout is arranged
             // only after all of them are in place.
             layout.Arrange(processor.AllNodes);
-            processor.GClass185_0 = new NodeHeader(processor.Source.Name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
-            processor.Size = layout.GStruct26_1;
+            processor.GClass185_0 = new NodeHeader(processor.Source.Name, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation);
+            processor.Size = layout.Size;
             new ConnectionCommand(new ConnectorLink(input, 2001), new ConnectorLink(processor, 9001)).Connect();
             new ConnectionCommand(new ConnectorLink(strength, 8011), new ConnectorLink(processor, 9002)).Connect();
             new ConnectionCommand(new ConnectorLink(output, 1001), new ConnectorLink(processor, 9101)).Connect();
@@ -180,8 +180,8 @@ namespace TerrainNodes
             generator.AddNode(new ConnectorDefinition("B", 9102, ConnectorDirection.SocketOutputTerrain, 4, default(Point2), ConnectorFlags.Mandatory));
             ConnectorLayout layout = new ConnectorLayout();
             layout.Arrange(generator.AllNodes);
-            generator.GClass185_0 = new NodeHeader(generator.Source.Name, layout.GStruct23_0, layout.GStruct23_1, layout.GStruct23_2);
-            generator.Size = layout.GStruct26_1;
+            generator.GClass185_0 = new NodeHeader(generator.Source.Name, layout.HeaderLocation, layout.HeaderSize, layout.HeaderTextLocation);
+            generator.Size = layout.Size;
             // Each output node is linked through its own 8001 to a different generator connector,
             // 9101 for A and 9102 for B.
             new ConnectionCommand(new ConnectorLink(outputA, 8001), new ConnectorLink(generator, 9101)).Connect();

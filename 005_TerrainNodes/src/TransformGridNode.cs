@@ -20,21 +20,21 @@ namespace TerrainNodes {
         /// the range given by the bounds below.
         /// </summary>
         public float GetTranslationX(ITransformSource source) {
-            return this.method_7(ConnectorId.TranslationX, source.OffsetX, this.MinTranslation,
+            return this.GetConnectorValue(ConnectorId.TranslationX, source.OffsetX, this.MinTranslation,
                 this.MaxTranslation);
         }
 
         public float GetTranslationY(ITransformSource source) {
-            return this.method_7(ConnectorId.TranslationY, source.OffsetY, this.MinTranslation,
+            return this.GetConnectorValue(ConnectorId.TranslationY, source.OffsetY, this.MinTranslation,
                 this.MaxTranslation);
         }
 
         public float GetScaleX(ITransformSource source) {
-            return this.method_7(ConnectorId.ScaleX, source.ScaleX, this.MinScale, this.MaxScale);
+            return this.GetConnectorValue(ConnectorId.ScaleX, source.ScaleX, this.MinScale, this.MaxScale);
         }
 
         public float GetScaleY(ITransformSource source) {
-            return this.method_7(ConnectorId.ScaleY, source.ScaleY, this.MinScale, this.MaxScale);
+            return this.GetConnectorValue(ConnectorId.ScaleY, source.ScaleY, this.MinScale, this.MaxScale);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace TerrainNodes {
         /// converts it back with smethod_0.
         /// </summary>
         public float GetRotationAngle(ITransformSource source) {
-            return this.method_7(ConnectorId.RotationAngle, AngleConverter.smethod_1(source.RotationAngle),
+            return this.GetConnectorValue(ConnectorId.RotationAngle, AngleConverter.ToDegrees(source.RotationAngle),
                 this.MinRotation, this.MaxRotation);
         }
 
@@ -81,7 +81,7 @@ namespace TerrainNodes {
                 this.SecondConnector) {
                 return inputKind == TaskKind.Grid
                     ? this.BuildTransformTask(taskKind, inputKind)
-                    : BuildGridColorMap().method_10();
+                    : BuildGridColorMap().Inverse();
             }
 
             return base.ComputeGridTransform(taskKind, inputKind, connectorId);
@@ -102,7 +102,7 @@ namespace TerrainNodes {
                 TranslationY = this.GetTranslationY(settings),
                 ScaleX = this.GetScaleX(settings),
                 ScaleY = this.GetScaleY(settings),
-                Rotation = AngleConverter.smethod_0(this.GetRotationAngle(settings))
+                Rotation = AngleConverter.ToRadians(this.GetRotationAngle(settings))
             };
 
             return GridTransform.BuildTransformMatrix(sourceTile, targetTile, parameters);
@@ -124,10 +124,10 @@ namespace TerrainNodes {
                     OffsetY = this.GetTranslationY(settings),
                     ScaleX = this.GetScaleX(settings),
                     ScaleY = this.GetScaleY(settings),
-                    RotationAngle = AngleConverter.smethod_0(this.GetRotationAngle(settings))
+                    RotationAngle = AngleConverter.ToRadians(this.GetRotationAngle(settings))
                 };
 
-            var gridHandle = this.GStruct0_4;
+            var gridHandle = this.PrimaryOutput;
 
             return GridTransformHelper.BuildAlignedTransform(transformSettings, gridHandle, structInSurface, structInSurface2, structInSurface3);
         }

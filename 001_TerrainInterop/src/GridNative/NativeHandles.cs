@@ -19,7 +19,6 @@ namespace GridNative
 		public static GridHandle GStruct0_0 => default(GridHandle);
 
 		public bool IsValid => Handle != IntPtr.Zero;
-		public bool Boolean_0 => IsValid;
 
 		/// <summary>Whether both name the same grid.</summary>
 		public static bool smethod_0(GridHandle a, GridHandle b) => a.Handle == b.Handle;

@@ -43,10 +43,6 @@ namespace Core
 			return new SerializationScope(null, reader, key.ToInt32(null));
 		}
 
-		public static SerializationScope smethod_0<T>(DataWriter writer, T key) where T : IConvertible => BeginWrite(writer, key);
-
-		public static SerializationScope smethod_1<T>(DataReader reader, T key) where T : IConvertible => BeginRead(reader, key);
-
 		public void Dispose()
 		{
 			writer?.EndSection();

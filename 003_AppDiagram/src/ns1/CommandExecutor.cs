@@ -27,8 +27,6 @@ namespace ns1
 			undoSteps.Add(command);
 		}
 
-		public void method_0(ICommand command) => Execute(command);
-
 		public void Enqueue(ICommand command) => Execute(command);
 
 		public void Undo()

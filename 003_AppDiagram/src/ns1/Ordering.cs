@@ -11,7 +11,5 @@ namespace ns1
 			int result = first.Y.CompareTo(second.Y);
 			return result != 0 ? result : first.X.CompareTo(second.X);
 		}
-
-		public static int smethod_0(Point2 first, Point2 second) => Compare(first, second);
 	}
 }

@@ -58,8 +58,6 @@ namespace ns1
 			}
 		}
 
-		public void method_0() => StartTimer();
-
 		/// <summary>
 		/// Starts the interval anew, so a tick comes one interval after the last call.
 		/// </summary>

@@ -40,15 +40,5 @@ namespace ns1
 		/// A length along the x axis; the canvas keeps both axes at the same scale.
 		/// </summary>
 		public float TransformLength(float length) => length * scale.X;
-
-		public Viewport method_10() => Invert();
-
-		public Point2 method_11(Point2 vector) => TransformVector(vector);
-
-		public Point2 method_12(Point2 point) => TransformPoint(point);
-
-		public Bounds method_13(Bounds rect) => TransformRect(rect);
-
-		public float method_14(float length) => TransformLength(length);
 	}
 }

@@ -9,9 +9,5 @@ namespace Core
 		public static float ToDegrees(float radians) => (float)(radians * 180.0 / Math.PI);
 
 		public static float DegreesToRadians(float degrees) => ToRadians(degrees);
-
-		public static float smethod_0(float degrees) => ToRadians(degrees);
-
-		public static float smethod_1(float radians) => ToDegrees(radians);
 	}
 }

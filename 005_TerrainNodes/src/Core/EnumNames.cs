@@ -16,7 +16,5 @@ namespace Core
 			DescriptionAttribute description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
 			return description == null ? name : description.Description;
 		}
-
-		public static string smethod_0<T>(T value) where T : struct => GetName(value);
 	}
 }

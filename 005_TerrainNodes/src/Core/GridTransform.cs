@@ -74,16 +74,6 @@ namespace Core
 
 		public GridTransform Invert() => Inverse();
 
-		public GridTransform method_10() => Inverse();
-
-		public void method_1(float x, float y) => ApplyScale(x, y);
-
-		public static GridTransform smethod_1(float radians) => CreateRotation(radians);
-
-		public static GridTransform smethod_3(float x, float y) => CreateScale(x, y);
-
-		public static GridTransform smethod_4(Point2 offset) => CreateTranslation(offset);
-
 		public static GridTransform smethod_8(GridTransform a, GridTransform b) => a * b;
 	}
 }

@@ -15,7 +15,5 @@ namespace Core
 			}
 			return (int)hash;
 		}
-
-		public static int smethod_0(string name) => GetKey(name);
 	}
 }

@@ -8,7 +8,5 @@ namespace Core
 		public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
 
 		public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
-
-		public static float smethod_2(float value, float min, float max) => Clamp(value, min, max);
 	}
 }

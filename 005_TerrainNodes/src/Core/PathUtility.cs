@@ -10,7 +10,5 @@ namespace Core
 		public static string NormalizePath(string path) => string.IsNullOrWhiteSpace(path) ? string.Empty : Path.GetFullPath(path.Trim());
 
 		public static string ResolvePath(string path) => NormalizePath(path);
-
-		public static string smethod_3(string path) => NormalizePath(path);
 	}
 }

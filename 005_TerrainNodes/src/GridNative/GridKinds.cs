@@ -28,13 +28,5 @@ namespace GridNative
 		public static bool IsScalarGrid(GridHandle grid) => IsTerrain(grid) || IsMask(grid);
 		public static bool IsVectorGrid(GridHandle grid) => IsVectorMap(grid);
 		public static bool IsRgb(GridHandle grid) => IsColorMap(grid) || IsVectorMap(grid);
-
-		public static int smethod_0(GridHandle grid) => GetWidth(grid);
-		public static int smethod_1(GridHandle grid) => GetHeight(grid);
-		public static bool smethod_6(GridHandle grid) => IsTerrain(grid);
-		public static bool smethod_7(GridHandle grid) => IsMask(grid);
-		public static bool smethod_8(GridHandle grid) => IsColorMap(grid);
-		public static bool smethod_10(GridHandle grid) => IsRgb(grid);
-		public static float smethod_11(GridHandle grid) => GetLayerOpacity(grid);
 	}
 }

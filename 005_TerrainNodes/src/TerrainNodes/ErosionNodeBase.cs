@@ -62,8 +62,6 @@ namespace TerrainNodes
 		/// </summary>
 		public new GridHandle OutputGrid => GetConnectorGridOrDefault(ConnectorId.OutputTerrainUpToWater);
 
-		public GridHandle GStruct0_1 => OutputGrid;
-
 		/// <summary>
 		/// The grid the passes are counted on: the primary output.
 		/// </summary>

@@ -62,8 +62,6 @@ namespace TerrainNodes
 
 		public NodeBase Node { get; private set; }
 
-		public NodeBase GClass198_0 => Node;
-
 		public NodeBase OwnerNode => Node;
 
 		public string Title => string.IsNullOrEmpty(Node.Label) ? Node.Model.Name : Node.Label;
@@ -466,8 +464,6 @@ namespace TerrainNodes
 		{
 			return MathUtil.Clamp(ResolveInput(connectorId, value), min, max);
 		}
-
-		public float method_7(ConnectorId connectorId, float value, float min, float max) => GetConnectorValue(connectorId, value, min, max);
 
 		/// <summary>
 		/// The value linked to another node's connector (a component or custom node's), or value

@@ -19,7 +19,7 @@ namespace TerrainNodes
 			GridHandle first = this.GetInputGrid(ConnectorId.PrimaryInputTerrain);
 			GridHandle second = this.GetInputGrid(ConnectorId.SecondaryInputTerrain);
 			// The task reads the second terrain through the map from the mask's cells to its own.
-			Core.GridTransform secondLayer = this.ComputeGridTransform(kind, kind, ConnectorId.SecondaryInputTerrain).method_10();
+			Core.GridTransform secondLayer = this.ComputeGridTransform(kind, kind, ConnectorId.SecondaryInputTerrain).Inverse();
 			GridTask task = GridTaskRunner.CreateComposeSelectHigherTask(this.MaskGrid, first, second, subpart, secondLayer);
 			return base.WrapTask(kind, task);
 		}

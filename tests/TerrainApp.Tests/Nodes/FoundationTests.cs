@@ -20,7 +20,7 @@ namespace TerrainApp.Tests.Nodes
 			GridTransform m = GridTransform.smethod_8(GridTransform.CreateRotation(AngleConverter.ToRadians(degrees)), GridTransform.CreateScale(scaleX, scaleY));
 			GridTransform t = centre * m * centre.Inverse();
 			Point2 mapped = Apply(t, x, y);
-			Point2 back = Apply(t.method_10(), mapped.X, mapped.Y);
+			Point2 back = Apply(t.Inverse(), mapped.X, mapped.Y);
 			Assert.Equal(expectedX, mapped.X, 4);
 			Assert.Equal(expectedY, mapped.Y, 4);
 			Assert.Equal(x, back.X, 4);
