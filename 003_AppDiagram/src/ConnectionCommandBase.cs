@@ -15,11 +15,11 @@ namespace App.Diagram
         {
             if (links.Count > 1)
             {
-                method_12(NodeAction.const_17, links, true, false);
+                method_12(NodeAction.LinksAdded, links, true, false);
             }
             else if (links.Count == 1)
             {
-                method_9(NodeAction.const_15, links[0], true, false);
+                method_9(NodeAction.LinkAdded, links[0], true, false);
             }
         }
 
@@ -27,11 +27,11 @@ namespace App.Diagram
         {
             if (links.Count > 1)
             {
-                method_12(NodeAction.const_18, links, true, false);
+                method_12(NodeAction.LinksRemoved, links, true, false);
             }
             else if (links.Count == 1)
             {
-                method_9(NodeAction.const_16, links[0], true, false);
+                method_9(NodeAction.LinkRemoved, links[0], true, false);
             }
         }
 

@@ -24,23 +24,23 @@ namespace App.Diagram
 			if (flag)
 			{
 				this.board.AddChildBoard(this.model);
-				this.method_14(ComponentAction.const_0, this.model);
+				this.method_14(ComponentAction.Added, this.model);
 			}
 		}
 
 		public void Redo()
 		{
 			this.board.AddChildBoard(this.model);
-			this.method_14(ComponentAction.const_0, this.model);
+			this.method_14(ComponentAction.Added, this.model);
 		}
 
 		public void Undo()
 		{
 			// Listeners are told before and after removal so they can act while the model is still
 			// attached.
-			this.method_14(ComponentAction.const_1, this.model);
+			this.method_14(ComponentAction.Removing, this.model);
 			this.board.RemoveChildBoard(this.model);
-			this.method_14(ComponentAction.const_2, this.model);
+			this.method_14(ComponentAction.Removed, this.model);
 		}
 
 		public string Description

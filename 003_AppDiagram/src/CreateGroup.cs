@@ -23,7 +23,7 @@ namespace App.Diagram
 		{
 			// Redo reuses Execute, so both add the marker and send the same notice.
 			this.board.AddMarker(this.group);
-			this.method_10(GroupAction.const_0, this.group, false, false);
+			this.method_10(GroupAction.Added, this.group, false, false);
 		}
 
 		public void Redo()
@@ -34,9 +34,9 @@ namespace App.Diagram
 		public void Undo()
 		{
 			// One notice before removal and one after, mirroring the component node commands.
-			this.method_10(GroupAction.const_2, this.group, false, false);
+			this.method_10(GroupAction.Removing, this.group, false, false);
 			this.board.RemoveMarker(this.group);
-			this.method_10(GroupAction.const_4, this.group, false, false);
+			this.method_10(GroupAction.Removed, this.group, false, false);
 		}
 
 		public string Description

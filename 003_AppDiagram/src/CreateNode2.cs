@@ -40,7 +40,7 @@ namespace App.Diagram
 			// First run adds the node; Redo only reattaches it.
 			this.board.AddRegion(this.node);
 			this.added = true;
-			this.method_8(NodeAction.const_0, this.node, false, false);
+			this.method_8(NodeAction.Added, this.node, false, false);
 		}
 
 		public virtual void Redo()
@@ -48,16 +48,16 @@ namespace App.Diagram
 			this.board.AttachRegion(this.node);
 			this.undone = false;
 			this.added = true;
-			this.method_8(NodeAction.const_0, this.node, false, false);
+			this.method_8(NodeAction.Added, this.node, false, false);
 		}
 
 		public virtual void Undo()
 		{
-			this.method_8(NodeAction.const_1, this.node, false, false);
+			this.method_8(NodeAction.Removing, this.node, false, false);
 			this.board.DetachRegion(this.node);
 			this.added = false;
 			this.undone = true;
-			this.method_8(NodeAction.const_2, this.node, false, false);
+			this.method_8(NodeAction.Removed, this.node, false, false);
 		}
 
 		public virtual string Description

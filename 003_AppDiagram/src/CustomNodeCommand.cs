@@ -35,13 +35,13 @@ namespace App.Diagram
 				return;
 			}
 			this.board.AddChildBoard(this.nodeModel);
-			this.method_15(CommandPhase.const_0, this.nodeModel);
+			this.method_15(CommandPhase.First, this.nodeModel);
 		}
 
 		public void Redo()
 		{
 			this.board.AddChildBoard(this.nodeModel);
-			this.method_15(CommandPhase.const_0, this.nodeModel);
+			this.method_15(CommandPhase.First, this.nodeModel);
 		}
 
 		/// <summary>
@@ -50,9 +50,9 @@ namespace App.Diagram
 		/// </summary>
 		public void Undo()
 		{
-			this.method_15(CommandPhase.const_1, this.nodeModel);
+			this.method_15(CommandPhase.Second, this.nodeModel);
 			this.board.RemoveChildBoard(this.nodeModel);
-			this.method_15(CommandPhase.const_2, this.nodeModel);
+			this.method_15(CommandPhase.Third, this.nodeModel);
 		}
 
 		public string Description

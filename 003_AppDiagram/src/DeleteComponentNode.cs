@@ -50,26 +50,26 @@ namespace App.Diagram
 			{
 				// Regions are deleted between the two notices and before the model itself is
 				// removed.
-				this.Notify(ComponentAction.const_1, this.model);
+				this.Notify(ComponentAction.Removing, this.model);
 				this.commands.ForEach(delegate(ICommand action)
 				{
 					action.Execute();
 				});
 				this.board.RemoveChildBoard(this.model);
-				this.Notify(ComponentAction.const_2, this.model);
+				this.Notify(ComponentAction.Removed, this.model);
 				this.deleted = true;
 			}
 		}
 
 		public void Redo()
 		{
-			this.Notify(ComponentAction.const_1, this.model);
+			this.Notify(ComponentAction.Removing, this.model);
 			this.commands.ForEach(delegate(ICommand action)
 			{
 				action.Redo();
 			});
 			this.board.RemoveChildBoard(this.model);
-			this.Notify(ComponentAction.const_2, this.model);
+			this.Notify(ComponentAction.Removed, this.model);
 			this.deleted = true;
 		}
 
@@ -78,7 +78,7 @@ namespace App.Diagram
 			// Undo restores the model first so its regions have something to refer to when they
 			// come back.
 			this.board.AddChildBoard(this.model);
-			this.Notify(ComponentAction.const_0, this.model);
+			this.Notify(ComponentAction.Added, this.model);
 			this.commands.ForEach(delegate(ICommand action)
 			{
 				action.Undo();

@@ -69,7 +69,7 @@ namespace App.Diagram
 
 		private void ReadChildBoards(DataReader reader, NodeFactory factory, Board board, NodeSerializer.NodeCreator createNode, Func<NodeModel, NodeFactoryEntry> createEntry)
 		{
-			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code4001, Flag.const_1);
+			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code4001, Flag.Optional);
 			if (flag)
 			{
 				// Child boards are only written when there are any, so a missing tag means zero.
@@ -129,7 +129,7 @@ namespace App.Diagram
 
 		private void ReadMarkers(DataReader reader, Board board)
 		{
-			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code1006, Flag.const_1);
+			bool flag = reader.TryEnterSection<ErrorCode>(ErrorCode.Code1006, Flag.Optional);
 			if (flag)
 			{
 				int num = reader.ReadInt32();

@@ -42,7 +42,7 @@ namespace App.Diagram
 			this.group.Title = this.newTitle;
 			this.group.Color = this.newColor;
 			// The same notice is sent for redo and undo so listeners refresh either way.
-			ServiceLocator.Resolve<ICommandBus>().imethod_0(new GroupCommand2(GroupAction.const_6, this.group));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new GroupCommand2(GroupAction.Changed, this.group));
 		}
 
 		public void Undo()
@@ -50,7 +50,7 @@ namespace App.Diagram
 			this.group.Label = this.oldLabel;
 			this.group.Title = this.oldTitle;
 			this.group.Color = this.oldColor;
-			ServiceLocator.Resolve<ICommandBus>().imethod_0(new GroupCommand2(GroupAction.const_6, this.group));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new GroupCommand2(GroupAction.Changed, this.group));
 		}
 
 		public string Description

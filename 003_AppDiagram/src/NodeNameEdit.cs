@@ -35,14 +35,14 @@ namespace App.Diagram
 			this.node.Label = this.newLabel;
 			this.node.Title = this.newTitle;
 			// Undo sends the same notice, so listeners cannot tell the direction from it.
-			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeNameCommand(NodeAction.const_10, this.node));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeNameCommand(NodeAction.Renamed, this.node));
 		}
 
 		public void Undo()
 		{
 			this.node.Label = this.oldLabel;
 			this.node.Title = this.oldTitle;
-			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeNameCommand(NodeAction.const_10, this.node));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeNameCommand(NodeAction.Renamed, this.node));
 		}
 
 		public string Description

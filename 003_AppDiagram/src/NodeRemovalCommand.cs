@@ -26,7 +26,7 @@ namespace App.Diagram
         public void Execute()
         {
             board.AddRegion(node);
-            method_8(NodeAction.const_0, node, false, false);
+            method_8(NodeAction.Added, node, false, false);
             linksCommand.Execute();
             isExecuted = true;
         }
@@ -36,18 +36,18 @@ namespace App.Diagram
         /// </summary>
         public void Undo()
         {
-            method_8(NodeAction.const_1, node, false, false);
+            method_8(NodeAction.Removing, node, false, false);
             linksCommand.Undo();
             board.DetachRegion(node);
             isExecuted = false;
             isUndone = true;
-            method_8(NodeAction.const_2, node, false, false);
+            method_8(NodeAction.Removed, node, false, false);
         }
 
         public void Redo()
         {
             board.AttachRegion(node);
-            method_8(NodeAction.const_0, node, false, false);
+            method_8(NodeAction.Added, node, false, false);
             linksCommand.Redo();
             isUndone = false;
             isExecuted = true;

@@ -159,7 +159,7 @@ namespace App.Diagram
 
 				// The block is optional, so data written without it still loads and both values
 				// stay false.
-				bool flag3 = reader.TryEnterSection<ErrorCode>(ErrorCode.Code10014, Flag.const_1);
+				bool flag3 = reader.TryEnterSection<ErrorCode>(ErrorCode.Code10014, Flag.Optional);
 				if (flag3)
 				{
 					flag = reader.ReadBoolean();
@@ -225,7 +225,7 @@ namespace App.Diagram
 
 		private ConnectorModel ReadConnector(DataReader reader)
 		{
-			ConnectorModel connector = new ConnectorModel(null, 0, ElementKind.const_2, 0, default(Point2), Toggle.Off);
+			ConnectorModel connector = new ConnectorModel(null, 0, ElementKind.Output, 0, default(Point2), Toggle.Off);
 			using (Scope.BeginRead<ErrorCode>(reader, ErrorCode.Code10010))
 			{
 				connector.imethod_0(reader);

@@ -46,7 +46,7 @@ namespace App.Diagram
 		private void Notify()
 		{
 			// Every apply, including undo, sends the same notice so views refresh from the model.
-			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeReference(ComponentAction.const_3, this.model));
+			ServiceLocator.Resolve<ICommandBus>().imethod_0(new NodeReference(ComponentAction.Changed, this.model));
 		}
 
 		private readonly NodeModel model;

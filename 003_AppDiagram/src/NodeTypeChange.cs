@@ -62,14 +62,14 @@ namespace App.Diagram
 			// Execute uses AddRegion while Redo uses AttachRegion, since the node is already known
 			// to the board after the first run.
 			this.board.AddRegion(this.newNode);
-			this.method_8(NodeAction.const_0, this.newNode, false, false);
+			this.method_8(NodeAction.Added, this.newNode, false, false);
 			// Old links are removed before new ones are made, so a target slot is free when
 			// relinked.
 			this.removeLinks.Execute();
 			this.createLinks.Execute();
-			this.method_8(NodeAction.const_1, this.oldNode, false, false);
+			this.method_8(NodeAction.Removing, this.oldNode, false, false);
 			this.board.DetachRegion(this.oldNode);
-			this.method_8(NodeAction.const_2, this.oldNode, false, false);
+			this.method_8(NodeAction.Removed, this.oldNode, false, false);
 			this.executed = true;
 			// Completed fires only on the first execute, not on redo.
 			Action<WorldState, WorldState> action = this.Completed;
@@ -82,12 +82,12 @@ namespace App.Diagram
 		public void Redo()
 		{
 			this.board.AttachRegion(this.newNode);
-			this.method_8(NodeAction.const_0, this.newNode, false, false);
+			this.method_8(NodeAction.Added, this.newNode, false, false);
 			this.removeLinks.Redo();
 			this.createLinks.Redo();
-			this.method_8(NodeAction.const_1, this.oldNode, false, false);
+			this.method_8(NodeAction.Removing, this.oldNode, false, false);
 			this.board.DetachRegion(this.oldNode);
-			this.method_8(NodeAction.const_2, this.oldNode, false, false);
+			this.method_8(NodeAction.Removed, this.oldNode, false, false);
 			this.executed = true;
 			this.undone = false;
 		}
@@ -95,13 +95,13 @@ namespace App.Diagram
 		public void Undo()
 		{
 			this.board.AttachRegion(this.oldNode);
-			this.method_8(NodeAction.const_0, this.oldNode, false, false);
+			this.method_8(NodeAction.Added, this.oldNode, false, false);
 			// Reverse of redo: new links go first, then old links come back.
 			this.createLinks.Undo();
 			this.removeLinks.Undo();
-			this.method_8(NodeAction.const_1, this.newNode, false, false);
+			this.method_8(NodeAction.Removing, this.newNode, false, false);
 			this.board.DetachRegion(this.newNode);
-			this.method_8(NodeAction.const_2, this.newNode, false, false);
+			this.method_8(NodeAction.Removed, this.newNode, false, false);
 			this.executed = false;
 			this.undone = true;
 		}

@@ -9,8 +9,5 @@ namespace App.Diagram
 		Second,
 		Third,
 		Fourth,
-		const_0 = First,
-		const_1 = Second,
-		const_2 = Third
 	}
 }

@@ -31,7 +31,7 @@ namespace App.Diagram
 
 		/// <summary>
 		/// Claims a left-button press on an endpoint whose owner passes its check; an endpoint of a
-		/// connected, non-const_2 item starts a relink, any other starts a plain link drag.
+		/// connected, non-output item starts a relink, any other starts a plain link drag.
 		/// </summary>
 		public override bool HandleMouse(IDiagramItem hitItem, IDiagramItem selectedItem, Vector2 position, MouseEventArgs e, Keys modifiers, ClickMode clickMode)
 		{
@@ -58,7 +58,7 @@ namespace App.Diagram
 			{
 				return false;
 			}
-			if (hit.IsFilled && hit.Vertex.Kind != ItemKind.const_2)
+			if (hit.IsFilled && hit.Vertex.Kind != ItemKind.Output)
 			{
 				this.linkMode = ItemDragTool.LinkMode.Link;
 				this.connection = new ConnectionItem(hit, hit.Edge.FindFirstLink<int>(hit.Index));
@@ -97,7 +97,7 @@ namespace App.Diagram
 				if (this.Controller.CompareRanges(this.Endpoint, other))
 				{
 					ConnectionItem link = new ConnectionItem(this.Endpoint, other);
-					bool chained = other.IsFilled && other.Vertex.Kind != ItemKind.const_2;
+					bool chained = other.IsFilled && other.Vertex.Kind != ItemKind.Output;
 					bool hasChain = chained;
 					ConnectionItem chainedLink = chained ? new ConnectionItem(other, new EndpointModel(other.Edge.FindFirstLink<int>(other.Index))) : null;
 					if (this.linkMode == ItemDragTool.LinkMode.Move)
@@ -113,7 +113,7 @@ namespace App.Diagram
 							// The old chained connection is detached and announced before the
 							// controller records the replacing pair.
 							chainedLink.Disconnect();
-							this.PostCommand(NodeChangeKind.const_16, chainedLink);
+							this.PostCommand(NodeChangeKind.LinkRemoved, chainedLink);
 							this.Controller.ConnectPorts(link, chainedLink);
 							return;
 						}
@@ -127,13 +127,13 @@ namespace App.Diagram
 						if (this.SameEndpoints(link, this.connection))
 						{
 							this.connection.Connect();
-							this.PostCommand(NodeChangeKind.const_15, this.connection);
+							this.PostCommand(NodeChangeKind.LinkAdded, this.connection);
 							return;
 						}
 						if (hasChain)
 						{
 							chainedLink.Disconnect();
-							this.PostCommand(NodeChangeKind.const_16, chainedLink);
+							this.PostCommand(NodeChangeKind.LinkRemoved, chainedLink);
 							this.Controller.ConnectThreePorts(this.connection, link, chainedLink);
 							return;
 						}
@@ -166,7 +166,7 @@ namespace App.Diagram
 				return;
 			}
 			this.connection.Connect();
-			this.PostCommand(NodeChangeKind.const_15, this.connection);
+			this.PostCommand(NodeChangeKind.LinkAdded, this.connection);
 		}
 
 		public override void Paint(SceneRenderer renderer, Point location)
@@ -190,7 +190,7 @@ namespace App.Diagram
 			if (this.pendingDetach && Vector2.NotEqual(position, this.startPosition))
 			{
 				this.connection.Disconnect();
-				this.PostCommand(NodeChangeKind.const_16, this.connection);
+				this.PostCommand(NodeChangeKind.LinkRemoved, this.connection);
 				this.pendingDetach = false;
 			}
 			if (hitItem is EndpointModel)

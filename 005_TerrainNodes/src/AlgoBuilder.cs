@@ -486,9 +486,9 @@ namespace TerrainNodes {
         /// </summary>
         private float GetMinimum(int index) {
             switch (this.outputTextures[index].Kind) {
-                case BoundsKind.const_0:
+                case BoundsKind.Unbounded:
                     return Bounds.Single_2;
-                case BoundsKind.const_1:
+                case BoundsKind.Minimum:
                     return Bounds.Single_4;
                 default:
                     return 0f;
@@ -497,9 +497,9 @@ namespace TerrainNodes {
 
         private float GetMaximum(int index) {
             switch (this.outputTextures[index].Kind) {
-                case BoundsKind.const_0:
+                case BoundsKind.Unbounded:
                     return Bounds.Single_3;
-                case BoundsKind.const_1:
+                case BoundsKind.Minimum:
                     return Bounds.Single_5;
                 default:
                     return 0f;

@@ -22,28 +22,28 @@ namespace TerrainNodes
                 if (!colorMap.IsValid) {
                     return base.GetUpdateKind();
                 }
-                // A GEnum91_0 result gives const_0. Any other result gives const_1, which the two
+                // A zero result gives Full. Any other result gives ColorMap, which the two
                 // overrides below treat as pass-through.
                 if (GridOperations.ComputeGridToUpdate(gridHandle, colorMap, Node.Request) == 0) {
-                    return TaskKind.const_0;
+                    return TaskKind.Full;
                 }
-                return TaskKind.const_1;
+                return TaskKind.ColorMap;
             }
             return base.GetUpdateKind();
         }
 
         public override GridSubpart UpdateSubpart(TaskKind taskKind, GridSubpart subpart) {
-            // Under const_1, the subpart is returned unchanged and the base update is skipped.
-            if (taskKind == TaskKind.const_1) {
+            // Under ColorMap, the subpart is returned unchanged and the base update is skipped.
+            if (taskKind == TaskKind.ColorMap) {
                 return subpart;
             }
             return base.UpdateSubpart(taskKind, subpart);
         }
 
         public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId) {
-            // Under const_1, only the primary terrain input receives the incoming subpart. Every
+            // Under ColorMap, only the primary terrain input receives the incoming subpart. Every
             // other connector gets a new empty subpart.
-            if (taskKind == TaskKind.const_1) {
+            if (taskKind == TaskKind.ColorMap) {
                 if (connectorId == ConnectorId.PrimaryInputTerrain) {
                     return subpart;
                 }

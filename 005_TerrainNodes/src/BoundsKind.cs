@@ -13,7 +13,5 @@ namespace TerrainNodes
 		Mask = Minimum,
 		Color = Maximum,
 		Vector = Both,
-		const_0 = Unbounded,
-		const_1 = Minimum
 	}
 }

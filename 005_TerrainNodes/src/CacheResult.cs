@@ -9,7 +9,5 @@ namespace TerrainNodes
 		Miss,
 		Success = Hit,
 		Failure = Miss,
-		const_0 = Hit,
-		const_1 = Miss
 	}
 }

@@ -85,14 +85,14 @@ namespace TerrainNodes
 
 		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connectorId)
 		{
-			// The output task kind is always const_1, whatever the caller passed.
-			taskKind = TaskKind.const_1;
+			// The output task kind is always ColorMap, whatever the caller passed.
+			taskKind = TaskKind.ColorMap;
 			return base.ResolveNeighborhoodSubpart(ref taskKind, subpart, connectorId);
 		}
 
 		public override ITask CreateTask(TaskKind taskKind, GridSubpart subpart)
 		{
-			return CreateHandlerWithAction(TaskKind.const_0, "Extract color map", delegate
+			return CreateHandlerWithAction(TaskKind.Full, "Extract color map", delegate
 			{
 			});
 		}

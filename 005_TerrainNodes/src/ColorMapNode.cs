@@ -122,12 +122,12 @@ namespace TerrainNodes
                     return base.GetUpdateKind();
                 }
                 // A nonzero result from ComputeGridToUpdate selects the color-map task kind
-                // const_1; zero selects const_0.
+                // ColorMap; zero selects Full.
                 if (GridNative.GridOperations.ComputeGridToUpdate(grid, colorMap, this.Node.Request) != 0)
                 {
-                    return TaskKind.const_1;
+                    return TaskKind.ColorMap;
                 }
-                return TaskKind.const_0;
+                return TaskKind.Full;
             }
             return base.GetUpdateKind();
 
@@ -145,7 +145,7 @@ namespace TerrainNodes
                 GridNative.GridSubpart accurateSubpart = GridNative.GridOperations.CreateAccurateSubpart(subpart);
                 // Uses & instead of && so both input sets are always evaluated, even when the
                 // first check fails.
-                if (this.InputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.const_1, TaskKind.const_0, connectorId, accurateSubpart)) & this.ColorInputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.const_1, TaskKind.const_1, connectorId, accurateSubpart)))
+                if (this.InputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.ColorMap, TaskKind.Full, connectorId, accurateSubpart)) & this.ColorInputConnectorIds.All(connectorId => this.WillConnectorBeUpToDate(TaskKind.ColorMap, TaskKind.ColorMap, connectorId, accurateSubpart)))
                 {
                     result = accurateSubpart;
                 }
@@ -172,14 +172,14 @@ namespace TerrainNodes
                 if (isInput)
                 {
 
-                    TaskKind inputKind = TaskKind.const_0;
-                    TaskKind outputKind = TaskKind.const_1;
+                    TaskKind inputKind = TaskKind.Full;
+                    TaskKind outputKind = TaskKind.ColorMap;
                     // A plain input contributes data only if its subpart is non-empty and will not
-                    // otherwise be up to date; that case switches kind to const_0 for the caller.
+                    // otherwise be up to date; that case switches kind to Full for the caller.
                     GridNative.GridSubpart inputSubpart = this.CreateGridSubpart(outputKind, inputKind, connectorId, subpart);
                     if (!GridNative.GridOperations.IsSubpartEmpty(inputSubpart) && !GridNative.GridOperations.WillSubpartBeUpToDate(this.method_48(inputKind, connectorId), inputSubpart))
                     {
-                        kind = TaskKind.const_0;
+                        kind = TaskKind.Full;
                         return inputSubpart;
                     }
                     else
@@ -194,7 +194,7 @@ namespace TerrainNodes
                 }
                 if (isColorInput)
                 {
-                    return this.CreateGridSubpart(TaskKind.const_1, TaskKind.const_1, connectorId, subpart);
+                    return this.CreateGridSubpart(TaskKind.ColorMap, TaskKind.ColorMap, connectorId, subpart);
                 }
                 // Connectors in neither set get an empty subpart, so no work is requested from
                 // them.
@@ -210,7 +210,7 @@ namespace TerrainNodes
                 return base.CanApplySubpart(kind, subpart);
             }
             // Both sets are checked with & so every connector is queried.
-            return Enumerable.All(this.InputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.const_1, TaskKind.const_0, connectorId, subpart)) & Enumerable.All(this.ColorInputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.const_1, TaskKind.const_1, connectorId, subpart));
+            return Enumerable.All(this.InputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.ColorMap, TaskKind.Full, connectorId, subpart)) & Enumerable.All(this.ColorInputConnectorIds, (ConnectorId connectorId) => this.IsConnectorUpToDate(TaskKind.ColorMap, TaskKind.ColorMap, connectorId, subpart));
         }
 
         public override IEnumerable<ConnectorLink> PropagateChange(NodeAssembly.Data.Nodes.ConnectorId connectorId)
@@ -282,15 +282,15 @@ namespace TerrainNodes
                 // the const_1 grid as both its old and new grid.
                 if (task.KindId == 1)
                 {
-                    GridNative.GridHandle grid = this.method_47(TaskKind.const_1);
-                    Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.const_0, this.Node, grid, grid));
+                    GridNative.GridHandle grid = this.method_47(TaskKind.ColorMap);
+                    Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.Connected, this.Node, grid, grid));
                 }
             }
         }
 
         protected override IEnumerable<ConnectorDefinition> GetActiveConnectors(TaskKind kind)
         {
-            if (kind == TaskKind.const_1)
+            if (kind == TaskKind.ColorMap)
             {
                 // Color-map tasks use only the inputs listed in ColorInputConnectorIds.
                 return base.GetActiveConnectors(kind).Where(IsColorInput);

@@ -32,11 +32,11 @@ namespace TerrainNodes
 		}
 
 		/// <summary>
-		/// Notifies the message bus with CommandKind.const_11 for this node.
+		/// Notifies the message bus with CommandKind.ParameterChanged for this node.
 		/// </summary>
 		protected void ApplyRamp()
 		{
-			ServiceLocator.Resolve<IMessageBus>().imethod_0(new NodeCommand(CommandKind.const_11, Node));
+			ServiceLocator.Resolve<IMessageBus>().imethod_0(new NodeCommand(CommandKind.ParameterChanged, Node));
 		}
 	}
 }

@@ -188,13 +188,13 @@ namespace TerrainNodes
 
 		public RampInterpolation GetFalloffMode(ColorRamp ramp)
 		{
-			// When either height connector is linked, const_0 is forced regardless of the ramp's
+			// When either height connector is linked, Linear is forced regardless of the ramp's
 			// own setting.
 			if (!(Node.ContainsLinks<ConnectorId>(ConnectorId.MinHeight) ? true : Node.ContainsLinks<ConnectorId>(ConnectorId.MaxHeight)))
 			{
 				return ramp.Interpolation;
 			}
-			return RampInterpolation.const_0;
+			return RampInterpolation.Linear;
 		}
 
 		public ActivatedNode<ColorRamp> Node
@@ -233,9 +233,9 @@ namespace TerrainNodes
 		private void UpdateRampOutput()
 		{
 			RampInterpolation interpolation = GetFalloffMode(Node.Instance);
-			// Heights are only used for const_0; other modes get zero for both.
-			float minHeight = ((interpolation == RampInterpolation.const_0) ? GetClampedMinHeight(Node.Instance) : 0f);
-			float maxHeight = ((interpolation == RampInterpolation.const_0) ? GetMaxHeight(Node.Instance) : 0f);
+			// Heights are only used for Linear; other modes get zero for both.
+			float minHeight = ((interpolation == RampInterpolation.Linear) ? GetClampedMinHeight(Node.Instance) : 0f);
+			float maxHeight = ((interpolation == RampInterpolation.Linear) ? GetMaxHeight(Node.Instance) : 0f);
 			RampOutput = ColorRampFactory.CreateRamp(Ramp, interpolation, minHeight, maxHeight);
 		}
 	}

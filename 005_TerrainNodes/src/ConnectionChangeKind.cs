@@ -11,7 +11,6 @@ namespace TerrainNodes
 		Replaced = Connected,
 		Updated = Connected,
 		FutureValueUpdating = Connected,
-		const_0 = Connected,
 		Cleared = Disconnected,
 		Removed = Disconnected
 	}

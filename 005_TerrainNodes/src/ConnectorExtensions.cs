@@ -30,41 +30,41 @@ namespace TerrainNodes
 
         public static bool IsPrimaryKind(this ConnectorDefinition connector)
         {
-            return connector.GetConnectorKind() == ConnectorKind.const_0;
+            return connector.GetConnectorKind() == ConnectorKind.Terrain;
         }
 
         public static bool IsSecondaryKind(this ConnectorDefinition connector)
         {
-            return connector.GetConnectorKind() == ConnectorKind.const_1;
+            return connector.GetConnectorKind() == ConnectorKind.Mask;
         }
 
         public static bool IsTertiaryKind(this ConnectorDefinition connector)
         {
-            return connector.GetConnectorKind() == ConnectorKind.const_3;
+            return connector.GetConnectorKind() == ConnectorKind.ColorMap;
         }
 
         public static bool IsQuaternaryKind(this ConnectorDefinition connector)
         {
-            return connector.GetConnectorKind() == ConnectorKind.const_5;
+            return connector.GetConnectorKind() == ConnectorKind.VectorMap;
         }
 
         /// <summary>
-        /// True for kinds const_0 and const_1.
+        /// True for kinds Terrain and Mask.
         /// </summary>
         public static bool IsBaseOrSecondaryKind(this ConnectorDefinition connector)
         {
             ConnectorKind direction = connector.GetConnectorKind();
-            return direction == ConnectorKind.const_0 || direction == ConnectorKind.const_1;
+            return direction == ConnectorKind.Terrain || direction == ConnectorKind.Mask;
         }
 
         /// <summary>
-        /// True for kinds const_0, const_1, const_3 and const_5; other kinds, such as const_2 and
-        /// const_4, return false.
+        /// True for kinds Terrain, Mask, ColorMap and VectorMap; other kinds, such as ColorRamp and
+        /// Float, return false.
         /// </summary>
         public static bool IsFlowKind(this ConnectorDefinition connector)
         {
             ConnectorKind direction = connector.GetConnectorKind();
-            return direction == ConnectorKind.const_0 || direction == ConnectorKind.const_1 || direction == ConnectorKind.const_3 || direction == ConnectorKind.const_5;
+            return direction == ConnectorKind.Terrain || direction == ConnectorKind.Mask || direction == ConnectorKind.ColorMap || direction == ConnectorKind.VectorMap;
         }
     }
 }

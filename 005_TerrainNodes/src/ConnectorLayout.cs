@@ -50,9 +50,9 @@ namespace TerrainNodes
 
 		public void Arrange(IEnumerable<ConnectorDefinition> connectors)
 		{
-			this.firstKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_0);
-			this.secondKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_1);
-			this.thirdKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_2);
+			this.firstKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Input);
+			this.secondKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Horizontal);
+			this.thirdKindCount = System.Linq.Enumerable.Count(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Output);
 			// Order matters: ComputeSize needs the kind counts, WidthRatio and InverseSize need
 			// Size, and the badge region reads Size.
 			this.Size = this.ComputeSize();
@@ -243,30 +243,30 @@ namespace TerrainNodes
 			ConnectorLayout.ConnectorIdComparer comparer = new ConnectorLayout.ConnectorIdComparer();
 			// Left-side connectors are stacked downward from the first row offset, one row pitch
 			// (Parameter13 + 2 * Parameter14) apart, in comparer order.
-			foreach (ConnectorDefinition current in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_0), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
+			foreach (ConnectorDefinition current in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Input), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
 			{
 				Point2 position = new Point2(this.parameters.Parameter11, firstRowOffset + (float)firstIndex * (this.parameters.Parameter13 + 2f * this.parameters.Parameter14));
 				current.Position = Point2.Divide(position, scale);
-				current.GEnum20_0 = ConnectorSide.const_0;
+				current.GEnum20_0 = ConnectorSide.Left;
 				firstIndex++;
 			}
-			foreach (ConnectorDefinition current2 in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_1), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
+			foreach (ConnectorDefinition current2 in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Horizontal), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
 			{
 				// Spreads bottom connectors evenly: with three of them and base width 90, spacing
 				// is 22.5, giving x = 22.5, 45, 67.5.
 				float spacing = this.parameters.Parameter0 / (float)(this.secondKindCount + 1);
 				current2.Position = new Point2(spacing + (float)secondIndex * spacing, this.parameters.Parameter10);
 				current2.Position = Point2.Divide(current2.Position, scale);
-				current2.GEnum20_0 = ConnectorSide.const_2;
+				current2.GEnum20_0 = ConnectorSide.Down;
 				secondIndex++;
 			}
-			foreach (ConnectorDefinition current3 in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_2), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
+			foreach (ConnectorDefinition current3 in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Output), (ConnectorDefinition connector) => ConnectorExtensions.GetConnectorId(connector), comparer))
 			{
 				// Right-side connectors mirror the left ones at the same inset from the right edge
 				// and share the same row pitch.
 				Point2 position2 = new Point2(this.parameters.Parameter0 - this.parameters.Parameter11, firstRowOffset + (float)thirdIndex * (this.parameters.Parameter13 + 2f * this.parameters.Parameter14));
 				current3.Position = Point2.Divide(position2, scale);
-				current3.GEnum20_0 = ConnectorSide.const_1;
+				current3.GEnum20_0 = ConnectorSide.Right;
 				thirdIndex++;
 			}
 		}

@@ -20,7 +20,7 @@ namespace TerrainNodes
 
 		private static IEnumerable<Tuple<int, int>> GetKindIndexPairs(NodeModel model)
 		{
-			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.Connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.const_0 || connector.Kind == ConnectorDirection.const_2));
+			List<ConnectorDefinition> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(model.Connectors, (ConnectorDefinition connector) => connector.Kind == ConnectorDirection.Input || connector.Kind == ConnectorDirection.Output));
 			list.Sort(App.Diagram.LayoutComparers.CreateComparer());
 			return System.Linq.Enumerable.Select(list, (ConnectorDefinition connector) => new Tuple<int, int>((int)connector.Kind, connector.Channel));
 		}

@@ -18,12 +18,12 @@ namespace TerrainNodes
         public void Deserialize(DataReader reader)
         {
             int count;
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_17))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Composition2))
             {
                 count = reader.ReadInt32();
             }
             Allocate(count);
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_18))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Composition3))
             {
                 for (int i = 0; i < count; i++)
                 {
@@ -34,13 +34,13 @@ namespace TerrainNodes
 
         public void Serialize(DataWriter writer)
         {
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_17))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Composition2))
             {
                 // Values must already be allocated; a series that was never allocated or read has
                 // null Values.
                 writer.WriteInt32(Values.Length);
             }
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_18))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Composition3))
             {
                 foreach (float num in Values)
                 {
@@ -141,10 +141,10 @@ namespace TerrainNodes
             Curve = null;
             // When the type key is absent the curve is read as a FloatSeries.
             CurveHolder.CurveKind type = CurveHolder.CurveKind.Series;
-            if (reader.TryEnterSection(ParameterKey.const_19, ReadFlags.const_1))
+            if (reader.TryEnterSection(ParameterKey.Composition4, ReadFlags.Optional))
             {
                 type = (CurveHolder.CurveKind)reader.ReadInt32();
-                reader.ExitSection(ParameterKey.const_19);
+                reader.ExitSection(ParameterKey.Composition4);
             }
             switch (type)
             {
@@ -160,7 +160,7 @@ namespace TerrainNodes
 
         public void WriteCurve(DataWriter writer)
         {
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_19))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Composition4))
             {
                 // Anything that is not a FloatSeries is written as Path, to match the rule used in
                 // CopyFrom.

@@ -63,13 +63,13 @@ namespace TerrainNodes
 		public bool ShouldReclaim()
 		{
 			bool result;
-			if (this.Policy == ReclaimPolicy.const_0)
+			if (this.Policy == ReclaimPolicy.Keep)
 			{
 				// Triggers when free ids fall below ThresholdRatio of the starting capacity, for
 				// example below 100 out of 1000 at the default 0.1.
 				result = ((float)this.idGenerator.UInt32_1 < (float)this.totalCapacity * this.ThresholdRatio);
 			}
-			else if (this.Policy == ReclaimPolicy.const_1)
+			else if (this.Policy == ReclaimPolicy.Release)
 			{
 				result = (GeometryKernel.GetAllocatedPieceCount() > this.PieceLimit);
 			}

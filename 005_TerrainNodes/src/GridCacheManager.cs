@@ -41,9 +41,9 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Any missing subpart key gives const_0 at once. Otherwise the pair count decides: for
-        /// example, 3 cells × 2 parts expect 6 successful Moves. All 6 give const_1, 1–5 give
-        /// const_2, 0 gives const_0. No cells or no parts give 0 == 0, so const_1.
+        /// Any missing subpart key gives None at once. Otherwise the pair count decides: for
+        /// example, 3 cells × 2 parts expect 6 successful Moves. All 6 give Cached, 1–5 give
+        /// PartlyCached, 0 gives None. No cells or no parts give 0 == 0, so Cached.
         /// </summary>
         public static LoadMode2 GetCacheState(string baseKey, IEnumerable<TileCell> cells, int partCount)
         {
@@ -54,7 +54,7 @@ namespace TerrainNodes
             {
                 string subpartId = GetSubpartKey(baseKey, i);
                 if (!session.Exists(subpartId))
-                    return LoadMode2.const_0;
+                    return LoadMode2.None;
                 foreach (var cell in cells)
                 {
                     if (session.Move(subpartId, cell.Text))
@@ -63,10 +63,10 @@ namespace TerrainNodes
             }
 
             if (actualCount == expectCount)
-                return LoadMode2.const_1;
+                return LoadMode2.Cached;
             if (actualCount > 0)
-                return LoadMode2.const_2;
-            return LoadMode2.const_0;
+                return LoadMode2.PartlyCached;
+            return LoadMode2.None;
         }
 
         public static void SyncGridCaches(string baseKey, IEnumerable<TileCell> cells, List<GridHandle> grids)
@@ -87,8 +87,8 @@ namespace TerrainNodes
                 }
                 if (exists)
                 {
-                    // Any result other than const_0 keeps the entry and skips the Lock below.
-                    if (session.Update(subpartId, grid) != CacheResult.const_0)
+                    // Any result other than Hit keeps the entry and skips the Lock below.
+                    if (session.Update(subpartId, grid) != CacheResult.Hit)
                         continue;
                     session.Remove(subpartId);
                 }
@@ -111,7 +111,7 @@ namespace TerrainNodes
             {
                 var grid = grids[i];
                 string subpartId = GetSubpartKey(baseKey, i);
-                if (session.Update(subpartId, grid) == CacheResult.const_1)
+                if (session.Update(subpartId, grid) == CacheResult.Miss)
                     continue;
                 session.Replace(subpartId, subparts, cells.Select(cell => cell.Text));
                 session.Lock(subpartId);
@@ -131,7 +131,7 @@ namespace TerrainNodes
             {
                 var grid = grids[i];
                 string subpartId = GetSubpartKey(baseKey, i);
-                if (session.Update(subpartId, grid) == CacheResult.const_1)
+                if (session.Update(subpartId, grid) == CacheResult.Miss)
                     return ReserveResult.Exhausted;
                 var found = session.Find(subpartId);
                 bool result = GridOperations.LoadGridSubpartFromCacheFile(found, subpart, valueA, valueB, flagA, flagB, option);
@@ -146,14 +146,14 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Returns null if any Update gives const_1. Callers must handle null. Keys updated before
+        /// Returns null if any Update gives Miss. Callers must handle null. Keys updated before
         /// that point are locked again before returning.
         /// </summary>
         public static GridTaskBase CreateCacheLoadTask(string baseKey, GridSubpart subpart, List<GridHandle> grids, float valueA, float valueB, bool flagA, bool flagB, int option)
         {
 
             var session = Storage;
-            CacheResult result = CacheResult.const_0;
+            CacheResult result = CacheResult.Hit;
             var loadedParts = new List<FindResult>();
 			int end = grids.Count;
 			for (int i = 0; i < end; i++)
@@ -161,12 +161,12 @@ namespace TerrainNodes
 				var grid = grids[i];
 				string subpartId = GetSubpartKey(baseKey, i);
 				result = session.Update(subpartId, grid);
-				if (result == CacheResult.const_1)
+				if (result == CacheResult.Miss)
 					break;
 				var found = session.Find(subpartId);
 				loadedParts.Add(found);
 			}
-			if(result == CacheResult.const_1)
+			if(result == CacheResult.Miss)
 			{
 				// Covers only the keys already added to loadedParts, 0 to count−1.
 				for(int i = 0; i < loadedParts.Count; i++)
@@ -227,7 +227,7 @@ namespace TerrainNodes
                 if (value)
                 {
                     // A failed Begin leaves the cache disabled.
-                    if (Storage.Begin() == CacheResult.const_1) value = false;
+                    if (Storage.Begin() == CacheResult.Miss) value = false;
                 }
                 else
                 {
@@ -247,7 +247,7 @@ namespace TerrainNodes
                 // runs again only if the cache was enabled, and a failure disables it.
                 Storage.Rollback();
                 Storage.Name = value;
-                if (cacheEnabled && Storage.Begin() == CacheResult.const_1)
+                if (cacheEnabled && Storage.Begin() == CacheResult.Miss)
                     cacheEnabled = false;
             }
         }

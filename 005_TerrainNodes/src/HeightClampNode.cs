@@ -21,7 +21,7 @@ public sealed class HeightClampNode : ParameterBase, IBatchInfo, ICopyable, IGra
         // Both limits start at 0, and nothing enforces MinHeight <= MaxHeight.
         this.MinHeight = 0f;
         this.MaxHeight = 0f;
-        this.TransformationType = HeightMode.const_0;
+        this.TransformationType = HeightMode.Absolute;
     }
 
     public HeightClampNode(HeightClampNode source)

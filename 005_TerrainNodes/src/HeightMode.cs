@@ -8,6 +8,5 @@ namespace TerrainNodes
 		Absolute,
 		Relative,
 		Linear = Absolute,
-		const_0 = Absolute
 	}
 }

@@ -55,7 +55,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public void Deserialize(DataReader reader)
     {
         // The curve is read inside its own scope, matching the order Serialize writes it in.
-        using (SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_16))
+        using (SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.Composition1))
         {
             Curve.ReadCurve(reader);
         }
@@ -72,7 +72,7 @@ public sealed class HistogramNode2 : IBatchInfo, ICopyable, IHistogramNode, IGra
     public void Serialize(DataWriter writer)
     {
         SerializationScope? scope =
-            SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_16);
+            SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.Composition1);
         try
         {
             Curve.WriteCurve(writer);

@@ -15,14 +15,14 @@ namespace TerrainNodes
         public Tuple<NodeDescriptor, NodeBinding> CreateImportTerrainNode(NodeCallback callback)
         {
             // The list holds the inputs first and then the single terrain output. Input connectors
-            // use kind const_4, except the file name, which uses const_8.
+            // use kind Float, except the file name, which uses FileName.
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0)
+            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain)
 
         };
             // Each factory registers its node under InputCategory with its own NodeModelId and
@@ -46,13 +46,13 @@ namespace TerrainNodes
             // terrain import above.
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.TerrainWidth, ConnectorId.TerrainWidth, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.TerrainHeight, ConnectorId.TerrainHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.ProjectionDirectionEnum, ConnectorId.ProjectionDirectionEnum, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FillingValue, ConnectorId.FillingValue, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0)
+            CreateConnector(ConnectorNames.TerrainWidth, ConnectorId.TerrainWidth, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.TerrainHeight, ConnectorId.TerrainHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.ProjectionDirectionEnum, ConnectorId.ProjectionDirectionEnum, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FillingValue, ConnectorId.FillingValue, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMeshTerrain, ColorNodeDisplayNames.ImportMeshTerrain, default(Color), connectors);
@@ -72,9 +72,9 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.MaskReadFromFile, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1)
+            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.MaskReadFromFile, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMask, ColorNodeDisplayNames.ImportMask, default(Color), connectors);
@@ -91,11 +91,11 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0)
+            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.TerrainReadFromFile, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMultiFilesTerrain, ColorNodeDisplayNames.ImportMultiFilesTerrain, default(Color), connectors);
@@ -113,16 +113,16 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.MaskReadFromFile, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1)
+            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.MaskReadFromFile, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMultiFilesMask, ColorNodeDisplayNames.ImportMultiFilesMask, default(Color), connectors);
             var descriptor = new NodeDescriptor(nodeModel, WrapParameterNode<RawImportSettings>, CloneNodeWrapper<RawImportSettings>);
             // The mask pattern node reuses RegionTerrainNode, the same binding as the terrain
             // pattern node. The two differ only in their connectors: a mask cell size and no
-            // height range, plus a const_1 mask output instead of a const_0 terrain output.
+            // height range, plus a Mask output instead of a Terrain output.
             BindingCallback bindingCallback = (node) => new RegionTerrainNode(node as ActivatedNode<RawImportSettings>, callback);
 
             var binding = new NodeBinding(nodeModel, bindingCallback);
@@ -133,14 +133,14 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.TerrainRedChannel, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainGreenChannel, ConnectorId.SecondaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainBlueChannel, ConnectorId.ThirdOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainAlphaChannel, ConnectorId.FourthOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0)
+            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.TerrainRedChannel, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainGreenChannel, ConnectorId.SecondaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainBlueChannel, ConnectorId.ThirdOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainAlphaChannel, ConnectorId.FourthOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportTerrains, ColorNodeDisplayNames.ImportTerrains, default(Color), connectors);
@@ -157,12 +157,12 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.MaskRedChannel, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskGreenChannel, ConnectorId.SecondaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskBlueChannel, ConnectorId.TertiaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskAlphaChannel, ConnectorId.FourthOutputMask, ConnectorDirection.Output, ConnectorKind.const_1)
+            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.MaskRedChannel, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskGreenChannel, ConnectorId.SecondaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskBlueChannel, ConnectorId.TertiaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskAlphaChannel, ConnectorId.FourthOutputMask, ConnectorDirection.Output, ConnectorKind.Mask)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMasks, ColorNodeDisplayNames.ImportMasks, default(Color), connectors);
@@ -177,14 +177,14 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.TerrainRedChannel, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainGreenChannel, ConnectorId.SecondaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainBlueChannel, ConnectorId.ThirdOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0),
-            CreateConnector(ConnectorNames.TerrainAlphaChannel, ConnectorId.FourthOutputTerrain, ConnectorDirection.Output, ConnectorKind.const_0)
+            CreateConnector(ConnectorNames.TerrainCellSize, ConnectorId.TerrainCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MinHeight, ConnectorId.MinHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.MaxHeight, ConnectorId.MaxHeight, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.TerrainRedChannel, ConnectorId.PrimaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainGreenChannel, ConnectorId.SecondaryOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainBlueChannel, ConnectorId.ThirdOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain),
+            CreateConnector(ConnectorNames.TerrainAlphaChannel, ConnectorId.FourthOutputTerrain, ConnectorDirection.Output, ConnectorKind.Terrain)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMultiFilesTerrains, ColorNodeDisplayNames.ImportMultiFilesTerrains, default(Color), connectors);
@@ -201,12 +201,12 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.const_4),
-            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.MaskRedChannel, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskGreenChannel, ConnectorId.SecondaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskBlueChannel, ConnectorId.TertiaryOutputMask, ConnectorDirection.Output, ConnectorKind.const_1),
-            CreateConnector(ConnectorNames.MaskAlphaChannel, ConnectorId.FourthOutputMask, ConnectorDirection.Output, ConnectorKind.const_1)
+            CreateConnector(ConnectorNames.MaskCellSize, ConnectorId.MaskCellSize, ConnectorDirection.Input, ConnectorKind.Float),
+            CreateConnector(ConnectorNames.FilePattern, ConnectorId.FilePattern, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.MaskRedChannel, ConnectorId.PrimaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskGreenChannel, ConnectorId.SecondaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskBlueChannel, ConnectorId.TertiaryOutputMask, ConnectorDirection.Output, ConnectorKind.Mask),
+            CreateConnector(ConnectorNames.MaskAlphaChannel, ConnectorId.FourthOutputMask, ConnectorDirection.Output, ConnectorKind.Mask)
 
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportMultiFilesMasks, ColorNodeDisplayNames.ImportMultiFilesMasks, default(Color), connectors);
@@ -222,8 +222,8 @@ namespace TerrainNodes
         {
             var connectors = new List<ConnectorDefinition>
         {
-            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.const_8),
-            CreateConnector(ConnectorNames.ColorMapReadFromFile, ConnectorId.PrimaryOutputColorMap, ConnectorDirection.Output, ConnectorKind.const_3),
+            CreateConnector(ConnectorNames.FileName, ConnectorId.FileName, ConnectorDirection.Input, ConnectorKind.FileName),
+            CreateConnector(ConnectorNames.ColorMapReadFromFile, ConnectorId.PrimaryOutputColorMap, ConnectorDirection.Output, ConnectorKind.ColorMap),
         };
             NodeModel nodeModel = BuildParameterNode<NodeModelId>(InputCategory, NodeModelId.ImportColorMap, ColorNodeDisplayNames.ImportColorMap, default(Color), connectors);
             var descriptor = new NodeDescriptor(nodeModel, WrapParameterNode<RawImportSettings>, CloneNodeWrapper<RawImportSettings>);

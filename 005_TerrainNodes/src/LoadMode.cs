@@ -8,7 +8,6 @@ namespace TerrainNodes
 		Immediate,
 		Deferred,
 		Open = Immediate,
-		const_0 = Immediate,
 		Import = Deferred
 	}
 }

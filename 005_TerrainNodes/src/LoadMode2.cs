@@ -9,11 +9,8 @@ namespace TerrainNodes
 		None,
 		Partial,
 		Full,
-		const_0 = None,
 		Cached = Partial,
 		Complete = Partial,
-		const_1 = Partial,
 		PartlyCached = Full,
-		const_2 = Full
 	}
 }

@@ -25,7 +25,7 @@ namespace TerrainNodes
 		/// </summary>
 		public void QueueMask(int maskId, DataReader reader, Action<GridHandle> onLoaded)
 		{
-			if (this.Mode == LoadMode.const_0)
+			if (this.Mode == LoadMode.Immediate)
 			{
 				this.requests.Add(new MaskLoader.MaskRequest(maskId, onLoaded));
 				return;
@@ -103,7 +103,7 @@ namespace TerrainNodes
 		private MaskLoader.LoadResult LoadRequest(MaskLoader.MaskRequest request)
 		{
 			GridHandle mask;
-			if (this.Mode == LoadMode.const_0)
+			if (this.Mode == LoadMode.Immediate)
 			{
 				mask = GridOperations.LoadMask(ServiceLocator.Resolve<IMaskNamer>().GetMaskName(request.MaskId));
 			}

@@ -71,13 +71,13 @@ namespace TerrainNodes
         /// </summary>
         public override void Read(Core.DataReader reader)
         {
-            using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_1))
+            using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.Generation1))
             {
-                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_2))
+                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.Generation2))
                 {
                     ((Core.IBatchInfo)this.NodeData).Deserialize(reader);
                 }
-                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.const_3))
+                using (Core.SerializationScope.BeginRead<ParameterKey>(reader, ParameterKey.Generation3))
                 {
                     base.Read(reader);
                 }
@@ -93,13 +93,13 @@ namespace TerrainNodes
 
         public override void Write(Core.DataWriter writer)
         {
-            using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_1))
+            using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.Generation1))
             {
-                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_2))
+                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.Generation2))
                 {
                     ((Core.IBatchInfo)this.NodeData).Serialize(writer);
                 }
-                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.const_3))
+                using (Core.SerializationScope.BeginWrite<ParameterKey>(writer, ParameterKey.Generation3))
                 {
                     base.Write(writer);
                 }
@@ -418,7 +418,7 @@ namespace TerrainNodes
         {
             get
             {
-                return this.State != NodeState.const_0;
+                return this.State != NodeState.Idle;
             }
         }
 
@@ -553,7 +553,7 @@ namespace TerrainNodes
         /// </summary>
         private void Initialize()
         {
-            this.State = NodeState.const_0;
+            this.State = NodeState.Idle;
             foreach (ConnectorDefinition connector in this.AllNodes)
             {
                 if (connector.Kind == ConnectorDirection.Output)
@@ -566,7 +566,7 @@ namespace TerrainNodes
 
 
         /// <summary>
-        /// Flow connectors start with the empty grid handle; const_2 kinds start with a new colour
+        /// Flow connectors start with the empty grid handle; ColorRamp kinds start with a new colour
         /// ramp; other kinds get no entry, so GetValue returns null for them.
         /// </summary>
         private void InitializeConnectorValue(ConnectorDefinition connector)
@@ -577,7 +577,7 @@ namespace TerrainNodes
                 this.values[connector.Id] = GridNative.GridHandle.GStruct0_0;
                 return;
             }
-            if (kind == ConnectorKind.const_2)
+            if (kind == ConnectorKind.ColorRamp)
             {
                 this.values[connector.Id] = new GridNative.ColorRampResult();
             }

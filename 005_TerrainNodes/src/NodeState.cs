@@ -24,7 +24,6 @@ namespace TerrainNodes
 		Unchanged = Computed,
 		NotComputed = Idle,
 		Outdated = Idle,
-		const_0 = Idle,
 		Valid = Idle,
 		Disabled = Idle,
 		UpToDate = Computed

@@ -7,6 +7,5 @@ namespace TerrainNodes
 	{
 		Absolute,
 		Relative,
-		const_1 = Relative
 	}
 }

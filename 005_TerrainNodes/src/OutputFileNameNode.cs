@@ -22,12 +22,12 @@ namespace TerrainNodes
 			string text = node.GetValue<ConnectorId>(ConnectorId.PrimaryOutputFileName) as string ?? "";
 			string text2 = node.Instance.FileName;
 			node.SetValue(ConnectorId.PrimaryOutputFileName, text2);
-			// An empty name leaves the node in const_0; any other name marks it changed.
-			node.GEnum125_0 = (HasFileName(text2) ? NodeState.Changed : NodeState.const_0);
+			// An empty name leaves the node Idle; any other name marks it changed.
+			node.GEnum125_0 = (HasFileName(text2) ? NodeState.Changed : NodeState.Idle);
 			// The change message is only published when the name actually differs.
 			if (text2 != text)
 			{
-				MessageBus.imethod_0(new FileNameChangedCommand(OutputNameKind.const_0, node, ConnectorId.PrimaryOutputFileName, text, text2));
+				MessageBus.imethod_0(new FileNameChangedCommand(OutputNameKind.Default, node, ConnectorId.PrimaryOutputFileName, text, text2));
 			}
 		}
 

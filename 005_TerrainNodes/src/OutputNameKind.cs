@@ -7,6 +7,5 @@ namespace TerrainNodes
 	{
 		Default,
 		FileNameChanged = Default,
-		const_0 = Default
 	}
 }

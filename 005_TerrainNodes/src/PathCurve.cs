@@ -30,7 +30,7 @@ namespace TerrainNodes
         public void Deserialize(DataReader reader)
         {
             int count;
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_23))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Color2))
             {
                 count = reader.ReadInt32();
             }
@@ -38,7 +38,7 @@ namespace TerrainNodes
             // Points are cleared only after the count has been read, so a failure while reading
             // the count leaves the old points in place.
             Points.Clear();
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_24))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Color3))
             {
                 for (int i = 0; i < count; i++)
                 {
@@ -55,12 +55,12 @@ namespace TerrainNodes
 
         public void Serialize(DataWriter writer)
         {
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_23))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Color2))
             {
                 writer.WriteInt32(Points.Count);
             }
 
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_24))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Color3))
             {
                 // The field order here must match Deserialize exactly, because the stream holds no
                 // per-field keys.

@@ -7,7 +7,6 @@ namespace TerrainNodes
 	{
 		Linear,
 		Smooth,
-		const_0 = Linear,
 		Nearest = Smooth
 	}
 }

@@ -8,7 +8,5 @@ namespace TerrainNodes
 		Keep,
 		Release,
 		Discard,
-		const_0 = Keep,
-		const_1 = Release
 	}
 }

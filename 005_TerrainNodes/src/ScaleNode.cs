@@ -21,7 +21,7 @@ public sealed class ScaleNode : ParameterBase, IBatchInfo, ICopyable, IGraphNode
         // Scale 1 and offset 0 leave heights unchanged by default.
         this.Scale = 1f;
         this.Offset = 0f;
-        this.ScaleOrigin = OffsetMode.const_1;
+        this.ScaleOrigin = OffsetMode.Relative;
     }
 
     public ScaleNode(ScaleNode source)

@@ -35,12 +35,12 @@ namespace TerrainNodes
         {
             // The count is written in its own scope before the items so that reading can size the
             // loop before the item scope opens.
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_6))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Erosion1))
             {
                 writer.WriteInt32(Items.Count);
             }
 
-            using (SerializationScope.BeginWrite(writer, ParameterKey.const_7))
+            using (SerializationScope.BeginWrite(writer, ParameterKey.Erosion2))
             {
                 foreach (string str in Items)
                 {
@@ -56,12 +56,12 @@ namespace TerrainNodes
             // Clearing first means a load replaces the list rather than appending to it.
             Items.Clear();
             int count;
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_6))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Erosion1))
             {
                 count = reader.ReadInt32();
             }
 
-            using (SerializationScope.BeginRead(reader, ParameterKey.const_7))
+            using (SerializationScope.BeginRead(reader, ParameterKey.Erosion2))
             {
                 // Reads exactly the stored count; with a count of zero the item scope is still
                 // opened but nothing is read.

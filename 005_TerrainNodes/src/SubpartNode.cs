@@ -176,26 +176,26 @@ namespace TerrainNodes
                 GridNative.GridHandle target = this.imethod_33(this.FlowConnectorId.Value);
                 if (!GridNative.GridKinds.IsTerrain(target) && !GridNative.GridKinds.IsMask(target))
                 {
-                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
+                    result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
                     return result;
                 }
 
-                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
+                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
             }
             else if (!GridNative.GridKinds.IsTerrain(source) && !GridNative.GridKinds.IsMask(source))
             {
                 if (GridNative.GridKinds.IsColorMap(source))
                 {
-                    result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.PrimaryOutput, subpart, this.defaultColor));
+                    result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.PrimaryOutput, subpart, this.defaultColor));
                     return result;
                 }
 
-                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.PrimaryOutput, subpart));
+                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.PrimaryOutput, subpart));
             }
             else
             {
                 // All remaining inputs are filled with a constant 0.
-                result = this.method_42(TaskKind.const_0, GridNative.GridTaskRunner.CreateConstantGridTask(source, subpart, 0f));
+                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantGridTask(source, subpart, 0f));
             }
 
             return result;

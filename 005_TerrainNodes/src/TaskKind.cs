@@ -15,8 +15,6 @@ namespace TerrainNodes
 		GlobalCoords = Full,
 		Load = Full,
 		None = Full,
-		const_0 = Full,
 		ColorMap = Preview,
-		const_1 = Preview
 	}
 }

@@ -9,9 +9,5 @@ namespace App.Diagram
 		Removing,
 		Removed,
 		Changed,
-		const_0 = Added,
-		const_1 = Removing,
-		const_2 = Removed,
-		const_3 = Changed
 	}
 }

@@ -18,10 +18,6 @@ namespace App.Diagram
 		Resized,
 		Selected,
 		MultiSelected,
-		const_0 = Added,
-		const_2 = Removing,
-		const_4 = Removed,
-		const_6 = Changed,
 		MultiRemoved = RemovedMany
 	}
 }

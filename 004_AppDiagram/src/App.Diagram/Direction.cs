@@ -2,7 +2,7 @@ namespace App.Diagram
 {
 	/// <summary>
 	/// The side of its node a connector sits on, which its wire leaves or enters by (005 calls it
-	/// ConnectorSide, with const_0..2).
+	/// ConnectorSide).
 	/// </summary>
 	public enum Direction
 	{
@@ -10,8 +10,5 @@ namespace App.Diagram
 		Right,
 		Down,
 		Up,
-		const_0 = Left,
-		const_1 = Right,
-		const_2 = Down
 	}
 }

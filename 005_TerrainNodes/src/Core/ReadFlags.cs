@@ -7,6 +7,5 @@ namespace Core
 	{
 		None,
 		Optional,
-		const_1 = Optional
 	}
 }

@@ -242,12 +242,12 @@ namespace TerrainNodes
 			{
 				nodeFactory.Add(ComponentType(reference.Node));
 			}
-			else if (command is ComponentNodeReference customReference && customReference.Phase == Phase.const_0)
+			else if (command is ComponentNodeReference customReference && customReference.Phase == Phase.First)
 			{
 				nodeFactory.Add(ComponentType(customReference.Node));
 			}
 			// One taken from the board (its creation undone, or deleted) is none any more.
-			NodeModel removed = (command as NodeReference)?.Action == ComponentAction.Removed ? ((NodeReference)command).Node as ComponentEntryModel : (command as ComponentNodeReference)?.Phase == Phase.const_2 ? ((ComponentNodeReference)command).Node : null;
+			NodeModel removed = (command as NodeReference)?.Action == ComponentAction.Removed ? ((NodeReference)command).Node as ComponentEntryModel : (command as ComponentNodeReference)?.Phase == Phase.Third ? ((ComponentNodeReference)command).Node : null;
 			if (removed != null && nodeFactory.Entries.Any(entry => entry.Node == removed))
 			{
 				nodeFactory.RemoveById(removed.Int32_0);
