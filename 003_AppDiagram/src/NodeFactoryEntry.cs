@@ -5,7 +5,7 @@ namespace App.Diagram
 	/// </summary>
 	public class NodeFactoryEntry
 	{
-		public NodeFactoryEntry(NodeBase node, GDelegate12 portCreator, GDelegate13 portCloner)
+		public NodeFactoryEntry(NodeBase node, PortCreator portCreator, PortCloner portCloner)
 		{
 			Node = node;
 			PortCreator = portCreator;
@@ -18,13 +18,13 @@ namespace App.Diagram
 			private set;
 		}
 
-		public GDelegate12 PortCreator
+		public PortCreator PortCreator
 		{
 			get;
 			private set;
 		}
 
-		public GDelegate13 PortCloner
+		public PortCloner PortCloner
 		{
 			get;
 			private set;

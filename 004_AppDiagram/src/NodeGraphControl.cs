@@ -282,7 +282,7 @@ namespace App.Diagram
 			NodeModel component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
 			if (showEditForm)
 			{
-				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.GEnum31.const_0, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);
+				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.EditMode.Create, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);
 				Action<ComponentModelEditForm> action = componentEditFormOpening;
 				action?.Invoke(componentModelEditForm);
 				// Cancelling drops the component without changing the graph.

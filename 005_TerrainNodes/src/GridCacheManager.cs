@@ -276,7 +276,7 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// The budget is Offset, capped by Size plus free disk when the disk query returns const_0.
+        /// The budget is Offset, capped by Size plus free disk when the disk query returns Known.
         /// For example, Offset 1000, Size 900, free 50 and cost 200 give a budget of 950, so Size
         /// must drop to 750. Exhausted is returned as soon as a flush frees nothing.
         /// </summary>
@@ -285,7 +285,7 @@ namespace TerrainNodes
             long MemoryCost = session.Measure(grid);
             long availableMemory = session.Size;
             long totalMemory = session.Offset;
-            if (DiskSpaceQuery.smethod_0(CacheDirectory, out var freeSpace) == DiskSpaceQuery.GEnum1.const_0)
+            if (DiskSpaceQuery.Query(CacheDirectory, out var freeSpace) == DiskSpaceQuery.FreeSpace.Known)
             {
                 totalMemory = Math.Min(totalMemory, availableMemory + (long)freeSpace);
             }

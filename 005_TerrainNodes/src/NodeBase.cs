@@ -166,7 +166,7 @@ namespace TerrainNodes
                 // Only a valid grid gets the node's current display state.
                 if (grid.IsValid)
                 {
-                    Enum70 state = this.GetGridState();
+                    GridState state = this.GetGridState();
                     GridNative.GridOperations.SetGridState(grid, (int)state);
                 }
             }
@@ -585,7 +585,7 @@ namespace TerrainNodes
 
         private void UpdateGridStates()
         {
-            Enum70 state = this.GetGridState();
+            GridState state = this.GetGridState();
             // Only flow connectors with a valid grid are updated; GetGrid casts, so a non-grid
             // value on a flow connector throws.
             foreach (GridNative.GridHandle item in from grid in from connector in this.ForwardNodesKind2
@@ -602,13 +602,13 @@ namespace TerrainNodes
         /// Priority order: locked, selected, highlighted, paused, then default; only the first true
         /// flag shows.
         /// </summary>
-        private Enum70 GetGridState()
+        private GridState GetGridState()
         {
-            if (this.IsLocked) return Enum70.const_1;
-            if (this.IsSelected) return Enum70.const_4;
-            if (this.IsHighlighted) return Enum70.const_3;
-            if (this.IsPaused) return Enum70.const_2;
-            return Enum70.const_0;
+            if (this.IsLocked) return GridState.Locked;
+            if (this.IsSelected) return GridState.Selected;
+            if (this.IsHighlighted) return GridState.Highlighted;
+            if (this.IsPaused) return GridState.Paused;
+            return GridState.Plain;
         }
 
         /// <summary>

@@ -12,10 +12,10 @@ namespace App.Diagram
 	/// </summary>
 	public class ComponentModelEditForm : Form
 	{
-		public enum GEnum31
+		public enum EditMode
 		{
-			const_0,
-			const_1
+			Create,
+			Edit
 		}
 
 		private readonly NodeModel component;
@@ -29,13 +29,13 @@ namespace App.Diagram
 		private Color color;
 
 		/// <summary>
-		/// In creation mode (const_0) the category starts at categoryId; in edit mode at the
+		/// In creation mode (Create) the category starts at categoryId; in edit mode at the
 		/// model's own.
 		/// </summary>
-		public ComponentModelEditForm(NodeModel component, GEnum31 mode, IEnumerable<Link> categories, int categoryId, List<Color> palette, bool allowRevert)
+		public ComponentModelEditForm(NodeModel component, EditMode mode, IEnumerable<Link> categories, int categoryId, List<Color> palette, bool allowRevert)
 		{
 			this.component = component;
-			Text = mode == GEnum31.const_0 ? CursorResources.ComponentCreation : component.Name;
+			Text = mode == EditMode.Create ? CursorResources.ComponentCreation : component.Name;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterParent;
 			MinimizeBox = MaximizeBox = false;
@@ -58,7 +58,7 @@ namespace App.Diagram
 			Controls.AddRange(new Control[] { ok, cancel, revert });
 			AcceptButton = ok;
 			CancelButton = cancel;
-			ShowValues(mode == GEnum31.const_0 ? categoryId : component.Int32_1);
+			ShowValues(mode == EditMode.Create ? categoryId : component.Int32_1);
 			FormClosing += delegate
 			{
 				if (DialogResult == DialogResult.OK)

@@ -9,25 +9,25 @@ namespace TerrainNodes
 	public static class DiskSpaceQuery
 	{
 		/// <summary>
-		/// const_0: the free space is known; const_1: it isn't (no such disk).
+		/// Known: the free space is known; Unknown: it isn't (no such disk).
 		/// </summary>
-		public enum GEnum1
+		public enum FreeSpace
 		{
-			const_0,
-			const_1
+			Known,
+			Unknown
 		}
 
-		public static GEnum1 smethod_0(string path, out ulong freeSpace)
+		public static FreeSpace Query(string path, out ulong freeSpace)
 		{
 			freeSpace = 0;
 			try
 			{
 				freeSpace = (ulong)new DriveInfo(Path.GetPathRoot(Path.GetFullPath(path))).AvailableFreeSpace;
-				return GEnum1.const_0;
+				return FreeSpace.Known;
 			}
 			catch (Exception e) when (e is ArgumentException || e is IOException)
 			{
-				return GEnum1.const_1;
+				return FreeSpace.Unknown;
 			}
 		}
 	}

@@ -85,7 +85,7 @@ namespace TerrainApp.Tests.Components
 		{
 			List<Shape> selection = new List<Shape> { Drop(NodeModelId.PerlinNoiseGenerator) };
 			NodeModel model = app.Controller.CreateGroup("New component", selection);
-			ComponentModelEditForm form = new ComponentModelEditForm(model, ComponentModelEditForm.GEnum31.const_0, app.Controller.GetTargets(ConfigurableLayoutCommands.TargetScope.SwitchWithWires), app.Controller.MaxItems, null, false);
+			ComponentModelEditForm form = new ComponentModelEditForm(model, ComponentModelEditForm.EditMode.Create, app.Controller.GetTargets(ConfigurableLayoutCommands.TargetScope.SwitchWithWires), app.Controller.MaxItems, null, false);
 			Assert.Equal((int)NodeModelCategoryId.ComponentLibrary, ((Link)form.Controls.OfType<ComboBox>().Single().SelectedItem).Id);
 			form.Controls.OfType<TextBox>().Single().Text = "Ridges";
 			form.DialogResult = DialogResult.OK;
