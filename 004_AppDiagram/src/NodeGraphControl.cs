@@ -28,15 +28,6 @@ namespace App.Diagram
 
 		private Action unlockViewAction;
 
-		// The names these methods give to the fields of ViewerControl.
-		private DocumentController gclass221_0 => controller;
-
-		private Viewport gclass140_1 => inverseViewport;
-
-		private RenderSettings gclass270_0 => renderSettings;
-
-		private IDiagramItem ginterface6_0 => anchorItem;
-
 		public bool LockMenuEnabled
 		{
 			get
@@ -207,12 +198,12 @@ namespace App.Diagram
 
 		public void AlignNodes()
 		{
-			((LayoutController)gclass221_0).AlignSelection();
+			((LayoutController)controller).AlignSelection();
 		}
 
 		public void SpaceNodesEvenly()
 		{
-			((LayoutController)gclass221_0).SpaceSelection();
+			((LayoutController)controller).SpaceSelection();
 		}
 
 		public void CreateGroup(Vector2 position)
@@ -220,13 +211,13 @@ namespace App.Diagram
 			// Stays null when nothing is selected or the selection is neither a collection nor a
 			// single item; the group is then created with no members.
 			List<DiagramItemBase> list = null;
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
+			IDiagramItem selection = ((DiagramModel2)controller).Selection;
 			if (selection is ItemCollection)
 			{
 				ItemCollection collection = selection as ItemCollection;
 				list = collection.Items.ToList();
 			}
-			else if (((DiagramModel2)gclass221_0).Selection is DiagramItemBase)
+			else if (((DiagramModel2)controller).Selection is DiagramItemBase)
 			{
 				List<DiagramItemBase> list2 = new List<DiagramItemBase>();
 				list2.Add(selection as DiagramItemBase);
@@ -234,7 +225,7 @@ namespace App.Diagram
 			}
 			GroupItem newGroup = new GroupItem
 			{
-				Label = GroupName.Unique(((DocumentEditor)gclass221_0).CurrentBoard),
+				Label = GroupName.Unique(((DocumentEditor)controller).CurrentBoard),
 				Color = GroupColor.Default()
 			};
 			GroupItem group = newGroup;
@@ -252,14 +243,14 @@ namespace App.Diagram
 				group.Label = groupEditForm.GroupName;
 				group.Title = groupEditForm.GroupComments;
 				group.Color = groupEditForm.GroupColor;
-				((ViewController)gclass221_0).FitGroupToItems(group, position, list);
+				((ViewController)controller).FitGroupToItems(group, position, list);
 			}
 		}
 
 		public void CreateComponent(bool showEditForm = true)
 		{
 			List<DiagramItemBase> list = new List<DiagramItemBase>();
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
+			IDiagramItem selection = ((DiagramModel2)controller).Selection;
 			if (selection is NodeItem)
 			{
 				list.Add((NodeItem)selection);
@@ -272,17 +263,17 @@ namespace App.Diagram
 				list.AddRange(((ItemCollection)selection).Items);
 			}
 			// Refuses the selection before any component is built, showing a warning instead.
-			if (!((ViewController)gclass221_0).CanGroup(list))
+			if (!((ViewController)controller).CanGroup(list))
 			{
 				EventBus.Resolve<IMessageBoxService>().Show(ParentForm, CursorResources.NotPossibleToCreateComponent, CursorResources.ComponentCreation, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
 			// The component is built before the dialog, so the dialog edits it directly; it is
 			// applied to the graph only after OK or when the dialog is skipped.
-			NodeModel component = ((ViewController)gclass221_0).CreateGroup(CursorResources.NewComponent, list);
+			NodeModel component = ((ViewController)controller).CreateGroup(CursorResources.NewComponent, list);
 			if (showEditForm)
 			{
-				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.EditMode.Create, gclass221_0.GetTargets(DocumentController.TargetScope.SwitchWithWires), gclass221_0.MaxItems, gclass270_0.ColorPalette, allowRevert: false);
+				ComponentModelEditForm componentModelEditForm = new ComponentModelEditForm(component, ComponentModelEditForm.EditMode.Create, controller.GetTargets(DocumentController.TargetScope.SwitchWithWires), controller.MaxItems, renderSettings.ColorPalette, allowRevert: false);
 				Action<ComponentModelEditForm> action = componentEditFormOpening;
 				action?.Invoke(componentModelEditForm);
 				// Cancelling drops the component without changing the graph.
@@ -291,7 +282,7 @@ namespace App.Diagram
 					return;
 				}
 			}
-			((ViewController)gclass221_0).AddToGroup(component, list);
+			((ViewController)controller).AddToGroup(component, list);
 		}
 
 		/// <summary>
@@ -302,10 +293,10 @@ namespace App.Diagram
 		protected virtual void ShowContextMenu(Point location)
 		{
 			ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-			IDiagramItem selection = ((DiagramModel2)gclass221_0).Selection;
+			IDiagramItem selection = ((DiagramModel2)controller).Selection;
 			AddLockViewMenuItems(contextMenuStrip, selection);
-			bool flag = ((LayoutController)gclass221_0).CanAlign();
-			bool flag2 = ((LayoutController)gclass221_0).CanSpace();
+			bool flag = ((LayoutController)controller).CanAlign();
+			bool flag2 = ((LayoutController)controller).CanSpace();
 			if (flag || flag2)
 			{
 				if (flag)
@@ -341,9 +332,9 @@ namespace App.Diagram
 			}
 			// Converts the screen point to diagram space; it is stored on the create-group entry
 			// so the new group appears where the menu was opened.
-			Vector2 localPosition = gclass140_1.TransformPoint(new Vector2(location));
-			AddGroupMenuItems(contextMenuStrip, ginterface6_0, selection, localPosition);
-			if (((ViewController)gclass221_0).HasNodes)
+			Vector2 localPosition = inverseViewport.TransformPoint(new Vector2(location));
+			AddGroupMenuItems(contextMenuStrip, anchorItem, selection, localPosition);
+			if (((ViewController)controller).HasNodes)
 			{
 				ToolStripMenuItem value = new ToolStripMenuItem(CursorResources.CreateComponent, null, OnCreateComponentClick);
 				contextMenuStrip.Items.Add(value);
@@ -363,7 +354,7 @@ namespace App.Diagram
 
 		protected void OpenNodeComments(NodeItem node, NodeCommentsForm.NodeCommentsFocus visibility)
 		{
-			NodeCommentsForm nodeCommentsForm = new NodeCommentsForm(gclass221_0, node, visibility);
+			NodeCommentsForm nodeCommentsForm = new NodeCommentsForm(controller, node, visibility);
 			Action<NodeCommentsForm> action = nodeCommentsFormOpening;
 			action?.Invoke(nodeCommentsForm);
 			nodeCommentsForm.ShowDialog(this);
@@ -466,7 +457,7 @@ namespace App.Diagram
 			DialogResult dialogResult = groupEditForm.ShowDialog(this);
 			if (dialogResult == DialogResult.OK)
 			{
-				((ViewController)gclass221_0).SetGroupLabel(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
+				((ViewController)controller).SetGroupLabel(group, groupEditForm.GroupName, groupEditForm.GroupComments, groupEditForm.GroupColor);
 			}
 		}
 
@@ -474,16 +465,16 @@ namespace App.Diagram
 		{
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
-			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).Select(group);
+			GroupItem group = (GroupItem)anchorItem;
+			((NodeEditor)controller).Select(group);
 		}
 
 		private void OnDisableGroupClick(object sender, EventArgs e)
 		{
 			// Reads the current selection when clicked rather than a captured item, so this acts
 			// on whatever is selected at that moment.
-			GroupItem group = (GroupItem)ginterface6_0;
-			((NodeEditor)gclass221_0).Deselect(group);
+			GroupItem group = (GroupItem)anchorItem;
+			((NodeEditor)controller).Deselect(group);
 		}
 
 		private void OnUnlockViewClick(object sender, EventArgs e)

@@ -64,7 +64,6 @@ namespace TerrainNodes
 			return this.CreateTransform( colorMap, inputGrid );
 		}
 		// The names the compose nodes give the members below.
-		protected ActivatedNode<TransformSettings> gclass199_0 => this._node;
 		protected ConnectorId ConnectorId_0 => this.SourceConnector;
 		protected bool Boolean_2 { get => this.TransformFlagOne; set => this.TransformFlagOne = value; }
 		protected bool Boolean_3 { get => this.TransformFlagTwo; set => this.TransformFlagTwo = value; }

@@ -24,7 +24,7 @@ namespace TerrainNodes
 			// The factory is stored on the builder before any node is created. CreateComponentNode
 			// runs later, through the descriptor's callback, and uses the builder's state at that
 			// time, so a later call with a different factory changes what earlier descriptors see.
-			gclass211_0 = factory;
+			innerFactory = factory;
 			// The descriptor is created here rather than through the shared helpers because
 			// component nodes need custom creation and cloning that set up their inner mapping.
 			NodeDescriptor descriptor = new NodeDescriptor(entryModel, new ConnectorCreator(CreateComponentNode), new CloneNodeHandler(CloneComponentNode));

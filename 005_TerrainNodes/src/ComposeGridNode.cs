@@ -24,7 +24,7 @@ namespace TerrainNodes {
             var structInSurface3 = this.imethod_33(this.SecondConnector);
             var structInSurface4 = this.method_26(this.ConnectorId_0);
             // Reads the settings instance without using it before any branch is taken.
-            _ = this.gclass199_0.Instance;
+            _ = this._node.Instance;
 
             if (taskKind == TaskKind.ColorMap) {
                 return this.CreateComposeColorMapTask(subpart);
@@ -38,7 +38,7 @@ namespace TerrainNodes {
             // input in each direction.
             var task = GridTaskRunner.CreateComposeGridUsingMaskTask(structInSurface, structInSurface2,
                 structInSurface3, structInSurface4, subpart, secondTransform, outputTransform, this.FirstCoefficient,
-                this.SecondCoefficient, this.gclass199_0.Instance.TileX, this.gclass199_0.Instance.TileY);
+                this.SecondCoefficient, this._node.Instance.TileX, this._node.Instance.TileY);
 
             return this.method_42(taskKind, task);
         }
@@ -76,11 +76,11 @@ namespace TerrainNodes {
             var outputTransform = this.method_66(structInSurface7, structInSurface3);
             // Unlike AlphaBlendMaskNode2, the blend strength comes from settings rather than a
             // fixed 1.
-            var blendCoefficient = this.gclass199_0.Instance.ColorMapBlendCoefficient;
+            var blendCoefficient = this._node.Instance.ColorMapBlendCoefficient;
 
             var task = GridTaskRunner.CreateColorMapAlphaBlendUsingMaskTask(structInSurface7,
                 structInSurface5, structInSurface6, structInSurface3, subpart, colorMapTransform, outputTransform, blendCoefficient,
-                this.gclass199_0.Instance.TileX, this.gclass199_0.Instance.TileY);
+                this._node.Instance.TileX, this._node.Instance.TileY);
 
             return this.method_42(TaskKind.ColorMap, task);
         }

@@ -17,7 +17,7 @@ namespace TerrainNodes
     {
       // The factory argument is kept in a field so later calls through this instance can use it;
       // calling this again replaces it for every descriptor built from this factory.
-      gclass211_0 = nodeFactory;
+      innerFactory = nodeFactory;
       // Creation and cloning go through CreateCustomNode and CloneCustomNode, so every composite
       // node built from a ColorNode gets its interface connectors copied from the model.
       NodeDescriptor descriptor = new NodeDescriptor((NodeModel) colorNode, new ConnectorCreator(this.CreateCustomNode), new CloneNodeHandler(this.CloneCustomNode));

@@ -111,7 +111,7 @@ namespace TerrainNodes
         {
             // A fresh container per call; shared state from copying is cleared by ClearState
             // before returning so the builder can be reused.
-            gclass206_0 = new GraphContainer();
+            targetGraph = new GraphContainer();
             CopyNodes(nodes);
             ReplayConnections();
             AddBoundaryNodes();
@@ -121,7 +121,7 @@ namespace TerrainNodes
             List<ConnectorDefinition> portsInformation = new List<ConnectorDefinition>(from entry in regularEntries.Concat(inputEntries)
                                                                                        select entry.Definition);
             layout.Arrange(portsInformation);
-            ComponentEntryModel model = new ComponentEntryModel(category, id, title, portsInformation, gclass206_0, layout.Size)
+            ComponentEntryModel model = new ComponentEntryModel(category, id, title, portsInformation, targetGraph, layout.Size)
             {
                 GInterface31_0 = layout
             };
@@ -149,12 +149,12 @@ namespace TerrainNodes
             // The original's container is read, never changed; the clone gets freshly copied nodes
             // and connections.
             GraphContainer container = (GraphContainer)original.Graph;
-            gclass206_0 = new GraphContainer();
+            targetGraph = new GraphContainer();
             CopyNodes(container.Regions);
             CopyNodes(container.Markers);
             ReplayConnections();
             // The identifier is kept only when asked; otherwise null is passed in its place.
-            return new ComponentEntryModel(original.Category, id, original.Name, original.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, original.Position, keepIdentifier ? new Guid?(original.Guid_0) : null)
+            return new ComponentEntryModel(original.Category, id, original.Name, original.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), targetGraph, original.Position, keepIdentifier ? new Guid?(original.Guid_0) : null)
             {
                 IsActive = original.IsActive,
                 Int32_1 = original.Int32_1,
@@ -224,7 +224,7 @@ namespace TerrainNodes
             SortByPosition(inputEntries);
             // Bounds are taken before any proxy node is added, so placing proxies does not widen
             // the area they are placed against.
-            Bounds bounds = gclass206_0.ComputeBounds();
+            Bounds bounds = targetGraph.ComputeBounds();
             int index = 0;
             foreach (ConnectionEntry entry in regularEntries)
             {
@@ -235,7 +235,7 @@ namespace TerrainNodes
                 entry.Definition.Id = (int)cId;
                 ConnectorKind kind = ResolveEntryKind(entry);
                 NodeModelId id = entryModelIds[kind];
-                ActivatedNode<ExtendedNode> entryNode = (ActivatedNode<ExtendedNode>)gclass211_0.vmethod_3((int)id);
+                ActivatedNode<ExtendedNode> entryNode = (ActivatedNode<ExtendedNode>)nodeFactory.vmethod_3((int)id);
                 entryNode.Position = GetEntryPosition(index, bounds);
                 entryNode.Instance.Connector = cId;
                 entryNode.Label = entry.Definition.Name;
@@ -247,7 +247,7 @@ namespace TerrainNodes
                     ConnectionCommand command = new ConnectionCommand(entryLink, new ConnectorLink(copiedNodes[target.Edge], target.Index));
                     command.Connect();
                 });
-                gclass206_0.AddRegion(entryNode);
+                targetGraph.AddRegion(entryNode);
                 index++;
             }
             index = 0;
@@ -259,12 +259,12 @@ namespace TerrainNodes
                 exitEntry.Definition.Id = (int)cId2;
                 ConnectorKind exitKind = ResolveEntryKind(exitEntry);
                 NodeModelId id2 = exitModelIds[exitKind];
-                ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)gclass211_0.vmethod_3((int)id2);
+                ActivatedNode<TertiaryNode> exitNode = (ActivatedNode<TertiaryNode>)nodeFactory.vmethod_3((int)id2);
                 exitNode.Position = GetExitPosition(index, bounds, exitNode.Size.X);
                 exitNode.Instance.Connector = cId2;
                 exitNode.Label = exitEntry.Definition.Name;
                 new ConnectionCommand(new ConnectorLink(exitNode, Enumerable.First(exitNode.AllNodes).Id), exitEntry.Target).Connect();
-                gclass206_0.AddRegion(exitNode);
+                targetGraph.AddRegion(exitNode);
                 index++;
             }
         }

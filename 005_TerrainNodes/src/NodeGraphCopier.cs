@@ -39,15 +39,6 @@ namespace TerrainNodes
 
 		protected NodeGraphCopier(App.Diagram.NodeFactory factory) => this.nodeFactory = factory;
 
-		// The names the builders give the registry and the graph being built.
-		protected App.Diagram.NodeFactory gclass211_0 => this.nodeFactory;
-
-		protected GraphContainer gclass206_0
-		{
-			get => this.targetGraph;
-			set => this.targetGraph = value;
-		}
-
 		protected void CopyNodes(IEnumerable<Shape> nodes)
 		{
 			foreach (Shape current in nodes)

@@ -45,7 +45,7 @@ namespace TerrainNodes
             GraphContainer sourceGraph = (GraphContainer)source.Graph;
             // CopyNodes and ReplayConnections work on this field, so it must be a fresh container
             // before they run, or the copy would land in the previous result.
-            gclass206_0 = new GraphContainer();
+            targetGraph = new GraphContainer();
             CopyNodes(sourceGraph.Regions);
             CopyNodes(sourceGraph.Markers);
             // Connections are replayed only after both node collections are copied, because each
@@ -53,7 +53,7 @@ namespace TerrainNodes
             ReplayConnections();
             // With keepIdentifier false the copy gets a null Guid instead of the source's, so the
             // two nodes do not share an identifier.
-            return new ColorNode(source.Category, id, source.Name, source.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), gclass206_0, source.Position, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
+            return new ColorNode(source.Category, id, source.Name, source.Connectors.Select(connector => new ConnectorDefinition(connector)).ToList(), targetGraph, source.Position, keepIdentifier ? new Guid?(source.Guid_0) : default(Guid?))
             {
                 IsActive = source.IsActive,
                 Int32_1 = source.Int32_1,
@@ -123,10 +123,10 @@ namespace TerrainNodes
         private GraphContainer BuildBasicGraph()
         {
             GraphContainer graph = new GraphContainer();
-            ActivatedNode<DepositionNode> input = (ActivatedNode<DepositionNode>)gclass211_0.vmethod_3(30003);
-            ActivatedNode<FractalNode> strength = (ActivatedNode<FractalNode>)gclass211_0.vmethod_3(30007);
-            ActivatedNode<ScatterNode> output = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30005);
-            NodeBase processor = (NodeBase)gclass211_0.vmethod_3(30002);
+            ActivatedNode<DepositionNode> input = (ActivatedNode<DepositionNode>)nodeFactory.vmethod_3(30003);
+            ActivatedNode<FractalNode> strength = (ActivatedNode<FractalNode>)nodeFactory.vmethod_3(30007);
+            ActivatedNode<ScatterNode> output = (ActivatedNode<ScatterNode>)nodeFactory.vmethod_3(30005);
+            NodeBase processor = (NodeBase)nodeFactory.vmethod_3(30002);
             input.Label = ColorNodeDisplayNames.Input;
             strength.Label = ColorNodeDisplayNames.Strength;
             strength.Instance.Title = ColorNodeDisplayNames.Strength;
@@ -165,9 +165,9 @@ namespace TerrainNodes
         private GraphContainer BuildAdvancedGraph()
         {
             GraphContainer graph = new GraphContainer();
-            ActivatedNode<ScatterNode> outputA = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30016);
-            ActivatedNode<ScatterNode> outputB = (ActivatedNode<ScatterNode>)gclass211_0.vmethod_3(30016);
-            NodeBase generator = (NodeBase)gclass211_0.vmethod_3(30015);
+            ActivatedNode<ScatterNode> outputA = (ActivatedNode<ScatterNode>)nodeFactory.vmethod_3(30016);
+            ActivatedNode<ScatterNode> outputB = (ActivatedNode<ScatterNode>)nodeFactory.vmethod_3(30016);
+            NodeBase generator = (NodeBase)nodeFactory.vmethod_3(30015);
             outputA.Label = "A";
             outputB.Label = "B";
             generator.Position = new Point2(0f, 0f);

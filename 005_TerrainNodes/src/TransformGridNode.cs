@@ -50,8 +50,8 @@ namespace TerrainNodes {
         /// Tiling flags must be copied before the base update so it sees current values.
         /// </summary>
         public override void UpdateGridSettings() {
-            this.Boolean_2 = this.gclass199_0.Instance.TileX;
-            this.Boolean_3 = this.gclass199_0.Instance.TileY;
+            this.Boolean_2 = this._node.Instance.TileX;
+            this.Boolean_3 = this._node.Instance.TileY;
 
             base.UpdateGridSettings();
         }
@@ -94,7 +94,7 @@ namespace TerrainNodes {
         internal Core.GridTransform BuildTransformTask(TaskKind taskKind, TaskKind inputKind) {
             var structInSurface = this.method_47(taskKind);
             var structInSurface2 = this.method_48(inputKind, this.SecondConnector);
-            var settings = this.gclass199_0.Instance;
+            var settings = this._node.Instance;
             var sourceTile = TileInfoExtensions.ToTileInfo(structInSurface);
             var targetTile = TileInfoExtensions.ToTileInfo(structInSurface2);
             var parameters = new GridTransform.TransformParams {
@@ -116,7 +116,7 @@ namespace TerrainNodes {
             var structInSurface = this.imethod_33(this.SecondConnector);
             var structInSurface2 = this.method_65(this.FirstConnector);
             var structInSurface3 = this.method_65(this.SecondConnector);
-            var settings = this.gclass199_0.Instance;
+            var settings = this._node.Instance;
 
             var transformSettings =
                 new TransformSettings {

@@ -19,7 +19,7 @@ namespace TerrainNodes
 		/// <summary>
 		/// The registry the inner nodes of a component are copied with.
 		/// </summary>
-		protected App.Diagram.NodeFactory gclass211_0;
+		protected App.Diagram.NodeFactory innerFactory;
 
 		protected NodeCategory method_0(NodeModelCategoryId categoryId) => GetNodeModel(categoryId);
 
@@ -117,7 +117,7 @@ namespace TerrainNodes
 		{
 			foreach (GraphNode node in ((GraphContainer)source).Regions)
 			{
-				GraphNode copy = gclass211_0.ClonePort(node);
+				GraphNode copy = innerFactory.ClonePort(node);
 				copy.Position = node.Position;
 				((GraphContainer)target).AddRegion(copy);
 				mapper.ReferenceMap[node] = copy;
