@@ -52,8 +52,6 @@ namespace App.Diagram
 
 		public WorldState CloneNode(WorldState node) => ClonePort(node);
 
-		protected List<NodeFactoryEntry> list_0 => entries;
-
 		public virtual WorldState ClonePort(WorldState port)
 		{
 			NodeFactoryEntry entry = entries.Find(candidate => candidate.Node.Int32_0 == port.Source.Int32_0);

@@ -150,7 +150,7 @@ namespace App.Diagram
 			ComputeRadii(model, false, out var radius, out _);
 			radius += 1f;
 			Color color = Settings.TitleColor;
-			float steps = model.Edge.Source.GInterface31_0.WidthRatio * Viewport.gstruct26_0.X * Settings.TitleMaxChars;
+			float steps = model.Edge.Source.GInterface31_0.WidthRatio * Viewport.scale.X * Settings.TitleMaxChars;
 			// The step count never drops below TitleLineCount, so at low zoom the glow keeps a
 			// minimum width; amount scales it, for example amount 0.5 with 20 steps gives 10
 			// circles.
@@ -194,8 +194,8 @@ namespace App.Diagram
 			}
 			radius = radius * model.Edge.Source.GInterface31_0.WidthRatio;
 			border = border * model.Edge.Source.GInterface31_0.WidthRatio;
-			radius = radius * Viewport.gstruct26_0.X;
-			border = border * Viewport.gstruct26_0.X;
+			radius = radius * Viewport.scale.X;
+			border = border * Viewport.scale.X;
 		}
 	}
 	internal static class RenderItemExtensions
@@ -314,7 +314,7 @@ namespace App.Diagram
 
 		protected IScale Scale => Node.Source.GInterface31_0;
 
-		protected float ScaledUnit => Scale.WidthRatio * Viewport.gstruct26_0.X;
+		protected float ScaledUnit => Scale.WidthRatio * Viewport.scale.X;
 
 		public ElementRenderer(NodeItem nodeItem, Viewport currentViewport, RenderSettings renderSettings)
 		{
@@ -687,7 +687,7 @@ namespace App.Diagram
 		/// </summary>
 		private float Scaled(float value)
 		{
-			return value * Scale.WidthRatio * Viewport.gstruct26_0.X;
+			return value * Scale.WidthRatio * Viewport.scale.X;
 		}
 	}
 	public sealed class TaggedValue

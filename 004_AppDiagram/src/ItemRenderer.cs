@@ -287,22 +287,22 @@ namespace App.Diagram
 
         private float Scale(float value)
         {
-            return value * View.gstruct26_0.X;
+            return value * View.scale.X;
         }
 
         private float ScaleFont(float value)
         {
             // The negated comparison also returns the unscaled value when the scale is NaN.
-            if (!(View.gstruct26_0.X >= 1f))
+            if (!(View.scale.X >= 1f))
             {
                 return value;
             }
-            return View.gstruct26_0.X * value;
+            return View.scale.X * value;
         }
 
         private Vector2 ScaleVector(Vector2 value)
         {
-            return Vector2.Multiply(value, View.gstruct26_0.X);
+            return Vector2.Multiply(value, View.scale.X);
         }
 
         private RectF GetTitleRect()

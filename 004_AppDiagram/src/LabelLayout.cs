@@ -106,7 +106,7 @@ namespace App.Diagram
         private float ScaleSize(float size)
         {
             // The size is scaled by both the item's own scale and the view zoom.
-            return size * nodeItem.Source.GInterface31_0.WidthRatio * view.gstruct26_0.X;
+            return size * nodeItem.Source.GInterface31_0.WidthRatio * view.scale.X;
         }
 
         private void Layout(RectF bounds, NodeItem node)

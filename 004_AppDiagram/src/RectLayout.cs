@@ -28,7 +28,7 @@ namespace App.Diagram
             float top = bounds.Bottom - ScaleLength(size.Y * 4f, scaleSource, viewport);
 
             Vector2 origin = new Vector2(bounds.Right, top);
-            size = Vector2.Multiply(size, viewport.gstruct26_0.X);
+            size = Vector2.Multiply(size, viewport.scale.X);
             RectF result = new RectF(origin, size);
             return result;
         }
@@ -48,7 +48,7 @@ namespace App.Diagram
 
         private static float ScaleLength(float length, IScale scaleSource, Viewport viewport)
         {
-            return length * scaleSource.WidthRatio * viewport.gstruct26_0.X;
+            return length * scaleSource.WidthRatio * viewport.scale.X;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TerrainNodes {
             ConnectorId maskConnectorId,
             ConnectorId outputConnectorId)
             : base(activatedNode, callback, outputConnectorId, maskConnectorId, imageConnectorId) {
-            this.method_57(maskConnectorId);
+            this.RegisterConnector(maskConnectorId);
             this.ImageConnector = imageConnectorId;
             this.MaskConnector = maskConnectorId;
             this.activatedNode = activatedNode;
@@ -44,7 +44,7 @@ namespace TerrainNodes {
             var task = GridTaskRunner.CreateAlphaBlendUsingMaskTask(structInSurface, structInSurface2,
                 structInSurface3, structInSurface4, subpart, maskTransform, outputTransform);
 
-            return this.method_42(taskKind, task);
+            return this.CreateHandlerWithStruct(taskKind, task);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace TerrainNodes {
                 structInSurface5, structInSurface6, structInSurface3, subpart, maskTransform, outputTransform, blendCoefficient,
                 false, false);
 
-            return this.method_42(TaskKind.ColorMap, task);
+            return this.CreateHandlerWithStruct(TaskKind.ColorMap, task);
         }
 
         protected ConnectorId ImageConnector {

@@ -27,7 +27,7 @@ namespace TerrainNodes
             GridHandle _gridBehaviour = GStruct0_0;
             // Global variables.
 
-            method_60(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
+            ResolveGridTransform(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
             var heightMargin = globalHeight * Scale;
             float[] heightSeq = Settings.Samples.ToArray();
             var task = GridTaskRunner.CreateBillowyNoiseTask(
@@ -36,7 +36,7 @@ namespace TerrainNodes
                 , OffsetX, OffsetY, AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, Enabled, memoryMappingInfo);
 
-            return method_42(execution, task);
+            return CreateHandlerWithStruct(execution, task);
         }
 
         /// <summary>

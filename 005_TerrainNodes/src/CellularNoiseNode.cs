@@ -33,7 +33,7 @@ namespace TerrainNodes
 
             GridHandle _gridBehaviour = GStruct0_0;
             // Global variables.
-            method_60(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
+            ResolveGridTransform(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
 
             // The height is scaled by Scale, so the same height gives more relief at a larger
             // scale.
@@ -49,7 +49,7 @@ namespace TerrainNodes
                 , AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, memoryMappingInfo);
 
-            return base.method_42(execution, task);
+            return base.CreateHandlerWithStruct(execution, task);
         }
         public float Clustering { get { return ComputeClustering(Vertex); } }
 

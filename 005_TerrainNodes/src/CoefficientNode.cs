@@ -64,12 +64,6 @@ namespace TerrainNodes
 			return this.CreateTransform( colorMap, inputGrid );
 		}
 		// The names the compose nodes give the members below.
-		protected ConnectorId ConnectorId_0 => this.SourceConnector;
-		protected bool Boolean_2 { get => this.TransformFlagOne; set => this.TransformFlagOne = value; }
-		protected bool Boolean_3 { get => this.TransformFlagTwo; set => this.TransformFlagTwo = value; }
-		protected GridHandle method_26( ConnectorId connector ) => this.GetConnectorGridOrDefault( connector );
-		protected GridHandle method_65( ConnectorId connector ) => this.GetColorMapFor( connector );
-		protected GridTransform method_66( GridHandle source, GridHandle target ) => this.CreateSizeConversion( source, target );
 		protected GridTransform CreateTransform( GridHandle source, GridHandle target ) => this.CreateSizeConversion( source, target );
 		protected GridTransform ResolveInputTask( TaskKind kind, TaskKind inputKind, ConnectorId connector ) => this.ComputeGridTransform( kind, inputKind, connector );
 		protected void RegisterInput( ConnectorId connector ) => this.RegisterConnector( connector );

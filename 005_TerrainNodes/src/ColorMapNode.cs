@@ -177,7 +177,7 @@ namespace TerrainNodes
                     // A plain input contributes data only if its subpart is non-empty and will not
                     // otherwise be up to date; that case switches kind to Full for the caller.
                     GridNative.GridSubpart inputSubpart = this.CreateGridSubpart(outputKind, inputKind, connectorId, subpart);
-                    if (!GridNative.GridOperations.IsSubpartEmpty(inputSubpart) && !GridNative.GridOperations.WillSubpartBeUpToDate(this.method_48(inputKind, connectorId), inputSubpart))
+                    if (!GridNative.GridOperations.IsSubpartEmpty(inputSubpart) && !GridNative.GridOperations.WillSubpartBeUpToDate(this.GetConnectorColorMap(inputKind, connectorId), inputSubpart))
                     {
                         kind = TaskKind.Full;
                         return inputSubpart;
@@ -282,7 +282,7 @@ namespace TerrainNodes
                 // the const_1 grid as both its old and new grid.
                 if (task.KindId == 1)
                 {
-                    GridNative.GridHandle grid = this.method_47(TaskKind.ColorMap);
+                    GridNative.GridHandle grid = this.GetLayerColorMap(TaskKind.ColorMap);
                     Core.ServiceLocator.Resolve<Core.IMessageBus>().imethod_0(new ConnectorCommand(ConnectionChangeKind.Connected, this.Node, grid, grid));
                 }
             }

@@ -38,42 +38,42 @@ namespace TerrainNodes
 		{
 			// Entry nodes expose an output connector through method_1, because inside the
 			// sub-graph the component's input is a source.
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentTerrainInput, ConnectorId.PrimaryOutputTerrain, ConnectorKind.Terrain);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentTerrainInput, ConnectorId.PrimaryOutputTerrain, ConnectorKind.Terrain);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentTerrainEntry, ColorNodeDisplayNames.ComponentTerrainInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateMaskInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentMaskInput, ConnectorId.PrimaryOutputMask, ConnectorKind.Mask);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentMaskInput, ConnectorId.PrimaryOutputMask, ConnectorKind.Mask);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentMaskEntry, ColorNodeDisplayNames.ComponentMaskInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateColorRampInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentColorRampInput, ConnectorId.PrimaryOutputColorRamp, ConnectorKind.ColorRamp);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentColorRampInput, ConnectorId.PrimaryOutputColorRamp, ConnectorKind.ColorRamp);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentColorRampEntry, ColorNodeDisplayNames.ComponentColorRampInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateColorMapInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentColorMapInput, ConnectorId.PrimaryOutputColorMap, ConnectorKind.ColorMap);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentColorMapInput, ConnectorId.PrimaryOutputColorMap, ConnectorKind.ColorMap);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentColorMapEntry, ColorNodeDisplayNames.ComponentColorMapInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFloatInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentFloatInput, ConnectorId.OutputFloatValue0, ConnectorKind.Float);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentFloatInput, ConnectorId.OutputFloatValue0, ConnectorKind.Float);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFloatEntry, ColorNodeDisplayNames.ComponentFloatInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateNormalMapInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentNormalMapInput, ConnectorId.PrimaryOutputVectorMap, ConnectorKind.NormalMap);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentNormalMapInput, ConnectorId.PrimaryOutputVectorMap, ConnectorKind.NormalMap);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentVectorMapEntry, ColorNodeDisplayNames.ComponentNormalMapInput, connector);
 			return CreateEntryPair(model, callback);
 		}
@@ -82,21 +82,21 @@ namespace TerrainNodes
 		{
 			// The generic entry reuses OutputFloatValue0 as its connector id, the same id as the
 			// float entry. Only the kind tells the two apart.
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentGenericInput, ConnectorId.OutputFloatValue0, ConnectorKind.Generic);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentGenericInput, ConnectorId.OutputFloatValue0, ConnectorKind.Generic);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentGenericEntry, ColorNodeDisplayNames.ComponentGenericInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFloatOrMaskInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentFloatOrMaskInput, ConnectorId.PrimaryOutputFloatOrMask, ConnectorKind.FloatOrMask);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentFloatOrMaskInput, ConnectorId.PrimaryOutputFloatOrMask, ConnectorKind.FloatOrMask);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFloatOrMaskEntry, ColorNodeDisplayNames.ComponentFloatOrMaskInput, connector);
 			return CreateEntryPair(model, callback);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFileNameInputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_1(ConnectorNames.ComponentFileNameInput, ConnectorId.PrimaryOutputFileName, ConnectorKind.FileName);
+			ConnectorDefinition connector = CreateOutputConnector(ConnectorNames.ComponentFileNameInput, ConnectorId.PrimaryOutputFileName, ConnectorKind.FileName);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFileNameEntry, ColorNodeDisplayNames.ComponentFileNameInput, connector);
 			return CreateEntryPair(model, callback);
 		}
@@ -105,7 +105,7 @@ namespace TerrainNodes
 		{
 			// Exit nodes use method_2 and an input connector id, because the exit receives the
 			// sub-graph's result.
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentTerrainOutput, ConnectorId.PrimaryInputTerrain, ConnectorKind.Terrain);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentTerrainOutput, ConnectorId.PrimaryInputTerrain, ConnectorKind.Terrain);
 			// CreateEntryModel is used for exit models as well, so exits also get Boolean_0
 			// cleared.
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentTerrainExit, ColorNodeDisplayNames.ComponentTerrainOutput, connector);
@@ -114,35 +114,35 @@ namespace TerrainNodes
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateMaskOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentMaskOutput, ConnectorId.PrimaryInputMask, ConnectorKind.Mask);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentMaskOutput, ConnectorId.PrimaryInputMask, ConnectorKind.Mask);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentMaskExit, ColorNodeDisplayNames.ComponentMaskOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Inverted);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateColorRampOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentColorRampOutput, ConnectorId.PrimaryInputColorRamp, ConnectorKind.ColorRamp);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentColorRampOutput, ConnectorId.PrimaryInputColorRamp, ConnectorKind.ColorRamp);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentColorRampExit, ColorNodeDisplayNames.ComponentColorRampOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateColorMapOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentColorMapOutput, ConnectorId.PrimaryInputColorMap, ConnectorKind.ColorMap);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentColorMapOutput, ConnectorId.PrimaryInputColorMap, ConnectorKind.ColorMap);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentColorMapExit, ColorNodeDisplayNames.ComponentColorMapOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFloatOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentFloatOutput, ConnectorId.InputFloatValue0, ConnectorKind.Float);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentFloatOutput, ConnectorId.InputFloatValue0, ConnectorKind.Float);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFloatExit, ColorNodeDisplayNames.ComponentFloatOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Reversed);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateNormalMapOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentNormalMapOutput, ConnectorId.PrimaryInputVectorMap, ConnectorKind.NormalMap);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentNormalMapOutput, ConnectorId.PrimaryInputVectorMap, ConnectorKind.NormalMap);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentVectorMapExit, ColorNodeDisplayNames.ComponentNormalMapOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
@@ -151,21 +151,21 @@ namespace TerrainNodes
 		{
 			// The generic exit shares InputFloatValue0 with the float exit but uses Standard mode,
 			// while the float exit uses Reversed.
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentGenericOutput, ConnectorId.InputFloatValue0, ConnectorKind.Generic);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentGenericOutput, ConnectorId.InputFloatValue0, ConnectorKind.Generic);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentGenericExit, ColorNodeDisplayNames.ComponentGenericOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFloatOrMaskOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentFloatOrMaskOutput, ConnectorId.PrimaryInputFloatOrMask, ConnectorKind.FloatOrMask);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentFloatOrMaskOutput, ConnectorId.PrimaryInputFloatOrMask, ConnectorKind.FloatOrMask);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFloatOrMaskExit, ColorNodeDisplayNames.ComponentFloatOrMaskOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
 
 		public Tuple<NodeDescriptor, NodeBinding> CreateFileNameOutputPair(NodeCallback callback = null)
 		{
-			ConnectorDefinition connector = method_2(ConnectorNames.ComponentFileNameOutput, ConnectorId.PrimaryInputFileName, ConnectorKind.FileName);
+			ConnectorDefinition connector = CreateInputConnector(ConnectorNames.ComponentFileNameOutput, ConnectorId.PrimaryInputFileName, ConnectorKind.FileName);
 			NodeModel model = CreateEntryModel(NodeModelId.ComponentFileNameExit, ColorNodeDisplayNames.ComponentFileNameOutput, connector);
 			return CreateExitPair(model, callback, ExitMode.Standard);
 		}
@@ -174,7 +174,7 @@ namespace TerrainNodes
 		{
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(ConnectorNames.ComponentFloatParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+				CreateConnector(ConnectorNames.ComponentFloatParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
 			};
 			BindingCallback bindingCallback = (NodeBase node) => new FloatParameterController(node, callback);
 			return method_33<FloatRangeSetting>(NodeModelId.ComponentFloatParameter, ColorNodeDisplayNames.ComponentFloatParameter, list, bindingCallback, callback, ComponentCategory);
@@ -184,7 +184,7 @@ namespace TerrainNodes
 		{
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(ConnectorNames.ComponentAngleParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+				CreateConnector(ConnectorNames.ComponentAngleParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
 			};
 			// The angle binding casts to ActivatedNode<AngleNode>, which matches the type argument
 			// given to method_33 in the next line.
@@ -221,7 +221,7 @@ namespace TerrainNodes
 		{
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(ConnectorNames.ComponentFileNameParameter, ConnectorId.PrimaryOutputFileName, ConnectorDirection.Output, ConnectorKind.FileName)
+				CreateConnector(ConnectorNames.ComponentFileNameParameter, ConnectorId.PrimaryOutputFileName, ConnectorDirection.Output, ConnectorKind.FileName)
 			};
 			// The file-name parameter emits on PrimaryOutputFileName with kind FileName, unlike
 			// the other parameters, which all emit a float on OutputFloatValue0.
@@ -234,7 +234,7 @@ namespace TerrainNodes
 			// The enum and bool parameters output their value as a Float connector.
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(ConnectorNames.ComponentEnumParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+				CreateConnector(ConnectorNames.ComponentEnumParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
 			};
 			BindingCallback bindingCallback = (NodeBase node) => new EnumParameterController(node, callback);
 			return method_33<EnumParameter>(NodeModelId.ComponentEnumParameter, ColorNodeDisplayNames.ComponentEnumParameter, list, bindingCallback, callback, ComponentCategory);
@@ -244,7 +244,7 @@ namespace TerrainNodes
 		{
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(ConnectorNames.ComponentBoolParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+				CreateConnector(ConnectorNames.ComponentBoolParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
 			};
 			BindingCallback bindingCallback = (NodeBase node) => new BoolParameterController(node, callback);
 			return method_33<CheckboxNode>(NodeModelId.ComponentBoolParameter, ColorNodeDisplayNames.ComponentBoolParameter, list, bindingCallback, callback, ComponentCategory);
@@ -293,22 +293,22 @@ namespace TerrainNodes
 		{
 			List<ConnectorDefinition> list = new List<ConnectorDefinition>
 			{
-				method_3(connectorName, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+				CreateConnector(connectorName, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
 			};
-			NodeModel model = method_6<NodeModelId>(ComponentCategory, modelId, displayName, default(Color), list);
+			NodeModel model = BuildParameterNode<NodeModelId>(ComponentCategory, modelId, displayName, default(Color), list);
 			// The lambda captures the range values, so every node created from this descriptor
 			// gets the same limits. They are set after method_9 builds the node, which means they
 			// overwrite anything the Manipulator instance was initialised with.
 			NodeDescriptor descriptor = new NodeDescriptor(model, nodeModel =>
 			{
-				ActivatedNode<Manipulator> node = method_9<Manipulator>(nodeModel);
+				ActivatedNode<Manipulator> node = WrapParameterNode<Manipulator>(nodeModel);
 				node.Instance.ManipulatorKind = kind;
 				node.Instance.MinimumValue = minValue;
 				node.Instance.MaximumValue = maxValue;
 				node.Instance.DecimalPlaces = precision;
 				node.Instance.DefaultValue = defaultValue;
 				return node;
-			}, new CloneNodeHandler(method_34<Manipulator>));
+			}, new CloneNodeHandler(CloneNodeWrapper<Manipulator>));
 			// The `as` cast yields null if the node is not an ActivatedNode<Manipulator>. Bindings
 			// from this method must only be paired with nodes from the descriptor above.
 			BindingCallback bindingCallback = (NodeBase node) => new ManipulatorController(node as ActivatedNode<Manipulator>, callback);
@@ -322,7 +322,7 @@ namespace TerrainNodes
 		/// </summary>
 		private NodeModel CreateEntryModel(NodeModelId modelId, string displayName, ConnectorDefinition connector)
 		{
-			NodeModel model = method_6<NodeModelId>(ComponentCategory, modelId, displayName, default(Color), new List<ConnectorDefinition>
+			NodeModel model = BuildParameterNode<NodeModelId>(ComponentCategory, modelId, displayName, default(Color), new List<ConnectorDefinition>
 			{
 				connector
 			});
@@ -334,7 +334,7 @@ namespace TerrainNodes
 
 		private Tuple<NodeDescriptor, NodeBinding> CreateEntryPair(NodeModel model, NodeCallback callback)
 		{
-			NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(method_9<ExtendedNode>), new CloneNodeHandler(method_34<ExtendedNode>));
+			NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(WrapParameterNode<ExtendedNode>), new CloneNodeHandler(CloneNodeWrapper<ExtendedNode>));
 			NodeBinding binding = new NodeBinding(model, (NodeBase node) => new NamedNodeBase(node, callback));
 			return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
 		}
@@ -346,7 +346,7 @@ namespace TerrainNodes
 		/// </summary>
 		private Tuple<NodeDescriptor, NodeBinding> CreateExitPair(NodeModel model, NodeCallback callback, ExitMode mode = ExitMode.Standard)
 		{
-			NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(method_9<TertiaryNode>), new CloneNodeHandler(method_34<TertiaryNode>));
+			NodeDescriptor descriptor = new NodeDescriptor(model, new ConnectorCreator(WrapParameterNode<TertiaryNode>), new CloneNodeHandler(CloneNodeWrapper<TertiaryNode>));
 			NodeBinding binding;
 			switch (mode)
 			{
@@ -375,7 +375,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return method_0(NodeModelCategoryId.Component);
+				return GetNodeModel(NodeModelCategoryId.Component);
 			}
 		}
 

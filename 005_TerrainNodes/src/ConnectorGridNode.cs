@@ -30,10 +30,6 @@ namespace TerrainNodes
 			GridConnectors.Add(connector);
 		}
 
-		protected void method_57(ConnectorId connector) => RegisterConnector(connector);
-
-		protected GridStatus method_60(ConnectorId connector, float defaultValue, out float value, out GridHandle grid, out GridTransform transform) => ResolveGridTransform(connector, defaultValue, out value, out grid, out transform);
-
 		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind taskKind, GridSubpart subpart, ConnectorId connector)
 		{
 			if (GridConnectors.Contains(connector))
@@ -103,13 +99,13 @@ namespace TerrainNodes
 			GridTransform transform = this.ComputeGridTransform(outputKind, inputKind, connector);
 			// The two transform flags are passed straight through. Subclasses set them before
 			// inputs are resolved.
-			return GridTaskRunner.CreateInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
+			return GridTaskRunner.CreateInputGridSubpartWithTransform(this.GetConnectorColorMap(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
 		}
 
 		protected GridSubpart CreateCompleteGridSubpart(TaskKind outputKind, TaskKind inputKind, ConnectorId connector, GridSubpart subpart)
 		{
 			GridTransform transform = this.ComputeGridTransform(outputKind, inputKind, connector);
-			return GridTaskRunner.CreateCompleteInputGridSubpartWithTransform(this.method_48(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
+			return GridTaskRunner.CreateCompleteInputGridSubpartWithTransform(this.GetConnectorColorMap(inputKind, connector), transform.Inverse(), subpart, TransformFlagOne, TransformFlagTwo);
 		}
 
 		protected GridStatus ResolveGridTransform(ConnectorId connector, float defaultValue, out float value, out GridHandle grid, out GridTransform transform)
@@ -138,8 +134,8 @@ namespace TerrainNodes
 
 		protected virtual GridTransform ComputeGridTransform(TaskKind outputKind, TaskKind inputKind, ConnectorId connector)
 		{
-			GridHandle outputGrid = this.method_47(outputKind);
-			GridHandle inputGrid = method_48(inputKind, connector);
+			GridHandle outputGrid = this.GetLayerColorMap(outputKind);
+			GridHandle inputGrid = GetConnectorColorMap(inputKind, connector);
 			int width = GridOperations.GetGridWidth(inputGrid);
 			int height = GridOperations.GetGridHeight(inputGrid);
 			int width2 = GridOperations.GetGridWidth(outputGrid);

@@ -28,8 +28,8 @@ namespace TerrainNodes
 
     public Tuple<NodeDescriptor, NodeBinding> CreateGpuScriptNode(NodeCallback callback = null)
     {
-      NodeModel nodeModel = this.method_6<NodeModelId>(this.Category, NodeModelId.CustomNodeGpuScriptNode, ColorNodeDisplayNames.CustomNodeGpuScriptNode, default(Color), new List<ConnectorDefinition>());
-      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.CreateGpuScriptNodeInstance), new CloneNodeHandler(this.method_10<NeighborhoodScriptNode>));
+      NodeModel nodeModel = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.CustomNodeGpuScriptNode, ColorNodeDisplayNames.CustomNodeGpuScriptNode, default(Color), new List<ConnectorDefinition>());
+      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.CreateGpuScriptNodeInstance), new CloneNodeHandler(this.CloneNodeWrapper<NeighborhoodScriptNode>));
       BindingCallback bindingCallback = new BindingCallback(node => new ComputeShaderNode(node, callback));
       NodeBinding binding = new NodeBinding(nodeModel, bindingCallback);
       return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -37,11 +37,11 @@ namespace TerrainNodes
 
     public Tuple<NodeDescriptor, NodeBinding> CreatePythonScriptNode(NodeCallback callback = null)
     {
-      NodeModel nodeModel = this.method_6<NodeModelId>(this.Category, NodeModelId.CustomNodePythonScriptNode, ColorNodeDisplayNames.CustomNodePythonScriptNode, default(Color), new List<ConnectorDefinition>());
+      NodeModel nodeModel = this.BuildParameterNode<NodeModelId>(this.Category, NodeModelId.CustomNodePythonScriptNode, ColorNodeDisplayNames.CustomNodePythonScriptNode, default(Color), new List<ConnectorDefinition>());
       // Only the Python script node sets Boolean_1 on its model; the GPU script node leaves it at
       // its default.
       nodeModel.Boolean_1 = true;
-      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.CreatePythonScriptNodeInstance), new CloneNodeHandler(this.method_10<ScriptNode>));
+      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.CreatePythonScriptNodeInstance), new CloneNodeHandler(this.CloneNodeWrapper<ScriptNode>));
       BindingCallback bindingCallback = new BindingCallback(node => new PythonGridNode(node, callback));
       NodeBinding binding = new NodeBinding(nodeModel, bindingCallback);
       return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -51,21 +51,21 @@ namespace TerrainNodes
     {
       // An entry node feeds the inside of the composite node, so its single connector is an output
       // of the matching kind.
-      ConnectorDefinition connector = this.method_1(ConnectorNames.CustomNodeTerrainInput, ConnectorId.PrimaryOutputTerrain, ConnectorKind.Terrain);
+      ConnectorDefinition connector = this.CreateOutputConnector(ConnectorNames.CustomNodeTerrainInput, ConnectorId.PrimaryOutputTerrain, ConnectorKind.Terrain);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeTerrainEntry, ColorNodeDisplayNames.CustomNodeTerrainInput, connector);
       return this.CreateEntryDescriptor(nodeModel, callback);
     }
 
     public Tuple<NodeDescriptor, NodeBinding> CreateMaskInputEntry(NodeCallback callback = null)
     {
-      ConnectorDefinition connector = this.method_1(ConnectorNames.CustomNodeMaskInput, ConnectorId.PrimaryOutputMask, ConnectorKind.Mask);
+      ConnectorDefinition connector = this.CreateOutputConnector(ConnectorNames.CustomNodeMaskInput, ConnectorId.PrimaryOutputMask, ConnectorKind.Mask);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeMaskEntry, ColorNodeDisplayNames.CustomNodeMaskInput, connector);
       return this.CreateEntryDescriptor(nodeModel, callback);
     }
 
     public Tuple<NodeDescriptor, NodeBinding> CreateFileNameInputEntry(NodeCallback callback = null)
     {
-      ConnectorDefinition connector = this.method_1(ConnectorNames.CustomNodeFileNameInput, ConnectorId.PrimaryOutputFileName, ConnectorKind.FileName);
+      ConnectorDefinition connector = this.CreateOutputConnector(ConnectorNames.CustomNodeFileNameInput, ConnectorId.PrimaryOutputFileName, ConnectorKind.FileName);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeFileNameEntry, ColorNodeDisplayNames.CustomNodeFileNameInput, connector);
       return this.CreateEntryDescriptor(nodeModel, callback);
     }
@@ -74,14 +74,14 @@ namespace TerrainNodes
     {
       // An exit node receives a value from inside the composite node, so its single connector is
       // an input of the matching kind.
-      ConnectorDefinition connector = this.method_2(ConnectorNames.CustomNodeTerrainOutput, ConnectorId.PrimaryInputTerrain, ConnectorKind.Terrain);
+      ConnectorDefinition connector = this.CreateInputConnector(ConnectorNames.CustomNodeTerrainOutput, ConnectorId.PrimaryInputTerrain, ConnectorKind.Terrain);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeTerrainExit, ColorNodeDisplayNames.CustomNodeTerrainOutput, connector);
       return this.CreateExitDescriptor(nodeModel, callback);
     }
 
     public Tuple<NodeDescriptor, NodeBinding> CreateMaskOutputExit(NodeCallback callback = null)
     {
-      ConnectorDefinition connector = this.method_2(ConnectorNames.CustomNodeMaskOutput, ConnectorId.PrimaryInputMask, ConnectorKind.Mask);
+      ConnectorDefinition connector = this.CreateInputConnector(ConnectorNames.CustomNodeMaskOutput, ConnectorId.PrimaryInputMask, ConnectorKind.Mask);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeMaskExit, ColorNodeDisplayNames.CustomNodeMaskOutput, connector);
       return this.CreateExitDescriptor(nodeModel, callback);
     }
@@ -89,14 +89,14 @@ namespace TerrainNodes
     public Tuple<NodeDescriptor, NodeBinding> CreateFloatOutputExit(NodeCallback callback = null)
     {
       // The float exit uses the first float input slot rather than a primary input id.
-      ConnectorDefinition connector = this.method_2(ConnectorNames.CustomNodeFloatOutput, ConnectorId.InputFloatValue0, ConnectorKind.Float);
+      ConnectorDefinition connector = this.CreateInputConnector(ConnectorNames.CustomNodeFloatOutput, ConnectorId.InputFloatValue0, ConnectorKind.Float);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeFloatExit, ColorNodeDisplayNames.CustomNodeFloatOutput, connector);
       return this.CreateExitDescriptor(nodeModel, callback);
     }
 
     public Tuple<NodeDescriptor, NodeBinding> CreateFileNameOutputExit(NodeCallback callback = null)
     {
-      ConnectorDefinition connector = this.method_2(ConnectorNames.CustomNodeFileNameOutput, ConnectorId.PrimaryInputFileName, ConnectorKind.FileName);
+      ConnectorDefinition connector = this.CreateInputConnector(ConnectorNames.CustomNodeFileNameOutput, ConnectorId.PrimaryInputFileName, ConnectorKind.FileName);
       NodeModel nodeModel = this.CreateInterfaceNodeModel(NodeModelId.CustomNodeFileNameExit, ColorNodeDisplayNames.CustomNodeFileNameOutput, connector);
       return this.CreateExitDescriptor(nodeModel, callback);
     }
@@ -107,7 +107,7 @@ namespace TerrainNodes
       // Float, choice and toggle parameters all expose one float output on the same slot,
       // OutputFloatValue0; a toggle or choice value is passed on as a float.
       List<ConnectorDefinition> list = new List<ConnectorDefinition>() {
-        this.method_3(ConnectorNames.CustomNodeFloatParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+        this.CreateConnector(ConnectorNames.CustomNodeFloatParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
       };
       BindingCallback customNodeScriptCreator = new BindingCallback(node => new NamedInputNode(node, callback));
       return this.method_33<FractalNode>(NodeModelId.CustomNodeFloatParameter, ColorNodeDisplayNames.CustomNodeFloatParameter, list, customNodeScriptCreator, callback, this.Category);
@@ -137,7 +137,7 @@ namespace TerrainNodes
     {
 
       List<ConnectorDefinition> list = new List<ConnectorDefinition>() {
-        this.method_3(ConnectorNames.CustomNodeEnumParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+        this.CreateConnector(ConnectorNames.CustomNodeEnumParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
       };
       BindingCallback customNodeScriptCreator = new BindingCallback(node => new NamedOutputNode(node, callback));
       return this.method_33<SmoothingNode2>(NodeModelId.CustomNodeEnumParameter, ColorNodeDisplayNames.CustomNodeEnumParameter, list, customNodeScriptCreator, callback, this.Category);
@@ -147,7 +147,7 @@ namespace TerrainNodes
     {
 
       List<ConnectorDefinition> list = new List<ConnectorDefinition>() {
-        this.method_3(ConnectorNames.CustomNodeBoolParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+        this.CreateConnector(ConnectorNames.CustomNodeBoolParameter, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
       };
       BindingCallback customNodeScriptCreator = new BindingCallback(node => new NamedParameterNode(node, callback));
       return this.method_33<ErosionNode>(NodeModelId.CustomNodeBoolParameter, ColorNodeDisplayNames.CustomNodeBoolParameter, list, customNodeScriptCreator, callback, this.Category);
@@ -200,7 +200,7 @@ namespace TerrainNodes
     private NodeModel CreateInterfaceNodeModel(NodeModelId nodeModelId, string displayName, ConnectorDefinition connector)
     {
       // Each entry or exit model carries exactly one connector, the one passed in.
-      NodeModel nodeModel = this.method_6<NodeModelId>(this.Category, nodeModelId, displayName, default(Color), new List<ConnectorDefinition>()
+      NodeModel nodeModel = this.BuildParameterNode<NodeModelId>(this.Category, nodeModelId, displayName, default(Color), new List<ConnectorDefinition>()
       {
         connector
       });
@@ -212,7 +212,7 @@ namespace TerrainNodes
 
     private GraphNode CreateGpuScriptNodeInstance(App.Diagram.NodeBase nodeModel)
     {
-      ActivatedNode<NeighborhoodScriptNode> activatedNode = this.method_9<NeighborhoodScriptNode>(nodeModel);
+      ActivatedNode<NeighborhoodScriptNode> activatedNode = this.WrapParameterNode<NeighborhoodScriptNode>(nodeModel);
       // The sample script is stored as the node's initial Script text and is not parsed here; its
       // comments name the 'Input', 'Output' and 'Strength' nodes a user is expected to create.
       activatedNode.Instance.Script = "// This custom node has one input terrain node named 'Input'," + Environment.NewLine + "// one output terrain node named 'Output'," + Environment.NewLine + "// and one parameter node named 'Strength'." + Environment.NewLine + "// You can change these names by renaming the nodes." + Environment.NewLine + Environment.NewLine + "// X and Y are the coordinates in meters of the current point." + Environment.NewLine + "// Width and Height are the dimensions of the output terrain in meters." + Environment.NewLine + Environment.NewLine + "// This simple code applies a wave effect on the input terrain." + Environment.NewLine + "// This effect is controlled by the 'Strength' parameter." + Environment.NewLine + Environment.NewLine + Environment.NewLine + "// Compute the distance between the current point and the center of the terrain:" + Environment.NewLine + "DeltaX = X - Width / 2" + Environment.NewLine + "DeltaY = Y - height / 2" + Environment.NewLine + Environment.NewLine + "SquaredDistance = DeltaX * DeltaX + DeltaY * DeltaY" + Environment.NewLine + Environment.NewLine + "Distance = Sqrt(SquaredDistance)" + Environment.NewLine + Environment.NewLine + "// The elevation of the output terrain is the elevation of the input terrain" + Environment.NewLine + "// plus the sine of the distance multiplied by the 'Strength' parameter:" + Environment.NewLine + "Output = Input + SinD(Distance) * Strength";
@@ -221,7 +221,7 @@ namespace TerrainNodes
 
     private GraphNode CreatePythonScriptNodeInstance(App.Diagram.NodeBase nodeModel)
     {
-      ActivatedNode<ScriptNode> activatedNode = this.method_9<ScriptNode>(nodeModel);
+      ActivatedNode<ScriptNode> activatedNode = this.WrapParameterNode<ScriptNode>(nodeModel);
       // Only the first block of the Python sample runs as written; the later examples are
       // commented out and need the named parameter and output nodes listed above them.
       activatedNode.Instance.Script = "# Custom Python node" + Environment.NewLine + Environment.NewLine + "import json" + Environment.NewLine + Environment.NewLine + "my_json = '{\"A\" : 512, \"B\": 256}'" + Environment.NewLine + Environment.NewLine + "# Converts JSON string into data" + Environment.NewLine + "values = json.loads(my_json)" + Environment.NewLine + Environment.NewLine + "# Set output values" + Environment.NewLine + "A = values[\"A\"]" + Environment.NewLine + "B = values[\"B\"]" + Environment.NewLine + Environment.NewLine + "# Here are some examples of code:" + Environment.NewLine + "#" + Environment.NewLine + "#------------------------------------------------" + Environment.NewLine + "# Example: Computes the cosine of an input value" + Environment.NewLine + "#   - Needs a parameter node named 'Value'" + Environment.NewLine + "#   - Needs an output node value named'Cosine'" + Environment.NewLine + "#" + Environment.NewLine + "# from math import cos" + Environment.NewLine + "# Cosine = cos(Value)" + Environment.NewLine + "#" + Environment.NewLine + "#------------------------------------------------" + Environment.NewLine + "# Example: Gets values from a JSON file" + Environment.NewLine + "#   - Needs an output value node named 'Width'" + Environment.NewLine + "#   - Needs an output value node named 'Height'" + Environment.NewLine + "#   - Needs a json file named 'data.json' in the current directory" + Environment.NewLine + "#     with the following content: {\"Width\": 512, \"Height\": 256}" + Environment.NewLine + "#" + Environment.NewLine + "#import json" + Environment.NewLine + "#with open(\"data.json\") as json_file:" + Environment.NewLine + "#    # Open the json file and load data" + Environment.NewLine + "#    values = json.loads(json_file)" + Environment.NewLine + "#" + Environment.NewLine + "#    # Set output values with the json values" + Environment.NewLine + "#    Width  = values[\"Width\"]" + Environment.NewLine + "#    Height = values[\"Height\"]" + Environment.NewLine + "#" + Environment.NewLine + "#    json_file.close()" + Environment.NewLine + "#" + Environment.NewLine + "#------------------------------------------------" + Environment.NewLine + "# Example: Applies an offset on a terrain" + Environment.NewLine + "#   - Needs an input terrain node named 'Input'" + Environment.NewLine + "#   - Needs a parameter node named 'Offset'" + Environment.NewLine + "#   - Needs an output terrain node named 'Output'" + Environment.NewLine + "#" + Environment.NewLine + "#for y in range(Input.height):" + Environment.NewLine + "#    for x in range(Input.width):" + Environment.NewLine + "#        input_value = Input.get(x, y)" + Environment.NewLine + "#        Output.set(x, y, input_value + Offset)" + Environment.NewLine + "#";
@@ -232,7 +232,7 @@ namespace TerrainNodes
     {
       // Entry nodes are created and cloned as DepositionNode instances and shown through
       // NamedNode.
-      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.method_9<DepositionNode>), new CloneNodeHandler(this.method_34<DepositionNode>));
+      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.WrapParameterNode<DepositionNode>), new CloneNodeHandler(this.CloneNodeWrapper<DepositionNode>));
       BindingCallback bindingCallback = new BindingCallback(node => new NamedNode(node, callback));
       NodeBinding binding = new NodeBinding(nodeModel, bindingCallback);
       return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -242,7 +242,7 @@ namespace TerrainNodes
     {
       // Exit nodes are created and cloned as ScatterNode instances and shown through
       // NamedFlagNode.
-      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.method_9<ScatterNode>), new CloneNodeHandler(this.method_34<ScatterNode>));
+      NodeDescriptor descriptor = new NodeDescriptor(nodeModel, new ConnectorCreator(this.WrapParameterNode<ScatterNode>), new CloneNodeHandler(this.CloneNodeWrapper<ScatterNode>));
       BindingCallback bindingCallback = new BindingCallback(node => new NamedFlagNode(node, callback));
       NodeBinding binding = new NodeBinding(nodeModel, bindingCallback);
       return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -261,21 +261,21 @@ namespace TerrainNodes
     {
       List<ConnectorDefinition> list = new List<ConnectorDefinition>()
       {
-        this.method_3(connectorName, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
+        this.CreateConnector(connectorName, ConnectorId.OutputFloatValue0, ConnectorDirection.Output, ConnectorKind.Float)
       };
-      NodeModel nodeModel = this.method_6<NodeModelId>(this.Category, nodeModelId, displayName, default(Color), list);
+      NodeModel nodeModel = this.BuildParameterNode<NodeModelId>(this.Category, nodeModelId, displayName, default(Color), list);
       // The range, decimals, default and manipulator kind are captured by this lambda and set on
       // each new ClampNode instance, not on the shared model.
       NodeDescriptor descriptor = new NodeDescriptor(nodeModel, (ConnectorCreator)(model =>
       {
-        ActivatedNode<ClampNode> activatedNode = this.method_9<ClampNode>(model);
+        ActivatedNode<ClampNode> activatedNode = this.WrapParameterNode<ClampNode>(model);
         activatedNode.Instance.ManipulatorKind = manipulatorKind;
         activatedNode.Instance.MinimumValue = minValue;
         activatedNode.Instance.MaximumValue = maxValue;
         activatedNode.Instance.DecimalPlaces = decimals;
         activatedNode.Instance.DefaultValue = defaultValue;
         return (GraphNode) activatedNode;
-      }), new CloneNodeHandler(this.method_34<ClampNode>));
+      }), new CloneNodeHandler(this.CloneNodeWrapper<ClampNode>));
       BindingCallback bindingCallback = new BindingCallback(node => new NamedValueNode(node, callback));
       NodeBinding binding = new NodeBinding(nodeModel, bindingCallback);
       return new Tuple<NodeDescriptor, NodeBinding>(descriptor, binding);
@@ -285,6 +285,6 @@ namespace TerrainNodes
     /// Every model built by this factory is placed in the custom-node category; the category is
     /// fetched on each access.
     /// </summary>
-    private NodeCategory Category => this.method_0(NodeModelCategoryId.CustomNode);
+    private NodeCategory Category => this.GetNodeModel(NodeModelCategoryId.CustomNode);
   }
 }

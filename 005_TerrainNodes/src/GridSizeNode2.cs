@@ -31,7 +31,7 @@ namespace TerrainNodes
             this.GridCell.Node = base.Node;
             if (GridCell.IsVisible)
             {
-                this.Boolean_0 = false;
+                this.IsCachingEnabled = false;
             }
         }
 

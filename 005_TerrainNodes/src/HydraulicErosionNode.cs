@@ -17,16 +17,16 @@ namespace TerrainNodes
 			this.SettingsNode = activatedNode;
 			// Sediment and water elevation are added to List_0; their grids are handed to the
 			// simulation in CreateSimulation.
-			this.List_0.Add(ConnectorId.SedimentElevation);
-			this.List_0.Add(ConnectorId.WaterElevation);
+			this.ConnectorList.Add(ConnectorId.SedimentElevation);
+			this.ConnectorList.Add(ConnectorId.WaterElevation);
 			// These six connectors can be driven by a grid or by a constant, and CreateSimulation
 			// resolves each one with method_60.
-			this.method_57(ConnectorId.RainFlux);
-			this.method_57(ConnectorId.EvaporationRate);
-			this.method_57(ConnectorId.PseudoViscosity);
-			this.method_57(ConnectorId.HydraulicErosionPower);
-			this.method_57(ConnectorId.RainErosionPower);
-			this.method_57(ConnectorId.DepositionRate);
+			this.RegisterConnector(ConnectorId.RainFlux);
+			this.RegisterConnector(ConnectorId.EvaporationRate);
+			this.RegisterConnector(ConnectorId.PseudoViscosity);
+			this.RegisterConnector(ConnectorId.HydraulicErosionPower);
+			this.RegisterConnector(ConnectorId.RainErosionPower);
+			this.RegisterConnector(ConnectorId.DepositionRate);
 			this.CanConvertToAccurate = false;
 		}
 
@@ -40,7 +40,7 @@ namespace TerrainNodes
 		public void ScheduleTask(IGraphNode graphNode)
 		{
 			IAction action = new NodeToggle(base.Node, base.Node.NodeData, graphNode);
-			base.GClass48_0.Execute(action);
+			base.History.Execute(action);
 		}
 
 		public override void Invalidate()
@@ -62,9 +62,9 @@ namespace TerrainNodes
 			}
 			// Every update applies the same color map to the sediment, water and accumulation
 			// outputs.
-			GridOperations.SetGridColorMap(this.method_25(ConnectorId.SedimentElevation), GridHandle.GStruct0_0);
-			GridOperations.SetGridColorMap(this.method_25(ConnectorId.WaterElevation), GridHandle.GStruct0_0);
-			GridOperations.SetGridColorMap(this.method_25(ConnectorId.WaterAccumulation), GridHandle.GStruct0_0);
+			GridOperations.SetGridColorMap(this.GetConnectorGrid(ConnectorId.SedimentElevation), GridHandle.GStruct0_0);
+			GridOperations.SetGridColorMap(this.GetConnectorGrid(ConnectorId.WaterElevation), GridHandle.GStruct0_0);
+			GridOperations.SetGridColorMap(this.GetConnectorGrid(ConnectorId.WaterAccumulation), GridHandle.GStruct0_0);
 		}
 
 		public override GridSubpart ResolveNeighborhoodSubpart(ref TaskKind kind, GridSubpart subpart, ConnectorId connectorId)
@@ -80,7 +80,7 @@ namespace TerrainNodes
 			GridSubpart result;
 			// Connectors in HashSet_0 are read through their transform into the target grid's
 			// space; any other connector is read directly.
-			if (kind == TaskKind.Default && this.HashSet_0.Contains(connectorId))
+			if (kind == TaskKind.Default && this.GridConnectors.Contains(connectorId))
 			{
 				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 				result = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(targetGrid, inputGrid, transform, subpart);
@@ -101,7 +101,7 @@ namespace TerrainNodes
 			{
 				return false;
 			}
-			foreach (ConnectorId connectorId in this.HashSet_0)
+			foreach (ConnectorId connectorId in this.GridConnectors)
 			{
 				// Only optional inputs that pass method_17 are checked, so an input that fails it
 				// never blocks the task.
@@ -143,7 +143,7 @@ namespace TerrainNodes
 				GridOperations.ComputePickedGridPieces(array, baseGrid, subpart);
 				this.pieces = new List<GridPiece>(array);
 			}
-			FullLoadTask fullLoadTask = this.method_42(kind, task);
+			FullLoadTask fullLoadTask = this.CreateHandlerWithStruct(kind, task);
 			// ResumeDeferred sets this flag, so the node runs exactly one more task and then
 			// suspends again.
 			if (this.suspendAfterNextTask)
@@ -301,7 +301,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.float_0;
+				return this.baseValue;
 			}
 		}
 
@@ -399,23 +399,23 @@ namespace TerrainNodes
 		{
 			GridHandle primaryInput = this.PrimaryInputTerrain;
 			GridHandle baseGrid = this.GStruct0_0;
-			GridHandle sedimentElevation = this.method_25(ConnectorId.SedimentElevation);
-			GridHandle waterElevation = this.method_25(ConnectorId.WaterElevation);
+			GridHandle sedimentElevation = this.GetConnectorGrid(ConnectorId.SedimentElevation);
+			GridHandle waterElevation = this.GetConnectorGrid(ConnectorId.WaterElevation);
 			GridHandle defaultGrid = ((NodeDefaults)this).GStruct0_0;
 			GridHandle secondaryGrid = this.OutputGrid;
-			GridHandle waterAccumulation = this.method_25(ConnectorId.WaterAccumulation);
+			GridHandle waterAccumulation = this.GetConnectorGrid(ConnectorId.WaterAccumulation);
 			GridOperations.GetGridWidth(primaryInput);
 			GridOperations.GetGridHeight(primaryInput);
 			float gridCellSize = GridOperations.GetGridCellSize(primaryInput);
-			this.method_60(ConnectorId.RainFlux, this.GetRainFlux(this.SettingsNode.Instance), out var rainFlux, out var rainFluxGrid, out var rainFluxTransform);
+			this.ResolveGridTransform(ConnectorId.RainFlux, this.GetRainFlux(this.SettingsNode.Instance), out var rainFlux, out var rainFluxGrid, out var rainFluxTransform);
 			// Evaporation has no settings field, so 1 is passed to method_60 as the constant.
 			float heightChangePerIteration = 1f;
-			this.method_60(ConnectorId.EvaporationRate, heightChangePerIteration, out var evaporationRate, out var evaporationGrid, out var evaporationTransform);
-			this.method_60(ConnectorId.PseudoViscosity, this.GetPseudoViscosity(this.SettingsNode.Instance), out var pseudoViscosity, out var pseudoViscosityGrid, out var pseudoViscosityTransform);
-			this.method_60(ConnectorId.RainErosionPower, this.GetRainErosionPower(this.SettingsNode.Instance), out var rainErosionPower, out var rainErosionPowerGrid, out var rainErosionPowerTransform);
-			this.method_60(ConnectorId.HydraulicErosionPower, this.GetHydraulicErosionPower(this.SettingsNode.Instance), out var hydraulicErosionPower, out var hydraulicErosionPowerGrid, out var hydraulicErosionPowerTransform);
+			this.ResolveGridTransform(ConnectorId.EvaporationRate, heightChangePerIteration, out var evaporationRate, out var evaporationGrid, out var evaporationTransform);
+			this.ResolveGridTransform(ConnectorId.PseudoViscosity, this.GetPseudoViscosity(this.SettingsNode.Instance), out var pseudoViscosity, out var pseudoViscosityGrid, out var pseudoViscosityTransform);
+			this.ResolveGridTransform(ConnectorId.RainErosionPower, this.GetRainErosionPower(this.SettingsNode.Instance), out var rainErosionPower, out var rainErosionPowerGrid, out var rainErosionPowerTransform);
+			this.ResolveGridTransform(ConnectorId.HydraulicErosionPower, this.GetHydraulicErosionPower(this.SettingsNode.Instance), out var hydraulicErosionPower, out var hydraulicErosionPowerGrid, out var hydraulicErosionPowerTransform);
 			// Deposition rate uses the constant 0.6 as its value.
-			this.method_60(ConnectorId.DepositionRate, 0.6f, out var depositionRate, out var depositionRateGrid, out var depositionRateTransform);
+			this.ResolveGridTransform(ConnectorId.DepositionRate, 0.6f, out var depositionRate, out var depositionRateGrid, out var depositionRateTransform);
 			bool depositionEnabled = this.IsDepositionEnabled(this.SettingsNode.Instance);
 			int iterationCount = this.GetIterationCount(this.SettingsNode.Instance);
 			// The clamped time step is what gets passed as waterPerCellPerIteration.
@@ -452,7 +452,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.method_25(ConnectorId.PrimaryInputTerrain);
+				return this.GetConnectorGrid(ConnectorId.PrimaryInputTerrain);
 			}
 		}
 

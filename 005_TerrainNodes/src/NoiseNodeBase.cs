@@ -183,7 +183,7 @@ namespace TerrainNodes
 
             // each noise instance owns its seed
             CurrentSeed = @interface.GetEventId(1);
-            method_57(NodeAssembly.Data.Nodes.ConnectorId.Height);
+            RegisterConnector(NodeAssembly.Data.Nodes.ConnectorId.Height);
         }
         public override void Dispose()
         {

@@ -40,7 +40,7 @@ namespace TerrainNodes
 
 		public override GraphNode ClonePort(GraphNode node)
 		{
-			NodeDescriptor descriptor = this.list_0.Find((NodeDescriptor candidate) => candidate.Node.Int32_0 == this.MapId(node.Source.Int32_0));
+			NodeDescriptor descriptor = this.entries.Find((NodeDescriptor candidate) => candidate.Node.Int32_0 == this.MapId(node.Source.Int32_0));
 			if (descriptor == null)
 			{
 				return null;

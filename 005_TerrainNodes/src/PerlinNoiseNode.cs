@@ -28,7 +28,7 @@ namespace TerrainNodes
 
             GridHandle _gridBehaviour = GStruct0_0;
             // Global variables.
-            method_60(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
+            ResolveGridTransform(NodeAssembly.Data.Nodes.ConnectorId.Height, Height, out float globalHeight, out GridHandle globalBehaviour, out GridTransform globalGrid);
             var _heightMargin = globalHeight * Scale;
             float[] _heightSeq = Settings.Samples.ToArray();
             var task = GridTaskRunner.CreatePerlinNoiseTask(
@@ -37,7 +37,7 @@ namespace TerrainNodes
                 , OffsetX, OffsetY, AngleConverter.ToRadians(Rotation)
                 , Seed, this.CurrentSeed, Enabled, memoryMappingInfo);
 
-            return method_42(execution, task);
+            return CreateHandlerWithStruct(execution, task);
         }
 
         /// <summary>

@@ -17,8 +17,8 @@ namespace TerrainNodes
 			this.SettingsNode = activatedNode;
 			// Strength and Diffusion are registered through method_57, so CreateSimulation
 			// receives them through method_60 together with a grid and transform.
-			this.method_57(ConnectorId.Strength);
-			this.method_57(ConnectorId.Diffusion);
+			this.RegisterConnector(ConnectorId.Strength);
+			this.RegisterConnector(ConnectorId.Diffusion);
 			this.CanConvertToAccurate = false;
 		}
 
@@ -32,7 +32,7 @@ namespace TerrainNodes
 		public void ScheduleTask(IGraphNode graphNode)
 		{
 			IAction action = new NodeToggle(base.Node, base.Node.NodeData, graphNode);
-			base.GClass48_0.Execute(action);
+			base.History.Execute(action);
 		}
 
 		public override void Invalidate()
@@ -67,7 +67,7 @@ namespace TerrainNodes
 			GridSubpart result;
 			// Connectors in HashSet_0 are read through their transform into the target grid's
 			// space; any other connector is read directly.
-			if (kind == TaskKind.Default && this.HashSet_0.Contains(connectorId))
+			if (kind == TaskKind.Default && this.GridConnectors.Contains(connectorId))
 			{
 				GridTransform transform = this.vmethod_9(TaskKind.Default, TaskKind.Default, connectorId).Inverse();
 				result = GridTaskRunner.CreateInputGridWithTransformSubpartForErosion(targetGrid, inputGrid, transform, subpart);
@@ -88,7 +88,7 @@ namespace TerrainNodes
 			{
 				return false;
 			}
-			foreach (ConnectorId connectorId in this.HashSet_0)
+			foreach (ConnectorId connectorId in this.GridConnectors)
 			{
 				// Only optional inputs that pass method_17 are checked, so an input that fails it
 				// never blocks the task.
@@ -128,7 +128,7 @@ namespace TerrainNodes
 				GridOperations.ComputePickedGridPieces(array, defaultGrid, subpart);
 				this.pieces = new List<GridPiece>(array);
 			}
-			FullLoadTask fullLoadTask = this.method_42(kind, task);
+			FullLoadTask fullLoadTask = this.CreateHandlerWithStruct(kind, task);
 			// ResumeDeferred sets this flag, so the node runs exactly one more task and then
 			// suspends again.
 			if (this.suspendAfterNextTask)
@@ -300,7 +300,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.float_0;
+				return this.baseValue;
 			}
 		}
 
@@ -338,8 +338,8 @@ namespace TerrainNodes
 			GridOperations.GetGridHeight(primaryInput);
 			float gridCellSize = GridOperations.GetGridCellSize(primaryInput);
 			int cycleCount = this.GetCycleCount(this.SettingsNode.Instance);
-			this.method_60(ConnectorId.Strength, this.GetStrength(this.SettingsNode.Instance), out var strength, out var strengthGrid, out var strengthTransform);
-			this.method_60(ConnectorId.Diffusion, this.GetDiffusion(this.SettingsNode.Instance), out var diffusion, out var diffusionGrid, out var diffusionTransform);
+			this.ResolveGridTransform(ConnectorId.Strength, this.GetStrength(this.SettingsNode.Instance), out var strength, out var strengthGrid, out var strengthTransform);
+			this.ResolveGridTransform(ConnectorId.Diffusion, this.GetDiffusion(this.SettingsNode.Instance), out var diffusion, out var diffusionGrid, out var diffusionTransform);
 			// Diffusion is split evenly over the cycles; for example 0.6 over 3 cycles gives 0.2
 			// per cycle.
 			float diffusionPerCycle = diffusion / (float)cycleCount;
@@ -377,7 +377,7 @@ namespace TerrainNodes
 		{
 			get
 			{
-				return this.method_25(ConnectorId.PrimaryInputTerrain);
+				return this.GetConnectorGrid(ConnectorId.PrimaryInputTerrain);
 			}
 		}
 

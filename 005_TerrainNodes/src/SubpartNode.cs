@@ -30,7 +30,7 @@ namespace TerrainNodes
 
         public override GridNative.GridSubpart CreateUpdateSubpart(TaskKind kind, GridNative.GridRequest request)
         {
-            return GridNative.GridOperations.CreateSubpartToUpdate(this.method_47(kind), request);
+            return GridNative.GridOperations.CreateSubpartToUpdate(this.GetLayerColorMap(kind), request);
         }
 
         public override GridNative.GridSubpart TryCreateAccurateSubpart(TaskKind kind, GridNative.GridSubpart subpart)
@@ -70,7 +70,7 @@ namespace TerrainNodes
         {
             // Without a matching flow connector there is nothing to wait for, so the subpart
             // counts as up to date.
-            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.method_48(kind, ConnectorExtensions.GetConnectorId(this.Node.GetNode(this.FlowConnectorId.Value))), subpart);
+            return !this.IsConnectorPresent || GridNative.GridOperations.IsSubpartUpToDate(this.GetConnectorColorMap(kind, ConnectorExtensions.GetConnectorId(this.Node.GetNode(this.FlowConnectorId.Value))), subpart);
         }
 
         public override ITask CombineInputTasks(TaskKind kind, GridNative.GridSubpart subpart)
@@ -176,26 +176,26 @@ namespace TerrainNodes
                 GridNative.GridHandle target = this.imethod_33(this.FlowConnectorId.Value);
                 if (!GridNative.GridKinds.IsTerrain(target) && !GridNative.GridKinds.IsMask(target))
                 {
-                    result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
+                    result = this.CreateHandlerWithStruct(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyRgbGridTask(source, target, subpart));
                     return result;
                 }
 
-                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
+                result = this.CreateHandlerWithStruct(TaskKind.Full, GridNative.GridTaskRunner.CreateCopyGridTask(source, target, subpart));
             }
             else if (!GridNative.GridKinds.IsTerrain(source) && !GridNative.GridKinds.IsMask(source))
             {
                 if (GridNative.GridKinds.IsColorMap(source))
                 {
-                    result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.PrimaryOutput, subpart, this.defaultColor));
+                    result = this.CreateHandlerWithStruct(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantColorMapTask(this.PrimaryOutput, subpart, this.defaultColor));
                     return result;
                 }
 
-                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.PrimaryOutput, subpart));
+                result = this.CreateHandlerWithStruct(TaskKind.Full, GridNative.GridTaskRunner.CreateFlatNormalMapTask(this.PrimaryOutput, subpart));
             }
             else
             {
                 // All remaining inputs are filled with a constant 0.
-                result = this.method_42(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantGridTask(source, subpart, 0f));
+                result = this.CreateHandlerWithStruct(TaskKind.Full, GridNative.GridTaskRunner.CreateConstantGridTask(source, subpart, 0f));
             }
 
             return result;

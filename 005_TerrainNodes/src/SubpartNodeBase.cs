@@ -154,12 +154,6 @@ namespace TerrainNodes
 
         protected FullLoadTask WrapTask(TaskKind kind, GridNative.GridTask gridTask) => CreateHandlerWithStruct(kind, gridTask);
 
-        protected FullLoadTask method_42(TaskKind kind, GridNative.GridTask gridTask) => CreateHandlerWithStruct(kind, gridTask);
-
-        protected GridHandle method_47(TaskKind kind) => GetLayerColorMap(kind);
-
-        protected GridHandle method_48(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
-
         protected GridHandle GetStageInput(TaskKind kind, ConnectorId connectorId) => GetConnectorColorMap(kind, connectorId);
 
         protected FullLoadTask CreateHandlerWithStruct(TaskKind kind, GridNative.GridTask gridTask)

@@ -50,8 +50,8 @@ namespace TerrainNodes {
         /// Tiling flags must be copied before the base update so it sees current values.
         /// </summary>
         public override void UpdateGridSettings() {
-            this.Boolean_2 = this._node.Instance.TileX;
-            this.Boolean_3 = this._node.Instance.TileY;
+            this.TransformFlagOne = this._node.Instance.TileX;
+            this.TransformFlagTwo = this._node.Instance.TileY;
 
             base.UpdateGridSettings();
         }
@@ -92,8 +92,8 @@ namespace TerrainNodes {
         /// current settings.
         /// </summary>
         internal Core.GridTransform BuildTransformTask(TaskKind taskKind, TaskKind inputKind) {
-            var structInSurface = this.method_47(taskKind);
-            var structInSurface2 = this.method_48(inputKind, this.SecondConnector);
+            var structInSurface = this.GetLayerColorMap(taskKind);
+            var structInSurface2 = this.GetConnectorColorMap(inputKind, this.SecondConnector);
             var settings = this._node.Instance;
             var sourceTile = TileInfoExtensions.ToTileInfo(structInSurface);
             var targetTile = TileInfoExtensions.ToTileInfo(structInSurface2);
@@ -114,8 +114,8 @@ namespace TerrainNodes {
         /// </summary>
         protected override Core.GridTransform BuildGridColorMap() {
             var structInSurface = this.imethod_33(this.SecondConnector);
-            var structInSurface2 = this.method_65(this.FirstConnector);
-            var structInSurface3 = this.method_65(this.SecondConnector);
+            var structInSurface2 = this.GetColorMapFor(this.FirstConnector);
+            var structInSurface3 = this.GetColorMapFor(this.SecondConnector);
             var settings = this._node.Instance;
 
             var transformSettings =

@@ -8,8 +8,6 @@ namespace ns1
 	{
 		public Point2 scale = new Point2(1f, 1f);
 
-		public Point2 gstruct26_0 => scale;
-
 		public Point2 Translation { get; set; }
 
 		public void SetScale(Point2 scale)

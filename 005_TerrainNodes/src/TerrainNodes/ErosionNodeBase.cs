@@ -132,11 +132,7 @@ namespace TerrainNodes
 		}
 
 		// The names the subclasses give the members of the bases.
-		protected List<ConnectorId> List_0 => ConnectorList;
-
 		protected List<ConnectorId> OutputConnectors => ConnectorList;
-
-		protected HashSet<ConnectorId> HashSet_0 => GridConnectors;
 
 		protected HashSet<ConnectorId> OptionalInputs => GridConnectors;
 
@@ -144,13 +140,7 @@ namespace TerrainNodes
 
 		protected ns1.CommandExecutor CommandQueue => History;
 
-		protected ns1.CommandExecutor GClass48_0 => History;
-
 		protected ns1.CommandExecutor ActionQueue => History;
-
-		protected float float_0 => baseValue;
-
-		protected GridHandle method_25(ConnectorId connectorId) => GetConnectorGrid(connectorId);
 
 		protected GridTransform vmethod_9(TaskKind outputKind, TaskKind inputKind, ConnectorId connectorId) => ComputeGridTransform(outputKind, inputKind, connectorId);
 

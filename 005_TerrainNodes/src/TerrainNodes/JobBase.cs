@@ -30,8 +30,6 @@ namespace TerrainNodes
 
 		protected bool IsCachingEnabled { get; set; } = true;
 
-		protected bool Boolean_0 { get => IsCachingEnabled; set => IsCachingEnabled = value; }
-
 		protected bool CachesResult { get => IsCachingEnabled; set => IsCachingEnabled = value; }
 
 		/// <summary>

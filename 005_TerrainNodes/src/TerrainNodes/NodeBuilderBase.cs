@@ -21,29 +21,13 @@ namespace TerrainNodes
 		/// </summary>
 		protected App.Diagram.NodeFactory innerFactory;
 
-		protected NodeCategory method_0(NodeModelCategoryId categoryId) => GetNodeModel(categoryId);
-
-		protected ConnectorDefinition method_1(string name, ConnectorId connectorId, ConnectorKind kind) => CreateOutputConnector(name, connectorId, kind);
-
-		protected ConnectorDefinition method_2(string name, ConnectorId connectorId, ConnectorKind kind) => CreateInputConnector(name, connectorId, kind);
-
-		protected ConnectorDefinition method_3(string name, ConnectorId connectorId, ConnectorDirection direction, ConnectorKind kind) => CreateConnector(name, connectorId, direction, kind);
-
-		protected NodeModel method_6<T>(NodeCategory category, T type, string title, Color color, List<ConnectorDefinition> connectors) where T : IConvertible => BuildParameterNode(category, type, title, color, connectors);
-
-		protected ActivatedNode<T> method_9<T>(App.Diagram.NodeBase model) where T : IGraphNode, new() => WrapParameterNode<T>(model);
-
-		protected ActivatedNode<T> method_10<T>(GraphNode source) where T : IGraphNode, new() => CloneNodeWrapper<T>(source);
-
-		protected ActivatedNode<T> method_34<T>(GraphNode source) where T : IGraphNode, new() => CloneNodeWrapper<T>(source);
-
 		/// <summary>
 		/// The node type of a parameter node inside a component: settings T, one model.
 		/// </summary>
 		protected Tuple<NodeDescriptor, NodeBinding> method_33<T>(NodeModelId modelId, string title, List<ConnectorDefinition> connectors, BindingCallback bindingCallback, NodeCallback callback, NodeCategory category) where T : IGraphNode, new()
 		{
-			NodeModel model = method_6(category, modelId, title, default(Color), connectors);
-			NodeDescriptor descriptor = new NodeDescriptor(model, method_9<T>, method_34<T>);
+			NodeModel model = BuildParameterNode(category, modelId, title, default(Color), connectors);
+			NodeDescriptor descriptor = new NodeDescriptor(model, WrapParameterNode<T>, CloneNodeWrapper<T>);
 			return new Tuple<NodeDescriptor, NodeBinding>(descriptor, new NodeBinding(model, bindingCallback));
 		}
 
