@@ -27,11 +27,8 @@ namespace App.Diagram
 			where this.IsUnvisited(region)
 			select region)
 			{
-				// Nodes are marked visited as soon as they are entered, so a cycle is not walked
-				// around again.
 				foreach (WorldState found in this.Walk(current))
 				{
-					this.visited.Add(found);
 					yield return found;
 				}
 			}
@@ -45,6 +42,8 @@ namespace App.Diagram
 
 		private IEnumerable<WorldState> Walk(WorldState node)
 		{
+			// Nodes are marked visited as soon as they are entered, so a cycle is not walked
+			// around again.
 			this.visited.Add(node);
 			foreach (WorldState current in this.GetSuccessors(node))
 			{
