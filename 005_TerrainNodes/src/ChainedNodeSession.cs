@@ -72,16 +72,16 @@ namespace TerrainNodes
 
         public void Undo()
         {
-            // Suspends in execution order and resumes in reverse, so the grouping is always undone
-            // before the connection it depends on.
-            connectAction.Undo();
+            // Undone in reverse of the execution order and redone in it, so the grouping is always
+            // undone before the connection it depends on and redone after it.
             groupingAction.Undo();
+            connectAction.Undo();
         }
 
         public void Redo()
         {
-            groupingAction.Redo();
             connectAction.Redo();
+            groupingAction.Redo();
         }
 
         public string Description
