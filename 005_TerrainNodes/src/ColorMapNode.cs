@@ -205,7 +205,7 @@ namespace TerrainNodes
 
         public override bool CanApplySubpart(TaskKind kind, GridNative.GridSubpart subpart)
         {
-            if (kind == default(TaskKind))
+            if (kind == default(TaskKind) || !this.UseColorMap)
             {
                 return base.CanApplySubpart(kind, subpart);
             }
