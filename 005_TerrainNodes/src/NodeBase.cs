@@ -259,8 +259,8 @@ namespace TerrainNodes
         }
 
         /// <summary>
-        /// Values are read before vmethod_2 releases them; the two are then stored back under the
-        /// swapped ids, so only the other key changes.
+        /// The connectors are removed through the base, which keeps their values alive; the two
+        /// values are then stored back under the swapped ids, so only the other key changes.
         /// </summary>
         public virtual void SwapNodeValues(ConnectorDefinition first, ConnectorDefinition second)
         {
@@ -277,11 +277,11 @@ namespace TerrainNodes
                 hasFirst = this.values.TryGetValue(firstId, out firstValue);
                 hasSecond = this.values.TryGetValue(secondId, out secondValue);
             }
-            this.RemoveNode(firstId);
-            this.RemoveNode(secondId);
+            base.RemoveNode(firstId);
+            base.RemoveNode(secondId);
             first.Id = secondId;
             second.Id = firstId;
-            // Values still held at the old ids are dropped even when KeepGridsAlive is false.
+            // The values still held at the old ids are dropped here, without being released.
             this.values.Remove(firstId);
             this.values.Remove(secondId);
             if (first.Kind == ConnectorDirection.Output)
