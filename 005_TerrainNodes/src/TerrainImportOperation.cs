@@ -549,7 +549,7 @@ namespace TerrainNodes
 					bool forceReload = ImportParameters.ForceReload;
 					int rows = SubpartRows;
 					GridSubpart subpart = GridOperations.CreateAccurateSubpartCoveringEntireGrid(list[0]);
-					TerrainImportService.LoadGridCaches(fileName, subpart, list, PartCoverageOffset, PartCoverageSize, invert, forceReload, rows);
+					TerrainImportService.LoadGridCaches(fileName, subpart, list, ScaleOffset, ScaleSize, invert, forceReload, rows);
 					GridOperations.DeleteSubpart(subpart);
 					Node.State = NodeState.Pending;
 					UpdateControl();
