@@ -73,7 +73,7 @@ namespace TerrainNodes
 			}
 		}
 
-		public void AddHeightStop(float height, ApplyMode mode = ApplyMode.Immediate)
+		public void RemoveHeightStop(float height, ApplyMode mode = ApplyMode.Immediate)
 		{
 			IDescribedCommand command = new RemoveColorCommand(Node, height);
 			if (mode == ApplyMode.Immediate)

@@ -219,7 +219,7 @@ namespace TerrainNodes
 			this.RunCommand(command);
 		}
 
-		public void ClearEntries()
+		public void AppendInternalEntry()
 		{
 			((new AppendEntryCommand(this.activatedNode, ChangeKind.Internal)
 			{

@@ -39,7 +39,7 @@ namespace TerrainApp.Tests.ColorNodes
 				() => controller.SetBaseHeight(-100f),
 				() => controller.SetMaxHeight(2000f),
 				() => controller.SetFalloffMode(RampInterpolation.Smooth),
-				() => controller.AddHeightStop(0.25f),
+				() => controller.RemoveHeightStop(0.25f),
 				() => controller.ApplySettings(replacement),
 				() => controller.ReplaceColorStops(new[] { 0f, 0.2f, 0.4f, 1f }, new[] { red, red, red, blue }, true),
 			})
