@@ -142,9 +142,10 @@ namespace App.Diagram
                         node.FindLinks(id);
                     foreach (Slot target in targets)
                     {
-                        // Outgoing links into another node of the same selection are skipped here;
-                        // that link is taken once, from its target side, by the backward loop
-                        // below.
+                        // The connectors hold the links of both ends, so links from and to nodes
+                        // outside the selection are all taken here. A link into another node of the
+                        // same selection is skipped; it is taken once, from its target side, by the
+                        // backward loop below.
                         if (!this.nodes.Contains(target.Owner))
                         {
                             SlotPair link =
@@ -154,7 +155,7 @@ namespace App.Diagram
                     }
                 }
                 // Incoming links are kept only when their source is also being deleted; incoming
-                // links from nodes outside the selection are not collected in this loop.
+                // links from nodes outside the selection were collected by the loop above.
                 foreach (int id in node.BackwardLinkedNodes.Select(connector => connector.Id))
                 {
                     Slot source = node.FindFirstLink(id);
